@@ -1,0 +1,18 @@
+using Suite.Device.MiniDataLogger.Device;
+
+
+namespace Suite.Device.MiniDataLogger
+{
+    /// <summary>
+    /// Reported battery condition; NA means there is no value.
+    /// </summary>
+    public enum BatteryState
+    {
+        NA,
+        OK,
+        Critical,
+        Charging,
+        ChargingComplete,
+        Low,
+    }
+}

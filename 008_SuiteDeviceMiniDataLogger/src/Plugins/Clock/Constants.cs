@@ -1,0 +1,20 @@
+namespace Suite.Device.MiniDataLogger.Plugins.Clock
+{
+	/// <summary>
+	/// Display strings for the clock plugin. Title returns DESCRIPTION.
+	/// </summary>
+	class Constants
+	{
+		public static readonly string TITLE = "Adjust instrument time";
+		public static readonly string DESCRIPTION = "Adjust instrument time";
+
+		/// <summary>
+		/// Day first with a 24-hour clock. The combined format joins the date and time parts with
+		/// one space.
+		/// </summary>
+		public static readonly string DATE_DISPLAY_FORMAT = "dd-MM-yyyy";
+		public static readonly string TIME_DISPLAY_FORMAT = "HH:mm:ss";
+		public static readonly string DATETIME_DISPLAY_FORMAT = Constants.DATE_DISPLAY_FORMAT + " " + Constants.TIME_DISPLAY_FORMAT;
+	}
+
+}

@@ -1,0 +1,9 @@
+using Suite.Infrastructure.Helpers;
+using Suite.ServiceAgent;
+
+namespace Suite.Module.Export.Models
+{
+	public partial class CalibrationDataExporter : IExporter<IExportItemSource<AppCalibration>>
+	{
+	}
+}

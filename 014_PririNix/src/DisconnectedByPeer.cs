@@ -1,0 +1,6 @@
+using System;
+
+namespace PririNix
+{
+    public delegate void DisconnectedByPeerHandler(object sender, EventArgs eventArgs);
+}

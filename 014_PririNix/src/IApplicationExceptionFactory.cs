@@ -1,0 +1,9 @@
+using System;
+using System.IO;
+
+namespace PririNix
+{
+    public interface IApplicationExceptionFactory {
+        ApplicationException CreateExceptionInstance(int typeId, string message, MemoryStream inStream);
+    }
+}

@@ -1,0 +1,49 @@
+using Suite.Device.Enums;
+
+namespace Suite.Device.FieldMultimeter
+{
+    public static class SensorTypeConverter
+    {
+        /// <summary>
+        /// Matches the enum name strings exactly and case-sensitively; any name not listed,
+        /// including null, maps to Invalid.
+        /// </summary>
+        public static SensorType ConvertFromFmmSensorType(string fmmSensorType)
+        {
+	        // None and Invalid are checked explicitly but end up the same as the default.
+	        var ret = SensorType.Invalid;
+	        if (fmmSensorType == FmmSensorType.None.ToString())
+		        ret = SensorType.Invalid;
+	        else if (fmmSensorType == FmmSensorType.Invalid.ToString())
+		        ret = SensorType.Invalid;
+	        else if (fmmSensorType == FmmSensorType.AUX.ToString())
+		        ret = SensorType.AnalogIn;
+	        else if (fmmSensorType == FmmSensorType.Oxygen.ToString())
+		        ret = SensorType.DO;
+	        else if (fmmSensorType == FmmSensorType.Temperature.ToString())
+		        ret = SensorType.Temperature;
+	        else if (fmmSensorType == FmmSensorType.Sulfide.ToString())
+		        ret = SensorType.Sulfide;
+	        else if (fmmSensorType == FmmSensorType.Nitrate.ToString())
+		        ret = SensorType.Nitrate;
+	        else if (fmmSensorType == FmmSensorType.Potentiometric.ToString())
+		        ret = SensorType.BNC;
+	        else if (fmmSensorType == FmmSensorType.pH.ToString())
+		        ret = SensorType.pH;
+	        else if (fmmSensorType == FmmSensorType.Redox.ToString())
+		        ret = SensorType.Redox;
+	        else if (fmmSensorType == FmmSensorType.Specialized.ToString())
+		        ret = SensorType.Other;
+	        else if (fmmSensorType == FmmSensorType.Field.ToString())
+		        ret = SensorType.Field;
+	        else if (fmmSensorType == FmmSensorType.Conductivity.ToString())
+		        ret = SensorType.Conductivity;
+	        else if (fmmSensorType == FmmSensorType.Speed.ToString())
+		        ret = SensorType.Speed;
+	        else if (fmmSensorType == FmmSensorType.Pressure.ToString())
+		        ret = SensorType.Pressure;
+
+            return ret;
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using Suite.Foundation;
+using Suite.Foundation.Classes;
+
+namespace Suite.ServiceAgent
+{
+    /// <summary>
+    /// Maps between the stored integer calibration code and CalibrationType.
+    /// </summary>
+    public static class CalibrationTypeConverter
+    {
+        /// <summary>
+        /// Both directions use this one table, so each code and each type must appear once.
+        /// </summary>
+        private static Bictionary<int, CalibrationType> MAPPING;
+
+        static CalibrationTypeConverter()
+        {
+             // Stored codes are persisted, so existing numbers must never be renumbered or reused.
+             MAPPING = new Bictionary<int, CalibrationType>()
+            {
+                {0, CalibrationType.Unknown},
+                {1, CalibrationType.Linear},
+                {2, CalibrationType.Piecewise},
+                {3, CalibrationType.Firesting},
+                {4, CalibrationType.Polynomial},
+                {5, CalibrationType.Exponential}
+            };
+        }
+
+        /// <summary>
+        /// Unmapped codes fall back to Unknown instead of failing.
+        /// </summary>
+        public static CalibrationType Convert(int value)
+        {
+            return MAPPING.GetRightOrDefault(value, CalibrationType.Unknown);
+        }
+
+        /// <summary>
+        /// The reverse lookup has no default, so every CalibrationType member must be in the table.
+        /// </summary>
+        public static int Convert(CalibrationType value)
+        {
+            return MAPPING.GetLeft(value);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Suite.Module.Calibration.Events
+{
+	public class EventHandlers
+	{
+		/// <summary>
+		/// Raised with each calibration point that is added.
+		/// </summary>
+		public delegate void PointAddedEventHandler(object sender, PointEventArgs eventArgs);
+	}
+
+}

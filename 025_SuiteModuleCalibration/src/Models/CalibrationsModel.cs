@@ -1,0 +1,108 @@
+using log4net;
+using Ninject;
+using System;
+using System.Collections.Generic;
+using Suite.Device.Enums.SensorProperties;
+using Suite.Device;
+using Suite.Device.Interfaces;
+using Suite.Foundation;
+using Suite.Infrastructure;
+using Suite.Infrastructure.Interfaces;
+using Suite.Module.Calibration.Services;
+
+namespace Suite.Module.Calibration.Models
+{
+    public class CalibrationsModel : ICalibrationsModel
+    {
+        private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+        private readonly ICalibrationService _service;
+        private readonly IAppInfrastructure _appInfrastructure;
+
+        public IList<ASensorCalibrationModel> SensorCalibrations { get; set; }
+        public event EventHandler SensorCalibrationsCreated;
+
+        [Inject]
+        public CalibrationsModel(ICalibrationService service, IAppInfrastructure appInfrastructure)
+        {
+            Log.Info("Calibrations Module initializing");
+            _service = service;
+            _appInfrastructure = appInfrastructure;
+        }
+
+        /// <summary>
+        /// Rebuilds SensorCalibrations from the experiment devices; any exception is logged and
+        /// swallowed, so callers get no error.
+        /// </summary>
+        public void Create()
+        {
+
+            try
+            {
+                Log.Info("Create sensor calibrations");
+                if (_appInfrastructure.DeviceManager.ExperimentDaqDevices != null)
+                {
+
+                    // Calibrations are loaded before any sensor model is built, because each
+                    // model's constructor reads them to pick its selected calibration.
+                    _appInfrastructure.CalibrationsHelper.LoadCalibrations();
+                    SensorCalibrations = new List<ASensorCalibrationModel>();
+
+                    foreach (AppDaqDevice daqDevice in _appInfrastructure.DeviceManager.ExperimentDaqDevices)
+                    {
+                        // The null check is on daqDevice.Device.Sensors, while the loop iterates
+                        // daqDevice.Sensors.
+                        if (daqDevice.Device.Sensors != null)
+                        {
+                            foreach (ISensor sensor in daqDevice.Sensors)
+                            {
+                                Log.Info("Create sensor calibration: sensorId:" + sensor.Id +
+                                    ", deviceId:" + daqDevice.Device.Id +
+                                    ", channelNumber:" + sensor.ChannelNumber);
+
+                                switch (sensor.CalibrationType)
+                                {
+
+                                    case CalibrationType.Expression:
+                                        SensorCalibrations.Add(new SensorExpressionCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
+                                        break;
+                                    case CalibrationType.PointTwo:
+                                        SensorCalibrations.Add(new SensorTwoCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
+                                        break;
+                                    case CalibrationType.PointOne:
+                                    // One, three and four point calibrations all share the N-point
+                                    // model.
+                                    case CalibrationType.PointThree:
+                                    case CalibrationType.PointFour:
+                                        SensorCalibrations.Add(new SensorNCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
+                                        break;
+                                    case CalibrationType.BriteZa:
+                                        SensorCalibrations.Add(new SensorBriteZaCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
+                                        break;
+                                    default:
+                                        // An unknown calibration type aborts the whole build; the
+                                        // catch below logs it and the event is not raised.
+                                        throw new ArgumentOutOfRangeException();
+
+                                }
+                            }
+                        }
+                    }
+                    Log.Info("Found " + SensorCalibrations.Count + " sensors to calibrate");
+                    // Raised only when the device list was present, so listeners can read the
+                    // newly built list.
+                    if (this.SensorCalibrationsCreated != null)
+                        this.SensorCalibrationsCreated(this, null);
+                }
+                else
+                {
+                    Log.Warn("Failed to create calibrations, devices are null");
+                }
+                Log.Info("Finished creating calibrations");
+            }
+            catch (Exception ex)
+            {
+                Log.Warn("Failed to create calibrations", ex);
+            }
+        }
+    }
+}

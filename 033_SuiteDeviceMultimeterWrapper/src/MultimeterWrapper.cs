@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+namespace Suite.Device.Multimeter.Wrapper
+{
+    public class MDevice : IDisposable
+    {
+        private int _numberOfChannels;
+        private unsafe short* _gainArray;
+        private unsafe short* _chanArray;
+        private int _serialNumber;
+        private int _boardNumber;
+        // Sensors per MultiMeter are 6 so, array size should be of maximum 6. 
+        int MaxSensorCount = 6; //this is intentionally kept as int variable instead of const to provide compiler choice of optimization.
+        // Gains per MultiMeter are 6 so, array size should be of maximum 6.
+        int NumberOfGains = 6;//this is intentionally kept as int variable instead of const to provide compiler choice of optimization.
+        IList<MultimeterChannelSettings> _channelSettings;
+        public unsafe MDevice(int NumberOfChannels, int SerialNumber, int boardNumber)
+        {
+            _numberOfChannels = NumberOfChannels;
+            _serialNumber = SerialNumber;
+            _channelSettings = new List<MultimeterChannelSettings>();
+            _boardNumber = boardNumber;
+
+            // Each gain code is a two-byte short, so 4 channels request 8 bytes; a negative count
+            // requests uint.MaxValue instead.
+            this._gainArray = (short*)Module1.AllocateMemory(_numberOfChannels >= 0 ? (uint)_numberOfChannels * 2u : uint.MaxValue);//this array is per channel so, its length is same as " _numberOfChannels "
+            this._chanArray = (short*)Module1.AllocateMemory(MaxSensorCount >= 0 ? (uint)MaxSensorCount * 2u : uint.MaxValue);//this array is per sensor so, its length is same as " MaxSensorCount"
+
+            //Initialize _chanArray with sequential channel indices.
+            for (int j = 0; (j < (MaxSensorCount)); j = (j + 1))
+            {
+                // Channel indices run 0 to 5, one per sensor slot.
+                _chanArray[j] = checked((short)(j));
+            }
+            // Keeps this object reachable until the native allocations above are complete.
+            GC.KeepAlive(this);
+        }
+        private unsafe void DeleteMembers()
+        {
+            Module1.delete(_gainArray);
+            Module1.delete(_chanArray);
+            GC.KeepAlive(this);
+        }
+        public int GetNumberOfChannels()
+        {
+            return _numberOfChannels;
+        }
+        public int GetSerialNumber()
+        {
+            return _serialNumber;
+        }
+        public MultimeterChannelSettings GetChannelSettings(int channelNumber)
+        {
+            // Throws if channelNumber is out of range; the list is empty until SetChannelSettings
+            // is called.
+            return _channelSettings[channelNumber];
+        }
+        public void SetChannelSettings(IList<MultimeterChannelSettings> channelSettings)
+        {
+            // Stores the caller's list itself, so later changes to it show through here.
+            _channelSettings = channelSettings;
+        }
+        public int GetBoardNumber()
+        {
+            return this._boardNumber;
+        }
+
+        //-------------------------------------------------------------------------
+        unsafe public void SetAdcGain(IList<int> gainArray)
+        {
+            // gainArray needs at least _numberOfChannels entries. Ranges other than 1000, 2000,
+            // 5000 or 10000 leave that channel's previous gain code unchanged.
+            for (int j = 0; j < (_numberOfChannels); j = (j + 1))
+            {
+                if (gainArray[j] == 1000)
+                {
+                    _gainArray[j] = 4;
+                }
+                else if (gainArray[j] == 2000)
+                {
+                    _gainArray[j] = 14;
+                }
+                else if (gainArray[j] == 5000)
+                {
+                    _gainArray[j] = 0;
+                }
+                else if (gainArray[j] == 10000)
+                {
+                    _gainArray[j] = 1;
+                }
+            }
+        }
+        /// <summary>
+        /// Points into native memory that Dispose frees; do not use it after disposal.
+        /// </summary>
+        public unsafe short* GetAdcGain()
+        {
+            return _gainArray;
+        }
+        public unsafe short* GetChannelArray()
+        {
+            return _chanArray;
+        }
+        protected virtual void Dispose( Boolean disposing)//requirement FxCop message (VS 2012)
+        {
+            if (disposing)
+            {
+                // Native buffers are freed only on this path, so they are released only by an
+                // explicit Dispose.
+                DeleteMembers();
+            }
+        }
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+    }
+
+    public  class MultimeterWrapper : IDisposable
+    {
+        private IList<MDevice> _devices;
+        private unsafe MultimeterWrapperAttributes* _impl;
+        private bool _isConnected;
+        private static bool isLowerLevelInitialized_ = false;//maintain only one instance of initLower during complete life cycle of this process.
+
+        private unsafe void DeleteMembers()
+        {
+            // The channel settings are reached through _impl, so they must be freed before _impl
+            // itself is deleted.
+            Module1.delete(_impl->_chanSettings, 8u);
+            var m = _impl;
+            if ((m != null))
+            {
+                Module1.DestroyAttributes(m);
+                Module1.delete(m, 52u);
+            }
+            GC.KeepAlive(this);
+        }
+
+        public void  StopStreaming()
+        {
+            _isConnected = false;
+            Module1.disconnectDevices();
+
+            GC.KeepAlive(this);
+        }
+        protected virtual void Dispose( Boolean disposing)//requirement FxCop message (VS 2012)
+        {
+            if (disposing)
+            {
+                DeleteMembers();
+            }
+        }
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Suite.Module.Profiling
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Suite.Module.LiveData {
+    /// <summary>
+    ///     Interaction logic for App.xaml
+    /// </summary>
+    public partial class App {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SequenceTool.Models {
+	/// <summary>
+	/// Describes the sequence renamed handler delegate.
+	/// </summary>
+	public delegate void SequenceRenamedHandler(object sender, SequenceRenamedEventArgs eventArgs);
+}

@@ -1,0 +1,6 @@
+namespace SequenceTool.ViewModels {
+	/// <summary>
+	/// Describes the document added event handler delegate.
+	/// </summary>
+	public delegate void DocumentAddedHandler(object sender, DocumentAddedEventArgs eventArgs);
+}

@@ -1,0 +1,25 @@
+using Ninject.Modules;
+using Suite.Module.RateExperiment.Models;
+using Suite.Module.RateExperiment.Services;
+using Suite.Module.RateExperiment.ViewModels;
+
+namespace Suite.Module.RateExperiment
+{
+    public class DependencyModule : NinjectModule
+    {
+        /// <summary>
+        /// No scope is set, so Ninject's default transient scope gives a new instance on every
+        /// resolve.
+        /// </summary>
+        public override void Load()
+        {
+            // services
+            Bind<IRateExperimentService>().To<RateExperimentService>();
+
+            // model
+            Bind<IChamberModel>().To<ChamberModel>();
+            Bind<IRatesBetweenModel>().To<RatesBetweenModel>();
+            Bind<IRatesWithinModel>().To<RatesWithinModel>();
+        }
+    }
+}

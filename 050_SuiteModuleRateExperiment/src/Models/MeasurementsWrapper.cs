@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using Suite.Infrastructure.Helpers;
+using Suite.Module.ExperimentSettings.Models;
+
+namespace Suite.Module.RateExperiment.Models
+{
+    /// <summary>
+    /// Pairs consecutive measurements into MeasurementBetweenData as they are added.
+    /// </summary>
+    public class MeasurementsWrapper
+    {
+        public List<MeasurementBetweenData> Measurements { get; set; }
+        List<decimal> chamberNumbers;
+        List<string> sensorsAndChambers;
+        bool foundChamber;
+        bool foundSensorAndChamber;
+        readonly List<MeasurementData> _mData;
+
+        public MeasurementsWrapper()
+        {
+            this.Measurements = new List<MeasurementBetweenData>();
+            _mData = new List<MeasurementData>();
+            this.sensorsAndChambers = new List<string>();
+            this.chamberNumbers = new List<decimal>();
+        }
+
+        public void AddMeasurement(MeasurementData measurement, int beforeAfterSamples)
+        {
+            // M1's Concentration not known yet, need an instance of something that knows both measurements before it can be done.
+            // However we dont know if we have found 2 with same config so we have to wait to next addMeasurement to see if it was true
+
+            this._mData.Add(measurement);
+
+            string sensorAndChamber = null;
+            this.foundSensorAndChamber = false;
+            // sensorAndChamber stays null while the list is empty, so the first call stores null
+            // rather than the key.
+            foreach (var sensorName in this.sensorsAndChambers)
+            {
+               sensorAndChamber = measurement.Sensor.Name + measurement.ChamberNumber.ToString();
+                if (sensorAndChamber == sensorName)
+                {
+                    this.foundSensorAndChamber = true;
+                }
+            }
+            if (!this.foundSensorAndChamber)
+            {
+                this.sensorsAndChambers.Add(sensorAndChamber);
+            }
+
+            this.foundChamber = false;
+            foreach (var chamberNumber in this.chamberNumbers)
+            {
+                if(measurement.ChamberNumber == chamberNumber)
+                {
+                    this.foundChamber = true;
+                }
+            }
+            if (!this.foundChamber)
+            {
+                this.chamberNumbers.Add(measurement.ChamberNumber);
+            }
+
+            // A pair is only skipped when both the chamber and the sensor/chamber key are new. M1
+            // is whatever measurement was added just before, even if it belongs to a different
+            // sensor.
+            if (!this.foundChamber && !this.foundSensorAndChamber)
+            {
+                this._tmpMeasurement = measurement;
+                return;
+            }
+            else
+            {
+                var m = new MeasurementBetweenData();
+                m.Chamber = measurement.Chamber;
+                m.M1 = this._mData[this._mData.Count - 2];
+                m.M2 = this._mData[this._mData.Count - 1];
+                m.Sensor = measurement.Sensor;
+                m.Update(beforeAfterSamples);
+                this.Measurements.Add(m);
+            }
+        }
+
+        MeasurementData _tmpMeasurement { get; set; }
+
+        /// <summary>
+        /// Recomputes every pair, which appends to each pair's Points again.
+        /// </summary>
+        public void UpdateMeasurements(int beforeAfterSamples)
+        {
+            if (this.Measurements != null)
+            {
+                foreach (var measurement in this.Measurements)
+                {
+                    measurement.Update(beforeAfterSamples);
+                }
+            }
+        }
+    }
+}

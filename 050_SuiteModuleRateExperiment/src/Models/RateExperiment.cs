@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using Suite.Infrastructure;
+using Suite.Infrastructure.Interfaces;
+using Suite.Module.ExperimentSettings.Models;
+using Suite.Module.RateExperiment.Services;
+using Suite.Module.RateExperiment.ViewModels;
+using Suite.Module.RateExperiment.Views;
+
+namespace Suite.Module.RateExperiment.Models
+{
+    /// <summary>
+    /// Owns the chamber view models and the three comparison charts; every chamber's
+    /// ChamberMeasured event refreshes all charts.
+    /// </summary>
+    public class RateExperiment : IRateExperiment
+    {
+        private readonly IAppInfrastructure _appInfrastructure;
+        private readonly IRateExperimentService _service;
+        private RatesWithinViewModel _ratesWithin;
+        private RatesBetweenViewModel _ratesBetween;
+        private RateVSConcentrationViewModel _rateVSConcentration;
+
+        public RateExperiment(IAppInfrastructure appInfrastructure, IRateExperimentService service)
+        {
+            _appInfrastructure = appInfrastructure;
+            _service = service;
+            Chambers = new List<ChamberViewModel>();
+            ChamberConfigurations = new List<ChamberSettings>();
+            _appInfrastructure.CloseExperiment += AppInfrastructureOnCloseExperiment;
+        }
+
+        /// <summary>
+        /// Detaches from the infrastructure and every chamber so this experiment no longer receives
+        /// events after close; Chambers is null afterwards, so CreateChamber must not be called
+        /// again.
+        /// </summary>
+        private void AppInfrastructureOnCloseExperiment(object sender, EventArgs eventArgs)
+        {
+            _appInfrastructure.CloseExperiment -= AppInfrastructureOnCloseExperiment;
+            foreach (var chamber in Chambers)
+            {
+                chamber.ChamberMeasured -= ChamberOnChamberMeasured;
+            }
+            Chambers = null;
+            _ratesWithin = null;
+            _ratesBetween = null;
+            _rateVSConcentration = null;
+        }
+
+        public IExperimentConfiguration ExperimentConfiguration { get; set; }
+        public IList<ChamberViewModel> Chambers { get; set; }
+        public List<ChamberSettings> ChamberConfigurations { get; set; }
+
+        public ChamberView CreateChamber()
+        {
+            // The view is resolved first and its DataContext is cast to ChamberViewModel, so the
+            // resolved view must carry that view model.
+            var chamberView = (ChamberView)DependencyResolver.Instance.Get<ChamberView>(_appInfrastructure.AppContext);
+            var chamberViewModel = (ChamberViewModel)chamberView.DataContext;
+            // Subscribing here is what lets a finished measurement in any chamber refresh the
+            // comparison charts.
+            chamberViewModel.ChamberMeasured += ChamberOnChamberMeasured;
+            Chambers.Add(chamberViewModel);
+            return chamberView;
+        }
+
+        #region Charts
+
+        public void SetRatesWithin(RatesWithinViewModel rates)
+        {
+            _ratesWithin = rates;
+            if (_appInfrastructure.AppMode == Enums.AppMode.Default)
+            {
+                _ratesWithin.Refresh(Chambers, ChamberConfigurations);
+            }
+        }
+
+        public void SetRateVSConcentration(RateVSConcentrationViewModel rateVSConcentration)
+        {
+            _rateVSConcentration = rateVSConcentration;
+            if (_appInfrastructure.AppMode == Enums.AppMode.Default)
+            {
+                // Reads Measurements from both the within and between charts, so in Default mode
+                // both must already be set before this setter runs.
+                _rateVSConcentration.Refresh(Chambers, _ratesWithin.Measurements, _ratesBetween.Measurements);
+            }
+        }
+
+        public void SetRatesBetween(RatesBetweenViewModel rates)
+        {
+            _ratesBetween = rates;
+            if (_appInfrastructure.AppMode == Enums.AppMode.Default)
+            {
+                _ratesBetween.Refresh(Chambers, ChamberConfigurations);
+            }
+        }
+
+        private void ChamberOnChamberMeasured(object sender, EventArgs e)
+        {
+            UpdateAllCharts();
+        }
+
+        public void UpdateAllCharts()
+        {
+            _ratesWithin?.Refresh(Chambers, ChamberConfigurations);
+            _ratesBetween?.Refresh(Chambers, ChamberConfigurations);
+            // Only _rateVSConcentration is null-checked; _ratesWithin and _ratesBetween are
+            // dereferenced for their Measurements whenever the third chart is set.
+            _rateVSConcentration?.Refresh(Chambers, _ratesWithin.Measurements, _ratesBetween.Measurements);
+        }
+
+        #endregion
+
+        public void Load()
+        {
+        }
+    }
+
+}

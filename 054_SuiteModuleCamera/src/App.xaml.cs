@@ -1,0 +1,13 @@
+using System.Windows;
+using Suite.Module.Camera.ViewModel;
+using GalaSoft.MvvmLight.Ioc;
+
+namespace Suite.Module.Camera
+{
+    /// <summary>
+    /// Empty application class; startup and resources come from its XAML part.
+    /// </summary>
+    public class App : Application
+    {
+    }
+}
