@@ -1,0 +1,31 @@
+// Stand-in for Ninject's fluent binding syntax (To, ToSelf, InSingletonScope).
+namespace Ninject.Syntax
+{
+    public class BindingSyntax<T>
+    {
+        private readonly Binding _binding;
+
+        internal BindingSyntax(Binding binding)
+        {
+            _binding = binding;
+        }
+
+        public BindingSyntax<T> To<TImplementation>() where TImplementation : T
+        {
+            _binding.Implementation = typeof(TImplementation);
+            return this;
+        }
+
+        public BindingSyntax<T> ToSelf()
+        {
+            _binding.Implementation = typeof(T);
+            return this;
+        }
+
+        public BindingSyntax<T> InSingletonScope()
+        {
+            _binding.Singleton = true;
+            return this;
+        }
+    }
+}
