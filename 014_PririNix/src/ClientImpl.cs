@@ -97,6 +97,8 @@ namespace PririNix
                 acceptsConnect = false;
 
                 isConnected = true;
+
+                acceptsCalls = true;
             }
         }
 
@@ -143,7 +145,7 @@ namespace PririNix
 
             lock (pendingCallMonitor)
             {
-                if (acceptsCalls)
+                if (!acceptsCalls)
                 {
                     throw new TransportException("Client is shutdown");
                 }
@@ -223,7 +225,13 @@ namespace PririNix
         {
             byte[] handshakeBuffer = new byte[37];
 
-            client.Client.Receive(handshakeBuffer);
+            int received = 0;
+            int count;
+            while (received < handshakeBuffer.Length &&
+                   (count = client.Client.Receive(handshakeBuffer, received, handshakeBuffer.Length - received, SocketFlags.None)) > 0)
+            {
+                received += count;
+            }
             Handshake hs = DecodeHandshake(handshakeBuffer);
 
             if (hs.serverMajor != Constants.serverMajor ||
@@ -277,6 +285,14 @@ namespace PririNix
         private void ReadPayload(ReceiverStateObject stateObject)
         {
             AsyncCallback callback = new AsyncCallback(OnPayloadReceived);
+
+            if (stateObject.bytesToRead == 0)
+            {
+                // an empty payload is complete without a receive
+                ProcessFrame(stateObject);
+                ReadHeader();
+                return;
+            }
 
             if (stateObject.bytesRead == stateObject.buffer.Length &&
                 stateObject.bytesRead < stateObject.bytesToRead)
@@ -342,6 +358,11 @@ namespace PririNix
                         ReadHeader(stateObject);
                     }
                 }
+                else if (acceptsCalls)
+                {
+                    // the peer closed the connection
+                    ShutdownByPeer();
+                }
             }
             catch (SocketException ex)
             {
@@ -377,6 +398,11 @@ namespace PririNix
                     {
                         ReadPayload(stateObject);
                     }
+                }
+                else if (acceptsCalls)
+                {
+                    // the peer closed the connection
+                    ShutdownByPeer();
                 }
             }
             catch (SocketException ex)
@@ -415,12 +441,17 @@ namespace PririNix
             }
             else if (stateObject.frameHeader.responseType == 2) /* server-side disconnect */
             {
-                Shutdown();
+                ShutdownByPeer();
+            }
+        }
 
-                if (DisconnectedByPeer != null)
-                {
-                    DisconnectedByPeer(this, new EventArgs());
-                }
+        private void ShutdownByPeer()
+        {
+            Shutdown();
+
+            if (DisconnectedByPeer != null)
+            {
+                DisconnectedByPeer(this, new EventArgs());
             }
         }
 

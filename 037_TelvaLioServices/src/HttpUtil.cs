@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -110,7 +111,7 @@ namespace TelvaLio.Services
 				builder.Append(Uri.EscapeDataString(parameter.Key));
 				builder.Append('=');
 				// Throws NullReferenceException if a parameter value is null.
-				builder.Append(Uri.EscapeDataString(parameter.Value.ToString()));
+				builder.Append(Uri.EscapeDataString(parameter.Value is IFormattable formattable ? formattable.ToString(null, CultureInfo.InvariantCulture) : parameter.Value.ToString()));
 				addSeperator = true;
 			}
 			string parameterStr = builder.ToString();

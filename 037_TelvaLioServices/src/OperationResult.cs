@@ -10,13 +10,13 @@ namespace TelvaLio.Services
 	public class OperationResult
 	{
 		/// <summary>
-		/// A null document is not rejected, so a later Document read may return null.
+		/// A null document is rejected with an ArgumentException.
 		/// </summary>
 		public OperationResult(IServiceRecord serviceRecord, string operationName, XmlDocument document)
 		{
 			if (document == null)
 			{
-				new ArgumentException("Argument document may not be null");
+				throw new ArgumentException("Argument document may not be null");
 			}
 			
 			this.ServiceRecord = serviceRecord;

@@ -5,7 +5,7 @@ namespace TelvaLio.Services
 	/// <summary>
 	/// A helper class to keep track of services. Implementation is used internally.
 	/// </summary>
-	internal class ServiceRecord : IServiceRecord
+	internal partial class ServiceRecord : IServiceRecord
 	{
 		/// <summary>
 		/// Fields are stored without checks; a null ServiceVersion would make AClient version
@@ -16,6 +16,7 @@ namespace TelvaLio.Services
 			this.TypeId = typeId;
 			this.Id = id;
 			this.ServiceVersion = serviceVersion;
+			this.Version = serviceVersion;
 		}
 		
 		public string TypeId { get; private set; }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace TelvaLio.Services
@@ -128,9 +129,7 @@ namespace TelvaLio.Services
 		{
 			XmlNode node = RequireSingleNode(response, parentNode, name);
 			double value;
-			// Parsed with the current culture, so the decimal separator depends on the machine's
-			// locale.
-			if (!Double.TryParse(node.InnerText, out value))
+			if (!Double.TryParse(node.InnerText, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
 			{
 				throw new OperationLogicException(response.ServiceRecord, response.OperationName, "Illegal double node value");
 			}

@@ -92,14 +92,19 @@ namespace Cyveto.Science
         public static double Calculate95Confidence(double[] x, double[] y, double intercept, double slope)
         {
             double sumDelta = 0;
+            double sumX = 0;
+            double sumXSq = 0;
             //sums the squared residuals of y against the line
             for (int i = 0; i < x.Length; i++)
             {
                 double delta = y[i] - intercept - slope * x[i];
                 sumDelta += (delta * delta);
+                sumX += x[i];
+                sumXSq += x[i] * x[i];
             }
 
-            double conf = Math.Sqrt(1.0 / (double)sumDelta);
+            // standard error of the slope: sqrt(sumDelta / (n - 2)) / sqrt(sum of squared x deviations)
+            double conf = Math.Sqrt(1.0 / (sumXSq - sumX * sumX / x.Length));
 
             //calculates the deviation added if the datapoints are more than 2
             if (x.Length > 2)

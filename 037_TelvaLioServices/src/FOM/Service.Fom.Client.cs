@@ -32,7 +32,7 @@ namespace TelvaLio.Services.FOM {
             OperationResult response = Execute("measure", 10000, new Parameter("locator", locator), new Parameter("channelIdx", channelIdx));
             XmlNode node = response.Document.DocumentElement.SelectSingleNode("//value");
             if (node != null) {
-                result = Convert.ToDouble(node.InnerText);
+                result = Convert.ToDouble(node.InnerText, System.Globalization.CultureInfo.InvariantCulture);
             }
             else {
                 throw new OperationLogicException(response.ServiceRecord, response.OperationName);
