@@ -12,7 +12,30 @@ namespace Suite.Foundation
         Manual,
         TwoPoint,
         Expression,
-        BriteZaMultimeter
+        BriteZaMultimeter,
+        Gain,
+        Uinterference = 7,
+        MultiPoint = 8,
+        NitrateNewMultiPoint = 9,
+        Linear,
+        Piecewise,
+        FirestingOxygen,
+        Polynomial,
+        Exponential,
+        Robust,
+        Standard,
+        SinglePoint,
+        TriPoint,
+        FourPoint,
+        NPointCalibration,
+        N_BriteZa,
+        Two_BriteZa,
+        Temperature,
+        Dissolution0,
+        Optode,
+        Raw,
+        Current,
+        Voltage
     }
 
     #endregion Calibration

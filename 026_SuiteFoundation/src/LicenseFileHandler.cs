@@ -11,6 +11,9 @@ namespace Suite.Foundation
     public static class LicenseFileHandler
     {
         public static readonly string LicenseFilePath = Path.Combine(System.Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Cyveto", "SensorTrace Suite", "SuiteInfo.sinfo");
+        public static readonly string LicenseFilePathProfile = Path.Combine(Path.GetDirectoryName(LicenseFilePath), "ProfileInfo.sinfo");
+        public static readonly string LicenseFilePathRate = Path.Combine(Path.GetDirectoryName(LicenseFilePath), "RateInfo.sinfo");
+        public static readonly string LicenseFilePathField = Path.Combine(Path.GetDirectoryName(LicenseFilePath), "FieldInfo.sinfo");
 
         /// <summary>
         ///     Function for setting an Xml key to the License File (SuiteInfo.sinfo).
@@ -19,6 +22,11 @@ namespace Suite.Foundation
         /// <param name="value">The value that will be written in the Xml Element/Key</param>
         public static void SetValue(string name, string value)
         {
+            if (!File.Exists(LicenseFilePath))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(LicenseFilePath));
+                File.WriteAllText(LicenseFilePath, Cryptography.Encrypt("<Data></Data>", true));
+            }
 
             var fInfo = new FileInfo(LicenseFilePath);
             // Remove file attributes, to allow us to write a new file
@@ -44,7 +52,7 @@ namespace Suite.Foundation
             var encryptedFileString = Cryptography.Encrypt(xDoc.OuterXml, true);
             var sw = new StreamWriter(LicenseFilePath);
             // Write Xml file with the encrypted file content using the Writer (sw) object
-            sw.Write(encryptedFileString, true);
+            sw.Write(encryptedFileString);
             sw.Close();
 
             fInfo.Attributes |= FileAttributes.Hidden; // Add Hidden flag
@@ -94,11 +102,8 @@ namespace Suite.Foundation
 
             var decryptFileString = Cryptography.Decrypt(File.ReadAllText(LicenseFilePath));
             xDoc.LoadXml(decryptFileString);    // Load the decrypted license file into the XmlDocument
-            XmlNode newElem = xDoc.CreateNode("element", name, "");
             if (xDoc.DocumentElement != null)
             {
-                xDoc.DocumentElement.AppendChild(newElem);      // Create the new element or key
-
                 XmlNode oldElem = xDoc.DocumentElement.SelectSingleNode(name);    // Find already old element in xml file if any, to be removed
                 if (oldElem != null)
                 {
@@ -108,7 +113,7 @@ namespace Suite.Foundation
             var encryptedFileString = Cryptography.Encrypt(xDoc.OuterXml, true);
             var sw = new StreamWriter(LicenseFilePath);
             // Write Xml file with the encrypted file content using the Writer (sw) object
-            sw.Write(encryptedFileString, true);
+            sw.Write(encryptedFileString);
             sw.Close();
 
             fInfo.Attributes |= FileAttributes.Hidden; // Add Hidden flag

@@ -42,6 +42,7 @@ namespace Suite.Foundation
             {
                 var dbTime = UnixTimeConverter.ToDBTime(DateTime.Now);
                 LicenseFileHandler.SetValue(TRIAL_START_DATE_NAME, dbTime.ToString(CultureInfo.InvariantCulture));
+                LicenseFileHandler.SetValue("HardwareId", CurrentHardwareId);
             }
             catch (Exception e)
             {

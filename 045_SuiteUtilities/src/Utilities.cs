@@ -73,6 +73,19 @@ namespace Suite.Utilities
                 "SensorTrace Suite",
                 "sensor.xml");
 
+        /// <summary>
+        ///     The index of the window that is both visible and active; -1 when there is none.
+        /// </summary>
+        public static int SelectOwnerIndex(List<bool> visible, List<bool> active)
+        {
+            for (var i = 0; i < visible.Count; i++)
+            {
+                if (visible[i] && active[i])
+                    return i;
+            }
+            return -1;
+        }
+
         public Version BriteZaFirmwareVersion { get; set; }
         public Version SensorPropertiesVersion { get; set; }
 
@@ -235,7 +248,7 @@ namespace Suite.Utilities
 
                 try
                 {
-                     sensorTraceSerialString = License.GetDecryptedLicense();
+                     sensorTraceSerialString = Foundation.License.GetDecryptedLicense();
                         
                     if (sensorTraceSerialString == "User has no license" || TrialHandler.IsTrialRegistered() &&
                                 TrialHandler.IsTrialStillValid())
@@ -632,7 +645,7 @@ namespace Suite.Utilities
 
             lock (stateMonitor_)
             {
-                this.base_ = new DateTime(t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second, DateTimeKind.Unspecified);
+                this.base_ = new DateTime(t.Year, t.Month, t.Day, t.Hour, t.Minute, t.Second, t.Millisecond, DateTimeKind.Unspecified);
                 this.watch_.Restart();
             }
         }
