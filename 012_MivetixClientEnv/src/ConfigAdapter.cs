@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using MivetixClientEnv.LPI.V3_0.Types;
-using PririNix.Util;
 using System.Collections.ObjectModel;
 
 namespace MivetixClientEnv {

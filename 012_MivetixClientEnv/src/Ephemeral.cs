@@ -4,7 +4,6 @@ using MivetixClientEnv.LPI;
 using MivetixClientEnv.LPI.V3_0;
 using MivetixClientEnv.LPI.V3_0.Types;
 using PririNix;
-using PririNix.Util;
 
 namespace MivetixClientEnv {
     public enum LogEventSeverity {

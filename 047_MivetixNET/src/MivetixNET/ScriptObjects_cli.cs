@@ -52,7 +52,7 @@ namespace MivetixNET
     /// <summary>
     /// This class provides access to implementation data stored along with an implementation node.
     /// </summary>
-    public class SimpleStatement : IStatement
+    public partial class SimpleStatement : IStatement
     {
         private ImplData implData_;
 
@@ -84,7 +84,7 @@ namespace MivetixNET
     /// <summary>
     /// This class provides access to statements that wait for a condition to become true.
     /// </summary>
-    internal class WhileWendStatement : ILoopStatement
+    internal partial class WhileWendStatement : ILoopStatement
     {
         private ImplData implData_;
         /// <summary>
@@ -99,7 +99,7 @@ namespace MivetixNET
     /// <summary>
     /// This class provides access to Statements to iterate a given number of times.
     /// </summary>
-    internal class RepeatStatement : IRepeatStatement
+    internal partial class RepeatStatement : IRepeatStatement
     {
         private ImplData implData_;
         /// <summary>
@@ -115,7 +115,7 @@ namespace MivetixNET
     /// <summary>
     /// This class provides access to the statements that conditionally execute other statements.
     /// </summary>
-    internal class IfStatement : IIfStatement
+    internal partial class IfStatement : IIfStatement
     {
         private ImplData implData_;
         private string condition_;
@@ -127,7 +127,7 @@ namespace MivetixNET
     /// <summary>
     /// This class provides access to statements calls on tools.
     /// </summary>
-    internal class ToolCallStatement : IToolCallStatement
+    internal partial class ToolCallStatement : IToolCallStatement
     {
         private ImplData implData_;
         private string toolName_;

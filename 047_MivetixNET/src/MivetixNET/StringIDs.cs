@@ -8,13 +8,12 @@ namespace MivetixNET
     public class StringIDs
     {
         /// <summary>
-        /// Values are copied from Module1 when StringIDs is first initialized; later changes there
-        /// do not reach these fields.
+        /// Reasons a timing node gives for its validity (INode.ReasonId).
         /// </summary>
-        public static int TIMING_INVALID_CALLDURATIOINDETERMINATE = Module1.aidw;
-        public static int TIMING_INVALID_LOOPINCOMPLETE = Module1.aidu;
-        public static int TIMING_INVALID_LOOPCONTROLSTATEMENTEXISTS = Module1.aidv;
-        public static int TIMING_SEMIVALID_LOOPCONTROLSTATEMENTEXISTS = Module1.aidt;
+        public static int TIMING_INVALID_CALLDURATIOINDETERMINATE = 1;
+        public static int TIMING_INVALID_LOOPINCOMPLETE = 2;
+        public static int TIMING_INVALID_LOOPCONTROLSTATEMENTEXISTS = 3;
+        public static int TIMING_SEMIVALID_LOOPCONTROLSTATEMENTEXISTS = 4;
     }
 }
 

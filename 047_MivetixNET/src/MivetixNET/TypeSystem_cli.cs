@@ -78,7 +78,7 @@ namespace MivetixNET
     /// <summary>
     /// This class is the central type system registry.
     /// </summary>
-    public class TypeSystem
+    public partial class TypeSystem
     {
         private static string booleanTrue_;
         private static string booleanFalse_;

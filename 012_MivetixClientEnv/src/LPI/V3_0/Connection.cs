@@ -336,7 +336,7 @@ namespace MivetixClientEnv.LPI.V3_0
                             methodType = ToolMethodType.Getter;
                             break;
                         case MethodType.GetterAndSetter:
-                            methodType = ToolMethodType.GetterSetter;
+                            methodType = ToolMethodType.GetterAndSetter;
                             break;
                         case MethodType.Setter:
                             methodType = ToolMethodType.Setter;
@@ -655,7 +655,7 @@ namespace MivetixClientEnv.LPI.V3_0
             catch (Exception e)
             {
                 log.Error("Set temporary sequence associated data operation failed", e);
-                throw new ConnectionException("Unable to get sequence associated data");
+                throw new ConnectionException("Unable to set sequence associated data");
             }
         }
 
@@ -706,7 +706,7 @@ namespace MivetixClientEnv.LPI.V3_0
             catch (Exception e)
             {
                 log.Error("Set sequence associated data operation failed", e);
-                throw new ConnectionException("Unable to get sequence associated data");
+                throw new ConnectionException("Unable to set sequence associated data");
             }
         }
 
@@ -882,7 +882,7 @@ namespace MivetixClientEnv.LPI.V3_0
             catch (Exception e)
             {
                 log.Error("End monitor operation failed", e);
-                throw new ConnectionException("Unable to begin sequence monitoring");
+                throw new ConnectionException("Unable to end sequence monitoring");
             }
         }
 
@@ -1004,7 +1004,7 @@ namespace MivetixClientEnv.LPI.V3_0
         {
             // Entries are copied in enumeration order. An empty config yields an empty, non-null
             // values list.
-            Config configV3 = new Config();
+            Types.Config configV3 = new Types.Config();
             configV3.values = new List<ConfigSettingValue>();
             foreach (KeyValuePair<string, string> e in config.Entries)
             {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PririNix.Marshalling;
-using PririNix.Util;
 using log4net;
 
 namespace MivetixClientEnv.LPI.V3_0.Types {
