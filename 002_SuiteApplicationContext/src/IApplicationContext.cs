@@ -4,7 +4,10 @@ namespace Suite.ApplicationContext
     {
         New,
         Loaded,
-        Started
+        Started,
+        Field,
+        Lite,
+        Multi
     }
 
     /// <summary>

@@ -203,7 +203,7 @@ namespace Suite.Device.Multimeter
 						sensor.PreAmp =(decimal) pre;
 
 						// set inactive/empty channels
-						if ((sensor.Type == Device.Enums.SensorType.None) && (sensor.PreAmp != 3))
+						if ((sensor.Type == Suite.Device.Enums.SensorType.None) && (sensor.PreAmp != 3))
 						{
 							sensor.IsActive = false;
 							sensor.IsInserted = false;

@@ -319,7 +319,7 @@ namespace Suite.Device.MiniDataLogger
         Name = string.Format("{0} {1}", Name, deviceInfo.SerialNo);
       }
       DeviceDescription = Name;
-      DeviceType = DeviceType.FastDataLogger;
+      DeviceType = DeviceType.MiniDataLogger;
       SerialNumber = "";
 
       _sensors = daqInfo.Channels.Select(c => new Sensor(c.Idx) {
@@ -339,7 +339,7 @@ namespace Suite.Device.MiniDataLogger
       var pluginId = 0;
       var channelSettingPlugin = new Suite.Device.MiniDataLogger.Plugins.ChannelSetting.Plugin();
       ManagerHolder.Instance.RegisterPlugin(
-          new ActivationContext { Device = this, Type = PluginType.Receptacle }, channelSettingPlugin, out pluginId);
+          new ActivationContext { Device = this, Type = PluginType.ChannelEditor }, channelSettingPlugin, out pluginId);
 
       this.port_ = port;
       this.deviceInfo_ = deviceInfo;

@@ -301,23 +301,23 @@ namespace Suite.Device.MiniDataLogger
             bool ok = true;
             if (aValue == "NONE")
             {
-                value = SensorType.NONE;
+                value = SensorType.None;
             }
             else if (aValue == "INVALID")
             {
-                value = SensorType.INVALID;
+                value = SensorType.Invalid;
             }
             else if (aValue == "DERIVED")
             {
-                value = SensorType.DERIVED;
+                value = SensorType.Derived;
             }
             else if (aValue == "OXYGEN")
             {
-                value = SensorType.OXYGEN;
+                value = SensorType.O2;
             }
             else if (aValue == "FIELD")
             {
-                value = SensorType.FIELD;
+                value = SensorType.Field;
             }
             else if (aValue == "H2S")
             {
@@ -325,15 +325,15 @@ namespace Suite.Device.MiniDataLogger
             }
             else if (aValue == "STOX_REF")
             {
-                value = SensorType.STOX_REF;
+                value = SensorType.StoxRef;
             }
             else if (aValue == "TEMP")
             {
-                value = SensorType.TEMP;
+                value = SensorType.Temperature;
             }
             else
             {
-                value = SensorType.NONE;
+                value = SensorType.None;
                 ok = false;
             }
             return ok;

@@ -46,7 +46,7 @@ namespace Suite.Device.FieldMultimeter
 			_service = service;
 
 			CalibrationType = CalibrationType.TwoPoint;
-			Type = SensorType.DO;
+			Type = SensorType.O2;
 
 			RawUnit = SensorUnit.Ohm;
 
@@ -89,28 +89,28 @@ namespace Suite.Device.FieldMultimeter
 			double result;
 			switch(Unit)
 			{
-				case SensorUnit.PercentSaturation:
+				case SensorUnit.saturation:
 					result = _compensator.CalcOxygenPercentage(temperature, dphi, pressure);
 					break;
 
-				case SensorUnit.PercentAir:
+				case SensorUnit.Airsaturation:
 					result = _compensator.CalcOxygenPercentAirSaturation(temperature, dphi, pressure);
 					break;
 
-				case SensorUnit.mBar:
+				case SensorUnit.MBar:
 					result = _compensator.CalcOxygenPressureMbar(temperature, dphi);
 					break;
 
-				case SensorUnit.µMolar:  // umole/l
+				case SensorUnit.umolL:  // umole/l
 					result = o2PressureUMolar;
 					break;
 
-				case SensorUnit.mg_l: // mg/l
+				case SensorUnit.mgl: // mg/l
 					// Molar mass of O2 (31.999 g/mol): 250 µmol/L * 31.999 / 1000 = 8.0 mg/L.
 					result = o2PressureUMolar * 31.999/1000.0;
 					break;
 
-				case SensorUnit.nM: // nanomole/l
+				case SensorUnit.nmol: // nanomole/l
 					result = o2PressureUMolar * 1000.0;
 					break;
 

@@ -17,17 +17,17 @@ namespace Suite.Device.FieldMultimeter
 	        else if (fmmSensorType == FmmSensorType.Invalid.ToString())
 		        ret = SensorType.Invalid;
 	        else if (fmmSensorType == FmmSensorType.AUX.ToString())
-		        ret = SensorType.AnalogIn;
+		        ret = SensorType.Analog;
 	        else if (fmmSensorType == FmmSensorType.Oxygen.ToString())
-		        ret = SensorType.DO;
+		        ret = SensorType.O2;
 	        else if (fmmSensorType == FmmSensorType.Temperature.ToString())
 		        ret = SensorType.Temperature;
 	        else if (fmmSensorType == FmmSensorType.Sulfide.ToString())
-		        ret = SensorType.Sulfide;
+		        ret = SensorType.Sulf;
 	        else if (fmmSensorType == FmmSensorType.Nitrate.ToString())
-		        ret = SensorType.Nitrate;
+		        ret = SensorType.NO3;
 	        else if (fmmSensorType == FmmSensorType.Potentiometric.ToString())
-		        ret = SensorType.BNC;
+		        ret = SensorType.Potentiometric;
 	        else if (fmmSensorType == FmmSensorType.pH.ToString())
 		        ret = SensorType.pH;
 	        else if (fmmSensorType == FmmSensorType.Redox.ToString())
@@ -39,7 +39,7 @@ namespace Suite.Device.FieldMultimeter
 	        else if (fmmSensorType == FmmSensorType.Conductivity.ToString())
 		        ret = SensorType.Conductivity;
 	        else if (fmmSensorType == FmmSensorType.Speed.ToString())
-		        ret = SensorType.Speed;
+		        ret = SensorType.Velocity;
 	        else if (fmmSensorType == FmmSensorType.Pressure.ToString())
 		        ret = SensorType.Pressure;
 

@@ -10,37 +10,37 @@ namespace Suite.Device.FieldMultimeter
         /// </summary>
         public static SensorUnit ConvertFromFmmSensorUnit(string fmmSensorUnit)
         {
-	        SensorUnit ret = SensorUnit.µMolar;
+	        SensorUnit ret = SensorUnit.umolL;
 	        if (fmmSensorUnit == "mm")
-		        ret = SensorUnit.mm;
+		        ret = SensorUnit.Millimeter;
 	        else if (fmmSensorUnit == "mV")
-		        ret = SensorUnit.mV;
+		        ret = SensorUnit.MilliVolt;
 			else if (fmmSensorUnit == "°")
 				ret = SensorUnit.Ohm;
 	        else if (fmmSensorUnit == "°C")
 		        ret = SensorUnit.Temperature;
 	        else if (fmmSensorUnit == "nmol/L")
-		        ret = SensorUnit.nM;
+		        ret = SensorUnit.nmol;
 	        else if (fmmSensorUnit == "mmol/L")
-		        ret = SensorUnit.mM;
+		        ret = SensorUnit.mmolL;
 	        else if (fmmSensorUnit == "µmol/L")
-		        ret = SensorUnit.µMolar;
+		        ret = SensorUnit.umolL;
 	        else if (fmmSensorUnit == "g/L")
-		        ret = SensorUnit.g_l;
+		        ret = SensorUnit.gl;
 	        else if (fmmSensorUnit == "mg/L")
-		        ret = SensorUnit.mg_l;
+		        ret = SensorUnit.mgl;
 	        else if (fmmSensorUnit == "% Sat")
-		        ret = SensorUnit.PercentSaturation;
+		        ret = SensorUnit.saturation;
 	        else if (fmmSensorUnit == "mS/cm")
-		        ret = SensorUnit.ConductivitySI;
+		        ret = SensorUnit.Siemens;
 	        else if (fmmSensorUnit == "m/s")
-		        ret = SensorUnit.Speed;
+		        ret = SensorUnit.MeterPerSecond;
 	        else if (fmmSensorUnit == "dbar")
-				ret = SensorUnit.Pressure_dbar;
+				ret = SensorUnit.DBar;
 	        else if (fmmSensorUnit.ToLower() == "kpa")
-		        ret = SensorUnit.Pressure_kPa;
+		        ret = SensorUnit.kPa;
 	        else if (fmmSensorUnit == "")
-		        ret = SensorUnit.ADCValue;
+		        ret = SensorUnit.AdcCount;
 
 			return ret;
         }

@@ -351,18 +351,18 @@ namespace Suite.Device.MotorPI
         /// Marks the axis for polling. The timer is created only on the first start and is not
         /// created again while streaming is active.
         /// </summary>
-        public void StartStreaming(Device.Enums.MotorAxis axis)
+        public void StartStreaming(Suite.Device.Enums.MotorAxis axis)
         {
 
             switch (axis)
             {
-                case Device.Enums.MotorAxis.X:
+                case Suite.Device.Enums.MotorAxis.X:
                     _streamPositionX = true;
                     break;
-                case Device.Enums.MotorAxis.Y:
+                case Suite.Device.Enums.MotorAxis.Y:
                     _streamPositionY = true;
                     break;
-                case Device.Enums.MotorAxis.Z:
+                case Suite.Device.Enums.MotorAxis.Z:
                     _streamPositionZ = true;
                     break;
             }
@@ -375,17 +375,17 @@ namespace Suite.Device.MotorPI
             }
 
         }
-        public void StopStreaming(Device.Enums.MotorAxis axis)
+        public void StopStreaming(Suite.Device.Enums.MotorAxis axis)
         {
             switch (axis)
             {
-                case Device.Enums.MotorAxis.X:
+                case Suite.Device.Enums.MotorAxis.X:
                     _streamPositionX = false;
                     break;
-                case Device.Enums.MotorAxis.Y:
+                case Suite.Device.Enums.MotorAxis.Y:
                     _streamPositionY = false;
                     break;
-                case Device.Enums.MotorAxis.Z:
+                case Suite.Device.Enums.MotorAxis.Z:
                     _streamPositionZ = false;
                     break;
 
@@ -438,15 +438,15 @@ namespace Suite.Device.MotorPI
                 // Axes are polled in the order Z, X, Y.
                 if (_streamPositionZ)
                 {
-                    GetPosition(Device.Enums.MotorAxis.Z);
+                    GetPosition(Suite.Device.Enums.MotorAxis.Z);
                 }
                 if (_streamPositionX)
                 {
-                    GetPosition(Device.Enums.MotorAxis.X);
+                    GetPosition(Suite.Device.Enums.MotorAxis.X);
                 }
                 if (_streamPositionY)
                 {
-                    GetPosition(Device.Enums.MotorAxis.Y);
+                    GetPosition(Suite.Device.Enums.MotorAxis.Y);
                 }
 
             }
@@ -459,7 +459,7 @@ namespace Suite.Device.MotorPI
         /// Polls one axis. It raises StatusChanged when the status reply is non-empty and
         /// PositionChanged when the position reply is non-empty.
         /// </summary>
-        public void GetPosition(Device.Enums.MotorAxis axis)
+        public void GetPosition(Suite.Device.Enums.MotorAxis axis)
         {
 
             // The returned selection string is discarded, so nothing is sent to select the axis.

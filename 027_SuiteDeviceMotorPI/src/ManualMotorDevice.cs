@@ -23,7 +23,7 @@ namespace Suite.Device.MotorPI
             DeviceDescription = "Manual Motor";
             ShortDescription = "Manual";
             Axis = axis;
-            MotorMode = MotorMode.Real;
+            MotorMode = MotorMode.Manual;
             IsAxisConfigurable = false;
 
             // DispatcherTimer ticks on the dispatcher of the creating thread, so this must be

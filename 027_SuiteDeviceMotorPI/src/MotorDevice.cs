@@ -168,7 +168,7 @@ namespace Suite.Device.MotorPI
 
         private void Init(string portName)
         {
-            MotorMode = MotorMode.Virtual;
+            MotorMode = MotorMode.Controller;
             PortName = portName;
 
             DeviceDescription = "Lab Motor (MOTCON)";
@@ -209,7 +209,7 @@ namespace Suite.Device.MotorPI
                     return false;  // Redundant command
                 }
 
-                if (this.Axis == MotorAxis.VZ || this.Axis == MotorAxis.None)
+                if (this.Axis == MotorAxis.Disabled || this.Axis == MotorAxis.Unknown)
                 {
                     return false;   // not supported by MOTCON
                 }
@@ -322,7 +322,7 @@ namespace Suite.Device.MotorPI
         /// </summary>
         private MotorAxis GetAxis()
         {
-            MotorAxis motorAxis = MotorAxis.None;
+            MotorAxis motorAxis = MotorAxis.Unknown;
             if (_communicator != null)
             {
                 string getBoardAddress = SelectBoardAddressCmd + " " + MotorCommand.TellBoardAddress();
@@ -820,7 +820,7 @@ namespace Suite.Device.MotorPI
                 }
 
                 // Support of VZ
-                if (parsed_str.Length == 2 && Axis == MotorAxis.None)
+                if (parsed_str.Length == 2 && Axis == MotorAxis.Unknown)
                 {
                     string ID = parsed_str[0];
                     string ID_status = parsed_str[1];

@@ -35,8 +35,8 @@ namespace Suite.Device.MotorPI
                     MotorAxis.X,
                     MotorAxis.Y,
                     MotorAxis.Z,
-                    MotorAxis.VZ,
-                    MotorAxis.None
+                    MotorAxis.Disabled,
+                    MotorAxis.Unknown
                     };
 
                 // Probe all ports for MOTCON axis controller
@@ -143,7 +143,7 @@ namespace Suite.Device.MotorPI
             if (_serialPorts == null)
             {
                 // 19200 baud, 8 data bits, no parity, one stop bit.
-                _serialPorts = new SerialPorts(baudrate: 19200, parity: Parity.None, dataBits: 8, stopBits: StopBits.One);
+                _serialPorts = new SerialPorts(baudRate: 19200, parity: Parity.None, dataBits: 8, stopBits: StopBits.One);
             }
             return _serialPorts;
         }

@@ -44,7 +44,7 @@ Suite.Module.Motors.Models
 			_service = service;
 
 			// Only Internal mode follows device changes; otherwise only Load updates Motors.
-			if (_appInfrastructure.AppMode == AppMode.Internal)
+			if (_appInfrastructure.AppMode == AppMode.New)
 			{
 				_appInfrastructure.DeviceManager.MotorDevicesChanged +=
 					InfrastructureOnMotorDevicesChanged;

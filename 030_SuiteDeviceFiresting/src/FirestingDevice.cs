@@ -47,7 +47,7 @@ namespace Suite.Device.Firesting
         {
             _device = device;
             _monitor = new object();
-            DeviceType = DeviceType.Firesting;
+            DeviceType = DeviceType.FireSting;
 
             // Init runs once per instance, so this handler is subscribed only once.
             device.MeasurementCompleted += OnMeasurementCompleted;
@@ -62,8 +62,8 @@ namespace Suite.Device.Firesting
                 SwFirestingSensor sensor = new SwFirestingSensor(device, i, 0)
                 {
                     IsCalibrated = false,
-                    Type = SensorType.Oxygen,
-                    Unit = SensorUnit.MicroMolePerLiter,
+                    Type = SensorType.O2,
+                    Unit = SensorUnit.umolL,
                     CalibrationType = CalibrationType.TwoPoint
                 };
                 _sensors.Add(sensor);
@@ -92,7 +92,7 @@ namespace Suite.Device.Firesting
             _temperatureSensor = new FirestingTemperatureSensor(3, 0)
             {
                 Type = SensorType.Temperature,
-                Unit = SensorUnit.Celsius,
+                Unit = SensorUnit.Temperature,
                 IsCalibrated = true
             };
             _sensors.Add(_temperatureSensor);

@@ -14,7 +14,7 @@ namespace Suite.Device.Firesting
         {
             ChannelNumber = channelNumber;
             CalibrationType = CalibrationType.SinglePoint;
-            RawUnit = SensorUnit.Celsius;
+            RawUnit = SensorUnit.Temperature;
         }
 
         internal static void RegisterType(ISensorRegistrar registrar)

@@ -21,7 +21,7 @@ namespace Suite.Device.Firesting
             : base(channelNumber, limit)
         {
             _device = device;
-            RawUnit = SensorUnit.VoltsMeasured;
+            RawUnit = SensorUnit.Volt;
             CalibrationType = CalibrationType.TwoPoint;
             // Created once here and returned by DoCreateCalibrationFacet, so all callers share
             // this one facet.
@@ -263,28 +263,28 @@ namespace Suite.Device.Firesting
                 double mmhg = Compensator.CalcOxygenPressureUMolar(temperature, dphi, salinity, pressure);
                 switch (_handle.Unit)
                 {
-                    case SensorUnit.PercentSaturation:
+                    case SensorUnit.saturation:
                         r = Compensator.CalcOxygenPercentage(temperature, dphi, pressure);
                         break;
-                    case SensorUnit.PercentAirSaturation:
+                    case SensorUnit.Airsaturation:
                         r = Compensator.CalcOxygenPercentAirSaturation(temperature, dphi, pressure);
                         break;
-                    case SensorUnit.MilliBar:
+                    case SensorUnit.MBar:
                         // The mbar and mmHg cases ignore pressure and salinity.
                         r = Compensator.CalcOxygenPressureMbar(temperature, dphi);
                         break;
-                    case SensorUnit.MicroMolePerLiter:
+                    case SensorUnit.umolL:
                         r = mmhg;
                         break;
-                    case SensorUnit.MilliGramPerLiter:
+                    case SensorUnit.mgl:
                         // 31.999 g/mol for O2: 250 µmol/L gives about 8.0 mg/L.
                         r = mmhg*31.999/1000.0;
                         break;
-                    case SensorUnit.NanoMolePerLiter:
+                    case SensorUnit.nmol:
                         // 250 µmol/L gives 250000 nmol/L.
                         r = mmhg*1000.0;
                         break;
-                    case SensorUnit.MmHg:
+                    case SensorUnit.mmHg:
                         // mbar to mmHg: 212 mbar gives about 159.0 mmHg.
                         r = Compensator.CalcOxygenPressureMbar(temperature, dphi)*0.750061683;
                         break;

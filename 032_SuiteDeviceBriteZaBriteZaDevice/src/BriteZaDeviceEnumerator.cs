@@ -489,7 +489,7 @@ namespace Suite.Device.BriteZa.BriteZaDevice
 
                                 SensorType sensorType;
 
-                                if (commonSensorType == BriteZaCommonSettingSensorType.Optical)
+                                if (commonSensorType == BriteZaCommonSettingSensorType.optode)
                                 {
                                     if (s.EepromOptical != null)
                                     {
@@ -497,7 +497,7 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                                         (sensor as SwBriteZaMmmSensor).SetEepromOptical(eeprom);
                                     }
                                 }
-                                else if (commonSensorType == BriteZaCommonSettingSensorType.Temperature)
+                                else if (commonSensorType == BriteZaCommonSettingSensorType.temperature)
                                 {
                                     if (Enum.TryParse(s.TemperatureType, out BriteZaTemperatureSensorTypes tempSensorType))
                                     {
@@ -506,27 +506,27 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                                     // A temperature channel whose type string fails to parse keeps
                                     // its current TemperatureType. If that type is NONE, the
                                     // channel is marked uncalibrated.
-                                    if ((sensor as SwBriteZaMmmSensor).TemperatureType == BriteZaTemperatureSensorTypes.NONE)
+                                    if ((sensor as SwBriteZaMmmSensor).TemperatureType == BriteZaTemperatureSensorTypes.None)
                                     {
-                                        (sensor as SwBriteZaMmmSensor).CalibrationType = CalibrationType.Uncalibrated;
+                                        (sensor as SwBriteZaMmmSensor).CalibrationType = CalibrationType.Raw;
                                         (sensor as SwBriteZaMmmSensor).IsCalibrated = false;
                                     }
                                     else
                                     {
                                         (sensor as SwBriteZaMmmSensor).CalibrationType = CalibrationType.Raw;
                                         (sensor as SwBriteZaMmmSensor).IsCalibrated = true;
-                                        (sensor as SwBriteZaMmmSensor).RawUnit = SensorUnit.DEGREES_CELCIUS;
-                                        (sensor as SwBriteZaMmmSensor).Unit = SensorUnit.DEGREES_CELCIUS;
+                                        (sensor as SwBriteZaMmmSensor).RawUnit = SensorUnit.Temperature;
+                                        (sensor as SwBriteZaMmmSensor).Unit = SensorUnit.Temperature;
 
                                     }
                                 }
-                                else if (commonSensorType == BriteZaCommonSettingSensorType.AnalogIn)
+                                else if (commonSensorType == BriteZaCommonSettingSensorType.analogin)
                                 {
                                     (sensor as SwBriteZaMmmSensor).IsCalibrated = true;
                                     (sensor as SwBriteZaMmmSensor).CalibrationType = CalibrationType.Raw;
                                     (sensor as SwBriteZaMmmSensor).AnalogInDeviceSettings = s.AnalogInChannelSettings;
-                                    (sensor as SwBriteZaMmmSensor).RawUnit = SensorUnit.VOLTS;
-                                    (sensor as SwBriteZaMmmSensor).Unit = SensorUnit.VOLTS;
+                                    (sensor as SwBriteZaMmmSensor).RawUnit = SensorUnit.Volt;
+                                    (sensor as SwBriteZaMmmSensor).Unit = SensorUnit.Volt;
                                 }
                                 else
                                 {
@@ -552,9 +552,9 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                                 // Optical channels report their raw value in percent. This is set
                                 // after the category branches so that it is the value the sensor
                                 // ends up with.
-                                if (commonSensorType == BriteZaCommonSettingSensorType.Optical)
+                                if (commonSensorType == BriteZaCommonSettingSensorType.optode)
                                 {
-                                    (sensor as BriteZaMmmSensor).RawUnit = SensorUnit.PERCENT;
+                                    (sensor as BriteZaMmmSensor).RawUnit = SensorUnit.saturation;
                                 }
 
                                 // If the sensor type string does not parse, TryParse leaves
@@ -576,15 +576,15 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                                 // common type is MicroStox. The array must have at least four
                                 // entries: [1] is the on time, [2] the off time and [3] == 1 means
                                 // active. Index 0 is not read.
-                                if (s.StoxSettings != null && sensor.Type == SensorType.BriteZaStoxSensorA &&
-                                    (sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.MicroStox)
+                                if (s.StoxSettings != null && sensor.Type == SensorType.STOX &&
+                                    (sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.electrochemical)
                                 {
                                     // The match ignores case, but Replace only substitutes the
                                     // exact spelling "STOX Reference". Other casings pass the
                                     // check and are left unchanged.
                                     if (sensor.Name.ToLower().Contains("stox reference"))
                                     {
-                                        string sensorDescription = EnumHelper<SensorType>.GetEnumDescription(SensorType.BriteZaStoxSensorA.ToString());
+                                        string sensorDescription = EnumHelper<SensorType>.GetEnumDescription(SensorType.STOX.ToString());
                                         string name = sensor.Name.Replace("STOX Reference", sensorDescription);
                                         (sensor as SwBriteZaMmmSensor).Name = name;
                                     }
@@ -1180,15 +1180,15 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                             // A sensor without a type, or one already flagged as STOX-capable, is
                             // forced to STOX A on every status update. Its STOX values are read
                             // only when the service sends them.
-                            if (refreshedSensor.Type == SensorType.NONE || (refreshedSensor as SwBriteZaMmmSensor).CanStox)
+                            if (refreshedSensor.Type == SensorType.None || (refreshedSensor as SwBriteZaMmmSensor).CanStox)
                             {
 
-                                refreshedSensor.Type = SensorType.BriteZaStoxSensorA;
+                                refreshedSensor.Type = SensorType.STOX;
                                 (refreshedSensor as SwBriteZaMmmSensor).CanStox = true;
 
                                 if (refreshedSensor.Name.ToLower().Contains("stox reference"))
                                 {
-                                    string sensorDescription = EnumHelper<SensorType>.GetEnumDescription(SensorType.BriteZaStoxSensorA.ToString());
+                                    string sensorDescription = EnumHelper<SensorType>.GetEnumDescription(SensorType.STOX.ToString());
                                     string name = refreshedSensor.Name.Replace("STOX Reference", sensorDescription);
                                     refreshedSensor.Name = name;
                                 }
@@ -1202,7 +1202,7 @@ namespace Suite.Device.BriteZa.BriteZaDevice
 
                             }
 
-                            if (((SwBriteZaMmmSensor)refreshedSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.Optical)
+                            if (((SwBriteZaMmmSensor)refreshedSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode)
                             {
                                 if (deviceSensor.EepromOptical != null)
                                 {
@@ -1210,11 +1210,11 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                                     (refreshedSensor as SwBriteZaMmmSensor).SetEepromOptical(eeprom);
                                     Log.Info($"Received Eeprom data {eeprom.ReadEepromFieldOptical(SensorOpticalEeprom.ZIP)} {eeprom.ReadEepromFieldOptical(SensorOpticalEeprom.SN)} {eeprom.ReadEepromFieldOptical(SensorOpticalEeprom.KSV)} {eeprom.ReadEepromFieldOptical(SensorOpticalEeprom.PHASEOFFSET)} ...");
                                 }
-                                refreshedSensor.RawUnit = SensorUnit.PERCENT;
+                                refreshedSensor.RawUnit = SensorUnit.saturation;
                             }
 
 
-                            if (((SwBriteZaMmmSensor)refreshedSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.Temperature)
+                            if (((SwBriteZaMmmSensor)refreshedSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.temperature)
                             {
                                 if (Enum.TryParse(deviceSensor.TemperatureType, out BriteZaTemperatureSensorTypes tempSensorType))
                                 {
@@ -1224,28 +1224,28 @@ namespace Suite.Device.BriteZa.BriteZaDevice
 
                                 // Temperature types other than NONE and INSTRUMENTTEMP keep their
                                 // current calibration and units.
-                                if ((refreshedSensor as SwBriteZaMmmSensor).TemperatureType == BriteZaTemperatureSensorTypes.NONE)
+                                if ((refreshedSensor as SwBriteZaMmmSensor).TemperatureType == BriteZaTemperatureSensorTypes.None)
                                 {
-                                    (refreshedSensor as SwBriteZaMmmSensor).CalibrationType = CalibrationType.Uncalibrated;
+                                    (refreshedSensor as SwBriteZaMmmSensor).CalibrationType = CalibrationType.Raw;
                                     (refreshedSensor as SwBriteZaMmmSensor).IsCalibrated = false;
-                                    (refreshedSensor as SwBriteZaMmmSensor).RawUnit = SensorUnit.VOLTS;
+                                    (refreshedSensor as SwBriteZaMmmSensor).RawUnit = SensorUnit.Volt;
                                 }
-                                else if ((refreshedSensor as SwBriteZaMmmSensor).TemperatureType == BriteZaTemperatureSensorTypes.INSTRUMENTTEMP)
+                                else if ((refreshedSensor as SwBriteZaMmmSensor).TemperatureType == BriteZaTemperatureSensorTypes.Temp_BriteZa)
                                 {
                                     (refreshedSensor as SwBriteZaMmmSensor).CalibrationType = CalibrationType.Raw;
                                     (refreshedSensor as SwBriteZaMmmSensor).IsCalibrated = true;
-                                    (refreshedSensor as SwBriteZaMmmSensor).RawUnit = SensorUnit.DEGREES_CELCIUS;
-                                    (refreshedSensor as SwBriteZaMmmSensor).Unit = SensorUnit.DEGREES_CELCIUS;
+                                    (refreshedSensor as SwBriteZaMmmSensor).RawUnit = SensorUnit.Temperature;
+                                    (refreshedSensor as SwBriteZaMmmSensor).Unit = SensorUnit.Temperature;
                                 }
                             }
-                            if (((SwBriteZaMmmSensor)refreshedSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.AnalogIn)
+                            if (((SwBriteZaMmmSensor)refreshedSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.analogin)
                             {
                                 (refreshedSensor as SwBriteZaMmmSensor).IsCalibrated = true;
                                 (refreshedSensor as SwBriteZaMmmSensor).CalibrationType = CalibrationType.Raw;
                                 (refreshedSensor as SwBriteZaMmmSensor).AnalogInDeviceSettings = deviceSensor.AnalogInChannelSettings;
-                                (refreshedSensor as SwBriteZaMmmSensor).RawUnit = SensorUnit.VOLTS;
-                                (refreshedSensor as SwBriteZaMmmSensor).Unit = SensorUnit.VOLTS;
-                                (refreshedSensor as SwBriteZaMmmSensor).Type = SensorType.ANALOGIN;
+                                (refreshedSensor as SwBriteZaMmmSensor).RawUnit = SensorUnit.Volt;
+                                (refreshedSensor as SwBriteZaMmmSensor).Unit = SensorUnit.Volt;
+                                (refreshedSensor as SwBriteZaMmmSensor).Type = SensorType.Analog;
                             }
                             else if (deviceSensor.Eeprom != null)
                             {
@@ -1260,10 +1260,10 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                             // reset.
                             if (channel == refreshedSensor.ChannelNumber)
                             {
-                                var eepromEvent = Multimeter.MultimeterDevice.EepromEvent.reset;
+                                var eepromEvent = Multimeter.MultimeterDevice.EepromEvent.Changed;
                                 if (!((SwBriteZaMmmSensor)refreshedSensor).IsActive)
                                 {
-                                    eepromEvent = Multimeter.MultimeterDevice.EepromEvent.insert;
+                                    eepromEvent = Multimeter.MultimeterDevice.EepromEvent.Connected;
                                 }
                                 device?.EepromDelegate?.Invoke(((SwBriteZaMmmSensor)refreshedSensor).SensorSerial, refreshedSensor.ChannelNumber, eepromEvent, ((SwBriteZaMmmSensor)refreshedSensor).DeviceSerial);
                             }

@@ -708,15 +708,15 @@ namespace Suite.Module.BriteZa.Dashboard.ViewModels
         /// </summary>
         public static Suite.Device.Enums.BriteZaCommonSettingSensorType ResolveCommonSensorType(string commonBriteZaType, string optodeType, int eepromOpticalCount)
         {
-            if (Enum.TryParse<Suite.Device.Enums.BriteZaCommonSettingSensorType>(commonBriteZaType, out var resolved) && resolved != Suite.Device.Enums.BriteZaCommonSettingSensorType.NotDefined)
+            if (Enum.TryParse<Suite.Device.Enums.BriteZaCommonSettingSensorType>(commonBriteZaType, out var resolved) && resolved != Suite.Device.Enums.BriteZaCommonSettingSensorType.not_present)
             {
                 return resolved;
             }
             if (!string.IsNullOrWhiteSpace(optodeType) || eepromOpticalCount > 0)
             {
-                return Suite.Device.Enums.BriteZaCommonSettingSensorType.Optode;
+                return Suite.Device.Enums.BriteZaCommonSettingSensorType.optode;
             }
-            return Suite.Device.Enums.BriteZaCommonSettingSensorType.NotDefined;
+            return Suite.Device.Enums.BriteZaCommonSettingSensorType.not_present;
         }
 
         /// <summary>
@@ -1009,7 +1009,7 @@ namespace Suite.Module.BriteZa.Dashboard.ViewModels
                             // 2 is the off time. Index 0 is not read here.
                             if (sensor.StoxSettings != null && sensor.StoxSettings.Length == 4)
                             {
-                                var DeviceNameSuffix = EnumHelper.GetEnumDescription(SensorType.Stox);
+                                var DeviceNameSuffix = EnumHelper.GetEnumDescription(SensorType.STOX);
                                 // Replace is case-sensitive, so only the exact text "STOX
                                 // Reference" is substituted.
                                 var newDevicename = dm.DeviceName.Replace("STOX Reference", DeviceNameSuffix);
@@ -1031,12 +1031,12 @@ namespace Suite.Module.BriteZa.Dashboard.ViewModels
                             sensorType = ResolveCommonSensorType(sensor.commonBriteZaType, sensor.OptodeType, sensor.EepromOptical?.Count ?? 0);
                             // On NotDefined, SensorType is left untouched. A reused model keeps
                             // its previous type, and a new one keeps the DeviceModel default.
-                            if (sensorType != BriteZaCommonSettingSensorType.NotDefined)
+                            if (sensorType != BriteZaCommonSettingSensorType.not_present)
                             {
                                 dm.SensorType = sensorType;
                                 // The warning fires only when the type came from optode data
                                 // rather than from commonBriteZaType itself.
-                                if (!Enum.TryParse<BriteZaCommonSettingSensorType>(sensor.commonBriteZaType, out var parsedCommonType) || parsedCommonType == BriteZaCommonSettingSensorType.NotDefined)
+                                if (!Enum.TryParse<BriteZaCommonSettingSensorType>(sensor.commonBriteZaType, out var parsedCommonType) || parsedCommonType == BriteZaCommonSettingSensorType.not_present)
                                 {
                                     Log.Warn($"commonBriteZaType '{sensor.commonBriteZaType}' unparseable for device {uam.serial} ch{sensor.sensorChannelNumber}; classified as {sensorType} from optode data (OptodeType='{sensor.OptodeType}')");
                                 }
@@ -1052,7 +1052,7 @@ namespace Suite.Module.BriteZa.Dashboard.ViewModels
 
 
 
-                            if (dm.SensorType == BriteZaCommonSettingSensorType.Optode)
+                            if (dm.SensorType == BriteZaCommonSettingSensorType.optode)
                             {
 
                                 dm.DeviceName = sensor.Name;
@@ -1062,7 +1062,7 @@ namespace Suite.Module.BriteZa.Dashboard.ViewModels
                                 }
 
                             }
-                            if (dm.SensorType == BriteZaCommonSettingSensorType.Temperature)
+                            if (dm.SensorType == BriteZaCommonSettingSensorType.temperature)
                             {
                                 dm.DeviceName = sensor.Name;
                                 if (Enum.TryParse(sensor.TemperatureType, out BriteZaTemperatureSensorTypes _temperatureType))
@@ -1082,7 +1082,7 @@ namespace Suite.Module.BriteZa.Dashboard.ViewModels
                             var s = dm.SensorType;
                             // This preset only survives when RawUnit is non-null and the
                             // Temperature cases below do not match.
-                            if (dm.SensorType == BriteZaCommonSettingSensorType.Potentiometric)
+                            if (dm.SensorType == BriteZaCommonSettingSensorType.electrochemical)
                             {
                                 unit = "mV";
                             }
@@ -1093,39 +1093,39 @@ namespace Suite.Module.BriteZa.Dashboard.ViewModels
                             // set it.
                             if (sensor.RawUnit == null)
                             {
-                                if (dm.SensorType == BriteZaCommonSettingSensorType.Optode)
+                                if (dm.SensorType == BriteZaCommonSettingSensorType.optode)
                                 {
-                                    unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.Phase.ToString());
+                                    unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.d_phi.ToString());
                                 }
 
-                                if (dm.SensorType == BriteZaCommonSettingSensorType.Potentiometric)
+                                if (dm.SensorType == BriteZaCommonSettingSensorType.electrochemical)
                                 {
-                                    unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.mV.ToString());
+                                    unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.MilliVolt.ToString());
                                 }
                                 
-                                if (dm.SensorType == BriteZaCommonSettingSensorType.Temperature)
+                                if (dm.SensorType == BriteZaCommonSettingSensorType.temperature)
                                 {
-                                    if (dm.TemperatureType == BriteZaTemperatureSensorTypes.NTC)
+                                    if (dm.TemperatureType == BriteZaTemperatureSensorTypes.Temp_BriteZa)
                                         unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.kOhm.ToString());
-                                    else if(dm.TemperatureType == BriteZaTemperatureSensorTypes.PT100mA)
-                                        unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.mV.ToString());
+                                    else if(dm.TemperatureType == BriteZaTemperatureSensorTypes.TP_Sensor)
+                                        unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.MilliVolt.ToString());
                                     else
                                         unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.kOhm.ToString());
                                 }
-                                if (dm.SensorType == BriteZaCommonSettingSensorType.Pressure)
+                                if (dm.SensorType == BriteZaCommonSettingSensorType.pressure)
                                 {
-                                    unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.mV.ToString());
+                                    unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.MilliVolt.ToString());
                                 }
                             }
                             else
                             {
                                 // For PT100mA and NTC temperature channels, the sensor type
                                 // decides the unit even when RawUnit is set.
-                                if(dm.SensorType == BriteZaCommonSettingSensorType.Temperature && dm.TemperatureType == BriteZaTemperatureSensorTypes.PT100mA)
+                                if(dm.SensorType == BriteZaCommonSettingSensorType.temperature && dm.TemperatureType == BriteZaTemperatureSensorTypes.TP_Sensor)
                                 {
-                                    unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.mV.ToString());
+                                    unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.MilliVolt.ToString());
                                 }
-                                else if(dm.SensorType == BriteZaCommonSettingSensorType.Temperature && dm.TemperatureType == BriteZaTemperatureSensorTypes.NTC)
+                                else if(dm.SensorType == BriteZaCommonSettingSensorType.temperature && dm.TemperatureType == BriteZaTemperatureSensorTypes.Temp_BriteZa)
                                 {
                                     unit = EnumHelper<SensorUnit>.GetEnumDescription(SensorUnit.kOhm.ToString());
                                 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using Suite.Device.Enums;
+using Suite.Device.Helpers;
 
 namespace Suite.Device
 {
@@ -25,8 +26,8 @@ namespace Suite.Device
         public int calibrationUnitLocal;
 
         /// <summary>
-        /// Copies the regression result from an existing n-point calibration. The Points list is
-        /// shared with the source, not copied.
+        /// Copies the regression result, unit, sensor, comment and experiment from an existing
+        /// n-point calibration. The Points list is shared with the source, not copied.
         /// </summary>
         public BriteZaCalibration(NPointCalibration npoint_cal)
         {
@@ -37,6 +38,11 @@ namespace Suite.Device
             this.R2 = npoint_cal.R2;
             this.Points = npoint_cal.Points;
             this.TimeCreated = npoint_cal.TimeCreated;
+            this.Unit = npoint_cal.Unit;
+            this.SensorId = npoint_cal.SensorId;
+            this.Comment = npoint_cal.Comment;
+            this.ExperimentId = npoint_cal.ExperimentId;
+            this.CommentId = npoint_cal.CommentId;
             // Copy to the local
             IdLocal = Id = npoint_cal.Id;
             SlopeLocal = this.Slope;
@@ -219,6 +225,46 @@ namespace Suite.Device
 
         public int eeprom_maximum_temp { get; set; }
 
+        /// <summary>
+        /// Nitrate calibration type (NitrateCalibrationType: 7 lab, 8 field, 9 field with
+        /// interference compensation).
+        /// </summary>
+        public int Calibration_type { get; set; }
+
+        public double Interference_Kij { get; set; }
+
+        public double Interference_Cj { get; set; }
+
+        public double Interference_Kij2 { get; set; }
+
+        public double Interference_Cj2 { get; set; }
+
+        public double Interference_Cbg { get; set; }
+
+        /// <summary>
+        /// EEPROM words 28, 29 and 30 as SetInterference3 packs them.
+        /// </summary>
+        public int Interference_k_c { get; set; }
+
+        public int Interference_k_c2 { get; set; }
+
+        public int Interference_cbg { get; set; }
+
+        public int Interference_K1_C1 { get; set; }
+
+        public int Interference_K1_C1_2 { get; set; }
+
+        /// <summary>
+        /// Packs the interference values as the sensor reads them back: Cj and Kij as two halves,
+        /// Cj2 and Kij2 as two halves, and Cbg as a half with the calibration type in byte 2.
+        /// </summary>
+        public void SetInterference3()
+        {
+            Interference_k_c = BitConverter.ToInt32(NitrateHelper.EncodeAsHalfs(Interference_Cj, Interference_Kij), 0);
+            Interference_k_c2 = BitConverter.ToInt32(NitrateHelper.EncodeAsHalfs(Interference_Cj2, Interference_Kij2), 0);
+            Interference_cbg = BitConverter.ToInt32(NitrateHelper.EncodeHalfAndBytes(Interference_Cbg, (byte)Calibration_type), 0);
+        }
+
         public BriteZaCalibration(long experimentId)
         {
             Comment = "";           // Initialise comments
@@ -248,16 +294,15 @@ namespace Suite.Device
             {
                 
                 exp += (127 - (Convert.ToInt32(1) << (5 - 1)) + 1) << 10;
-                // A normal value with a zero mantissa and an exponent above the minimum gets all
-                // ten low mantissa bits set on return, so it does not decode to an exact power of
-                // two.
+                // A normal value with a zero mantissa and an exponent above the minimum decodes to
+                // an exact power of two.
                 if (mant == 0 && exp > (127 - (Convert.ToInt32(1) << (5 - 1)) + 2) << 10)
                 {
                     return BitConverter.ToSingle(
                             BitConverter.GetBytes(
                                     (value & 1 << 15) << 31 - 15
                                     | exp << (23 - 10)
-                                    | ((Convert.ToInt32(1) << 10) - 1)),
+                                    | mant),
                         0);
                 }
             }

@@ -95,6 +95,8 @@ namespace Suite.Device
             this.InterceptLocal = this.Intercept;
             this.R2Local = R2;
             TimeCreatedLocal = TimeCreated;
+            this.S = this.Slope;
+            this.E0 = this.Intercept;
 
             // Polarisation, Gain and ANumber are not taken from the source here, so these local
             // copies get this object's current values.
@@ -126,6 +128,8 @@ namespace Suite.Device
             this.InterceptLocal = this.Intercept;
             this.R2Local = R2;
             TimeCreatedLocal = TimeCreated;
+            this.S = this.Slope;
+            this.E0 = this.Intercept;
 
             PolarisationLocal = Polarisation;
             GainLocal = Gain;
@@ -173,7 +177,7 @@ namespace Suite.Device
                 Interference_Cj = this.Cx,
                 Interference_Kij2 = this.Kij2,
                 Interference_Cj2 = this.Cx2,
-                Interference_Cbg = this.Interference_Cbg,
+                Interference_Cbg = this.Cbg,
                 IdLocal = this.Id
             };
 
@@ -225,6 +229,7 @@ namespace Suite.Device
 
             // Nitrat-specifikke felter
             n.nitrateCalibrationType = (NitrateCalibrationType)cal.Calibration_type;
+            n.Calibration_type = cal.Calibration_type;
             // E0 and S get the same values as Intercept and Slope, which keeps ToBriteZaCalibration
             // round-trips consistent.
             n.E0 = cal.Intercept;
@@ -248,7 +253,7 @@ namespace Suite.Device
                 // Hvis p allerede er nitrat-point, brug den; ellers lav pænt under 
                 if (p is NitrateCalibrationPoint np)
                 {
-                    n.Points.Add(np);
+                    n.NitratePoints.Add(np);
                     continue;
                 }
                 else

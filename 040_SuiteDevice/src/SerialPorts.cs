@@ -50,6 +50,14 @@ namespace Suite.Device
         }
 
         /// <summary>
+        /// Names of the serial ports a device scan goes through.
+        /// </summary>
+        public static IEnumerable<string> GetScannablePortNames()
+        {
+            return SerialPort.GetPortNames();
+        }
+
+        /// <summary>
         /// Runs on the serial port's event thread. Chunks are accumulated until a CR or LF arrives,
         /// then the trimmed response is signalled.
         /// </summary>

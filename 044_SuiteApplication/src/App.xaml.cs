@@ -143,7 +143,7 @@ namespace Suite.Application
                 var logUploader = LogUploader.InstanceLogUploader;
 
                 logUploader.CopyFilesToUploadFolder();
-                logUploader.UploadFilesFromUploadFolder(UploadReason.ApplicationCrash);
+                logUploader.UploadFilesFromUploadFolder(UploadReason.UnhandledException);
             }
             catch (WebException httpEx)
             {

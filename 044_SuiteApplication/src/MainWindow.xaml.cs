@@ -341,10 +341,10 @@ namespace Suite.Application
             {
                 var logUploader = LogUploader.InstanceLogUploader;
 
-                var uploadReason = UploadReason.None;
+                var uploadReason = UploadReason.StartupAutoSent;
 
                 // Log files are copied only when a dead session is found. The upload is still
-                // attempted with reason None, so files left in the upload folder from earlier are
+                // attempted with reason StartupAutoSent, so files left in the upload folder from earlier are
                 // sent.
                 if (EventLogManager.AnyDeadSuites())
                 {

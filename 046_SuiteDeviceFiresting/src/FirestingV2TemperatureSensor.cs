@@ -17,7 +17,7 @@ namespace Suite.Device.Firesting
         {
             this.ChannelNumber = channelNumber;
             this.CalibrationType = Suite.Foundation.CalibrationType.None;
-            this.RawUnit = SensorUnit.TemperatureCelsius;
+            this.RawUnit = SensorUnit.Temperature;
         }
 
         /// <summary>

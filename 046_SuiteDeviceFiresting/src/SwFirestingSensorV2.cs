@@ -304,25 +304,25 @@ namespace Suite.Device.Firesting
                 double measuredValue = Compensator.CalcOxygenPressureUMolar(temperature, dphi, salinity, pressure);
                 switch (this.handle.Unit)
                 {
-                    case SensorUnit.PercentOxygen:           //--> % frOm O2
+                    case SensorUnit.OxygenPercentage:           //--> % frOm O2
                         returnValue = Compensator.CalcOxygenPercentage(temperature, dphi, pressure);
                         break;
-                    case SensorUnit.PercentAirSaturation:   //--> %frOm Air
+                    case SensorUnit.Airsaturation:   //--> %frOm Air
                         returnValue = Compensator.CalcOxygenPercentAirSaturation(temperature, dphi, pressure);
                         break;
-                    case SensorUnit.PartialPressureMilliBar:
+                    case SensorUnit.MBar:
                         returnValue = Compensator.CalcOxygenPressureMbar(temperature, dphi);
                         break;
-                    case SensorUnit.ConcentrationOxygen:    //--> oxygen in µmol/l umol/l
+                    case SensorUnit.umolL:    //--> oxygen in µmol/l umol/l
                         returnValue = measuredValue;
                         break;
-                    case SensorUnit.ConcentrationMol: //mol/l
+                    case SensorUnit.mgl: //mol/l
                         returnValue = (measuredValue * 31.999) / 1000.0;
                         break;
-                    case SensorUnit.ConcentrationMilliLiter: //ml/l
+                    case SensorUnit.nmol: //ml/l
                         returnValue = measuredValue * 1000.0;
                         break;
-                    case SensorUnit.PartialPressureHgMilliM:  //--> pp mmHg
+                    case SensorUnit.mmHg:  //--> pp mmHg
                         // Millibar to mmHg, e.g. 200 mbar gives about 150.01 mmHg.
                         returnValue = Compensator.CalcOxygenPressureMbar(temperature, dphi) * 0.7500616830000000000000000000;
                         break;
@@ -373,12 +373,12 @@ namespace Suite.Device.Firesting
         {
             this.device = device;
 
-            this.RawUnit = SensorUnit.PartialPressureBar;
+            this.RawUnit = SensorUnit.Bar;
             CalibrationType = CalibrationType.TwoPoint;
 
             // OptodeCalibrationFacet is still null here, so the facet keeps its own stage.
             _calibrationFacet = new CalibrationFacet(this);
-            this.Unit = SensorUnit.ConcentrationMilliLiter;
+            this.Unit = SensorUnit.nmol;
         }
 
         public SwFirestingSensorV2(Suite.Device.FirestingV2.Wrapper.Device device, int channelNumber, double limit, Parameters eepromparameters)
@@ -386,11 +386,11 @@ namespace Suite.Device.Firesting
         {
             this.device = device;
 
-            this.RawUnit = SensorUnit.PartialPressureBar;
+            this.RawUnit = SensorUnit.Bar;
             CalibrationType = CalibrationType.TwoPoint;
 
             _calibrationFacet = new CalibrationFacet(this, eepromparameters);
-            this.Unit = SensorUnit.ConcentrationMilliLiter;
+            this.Unit = SensorUnit.nmol;
         }
 
         public void UpdateCalibrationFacetParameters(Parameters parameters)

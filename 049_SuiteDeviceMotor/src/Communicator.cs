@@ -241,13 +241,13 @@ namespace Suite.Device.Motor
             Log.Warn(String.Format("Serial port received an error. Event Type: {0}, Port:{1}", e.EventType, _serialPort.PortName));
         }
 
-        public void StartStreaming(Device.Enums.MotorAxis axis)
+        public void StartStreaming(Suite.Device.Enums.MotorAxis axis)
         {
             switch (axis)
             {
-                case Device.Enums.MotorAxis.X: _streamPositionX = true; break;
-                case Device.Enums.MotorAxis.Y: _streamPositionY = true; break;
-                case Device.Enums.MotorAxis.Z: _streamPositionZ = true; break;
+                case Suite.Device.Enums.MotorAxis.X: _streamPositionX = true; break;
+                case Suite.Device.Enums.MotorAxis.Y: _streamPositionY = true; break;
+                case Suite.Device.Enums.MotorAxis.Z: _streamPositionZ = true; break;
             }
             // Only the first streamed axis starts the timer. Later axes just set their flag and
             // are polled from the next tick on.
@@ -258,13 +258,13 @@ namespace Suite.Device.Motor
             }
         }
 
-        public void StopStreaming(Device.Enums.MotorAxis axis)
+        public void StopStreaming(Suite.Device.Enums.MotorAxis axis)
         {
             switch (axis)
             {
-                case Device.Enums.MotorAxis.X: _streamPositionX = false; break;
-                case Device.Enums.MotorAxis.Y: _streamPositionY = false; break;
-                case Device.Enums.MotorAxis.Z: _streamPositionZ = false; break;
+                case Suite.Device.Enums.MotorAxis.X: _streamPositionX = false; break;
+                case Suite.Device.Enums.MotorAxis.Y: _streamPositionY = false; break;
+                case Suite.Device.Enums.MotorAxis.Z: _streamPositionZ = false; break;
             }
             // The timer stops only when no axis is streamed. StopStreamings leaves the per-axis
             // flags as they are.
@@ -310,15 +310,15 @@ namespace Suite.Device.Motor
                 }
                 if (_streamPositionZ)
                 {
-                    GetPosition(Device.Enums.MotorAxis.Z);
+                    GetPosition(Suite.Device.Enums.MotorAxis.Z);
                 }
                 if (_streamPositionX)
                 {
-                    GetPosition(Device.Enums.MotorAxis.X);
+                    GetPosition(Suite.Device.Enums.MotorAxis.X);
                 }
                 if (_streamPositionY)
                 {
-                    GetPosition(Device.Enums.MotorAxis.Y);
+                    GetPosition(Suite.Device.Enums.MotorAxis.Y);
                 }
             }
             catch (Exception exp)
@@ -331,7 +331,7 @@ namespace Suite.Device.Motor
         /// Sends "ms" and then "tp" to one axis. The moving flag from the first reply is carried
         /// into the position event, and it stays false if the status reply is missing or malformed.
         /// </summary>
-        public void GetPosition(Device.Enums.MotorAxis axis)
+        public void GetPosition(Suite.Device.Enums.MotorAxis axis)
         {
             string selectBoardAddressCmd = MotorCommand.SelectBoardAddress((int)axis);
 
@@ -432,7 +432,7 @@ namespace Suite.Device.Motor
             }
         }
 
-        public void AbortMotion(Device.Enums.MotorAxis axis)
+        public void AbortMotion(Suite.Device.Enums.MotorAxis axis)
         {
             // Polling is paused around the abort and restarted for this axis. StopStreamings keeps
             // the other axes' flags, so they resume as well.

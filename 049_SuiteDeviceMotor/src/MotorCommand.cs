@@ -38,7 +38,7 @@ namespace Suite.Device.Motor
         /// Communicator.GetPosition relies on the 11 characters after the colon being a sign plus
         /// 10 digits.
         /// </summary>
-        public static bool IsPositionResponse(string response, Device.Enums.MotorAxis axis)
+        public static bool IsPositionResponse(string response, Suite.Device.Enums.MotorAxis axis)
         {
             try
             {
@@ -84,7 +84,7 @@ namespace Suite.Device.Motor
         /// Same layout as IsPositionResponse, but with 'M' at index 1 and a length of 6. This
         /// leaves two status hex digits after the colon.
         /// </summary>
-        public static bool IsMoveStatusResponse(string response, Device.Enums.MotorAxis axis)
+        public static bool IsMoveStatusResponse(string response, Suite.Device.Enums.MotorAxis axis)
         {
             try
             {

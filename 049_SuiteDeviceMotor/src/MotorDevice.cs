@@ -220,7 +220,7 @@ namespace Suite.Device.Motor
 
         private MotorAxis GetAxis()
         {
-            MotorAxis axis = MotorAxis.NoAxis;
+            MotorAxis axis = MotorAxis.Unknown;
             if (_communicator != null)
             {
                 var command = SelectBoardAddressCmd + " " + MotorCommand.TellBoardAddress();

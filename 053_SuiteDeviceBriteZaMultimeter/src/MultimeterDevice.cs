@@ -221,7 +221,7 @@ namespace Suite.Device.BriteZa.Multimeter
                         if ((channelFlags & 0x01) == 1)
                         {
                             MultimeterSensor channelsensor = new MultimeterSensor(countchannel, 0); //create placeholder sensor
-                            channelsensor.Unit = SensorUnit.UNKNOWN;
+                            channelsensor.Unit = SensorUnit.NA;
                             _newSensors.Add(channelsensor); // save sensor to the list
                         }
                         countchannel++;
@@ -231,7 +231,7 @@ namespace Suite.Device.BriteZa.Multimeter
                         if ((channelFlags & 0x02) == 2)
                         {
                             MultimeterSensor channelsensor = new MultimeterSensor(countchannel, 0); //create placeholder sensor
-                            channelsensor.Unit = SensorUnit.UNKNOWN;
+                            channelsensor.Unit = SensorUnit.NA;
                             _newSensors.Add(channelsensor); // save sensor to the list
                         }
                         countchannel++;
@@ -241,7 +241,7 @@ namespace Suite.Device.BriteZa.Multimeter
                         if ((channelFlags & 0x04) == 4)
                         {
                             MultimeterSensor channelsensor = new MultimeterSensor(countchannel, 0); //create placeholder sensor
-                            channelsensor.Unit = SensorUnit.UNKNOWN;
+                            channelsensor.Unit = SensorUnit.NA;
                             _newSensors.Add(channelsensor); // save sensor to the list
                         }
                         countchannel++;
@@ -251,7 +251,7 @@ namespace Suite.Device.BriteZa.Multimeter
                         if ((channelFlags & 0x08) == 8)
                         {
                             MultimeterSensor channelsensor = new MultimeterSensor(countchannel, 0); //create placeholder sensor
-                            channelsensor.Unit = SensorUnit.UNKNOWN;
+                            channelsensor.Unit = SensorUnit.NA;
                             _newSensors.Add(channelsensor); // save sensor to the list
                         }
                         countchannel++;
@@ -261,9 +261,9 @@ namespace Suite.Device.BriteZa.Multimeter
                         if ((channelFlags & 0x10) == 16)
                         {
                             MultimeterSensor channelsensor = new MultimeterSensor(countchannel, 0); //create placeholder sensor
-                            channelsensor.Type = SensorType.PHASE_ANGLE;
-                            channelsensor.Unit = SensorUnit.PHASE_DEGREE;
-                            channelsensor.RawUnit = SensorUnit.PHASE_DEGREE;
+                            channelsensor.Type = SensorType.PhaseAngle;
+                            channelsensor.Unit = SensorUnit.d_phi;
+                            channelsensor.RawUnit = SensorUnit.d_phi;
                             _newSensors.Add(channelsensor); // save sensor to the list
                         }
                         countchannel++;
@@ -273,8 +273,8 @@ namespace Suite.Device.BriteZa.Multimeter
                         if ((channelFlags & 0x20) == 32)
                         {
                             MultimeterSensor channelsensor = new MultimeterSensor(countchannel, 0); //create placeholder sensor
-                            channelsensor.Type = SensorType.THERMOMETER;
-                            channelsensor.Unit = SensorUnit.Temperature_Celsius;
+                            channelsensor.Type = SensorType.Temperature;
+                            channelsensor.Unit = SensorUnit.Temperature;
                             _newSensors.Add(channelsensor); // save sensor to the list
                         }
                         countchannel++;
@@ -284,8 +284,8 @@ namespace Suite.Device.BriteZa.Multimeter
                         if ((channelFlags & 0x40) == 64)
                         {
                             MultimeterSensor channelsensor = new MultimeterSensor(countchannel, 0); //create placeholder sensor
-                            channelsensor.Type = SensorType.BARO;
-                            channelsensor.Unit = SensorUnit.Pressure_HPascal;
+                            channelsensor.Type = SensorType.Pressure;
+                            channelsensor.Unit = SensorUnit.MBar;
                             _newSensors.Add(channelsensor); // save sensor to the list
                         }
                         countchannel++;
@@ -295,9 +295,9 @@ namespace Suite.Device.BriteZa.Multimeter
                         if ((channelFlags & 0x80) == 128)
                         {
                             MultimeterSensor channelsensor = new MultimeterSensor(countchannel, 0);
-                            channelsensor.Type = SensorType.OPTODE;
-                            channelsensor.Unit = SensorUnit.UNKNOWN;
-                            channelsensor.commonSensorType = BriteZaCommonSettingSensorType.AnalogIn;
+                            channelsensor.Type = SensorType.O2;
+                            channelsensor.Unit = SensorUnit.NA;
+                            channelsensor.commonSensorType = BriteZaCommonSettingSensorType.analogin;
                             _newSensors.Add(channelsensor); // save sensor to the list
                         }
                         countchannel++;
@@ -307,9 +307,9 @@ namespace Suite.Device.BriteZa.Multimeter
                         if ((channelFlags & 0x100) == 256)
                         {
                             MultimeterSensor channelsensor = new MultimeterSensor(countchannel, 0);
-                            channelsensor.Type = SensorType.OPTODE;
-                            channelsensor.Unit = SensorUnit.UNKNOWN;
-                            channelsensor.commonSensorType = BriteZaCommonSettingSensorType.AnalogIn;
+                            channelsensor.Type = SensorType.O2;
+                            channelsensor.Unit = SensorUnit.NA;
+                            channelsensor.commonSensorType = BriteZaCommonSettingSensorType.analogin;
                             _newSensors.Add(channelsensor); // save sensor to the list
                         }
                         countchannel++;
@@ -410,7 +410,7 @@ namespace Suite.Device.BriteZa.Multimeter
                             // ones.
                             if (((MultimeterSensor)_sensor).commonSensorType.ToString().ToLower() != "analogin")
                             {
-                                ((MultimeterSensor)_sensor).Type = SensorType.UNKNOWN;
+                                ((MultimeterSensor)_sensor).Type = SensorType.None;
                                 ((MultimeterSensor)_sensor).Name = "Sensor " + ((MultimeterSensor)_sensor).Number + " - " + EnumHelper<SensorType>.GetEnumDescription(((MultimeterSensor)_sensor).Type.ToString());
                             }
                             UpdateDeviceSensorDelegate?.Invoke(SerialNumber, ch);
@@ -455,8 +455,8 @@ namespace Suite.Device.BriteZa.Multimeter
                         // These defaults are kept when the settings reply is missing or has no
                         // second element. A sensor can therefore end up as NoSensor or UNKNOWN
                         // after a failed read.
-                        var commonSensorType = BriteZaCommonSettingSensorType.NoSensor;
-                        var briteZaSensorType = BriteZaSensorType.UNKNOWN;
+                        var commonSensorType = BriteZaCommonSettingSensorType.not_present;
+                        var briteZaSensorType = BriteZaSensorType.UNKNOWN_SENSOR;
 
                         if (settingsResult != null && settingsResult.getcommonsettings != null && settingsResult.getchanneltype != null)
                         {
@@ -568,9 +568,9 @@ namespace Suite.Device.BriteZa.Multimeter
                                 ((MultimeterSensor)_sensor).SerialNumber = "-1";
                             }
 
-                            ((MultimeterSensor)_sensor).Type = SensorType.PHASE_ANGLE;
-                            ((MultimeterSensor)_sensor).Unit = SensorUnit.Oxygen_mgL;
-                            ((MultimeterSensor)_sensor).RawUnit = SensorUnit.PHASE_DEGREE;
+                            ((MultimeterSensor)_sensor).Type = SensorType.PhaseAngle;
+                            ((MultimeterSensor)_sensor).Unit = SensorUnit.mgl;
+                            ((MultimeterSensor)_sensor).RawUnit = SensorUnit.d_phi;
                             // The optode name comes from OptodeType, which SetEepromOptical is
                             // expected to have filled from the EEPROM just read.
                             _sensor.Name = "Sensor " + _sensor.Number + " - " + EnumHelper<BriteZaOptodeSensorTypes>.GetEnumDescription(((MultimeterSensor)_sensor).OptodeType.ToString());
@@ -582,18 +582,18 @@ namespace Suite.Device.BriteZa.Multimeter
                             {
                                 ((MultimeterSensor)_sensor).TemperatureType = (BriteZaTemperatureSensorTypes)Int32.Parse(temp_res.gettemptype);
                                 _sensor.Name = "Sensor " + _sensor.Number + " - " + EnumHelper<BriteZaTemperatureSensorTypes>.GetEnumDescription(((MultimeterSensor)_sensor).TemperatureType.ToString());
-                                ((MultimeterSensor)_sensor).CalibrationType = ((MultimeterSensor)_sensor).TemperatureType == BriteZaTemperatureSensorTypes.EEPROM
+                                ((MultimeterSensor)_sensor).CalibrationType = ((MultimeterSensor)_sensor).TemperatureType == BriteZaTemperatureSensorTypes.TP_Sensor
                                     ? Foundation.CalibrationType.Temperature : Foundation.CalibrationType.Linear;
 
-                                ((MultimeterSensor)_sensor).Type = SensorType.THERMOMETER;
+                                ((MultimeterSensor)_sensor).Type = SensorType.Temperature;
                             }
                         }
                         else if (ch == 8 || ch == 9)
                         {
                             ((MultimeterSensor)_sensor).SetChannelType(128); // AnalogIn in UC
-                            ((MultimeterSensor)_sensor).RawUnit = SensorUnit.UNKNOWN;
-                            ((MultimeterSensor)_sensor).Unit = SensorUnit.UNKNOWN;
-                            ((MultimeterSensor)_sensor).Type = SensorType.OPTODE;
+                            ((MultimeterSensor)_sensor).RawUnit = SensorUnit.NA;
+                            ((MultimeterSensor)_sensor).Unit = SensorUnit.NA;
+                            ((MultimeterSensor)_sensor).Type = SensorType.O2;
                             ((MultimeterSensor)_sensor).Name = "Sensor " + _sensor.Number + " - " + EnumHelper<SensorType>.GetEnumDescription(_sensor.Type.ToString());
                         }
 
@@ -1698,18 +1698,18 @@ namespace Suite.Device.BriteZa.Multimeter
                                 // A DS18B20 reading is treated as uncalibrated with no raw unit.
                                 // An EEPROM sensor is treated as already calibrated in degrees
                                 // Celsius.
-                                if (temperatureSensor.TemperatureType == BriteZaTemperatureSensorTypes.DS18B20)
+                                if (temperatureSensor.TemperatureType == BriteZaTemperatureSensorTypes.Temp_BriteZa)
                                 {
-                                    temperatureSensor.CalibrationType = Foundation.CalibrationType.Regular;
+                                    temperatureSensor.CalibrationType = Foundation.CalibrationType.Linear;
                                     temperatureSensor.IsCalibrated = false;
-                                    temperatureSensor.RawUnit = SensorUnit.UNKNOWN;
+                                    temperatureSensor.RawUnit = SensorUnit.NA;
                                 }
-                                else if (temperatureSensor.TemperatureType == BriteZaTemperatureSensorTypes.EEPROM)
+                                else if (temperatureSensor.TemperatureType == BriteZaTemperatureSensorTypes.TP_Sensor)
                                 {
                                     temperatureSensor.CalibrationType = Foundation.CalibrationType.Temperature;
                                     temperatureSensor.IsCalibrated = true;
-                                    temperatureSensor.RawUnit = SensorUnit.Temperature_Celsius;
-                                    temperatureSensor.Unit = SensorUnit.Temperature_Celsius;
+                                    temperatureSensor.RawUnit = SensorUnit.Temperature;
+                                    temperatureSensor.Unit = SensorUnit.Temperature;
                                 }
                             }
                         }
@@ -1770,7 +1770,7 @@ namespace Suite.Device.BriteZa.Multimeter
                         {
                             var channel = ((MultimeterSensor)Sensors.ElementAt(i)).ChannelNumber;
                             var isActive = retObject.getactivechannels.Contains(channel);
-                            if (((MultimeterSensor)Sensors.ElementAt(i)).Type == SensorType.ANALOG_IN)
+                            if (((MultimeterSensor)Sensors.ElementAt(i)).Type == SensorType.Analog)
                             {
                                 ((MultimeterSensor)Sensors.ElementAt(i)).IsActive = true;
                             }

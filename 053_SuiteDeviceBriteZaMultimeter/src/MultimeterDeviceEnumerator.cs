@@ -185,15 +185,15 @@ namespace Suite.Device.BriteZa.Multimeter
                                     // sensor exists on that channel.
                                     if (localSensor.ChannelNumber == 8)
                                     {
-                                        (localSensor as MultimeterSensor).commonSensorType = BriteZaCommonSettingSensorType.analogIn;
+                                        (localSensor as MultimeterSensor).commonSensorType = BriteZaCommonSettingSensorType.analogin;
                                         (localSensor as MultimeterSensor).AnalogInChannelSettings = isAnalogInAvailable ? analogIn1 : null;
-                                        (localSensor as MultimeterSensor).Type = SensorType.Analog_in_voltage;
+                                        (localSensor as MultimeterSensor).Type = SensorType.Analog;
                                     }
                                     if (localSensor.ChannelNumber == 9)
                                     {
-                                        (localSensor as MultimeterSensor).commonSensorType = BriteZaCommonSettingSensorType.analogIn;
+                                        (localSensor as MultimeterSensor).commonSensorType = BriteZaCommonSettingSensorType.analogin;
                                         (localSensor as MultimeterSensor).AnalogInChannelSettings = isAnalogInAvailable ? analogIn2 : null;
-                                        (localSensor as MultimeterSensor).Type = SensorType.Analog_in_voltage;
+                                        (localSensor as MultimeterSensor).Type = SensorType.Analog;
                                     }
                                     BriteZaCommonSettingSensorType commonSensorType;
                                     BriteZaSensorType deviceSensorTypeCode;
@@ -219,8 +219,8 @@ namespace Suite.Device.BriteZa.Multimeter
 
                                     // Defaults apply whenever the settings reply is missing or too
                                     // short: no common type and no sensor attached.
-                                    commonSensorType = BriteZaCommonSettingSensorType.None;
-                                    deviceSensorTypeCode = BriteZaSensorType.NoSensorAttached;
+                                    commonSensorType = BriteZaCommonSettingSensorType.not_present;
+                                    deviceSensorTypeCode = BriteZaSensorType.None;
                                     
                                     if ((settingsPackage != null) && (settingsPackage.getcommonsettings != null) && (settingsPackage.getchanneltype != null))
                                     {
@@ -328,7 +328,7 @@ namespace Suite.Device.BriteZa.Multimeter
                                         // active list.
                                         if (!channelPackage.getactivechannels.Contains(localSensor.ChannelNumber))
                                         {
-                                            (localSensor as MultimeterSensor).TemperatureType = BriteZaTemperatureSensorTypes.noneAttached;
+                                            (localSensor as MultimeterSensor).TemperatureType = BriteZaTemperatureSensorTypes.None;
                                         }
                                     }
                                     else if (localSensor.ChannelNumber >= 8 && localSensor.ChannelNumber <= 9)
@@ -336,7 +336,7 @@ namespace Suite.Device.BriteZa.Multimeter
                                         (localSensor as MultimeterSensor).SetChannelType(0x80);
                                         (localSensor as MultimeterSensor).RawUnit = SensorUnit.Volt;
                                         (localSensor as MultimeterSensor).Unit = SensorUnit.Volt;
-                                        (localSensor as MultimeterSensor).Type = SensorType.Analog_in_voltage;
+                                        (localSensor as MultimeterSensor).Type = SensorType.Analog;
                                     }
                                     // IsActive is only ever set to true here; it is never cleared
                                     // for inactive channels.

@@ -71,64 +71,64 @@ namespace Suite.Device.BriteZa.Multimeter
             switch (sType)
             {
                 case BriteZaSensorType.ELECTROCHEMICAL_NOSE:
-                    Type = SensorType.NOxProfile;
+                    Type = SensorType.NOX;
                     // The name takes the form "Sensor {Number} - {description of Type}", for
                     // example "Sensor 3 - " followed by the enum description.
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
-                case BriteZaSensorType.ELECTROCHEMICAL_ION:
-                    Type = SensorType.NO3Profile;
+                case BriteZaSensorType.NO3:
+                    Type = SensorType.NO3;
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
                 case BriteZaSensorType.ELECTROCHEMICAL_AMMONIUM:
-                    Type = SensorType.pHProfile;
+                    Type = SensorType.pH;
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
                 case BriteZaSensorType.UNKNOWN_SENSOR:
-                    Type = SensorType.pHProfile;
+                    Type = SensorType.pH;
                     break;
-                case BriteZaSensorType.ELECTROCHEMICAL_GENERIC_PH:
-                    Type = SensorType.EhProfile;
+                case BriteZaSensorType.pH_Microelectrode:
+                    Type = SensorType.Redox;
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
-                case BriteZaSensorType.ELECTROCHEMICAL_GENERIC_EH:
-                    Type = SensorType.ORPProfile;
+                case BriteZaSensorType.Redox_Microelectrode:
+                    Type = SensorType.Redox;
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
                 // OPTODE_TEMPERATURE and NONE map to the same type but use different unit scalings
                 // (times 1 against times 100).
                 case BriteZaSensorType.OPTODE_TEMPERATURE:
-                    Type = SensorType.OptodeTempProfile;
-                    Unit = SensorUnit.DegreecelsiusTimes1;
+                    Type = SensorType.Temperature;
+                    Unit = SensorUnit.Temperature;
                     break;
                 case BriteZaSensorType.NONE:
-                    Type = SensorType.OptodeTempProfile;
+                    Type = SensorType.Temperature;
                     Unit = SensorUnit.DegreecelsiusTimes100;
                     break;
                 case BriteZaSensorType.TEMPERATURE:
-                    Type = SensorType.TemperatureProfile;
+                    Type = SensorType.Temperature;
                     Unit = SensorUnit.DegreecelsiusTimes100;
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
                 case BriteZaSensorType.PRESSURE:
-                    Type = SensorType.PressureProfile;
+                    Type = SensorType.Pressure;
                     Unit = SensorUnit.MillibarAbsolutTimes100;
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
                 // PAR takes the pressure type and unit here, so it shows up as a pressure sensor.
                 case BriteZaSensorType.PAR:
-                    Type = SensorType.PressureProfile;
+                    Type = SensorType.Pressure;
                     Unit = SensorUnit.MillibarAbsolutTimes100;
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
                 case BriteZaSensorType.CO2:
-                    Type = SensorType.COxProfile;
-                    Unit = SensorUnit.ppmMinus40To150;
+                    Type = SensorType.CO2;
+                    Unit = SensorUnit.ppm;
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
-                case BriteZaSensorType.O2:
-                    Type = SensorType.OxygenProfile;
-                    Unit = SensorUnit.INTERNAL_MAYBENH3;
+                case BriteZaSensorType.O2_Microsensor:
+                    Type = SensorType.O2;
+                    Unit = SensorUnit.NA;
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
                 case BriteZaSensorType.SALINITY_SOLUBILITY:
@@ -137,22 +137,22 @@ namespace Suite.Device.BriteZa.Multimeter
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
                 case BriteZaSensorType.OXYGEN_SOLUBILITY:
-                    Type = SensorType.OxygenSolubilityProfile;
+                    Type = SensorType.Solubility;
                     Unit = SensorUnit.MicroMolPerLiterTimes10;
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
                 case BriteZaSensorType.STOX:
-                    Type = SensorType.Stox;
+                    Type = SensorType.STOX;
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
                 case BriteZaSensorType.DISABLED:
-                    Type = SensorType.disabled;
+                    Type = SensorType.None;
                     Name = "Sensor " + Number + " - " + EnumHelper<Enums.SensorType>.GetEnumDescription(Type.ToString());
                     break;
                 // Any value not listed becomes Unknown with a micromol unit; this includes the 255
                 // that SetSensorType uses when no fitting byte was received.
                 default:
-                    Type = SensorType.Unknown;
+                    Type = SensorType.None;
                     Unit = SensorUnit.MicroMolPerLiterTimes10;
                     break;
             }
@@ -307,10 +307,10 @@ namespace Suite.Device.BriteZa.Multimeter
             this.Name = "Stox (ch: " + StoxParentChannel.ToString() + ")";
             this.IsCalibrated = true;
             this.Limit = limit;
-            this.RawUnit = SensorUnit.INTERNAL_MAYBENH3;
-            this.Unit = SensorUnit.INTERNAL_MAYBENH3;
-            this.CalibrationType = Foundation.CalibrationType.notCalibrated;
-            this.Type = SensorType.Stox;
+            this.RawUnit = SensorUnit.NA;
+            this.Unit = SensorUnit.NA;
+            this.CalibrationType = Foundation.CalibrationType.Raw;
+            this.Type = SensorType.STOX;
         }
 
         #endregion
@@ -325,7 +325,7 @@ namespace Suite.Device.BriteZa.Multimeter
         {
             this.ChannelNumber = channelNumber;
             this.IsDataAvailable = true;
-            this.CalibrationType = Foundation.CalibrationType.unknown;
+            this.CalibrationType = Foundation.CalibrationType.None;
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace Suite.Device.FieldMotor
                 Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                 Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
 
-                MotorMode = MotorMode.Field;
+                MotorMode = MotorMode.FieldMultimeterMotor;
                 _mainDispatcher = mainDispatcher;
                 _client = client;
                 IpAddress = ipAddress;
@@ -428,7 +428,7 @@ namespace Suite.Device.FieldMotor
             // move command and set on the first idle status after it. Since it starts false, the
             // first idle poll after the stream starts also raises MotionStopped. AbortMotion
             // leaves the flag as it is, so a later idle poll can raise MotionStopped again.
-            if (eventArgs.CurrentStatus.Type == MotorStatusType.Idle && _hasFieldMotorBeenStopped == false)
+            if (eventArgs.CurrentStatus.Type == MotorStatusType.Stopped && _hasFieldMotorBeenStopped == false)
             {
                 _hasFieldMotorBeenStopped = true;
                 DoAbortMotion();

@@ -111,15 +111,15 @@ namespace Suite.Device.FieldMotor
                     lock (Exceptions)
                     {
                         // A VersionException with any other reason adds no message.
-                        if (versionException.Reason == VersionExceptionReason.FieldDeviceTooOld)
+                        if (versionException.Reason == VersionExceptionReason.RemoteAncient)
                         {
                             Exceptions.Add("The Field Motor(Field Device IP address: " + currentHost + ") software is too old.\nSolution: An update of the Field Device software is required.\n");
                         }
-                        else if (versionException.Reason == VersionExceptionReason.SuiteTooOld)
+                        else if (versionException.Reason == VersionExceptionReason.RemoteFuturistic)
                         {
                             Exceptions.Add("SensorTrace Suite version is too old to communicate\nwith the Field Motors(Field Device IP address: " + currentHost + ") .\nSolution: An update of SensorTrace Suite is required.\n");
                         }
-                        else if (versionException.Reason == VersionExceptionReason.VersionMismatch)
+                        else if (versionException.Reason == VersionExceptionReason.RemoteUnsupported)
                         {
                             Exceptions.Add("The version of the Field Motors(Field Device IP address: " + currentHost + ") " + " is unsupported.\nSolution: An update of SensorTrace Suite and the Field Device software is required.\n");
                         }

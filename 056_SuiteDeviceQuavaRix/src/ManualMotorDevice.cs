@@ -36,7 +36,7 @@ namespace Suite.Device.QuavaRix
             DeviceDescription = "Manual Motor";
             ShortDescription = "Manual";
             Axis = axis;
-            MotorMode = MotorMode.Down;
+            MotorMode = MotorMode.Manual;
             IsAxisConfigurable = false;
             
             // The timer starts before Init, so position ticks begin as soon as the constructor is
@@ -58,7 +58,7 @@ namespace Suite.Device.QuavaRix
             ActivationContext ctx = new ActivationContext
             {
                 MotorDevice = this,
-                Type = PluginType.DeviceProperties
+                Type = PluginType.DeviceEditor
             };
 
             // The settings plugin is registered only when this context has no registrations yet,

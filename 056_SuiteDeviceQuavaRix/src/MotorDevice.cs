@@ -204,7 +204,7 @@ namespace Suite.Device.QuavaRix
         private void Init(string portName)
         {
 
-            MotorMode = MotorMode.Float;
+            MotorMode = MotorMode.Controller;
 
             this.PortName = portName;
 
@@ -214,7 +214,7 @@ namespace Suite.Device.QuavaRix
             var activationCtx = new ActivationContext()
             {
                 MotorDevice = this,
-                Type = PluginType.Settings
+                Type = PluginType.DeviceEditor
             };
 
             // The settings plugin is registered only when the manager has no registrations for
@@ -274,7 +274,7 @@ namespace Suite.Device.QuavaRix
                 // Returns false when the stored axis already matches, and also for axis M or -1.
                 // In those cases no command is sent.
                 if (this.Axis.ToString().Trim() == this.MOTCON_axis) return false;
-                if (this.Axis == MotorAxis.M || (int)this.Axis == -1) return false;
+                if (this.Axis == MotorAxis.Disabled || (int)this.Axis == -1) return false;
 
                 string Command = MotorCommand.DefineMotorAxisInMemory(this.Axis, Channel);
                 Log.Info(string.Format("Changing ({2}) axis configuration from {0} to {1}", this.MOTCON_axis, this.Axis.ToString(), this.DeviceDescription));

@@ -190,7 +190,7 @@ namespace Suite.Device.QuavaRix
                             for (int i = 1; i <= channelCount; i++)
                             {
                                 MotorDevice device = null;
-                                MotorAxis axis = MotorAxis.Invalid;
+                                MotorAxis axis = MotorAxis.Unknown;
                                 ChannelAxisPackage deviceAx = GetChannelAxisPackage(_port, i);
 
                                 if (deviceAx != null)

@@ -16,10 +16,10 @@ namespace Suite.Device.Multimeter.Converter
 		static RangeConverter()
 		{
 			_ranges = new Dictionary<DeviceRange, ushort>();
-			_ranges.Add (DeviceRange.OneVolt, 1000);
-			_ranges.Add (DeviceRange.TwoVolt, 2000);
-			_ranges.Add (DeviceRange.FiveVolt, 5000);
-			_ranges.Add (DeviceRange.TenVolt, 10000);
+			_ranges.Add (DeviceRange.Bipolar1Volt, 1000);
+			_ranges.Add (DeviceRange.Bipolar2Volt, 2000);
+			_ranges.Add (DeviceRange.Bipolar5Volt, 5000);
+			_ranges.Add (DeviceRange.Bipolar10Volt, 10000);
 		}
 
 		#region Public Properties

@@ -8,27 +8,27 @@ namespace Suite.Device.Multimeter.Converter
 	/// </summary>
 	internal class SensorTypeConverter
 	{
-		private static Dictionary<Enums.SensorType, Device.Enums.SensorType> _sensorTypes;
+		private static Dictionary<Enums.SensorType, Suite.Device.Enums.SensorType> _sensorTypes;
 
 		#region Public Properties
 
 		/// <summary>
 		/// Sensor type dictionary.
 		/// </summary>
-		public static Dictionary<Enums.SensorType, Device.Enums.SensorType> SensorTypes
+		public static Dictionary<Enums.SensorType, Suite.Device.Enums.SensorType> SensorTypes
 		{
 			get
 			{
 				// The table is built on first access.
 				if (_sensorTypes == null)
 				{
-					_sensorTypes = new Dictionary<Enums.SensorType, Device.Enums.SensorType>();
-					_sensorTypes.Add(Enums.SensorType.OxygenSensor, Device.Enums.SensorType.Oxygen);
-					_sensorTypes.Add(Enums.SensorType.PHSensor, Device.Enums.SensorType.PH);
-					_sensorTypes.Add(Enums.SensorType.SulfidSensor, Device.Enums.SensorType.Sulfide);
-					_sensorTypes.Add(Enums.SensorType.RedoxSensor, Device.Enums.SensorType.Redox);
-					_sensorTypes.Add(Enums.SensorType.OtherSensor, Device.Enums.SensorType.Other);
-					_sensorTypes.Add(Enums.SensorType.TemperatureSensor, Device.Enums.SensorType.Temperature);
+					_sensorTypes = new Dictionary<Enums.SensorType, Suite.Device.Enums.SensorType>();
+					_sensorTypes.Add(Enums.SensorType.OxygenSensor, Suite.Device.Enums.SensorType.O2);
+					_sensorTypes.Add(Enums.SensorType.PHSensor, Suite.Device.Enums.SensorType.pH);
+					_sensorTypes.Add(Enums.SensorType.SulfidSensor, Suite.Device.Enums.SensorType.Sulf);
+					_sensorTypes.Add(Enums.SensorType.RedoxSensor, Suite.Device.Enums.SensorType.Redox);
+					_sensorTypes.Add(Enums.SensorType.OtherSensor, Suite.Device.Enums.SensorType.Other);
+					_sensorTypes.Add(Enums.SensorType.TemperatureSensor, Suite.Device.Enums.SensorType.Temperature);
 				}
 				return _sensorTypes;
 			}
@@ -40,7 +40,7 @@ namespace Suite.Device.Multimeter.Converter
 		/// </summary>
 		/// <param name="mmSensorType">Multimeter sensor type.</param>
 		/// <returns>Internal sensor type.</returns>
-		public static Device.Enums.SensorType Convert(Enums.SensorType mmSensorType)
+		public static Suite.Device.Enums.SensorType Convert(Enums.SensorType mmSensorType)
 		{
 			// PotentiometricSensor, InvalidSensor, NoSensor and Analog have no entry and map to
 			// None. UpdateChannelSettings treats None as an empty channel unless the pre-amp is
@@ -49,7 +49,7 @@ namespace Suite.Device.Multimeter.Converter
 			{
 				return SensorTypes[mmSensorType];
 			}
-			return Device.Enums.SensorType.None;
+			return Suite.Device.Enums.SensorType.None;
 		}
 	}
 }

@@ -367,7 +367,7 @@ namespace Suite.Device.MiniDataLogger.Import
                     // Order matters: the link, DAQ and logger records each take ids returned by
                     // the earlier calls.
                     data.ExperimentId = FmmImportServices.CommonCreaterService.CreateExperiment(experimentPath, "Logger", experiment.Name, DateTime.Now);
-                    data.DeviceId = FmmImportServices.CommonCreaterService.CreateDevice(experimentPath, _device.Name, Enums.DeviceType.LOGGER.ToString(), _device.SerialNumber);
+                    data.DeviceId = FmmImportServices.CommonCreaterService.CreateDevice(experimentPath, _device.Name, Enums.DeviceType.MiniDataLogger.ToString(), _device.SerialNumber);
                     FmmImportServices.CommonCreaterService.CreateExperimentDevice(experimentPath, data.ExperimentId, data.DeviceId);
                     data.DaqId = 0; // only one Daq
                     FmmImportServices.CommonCreaterService.CreateDaq(experimentPath, data.DaqId.ToString(), data.DeviceId.ToString(), null);
@@ -513,7 +513,7 @@ namespace Suite.Device.MiniDataLogger.Import
                 bool success = false;
                 lock (this)
                 {
-                    if (this.state_ == ImportState.Analysing)
+                    if (this.state_ == ImportState.Importing)
                     {
                         this.state_ = ImportState.Waiting;
                         success = true;
@@ -546,7 +546,7 @@ namespace Suite.Device.MiniDataLogger.Import
                     if (this.state_ == ImportState.Waiting ||
                         state_ == ImportState.Downloading)
                     {
-                        this.state_ = ImportState.Analysing;
+                        this.state_ = ImportState.Importing;
                         this.progress_ = -1;
                         success = true;
                     }
@@ -575,12 +575,12 @@ namespace Suite.Device.MiniDataLogger.Import
                 {
                     if (this.state_ != ImportState.Cancelling)
                     {
-                        this.state_ = ImportState.Done;
+                        this.state_ = ImportState.Completed;
                         this.result_ = ImportResult.Success;
                     }
                     else
                     {
-                        this.state_ = ImportState.Done;
+                        this.state_ = ImportState.Completed;
                         this.result_ = ImportResult.Cancelled;
                     }
                 }
@@ -592,12 +592,12 @@ namespace Suite.Device.MiniDataLogger.Import
                 {
                     if (this.state_ != ImportState.Cancelling)
                     {
-                        this.state_ = ImportState.Done;
-                        this.result_ = ImportResult.Failed;
+                        this.state_ = ImportState.Completed;
+                        this.result_ = ImportResult.Failure;
                     }
                     else
                     {
-                        this.state_ = ImportState.Done;
+                        this.state_ = ImportState.Completed;
                         this.result_ = ImportResult.Cancelled;
                     }
                 }
@@ -616,7 +616,7 @@ namespace Suite.Device.MiniDataLogger.Import
 
                 lock (this)
                 {
-                    if (state_ == ImportState.Analysing)
+                    if (state_ == ImportState.Importing)
                     {
                         this.progress_ = progress;
                     }
@@ -641,7 +641,7 @@ namespace Suite.Device.MiniDataLogger.Import
                 {
                     if (this.state_ == ImportState.Waiting ||
                         this.state_ == ImportState.Downloading ||
-                        this.state_ == ImportState.Analysing)
+                        this.state_ == ImportState.Importing)
                     {
                         if (state_ == ImportState.Downloading)
                         {

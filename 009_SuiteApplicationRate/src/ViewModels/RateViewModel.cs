@@ -83,7 +83,7 @@ namespace Suite.Application.Rate.ViewModels
 
           // Timestamp comes from SteadyClock.Now at send time, so every channel comment of one
           // start carries its own, near-identical time.
-          _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, testcomment, CommentType.Measurement, -1));
+          _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, testcomment, CommentType.Instruments, -1));
         }
 
       }

@@ -62,7 +62,7 @@ namespace Suite.Module.Sensors.ViewModels
             SensorSelectedCommand = new RelayCommand(Selected);
 
             // In single-sensor and meter experiments every row starts selected.
-            if (appInf.ExperimentSettings.Type == Infrastructure.Enums.ExperimentType.SingleSensor || appInf.ExperimentSettings.Type == Infrastructure.Enums.ExperimentType.Meter)
+            if (appInf.ExperimentSettings.Type == Infrastructure.Enums.ExperimentType.Stox || appInf.ExperimentSettings.Type == Infrastructure.Enums.ExperimentType.Logger)
             {
                 IsSelected = true;
             }

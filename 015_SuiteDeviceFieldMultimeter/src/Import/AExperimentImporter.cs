@@ -58,7 +58,7 @@ namespace Suite.Device.FieldMultimeter.Import {
             string deviceName) {
             var client = new TelvaLio.Services.Deployments.Client(
                 TransportFactories.CreateForHttp(_ipAddress));
-            client.Connect(TimeoutType.Connect);
+            client.Connect(TimeoutType.LongTimeout);
             return client.List().Select(
                 record => new FieldMultimeterImportExperiment {
                     Name = record.Name,
@@ -101,7 +101,7 @@ namespace Suite.Device.FieldMultimeter.Import {
 
                 var client = new Client(
                     TransportFactories.CreateForHttp(_ipAddress));
-                client.Connect(TimeoutType.Connect);
+                client.Connect(TimeoutType.LongTimeout);
                 var downloadModel = client.Download(
                     _typedExperiment.DeploymentRecord,
                     _temporaryFolderImportFolder);
@@ -212,7 +212,7 @@ namespace Suite.Device.FieldMultimeter.Import {
                                 // processing returned true; Fail then records the result as
                                 // Aborted.
                                 if (importSuccessful &&
-                                    progressReporter.Task.StateInfo.State != ImportState.Canceling) {
+                                    progressReporter.Task.StateInfo.State != ImportState.Cancelling) {
                                     progressReporter.ReportInfo("Import successfully completed");
                                     progressReporter.Complete();
                                 } else {
@@ -225,7 +225,7 @@ namespace Suite.Device.FieldMultimeter.Import {
 
                     backgroundWorker.RunWorkerAsync();
                 }
-            } else if (downloadModel.State == DownloadModelState.Aborted) {
+            } else if (downloadModel.State == DownloadModelState.Canceled) {
                 progressReporter.ReportError("Import failed (or has been cancelled)");
                 progressReporter.Fail();
             }
@@ -413,7 +413,7 @@ namespace Suite.Device.FieldMultimeter.Import {
                 foreach (var settings in importFile.ChannelSettings) {
                     if (!settings.IsCalibrated ||
                         settings.Calibration == null ||
-                        settings.Calibration.Type != CalibrationType.n_point ||
+                        settings.Calibration.Type != CalibrationType.Manual ||
                         !(settings.Calibration is ManualCalibration))
                         continue;
 
@@ -451,7 +451,7 @@ namespace Suite.Device.FieldMultimeter.Import {
             foreach (var importFile in _importFiles.Where(
                 importFile => importFile.Type.Equals(ImportFileType.FieldOptodeMeterDataFile) || importFile.Type.Equals(ImportFileType.AanderaaOptodeDataFile))) {
                 foreach (var settings in importFile.ChannelSettings) {
-                    if (settings.Type != SensorType.temperature)
+                    if (settings.Type != SensorType.Temperature)
                         continue;
 
                     var index = -1;
@@ -544,7 +544,7 @@ namespace Suite.Device.FieldMultimeter.Import {
             task_ = task;
         }
 
-        public bool IsCancelling => task_.StateInfo.State == ImportState.Canceling;
+        public bool IsCancelling => task_.StateInfo.State == ImportState.Cancelling;
     }
 
     internal class FmmImportTask : IImportTask {
@@ -552,7 +552,7 @@ namespace Suite.Device.FieldMultimeter.Import {
 
         IList<ImportIssue> issues_;
         IDownloadModel downloadModel_;
-        ImportState state_ = ImportState.Ready;
+        ImportState state_ = ImportState.Waiting;
         ImportResult result_;
         int progress_ = -1;
         int timeRemaning_ = -1;
@@ -570,9 +570,9 @@ namespace Suite.Device.FieldMultimeter.Import {
         public bool SetImporting() {
             var retVal = false;
             lock (this) {
-                if (state_ != ImportState.Ready) return false;
+                if (state_ != ImportState.Waiting) return false;
 
-                state_ = ImportState.Executing;
+                state_ = ImportState.Importing;
                 progress_ = -1;
                 timeRemaning_ = -1;
                 retVal = true;
@@ -586,28 +586,28 @@ namespace Suite.Device.FieldMultimeter.Import {
         /// </summary>
         public void Complete() {
             lock (this) {
-                if (state_ != ImportState.Canceling) {
+                if (state_ != ImportState.Cancelling) {
                     state_ = ImportState.Completed;
-                    result_ = ImportResult.Completed;
+                    result_ = ImportResult.Success;
                     progress_ = 100;
                     timeRemaning_ = -1;
                 } else {
                     state_ = ImportState.Completed;
-                    result_ = ImportResult.Aborted;
+                    result_ = ImportResult.Cancelled;
                 }
             }
         }
 
         public void Fail() {
             lock (this) {
-                if (state_ != ImportState.Canceling) {
+                if (state_ != ImportState.Cancelling) {
                     state_ = ImportState.Completed;
-                    result_ = ImportResult.Failed;
+                    result_ = ImportResult.Failure;
                     progress_ = 100;
                     timeRemaning_ = -1;
                 } else {
                     state_ = ImportState.Completed;
-                    result_ = ImportResult.Aborted;
+                    result_ = ImportResult.Cancelled;
                 }
             }
         }
@@ -622,7 +622,7 @@ namespace Suite.Device.FieldMultimeter.Import {
             }
 
             lock (this) {
-                if (state_ == ImportState.Ready || state_ == ImportState.Executing) {
+                if (state_ == ImportState.Waiting || state_ == ImportState.Importing) {
                     progress_ = progress;
                 }
             }
@@ -654,11 +654,11 @@ namespace Suite.Device.FieldMultimeter.Import {
         public void Cancel() {
             var doCancel = false;
             lock (this) {
-                if (state_ == ImportState.Ready) {
+                if (state_ == ImportState.Waiting) {
                     doCancel = true;
-                    state_ = ImportState.Canceling;
-                } else if (state_ == ImportState.Executing) {
-                    state_ = ImportState.Canceling;
+                    state_ = ImportState.Cancelling;
+                } else if (state_ == ImportState.Importing) {
+                    state_ = ImportState.Cancelling;
                 }
             }
 

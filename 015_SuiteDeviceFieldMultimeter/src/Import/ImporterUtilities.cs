@@ -159,7 +159,7 @@ namespace Suite.Device.FieldMultimeter.Import
                     channelSettings.Index = Convert.ToInt32(metaCol.Properties["index"]);
                     channelSettings.Name = metaCol.Properties["label"];
                     channelSettings.Type = SensorTypeConverter.ConvertFromFmmSensorType(metaCol.Properties["sensorType"]);
-                    channelSettings.RawUnit = Suite.Device.Enums.SensorUnit.Unknown;
+                    channelSettings.RawUnit = Suite.Device.Enums.SensorUnit.NA;
                     // ReferenceIndex is this column's position in the data row and is used later
                     // to read the raw value.
                     channelSettings.ReferenceIndex = Array.IndexOf(csvMetaData.Columns, metaCol);
@@ -213,7 +213,7 @@ namespace Suite.Device.FieldMultimeter.Import
                     channelSettings.HasChannelBeenUsed = true;
                     channelSettings.Index = Convert.ToInt32(metaCol.Properties["index"]);
                     channelSettings.Name = $"FOM {fomInfo.PortId}.{fomInfo.ChannelId} Oxygen";
-                    channelSettings.RawUnit = Suite.Device.Enums.SensorUnit.PhaseAngle;
+                    channelSettings.RawUnit = Suite.Device.Enums.SensorUnit.d_phi;
                     channelSettings.Type = SensorTypeConverter.ConvertFromFmmSensorType(metaCol.Properties["sensorType"]);
                     channelSettings.TypeId = "FomOxygen";
                     channelSettings.ReferenceIndex = Array.IndexOf(csvMetaData.Columns, metaCol);
@@ -228,8 +228,8 @@ namespace Suite.Device.FieldMultimeter.Import
                     Index = Convert.ToInt32(metaCol.Properties["index"]),
                     ReferenceIndex = Array.IndexOf(csvMetaData.Columns, metaCol),
                     IsCalibrated = false,
-                    Unit = Suite.Device.Enums.SensorUnit.DegreeCelsius,
-                    RawUnit = Suite.Device.Enums.SensorUnit.DegreeCelsius,
+                    Unit = Suite.Device.Enums.SensorUnit.Temperature,
+                    RawUnit = Suite.Device.Enums.SensorUnit.Temperature,
                     HasChannelBeenUsed = true,
                     Name = $"FOM {fomInfo.PortId}.{fomInfo.ChannelId} Temperature",
                     Type = Suite.Device.Enums.SensorType.Temperature,
@@ -358,7 +358,7 @@ namespace Suite.Device.FieldMultimeter.Import
                     }
                     if(metaCol.Properties["sensorType"] == "Oxygen")
                     {
-                        channelSettings.RawUnit = Suite.Device.Enums.SensorUnit.MicroMol;
+                        channelSettings.RawUnit = Suite.Device.Enums.SensorUnit.umolL;
                         channelSettings.TypeId = "AaOptodeOxygen";
                     }
                     if(metaCol.Properties["sensorType"] == "Pressure")
@@ -383,8 +383,8 @@ namespace Suite.Device.FieldMultimeter.Import
                         Index = Convert.ToInt32(metaCol.Properties["index"]),
                         ReferenceIndex = Array.IndexOf(csvMetaData.Columns, metaCol),
                         IsCalibrated = false,
-                        Unit = Suite.Device.Enums.SensorUnit.DegreeCelsius,
-                        RawUnit = Suite.Device.Enums.SensorUnit.DegreeCelsius, 
+                        Unit = Suite.Device.Enums.SensorUnit.Temperature,
+                        RawUnit = Suite.Device.Enums.SensorUnit.Temperature, 
                         HasChannelBeenUsed = true,
                         Name = $"aaOptode {aaoInfo.PortId}.{channelNumber} Temperature",
                         Type = Suite.Device.Enums.SensorType.Temperature,

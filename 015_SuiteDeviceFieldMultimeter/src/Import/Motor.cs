@@ -7,7 +7,7 @@ namespace Suite.Device.FieldMultimeter.Import
     {
         public Motor()
         {
-            Mode=MotorMode.Unknown;
+            Mode=MotorMode.None;
         }
         #region Properties
 

@@ -190,7 +190,7 @@ namespace MotorTool.Models
         {
             // In SSI mode only the direction of length is kept, replaced by ±10000000; zero stays
             // zero.
-            if (MotorDevice.MotorMode == MotorMode.SSI)
+            if (MotorDevice.MotorMode == MotorMode.Controller)
             {
                 if (length > 0)
                     length = 10000000;

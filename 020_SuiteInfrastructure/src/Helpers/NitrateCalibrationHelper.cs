@@ -902,11 +902,11 @@ namespace Suite.Infrastructure.Helpers
         {
             switch (unit)
             {
-                case SensorUnit.ConvertToNitrateMgN:
+                case SensorUnit.umolL:
                     // nitratkonvention
                     return mgNPerL / 0.0140067;
 
-                case SensorUnit.ConvertmgNPerlitrateToMol:
+                case SensorUnit.mmolL:
                     // Example: 14.0067 mg-N/L gives 1.
                     return (mgNPerL / 14.0067);
 

@@ -13,7 +13,7 @@ namespace Suite.Infrastructure.Messages
             // With false, _CalibrationType keeps the enum default rather than any chosen type.
             if (UseInterferenceCompensation)
             {
-                _CalibrationType = CalibrationType.InputProbeSeawaterNitrateInterferenceCompensated;
+                _CalibrationType = CalibrationType.NitrateNewMultiPoint;
             }
         }
 
@@ -31,7 +31,7 @@ namespace Suite.Infrastructure.Messages
             _CalibrationType = calibrationType;
             // Only the interference-compensated type sets the flag; for any other type it stays
             // false.
-            if (calibrationType == CalibrationType.InputProbeSeawaterNitrateInterferenceCompensated)
+            if (calibrationType == CalibrationType.NitrateNewMultiPoint)
             {
                 UseInterferenceCompensation = true;
             }

@@ -473,7 +473,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
                     s.IsActive = (sensor as MultimeterSensor).IsActive;
 
                     SensorType sensorType = sensor.Type;
-                    if (sensorType == SensorType.Stox) {
+                    if (sensorType == SensorType.STOX) {
                         s.StoxSettings = new int[4];
                         s.StoxSettings[0] = sensor.ChannelNumber;
                         s.StoxSettings[1] = (sensor as MultimeterSensor).Stox.OnTimeSeconds;
@@ -563,27 +563,27 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
                             Log.Debug("MakeUpdateDevicePackage Eeprom Optical set");
                         }
 
-                        if ((sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.Optode)
+                        if ((sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.optode)
                         {
                             s.OptodeType = (sensor as MultimeterSensor).OptodeType.ToString();
                         }
-                        if ((sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.Temperature)
+                        if ((sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.temperature)
                         {
                             s.TemperatureType = (sensor as MultimeterSensor).TemperatureType.ToString();
-                            s.commonBriteZaType = BriteZaCommonSettingSensorType.Temperature.ToString();
+                            s.commonBriteZaType = BriteZaCommonSettingSensorType.temperature.ToString();
                             // TP_Sensor is compared by its enum name. Renaming that enum member
                             // would silently change IsCalibrated and RawUnit.
                             if (s.TemperatureType == "TP_Sensor")
                             {
                                 s.IsCalibrated = false;
-                                s.RawUnit = SensorUnit.NoChange.ToString(); // no calibration, received denominator change
+                                s.RawUnit = SensorUnit.NA.ToString(); // no calibration, received denominator change
                             }
                             else
                             {
                                 s.IsCalibrated = true;
                             }
                             
-                            if ((sensor as MultimeterSensor).TemperatureType == BriteZaTemperatureSensorTypes.P_Sensor)
+                            if ((sensor as MultimeterSensor).TemperatureType == BriteZaTemperatureSensorTypes.TP_Sensor)
                             {
                                 s.AnalogOutCalibrated = false;
                             }
@@ -591,10 +591,10 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
 
                         // Channels 8 and 9 are always reported as analog inputs, whatever the
                         // sensor's common type is. In that case sensorType is reported as Unknown.
-                        if (sensor.ChannelNumber == 8 || sensor.ChannelNumber == 9 || (sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.AnalogInput ) {
-                            s.commonBriteZaType = BriteZaCommonSettingSensorType.AnalogInput.ToString();
+                        if (sensor.ChannelNumber == 8 || sensor.ChannelNumber == 9 || (sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.analogin ) {
+                            s.commonBriteZaType = BriteZaCommonSettingSensorType.analogin.ToString();
                             s.AnalogInChannelSettings = (sensor as MultimeterSensor).AnalogInChannelSettings;
-                            s.sensorType = SensorType.Unknown.ToString();
+                            s.sensorType = SensorType.None.ToString();
                         }
                         s.IsActive = (sensor as MultimeterSensor).IsActive;
 
@@ -615,7 +615,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
                         // Inactive sensors are reset to neutral values: unit None, analog-out
                         // offset 0 and slope 1. Analog-in channels are exempt from this reset.
                         if (!s.IsActive && s.commonBriteZaType != "analogin") {
-                            s.Unit = SensorUnit.None.ToString();  
+                            s.Unit = SensorUnit.NA.ToString();  
                             s.sensorType = SensorType.None.ToString();
                             s.AnalogOutCalibrated = false;
                             s.AnalogOutOffset = 0.0;
@@ -702,37 +702,37 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
                         s.UseTemperatureCompensation = (sensor as MultimeterSensor).UseTemperatureCompensation;
                         s.UseTemperatureCompensationSolubility = (sensor as MultimeterSensor).UseTemperatureCompensationSolubility;
 
-                        if ((sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.Optode)
+                        if ((sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.optode)
                         {
-                            s.commonBriteZaType = BriteZaCommonSettingSensorType.Optode.ToString();
+                            s.commonBriteZaType = BriteZaCommonSettingSensorType.optode.ToString();
                             if ((sensor as MultimeterSensor).EepromOptical != null)
                             {
                                 s.EepromOptical = (sensor as MultimeterSensor).EepromOptical.EepromOptical;
                             }
                             s.OptodeType = (sensor as MultimeterSensor).OptodeType.ToString();
                         }
-                        else if ((sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.Electrochemical)
+                        else if ((sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.electrochemical)
                         {
-                            s.commonBriteZaType = BriteZaCommonSettingSensorType.Electrochemical.ToString();
+                            s.commonBriteZaType = BriteZaCommonSettingSensorType.electrochemical.ToString();
                             if ((sensor as MultimeterSensor).Eeprom != null)
                             {
                                 s.Eeprom = (sensor as MultimeterSensor).Eeprom.Eeprom;
                             }
                         }
-                        else if ((sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.Temperature)
+                        else if ((sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.temperature)
                         {
-                            s.commonBriteZaType = BriteZaCommonSettingSensorType.Temperature.ToString();
+                            s.commonBriteZaType = BriteZaCommonSettingSensorType.temperature.ToString();
                             s.TemperatureType = (sensor as MultimeterSensor).TemperatureType.ToString();
-                            if ((sensor as MultimeterSensor).TemperatureType == BriteZaTemperatureSensorTypes.P_Sensor)
+                            if ((sensor as MultimeterSensor).TemperatureType == BriteZaTemperatureSensorTypes.TP_Sensor)
                             {
                                 s.AnalogOutCalibrated = false;
                             }
                             // This writes back to the live sensor. Building a contract for an
-                            // inactive temperature sensor sets its TemperatureType to NoChange.
+                            // inactive temperature sensor sets its TemperatureType to None.
                             if ((sensor as MultimeterSensor).IsActive == false)
                             {
-                                (sensor as MultimeterSensor).TemperatureType = BriteZaTemperatureSensorTypes.NoChange;
-                                s.TemperatureType = BriteZaTemperatureSensorTypes.NoChange.ToString();
+                                (sensor as MultimeterSensor).TemperatureType = BriteZaTemperatureSensorTypes.None;
+                                s.TemperatureType = BriteZaTemperatureSensorTypes.None.ToString();
                             }
                             
                             if (s.TemperatureType == "TP_Sensor")
@@ -740,11 +740,11 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
                                 s.IsCalibrated = false;
                             } 
                         }
-                        else if (sensor.ChannelNumber == 8 || sensor.ChannelNumber == 9 || (sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.AnalogInput)
+                        else if (sensor.ChannelNumber == 8 || sensor.ChannelNumber == 9 || (sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.analogin)
                         {
-                            s.commonBriteZaType = BriteZaCommonSettingSensorType.AnalogInput.ToString();
+                            s.commonBriteZaType = BriteZaCommonSettingSensorType.analogin.ToString();
                             s.AnalogInChannelSettings = (sensor as MultimeterSensor).AnalogInChannelSettings;
-                            s.sensorType = SensorType.Unknown.ToString();
+                            s.sensorType = SensorType.None.ToString();
                         }
                         else
                         {
@@ -767,7 +767,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
                         // handle StoX parsing differently from firmware service
                         // since we always have sensor.channelNumber 4 for Stox sensortype
                         // we want to send a parent to the LIMS client. For now, we always send parentChannel 1.
-                        if (sensorType == SensorType.Stox && (sensor as MultimeterSensor).DeviceBriteZaSensorType == BriteZaSensorType.Single_O2)
+                        if (sensorType == SensorType.STOX && (sensor as MultimeterSensor).DeviceBriteZaSensorType == BriteZaSensorType.O2_Microsensor)
                         {
                             s.StoxParentChannel = 1;
                             s.IsActive = true;
@@ -775,7 +775,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
                         }
 
                         if (!s.IsActive && s.commonBriteZaType != "analogin") {
-                            s.Unit = SensorUnit.None.ToString();
+                            s.Unit = SensorUnit.NA.ToString();
                             s.sensorType = SensorType.None.ToString();
                             s.AnalogOutCalibrated = false;
                             s.AnalogOutOffset = 0.0;
@@ -843,7 +843,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
             }
             // For a P_Sensor temperature type, the calibrated flag is never sent. Offset and slope
             // are also skipped below when the common type is Temperature.
-            if (s.AnalogOutCalibrated != analogOutCalibrated && s.TemperatureType != BriteZaTemperatureSensorTypes.P_Sensor)
+            if (s.AnalogOutCalibrated != analogOutCalibrated && s.TemperatureType != BriteZaTemperatureSensorTypes.TP_Sensor)
             {
                 device = _deviceManager.SetAnalogOutCalibrated(deviceSerial, sensorSerial, channel, analogOutCalibrated ,analogOutOffset, analogOutSlope);
                 s.AnalogOutCalibrated = analogOutCalibrated;
@@ -859,7 +859,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
                 // when we send analog out offset on temp sensor with p_Sensor, it fails
                 // doesn't work, just create bad interaction
                 // .. unless it's the first time, at this point we dont know
-                if (!(s.commonSensorType == BriteZaCommonSettingSensorType.Temperature && s.TemperatureType == BriteZaTemperatureSensorTypes.P_Sensor))
+                if (!(s.commonSensorType == BriteZaCommonSettingSensorType.temperature && s.TemperatureType == BriteZaTemperatureSensorTypes.TP_Sensor))
                 {
                     // Offset and slope share one device call, which carries all three calibration
                     // values. If both offset and slope changed, the call is made twice with the
@@ -870,7 +870,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
             }
             if (s.AnalogOutSlope != analogOutSlope)
             {
-                if (!(s.commonSensorType == BriteZaCommonSettingSensorType.Temperature && s.TemperatureType == BriteZaTemperatureSensorTypes.P_Sensor))
+                if (!(s.commonSensorType == BriteZaCommonSettingSensorType.temperature && s.TemperatureType == BriteZaTemperatureSensorTypes.TP_Sensor))
                 {
                     device = _deviceManager.SetAnalogOutCalibrated(deviceSerial, sensorSerial, channel, analogOutCalibrated, analogOutOffset, analogOutSlope);
                     s.AnalogOutSlope = analogOutSlope;
@@ -1109,37 +1109,37 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
                             s.PreAmp = sensor.PreAmp;
                             s.deviceSerial = newdevice.serial;
 
-                            if ((sensor as MultimeterSensor).Type == SensorType.Stox) {
+                            if ((sensor as MultimeterSensor).Type == SensorType.STOX) {
                                 // For StoX sensors, the generic last value is replaced with the
                                 // StoX zero value.
                                 s.LatestValue = (sensor as MultimeterSensor).GetLastValueStoxZero();
                             }
 
-                            if ((sensor as MultimeterSensor).Type == SensorType.Temperature && (sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.Temperature)
+                            if ((sensor as MultimeterSensor).Type == SensorType.Temperature && (sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.temperature)
                             {
                                 s.TemperatureType = (sensor as MultimeterSensor).TemperatureType.ToString();
-                                s.commonBriteZaType = BriteZaCommonSettingSensorType.Temperature.ToString();
+                                s.commonBriteZaType = BriteZaCommonSettingSensorType.temperature.ToString();
                                 if (s.TemperatureType == "TP_Sensor")
                                 {
                                     s.IsCalibrated = false;
-                                    s.RawUnit = SensorUnit.NoChange.ToString(); // no calibration, received denominator change  
+                                    s.RawUnit = SensorUnit.NA.ToString(); // no calibration, received denominator change  
                                 }
                                 else
                                 {
                                     s.IsCalibrated = true;
                                     // Non-TP temperature sensors always report RawUnit as celcius,
                                     // which overrides the sensor's own raw unit.
-                                    s.RawUnit = SensorUnit.celcius.ToString();
+                                    s.RawUnit = SensorUnit.Temperature.ToString();
 
                                 }
                                 
-                                if ((sensor as MultimeterSensor).TemperatureType == BriteZaTemperatureSensorTypes.P_Sensor)
+                                if ((sensor as MultimeterSensor).TemperatureType == BriteZaTemperatureSensorTypes.TP_Sensor)
                                 {
                                     s.AnalogOutCalibrated = false;
                                 }
 
                             }
-                            if ((sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.Optode)
+                            if ((sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.optode)
                             {
                                 s.OptodeStatus = (sensor as MultimeterSensor).GetLastValueOptodeStatus();
                             }
@@ -1316,7 +1316,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
 
             foreach (var sensor in (device as MultimeterDevice).Sensors)
             {
-                if ((sensor as MultimeterSensor).AnalogInChannelSettings != null && (sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.AnalogInput)
+                if ((sensor as MultimeterSensor).AnalogInChannelSettings != null && (sensor as MultimeterSensor).commonSensorType == BriteZaCommonSettingSensorType.analogin)
                 {
                     (sensor as MultimeterSensor).AnalogInChannelSettings.AnalogInIsChannelActivatedInFirmware = active;
                     (sensor as MultimeterSensor).AnalogIn = active;

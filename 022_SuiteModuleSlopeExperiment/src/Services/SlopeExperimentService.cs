@@ -186,7 +186,7 @@ namespace Suite.Module.SlopeExperiment.Services
                         var numArray = new int[100];
                         _hashtable[cd] = numArray;
                     }
-                    if (appMode == AppMode.EXPERIMENT)
+                    if (appMode == AppMode.Started)
                     {
                         foreach (var sensor in sensorIds)
                         {

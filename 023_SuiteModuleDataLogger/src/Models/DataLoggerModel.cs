@@ -59,7 +59,7 @@ namespace Suite.Module.DataLogger.Models
             // the initial rate; the message still goes to other subscribers.
             Frequency = MAX_AVERAGE_PERIOD;
 
-            if (_appInfrastructure.AppMode == AppMode.DeviceMode)
+            if (_appInfrastructure.AppMode == AppMode.Started)
             {
                 _saveDataTimer = new Timer { Interval = 5000 };
                 _saveDataTimer.Elapsed += OnSaveDataTimer;
@@ -106,9 +106,9 @@ namespace Suite.Module.DataLogger.Models
                 }
                 else if (daq.Device.GetType() == typeof(BriteZaMmm))
                 {
-                    if (((BriteZaMmm)daq.Device).Sensors.Any(s => ((SwBriteZaMmmSensor)s).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.Any))
+                    if (((BriteZaMmm)daq.Device).Sensors.Any(s => ((SwBriteZaMmmSensor)s).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode))
                     {
-                        ((SwBriteZaMmmSensor)((BriteZaMmm)daq.Device).Sensors.First(s => ((SwBriteZaMmmSensor)s).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.Any)).ChangeSampling(message.Frequency);
+                        ((SwBriteZaMmmSensor)((BriteZaMmm)daq.Device).Sensors.First(s => ((SwBriteZaMmmSensor)s).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode)).ChangeSampling(message.Frequency);
                     }
                 }
             }
@@ -300,7 +300,7 @@ namespace Suite.Module.DataLogger.Models
                 IsRecording = true;
                 if (StatusChanged != null)
                     StatusChanged(this, null);
-                _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, "Resumed logging", CommentType.Other, -1));
+                _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, "Resumed logging", CommentType.Logger, -1));
             }
         }
 
@@ -336,7 +336,7 @@ namespace Suite.Module.DataLogger.Models
 
                     AddSensorComment(Sensors);
 
-                    _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, "Started logging", CommentType.Other, -1));
+                    _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, "Started logging", CommentType.Logger, -1));
                 }
                 else
                     RadWindow.Alert(new DialogParameters
@@ -364,7 +364,7 @@ namespace Suite.Module.DataLogger.Models
             CanExport = true;
             IsMeasuring = false;
 
-            _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, "Stopped logging", CommentType.Other, -1));
+            _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, "Stopped logging", CommentType.Logger, -1));
 
             if (StatusChanged != null)
                 StatusChanged(this, null);
@@ -385,7 +385,7 @@ namespace Suite.Module.DataLogger.Models
 
             if (StatusChanged != null)
                 StatusChanged(this, null);
-            _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, "Paused logging", CommentType.Other, -1));
+            _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, "Paused logging", CommentType.Logger, -1));
 
             SleepLogger();
         }
@@ -418,7 +418,7 @@ namespace Suite.Module.DataLogger.Models
             foreach (var sensor in sensors)
             {
                 // Only voltage-type BriteZa sensors get a settings comment.
-                if (sensor.GetType() == typeof(SwBriteZaMmmSensor) && ((SwBriteZaMmmSensor)sensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.Voltage)
+                if (sensor.GetType() == typeof(SwBriteZaMmmSensor) && ((SwBriteZaMmmSensor)sensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.analogin)
                 {
 
                     var briteZaSensor = (SwBriteZaMmmSensor)sensor;
@@ -430,7 +430,7 @@ namespace Suite.Module.DataLogger.Models
                         prea = GetEnumDescription<BritezaPreAmpRange>(preamp);
                     }
                     var comment = string.Format("{0}: PreAmp: {1}, Polarisation: {2}", briteZaSensor.Name, prea, briteZaSensor.Polarisation);
-                    _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, comment, CommentType.Other, -1));
+                    _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, comment, CommentType.Logger, -1));
                 }
             }
         }
@@ -466,9 +466,9 @@ namespace Suite.Module.DataLogger.Models
                 }
                 else if (daq.Device.GetType() == typeof(BriteZaMmm))
                 {
-                    if (((BriteZaMmm)daq.Device).Sensors.Any(s => ((SwBriteZaMmmSensor)s).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.Any))
+                    if (((BriteZaMmm)daq.Device).Sensors.Any(s => ((SwBriteZaMmmSensor)s).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode))
                     {
-                        ISensor item = ((BriteZaMmm)daq.Device).Sensors.First(s => ((SwBriteZaMmmSensor)s).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.Any);
+                        ISensor item = ((BriteZaMmm)daq.Device).Sensors.First(s => ((SwBriteZaMmmSensor)s).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode);
                         if (item != null)
                         {
                             ((SwBriteZaMmmSensor)item).Sleep();
@@ -491,9 +491,9 @@ namespace Suite.Module.DataLogger.Models
                 else if (daq.Device.GetType() == typeof(BriteZaMmm))
                 {
                     Log.Info("Waking up Logger on: sn: " + daq.Device.SerialNumber);
-                    if (((BriteZaMmm)daq.Device).Sensors.Any(s => ((SwBriteZaMmmSensor)s).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.Any))
+                    if (((BriteZaMmm)daq.Device).Sensors.Any(s => ((SwBriteZaMmmSensor)s).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode))
                     {
-                        ((SwBriteZaMmmSensor)((BriteZaMmm)daq.Device).Sensors.First(s => ((SwBriteZaMmmSensor)s).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.Any)).Wakeup(Frequency);
+                        ((SwBriteZaMmmSensor)((BriteZaMmm)daq.Device).Sensors.First(s => ((SwBriteZaMmmSensor)s).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode)).Wakeup(Frequency);
                     }
                 }
             }
@@ -605,7 +605,7 @@ namespace Suite.Module.DataLogger.Models
 
         public void AddComment(DateTime time, string comment)
         {
-            _appInfrastructure.Messenger.Send(new MsgAddComment(time, comment, CommentType.Other, -1));
+            _appInfrastructure.Messenger.Send(new MsgAddComment(time, comment, CommentType.Logger, -1));
         }
 
         private void AppInfrastructureOnCloseExperiment(object sender, EventArgs eventArgs)
@@ -613,7 +613,7 @@ namespace Suite.Module.DataLogger.Models
             // Unsubscribing first makes this run once. In analysis mode nothing is recording, so
             // Stop is skipped.
             _appInfrastructure.CloseExperiment -= AppInfrastructureOnCloseExperiment;
-            if (_appInfrastructure.AppMode != AppMode.AnalysisMode)
+            if (_appInfrastructure.AppMode != AppMode.Loaded)
                 Stop();
         }
 

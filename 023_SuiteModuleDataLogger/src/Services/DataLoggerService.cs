@@ -372,7 +372,7 @@ namespace Suite.Module.DataLogger.Services
                         int sensorId = sensorDevicesReader.GetInt32(0);
 
                         // Set if we are going to use calibration or raw (default is raw)
-                        bool useCalibration = CalibrationTypeConverter.Convert(sensorDevicesReader.GetInt32(1)) == CalibrationType.Calibrated;
+                        bool useCalibration = CalibrationTypeConverter.Convert(sensorDevicesReader.GetInt32(1)) == CalibrationType.Linear;
 
                         bool foundRate = false;
 
@@ -553,7 +553,7 @@ namespace Suite.Module.DataLogger.Services
                         int sensorId = sensorDevicesReader.GetInt32(0);
 
                         // Set if we are going to use calibration or raw (default is raw)
-                        bool useCalibration = CalibrationTypeConverter.Convert(sensorDevicesReader.GetInt32(1)) == CalibrationType.Calibrated;
+                        bool useCalibration = CalibrationTypeConverter.Convert(sensorDevicesReader.GetInt32(1)) == CalibrationType.Linear;
 
                         bool foundRate = false;
 

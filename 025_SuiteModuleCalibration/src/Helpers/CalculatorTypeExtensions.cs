@@ -14,11 +14,11 @@ namespace Suite.Module.Calibration.Helpers
 				case SensorType.H2:
 					return CalculatorType.H2;
 				case SensorType.H2S:
-				case SensorType.H2SHR:
+				case SensorType.Sulf:
 					return CalculatorType.H2S;
 				case SensorType.N2O:
 					return CalculatorType.N2O;
-				case SensorType.Oxy:
+				case SensorType.O2:
 					return CalculatorType.O2;
 				default:
 					// Explicitly the same as Oxy.

@@ -65,17 +65,17 @@ namespace Suite.Module.Calibration.Models
                                     case CalibrationType.Expression:
                                         SensorCalibrations.Add(new SensorExpressionCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
                                         break;
-                                    case CalibrationType.PointTwo:
+                                    case CalibrationType.TwoPoint:
                                         SensorCalibrations.Add(new SensorTwoCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
                                         break;
-                                    case CalibrationType.PointOne:
+                                    case CalibrationType.SinglePoint:
                                     // One, three and four point calibrations all share the N-point
                                     // model.
-                                    case CalibrationType.PointThree:
-                                    case CalibrationType.PointFour:
+                                    case CalibrationType.TriPoint:
+                                    case CalibrationType.FourPoint:
                                         SensorCalibrations.Add(new SensorNCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
                                         break;
-                                    case CalibrationType.BriteZa:
+                                    case CalibrationType.BriteZaMultimeter:
                                         SensorCalibrations.Add(new SensorBriteZaCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
                                         break;
                                     default:

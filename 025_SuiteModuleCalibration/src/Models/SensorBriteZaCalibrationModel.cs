@@ -42,7 +42,7 @@ namespace Suite.Module.Calibration.Models
             // conductivity and light-flash sensors use BriteZaCalibration, and every other type
             // uses TwoPointCalibration. The cast assumes the sensor is a SwBriteZaMmmSensor and
             // throws if it is not.
-            if ((sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.Amperometric)
+            if ((sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.electrochemical)
             {
                 calibrationType = typeof(BriteZaCalibration);
 
@@ -443,7 +443,7 @@ namespace Suite.Module.Calibration.Models
 
             // Light sensors are calibrated through the on/off signals, not by recalculating
             // recorded data, so they are excluded here.
-            if (Sensor.Type == SensorType.LightSensor) return false; //Only if its a sensor we can recalibrate
+            if (Sensor.Type == SensorType.Light) return false; //Only if its a sensor we can recalibrate
 
             ProgressDialog.Execute(Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive),
             "Recalculating data",
@@ -548,13 +548,13 @@ namespace Suite.Module.Calibration.Models
             //check for validity of calculations
             if (!double.IsNaN(rate) && !double.IsNaN(intercept) && !double.IsNaN(rSqr))
             {
-                SensorUnit calculationUnit = SensorUnit.None;
+                SensorUnit calculationUnit = SensorUnit.NA;
                 // The unit of the current calibration is kept if it has one; otherwise the
                 // sensor's unit is used, so a refit does not change a unit that was already
                 // chosen.
                 if (SelectedBriteZaCalibration != null)
                 {
-                    if (SelectedBriteZaCalibration.Unit != SensorUnit.None)
+                    if (SelectedBriteZaCalibration.Unit != SensorUnit.NA)
                         calculationUnit = SelectedBriteZaCalibration.Unit;
                     else
                         calculationUnit = Sensor.Unit;
@@ -593,7 +593,7 @@ namespace Suite.Module.Calibration.Models
             if (selectedCalibration?.Points != null)
             {
                 List<CalibrationPoint> calibrationPoints = new List<CalibrationPoint>(selectedCalibration.Points);
-                if (this.Sensor.Type == SensorType.LightSensor)
+                if (this.Sensor.Type == SensorType.Light)
                 {
                     if (calibrationPoints.Count >= 2)
                     {

@@ -127,7 +127,7 @@ namespace Suite.Module.Calibration.Models
             this.Device = device;
             ChannelNumber = channelNumber;
             var sensorMmm = sensor as SwBriteZaMmmSensor;
-            if (sensorMmm.BriteZaCommonSensorType == BriteZaCommonSettingSensorType.Nitrate)
+            if (sensorMmm.BriteZaCommonSensorType == BriteZaCommonSettingSensorType.NO3)
             {
                 calibrationType = typeof(NitrateCalibration);
                 if (SelectedCalibration != null)
@@ -458,7 +458,7 @@ namespace Suite.Module.Calibration.Models
         {
             // Only Field_Compensation calibrations are refreshed. Fewer than three points leaves
             // the current curve and fit as they are.
-            if (SelectedBriteZaCalibration == null || SelectedBriteZaCalibration.Calibration_type != (int)NitrateCalibrationType.Field_Compensation || CalibrationPoints == null || CalibrationPoints.Count < 3)
+            if (SelectedBriteZaCalibration == null || SelectedBriteZaCalibration.Calibration_type != (int)NitrateCalibrationType.FieldCalibrationWithInterferenceCompensation || CalibrationPoints == null || CalibrationPoints.Count < 3)
             {
                 return;
             }
@@ -641,7 +641,7 @@ namespace Suite.Module.Calibration.Models
                 NitrateCalibration generatedNitrateCalibration = null;
 
                 // Lab (Model 1)
-                if (sensor.NewLogCalibrationType == NitrateCalibrationType.Lab)
+                if (sensor.NewLogCalibrationType == NitrateCalibrationType.LabCalibration)
                 {
                     fitModel1 = NitrateCalibrationHelper.FitCalibration_Model1(CalibrationPoints);
                     if (fitModel1 == null)
@@ -659,8 +659,8 @@ namespace Suite.Module.Calibration.Models
                         Slope = fitModel1.Slope,
                         Intercept = fitModel1.Intercept,
                         R2 = fitModel1.R2,
-                        Calibration_type = (int)NitrateCalibrationType.Lab,
-                        Unit = SensorUnit.mmol_per_N_dm3  // we assume that the user selected mg-N/L
+                        Calibration_type = (int)NitrateCalibrationType.LabCalibration,
+                        Unit = SensorUnit.NitrogenmgPrl  // we assume that the user selected mg-N/L
                     };
 
                     // Points are copied to plain CalibrationPoint objects, so building the curve
@@ -673,7 +673,7 @@ namespace Suite.Module.Calibration.Models
                 }
 
                 // Field (Model 2)
-                if (sensor.NewLogCalibrationType == NitrateCalibrationType.Field)
+                if (sensor.NewLogCalibrationType == NitrateCalibrationType.FieldCalibration)
                 {
                     fitModel2 = NitrateCalibrationHelper.FitCalibration_Model2(CalibrationPoints);
                     if (fitModel2 == null)
@@ -703,10 +703,10 @@ namespace Suite.Module.Calibration.Models
                         Slope = fitModel2.S,
                         Intercept = fitModel2.E0,
                         R2 = 1,
-                        Calibration_type = (int)NitrateCalibrationType.Field,
+                        Calibration_type = (int)NitrateCalibrationType.FieldCalibration,
                         Cbg = FitResult.Cbg,
                         Interference_Cbg = FitResult.Cbg,
-                        Unit = SensorUnit.mmol_per_N_dm3  // we assume that the user selected mg-N/L
+                        Unit = SensorUnit.NitrogenmgPrl  // we assume that the user selected mg-N/L
                     };
 
                     // Pass the in-progress point list so the curve spans the actual calibration range.
@@ -723,7 +723,7 @@ namespace Suite.Module.Calibration.Models
                 }
 
                 // Field_Compensation (Model 3)
-                if (sensor.NewLogCalibrationType == NitrateCalibrationType.Field_Compensation)
+                if (sensor.NewLogCalibrationType == NitrateCalibrationType.FieldCalibrationWithInterferenceCompensation)
                 {
                     double kij = InterferenceKij;
                     double cx_mgL = InterferenceCx;
@@ -768,7 +768,7 @@ namespace Suite.Module.Calibration.Models
                         Kij2 = kik,
                         Cx2 = ck_mgL,
                         Cbg = FitResultModel3.Cbg,
-                        Calibration_type = (int)NitrateCalibrationType.Field_Compensation,
+                        Calibration_type = (int)NitrateCalibrationType.FieldCalibrationWithInterferenceCompensation,
                         Interference_Kij = kij,
                         Interference_Cj = cx_mgL,
                         Interference_Kij2 = kik,
@@ -802,7 +802,7 @@ namespace Suite.Module.Calibration.Models
             // DataPoints is not cleared here either. Each call appends the current points again.
             if (SelectedBriteZaCalibration == null) { Log.Warn("BuildFittingCurve: SelectedBriteZaCalibration is null; skipping curve rebuild."); return; }
             // 9 = Field_Compensation, 8 = Field, 7 = Lab
-            if (SelectedBriteZaCalibration.Calibration_type == (int)NitrateCalibrationType.Field_Compensation)
+            if (SelectedBriteZaCalibration.Calibration_type == (int)NitrateCalibrationType.FieldCalibrationWithInterferenceCompensation)
             {
                 double kij = SelectedBriteZaCalibration.Interference_Kij;
                 double cx_mgL = SelectedBriteZaCalibration.Interference_Cj;
@@ -848,7 +848,7 @@ namespace Suite.Module.Calibration.Models
                 }), kij, cx_mgL, kik, ck_mgL);
                 Model3CurveChanged?.Invoke(this, EventArgs.Empty);
             }
-            if (SelectedBriteZaCalibration.Calibration_type == (int)NitrateCalibrationType.Field)
+            if (SelectedBriteZaCalibration.Calibration_type == (int)NitrateCalibrationType.FieldCalibration)
             {
                 // Populate DataPoints from CalibrationPoints (used by BuildModel2Curve helpers)
                 for (int i = 0; i < CalibrationPoints.Count; i++)
@@ -886,7 +886,7 @@ namespace Suite.Module.Calibration.Models
                 }));
                 Model2CurveChanged?.Invoke(this, EventArgs.Empty);
             }
-            if (SelectedBriteZaCalibration.Calibration_type == (int)NitrateCalibrationType.Lab)
+            if (SelectedBriteZaCalibration.Calibration_type == (int)NitrateCalibrationType.LabCalibration)
             {
                 // The Lab branch has no point-count check and no fallback to stored coefficients,
                 // so a failed fit leaves FitResultLab null and no curve is drawn.
@@ -1164,7 +1164,7 @@ namespace Suite.Module.Calibration.Models
                         // values 7, 8 and 9.
                         switch ((CalibrationType)SelectedBriteZaCalibration.Calibration_type)
                         {
-                            case CalibrationType.Lab:
+                            case CalibrationType.Uinterference:
                                 // A missing fit is rebuilt from the current points on the first
                                 // sample, and the cached result is reused for every later sample.
                                 if (FitResultLab == null)    //no calibration point
@@ -1173,14 +1173,14 @@ namespace Suite.Module.Calibration.Models
                                 }
                                 point.value = NitrateCalibrationHelper.CalibrateModel1(point.value.Value, FitResultLab);
                                 break;
-                            case CalibrationType.Field:
+                            case CalibrationType.MultiPoint:
                                 if (FitResult == null) //no calibration point
                                 {
                                     CalculateLatestModel2Calibration();
                                 }
                                 point.value = NitrateCalibrationHelper.CalibrateModel2(point.value.Value, FitResult);
                                 break;
-                            case CalibrationType.Field_Compensation:
+                            case CalibrationType.NitrateNewMultiPoint:
                                 // Use stored interference coefficients (source of truth) with locally fitted E0/S
                                 var modelCalibration = SelectedBriteZaCalibration;
                                 double kij = modelCalibration.Interference_Kij;
@@ -1237,7 +1237,7 @@ namespace Suite.Module.Calibration.Models
             {
                 return false;
             }
-            if (Sensor.Type == SensorType.FirestingWithoutTransducer)
+            if (Sensor.Type == SensorType.Light)
             {
                 return false;
             }
@@ -1330,7 +1330,7 @@ namespace Suite.Module.Calibration.Models
                 CalibrationRetrieved?.Invoke(this, null);
 
                 _appInfrastructure.Messenger.Send(new MsgCalibrationChanged());
-                _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, $"{Sensor.Name}: Applied calibration {selectedCalibration.Id}", CommentType.CalibrationChange));
+                _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, $"{Sensor.Name}: Applied calibration {selectedCalibration.Id}", CommentType.Calibration));
 
 
             }));
@@ -1345,17 +1345,17 @@ namespace Suite.Module.Calibration.Models
             try
             {
                 // Field (Model 2)
-                if (((SwBriteZaMmmSensor)Sensor).NewLogCalibrationType == NitrateCalibrationType.Field)
+                if (((SwBriteZaMmmSensor)Sensor).NewLogCalibrationType == NitrateCalibrationType.FieldCalibration)
                 {
                     return CalculateLatestModel2Calibration();
                 }
                 // Field_Compensation (Model 3)
-                if (((SwBriteZaMmmSensor)Sensor).NewLogCalibrationType == NitrateCalibrationType.Field_Compensation)
+                if (((SwBriteZaMmmSensor)Sensor).NewLogCalibrationType == NitrateCalibrationType.FieldCalibrationWithInterferenceCompensation)
                 {
                     return CalculateLatestModel3Calibration();
                 }
                 // Lab (Model 1)
-                if (((SwBriteZaMmmSensor)Sensor).NewLogCalibrationType == NitrateCalibrationType.Lab)
+                if (((SwBriteZaMmmSensor)Sensor).NewLogCalibrationType == NitrateCalibrationType.LabCalibration)
                 {
                     return CalculateLatestModel1Calibration();
                 }
@@ -1383,13 +1383,13 @@ namespace Suite.Module.Calibration.Models
 
             if (!double.IsNaN(R2) && !double.IsNaN(a) && !double.IsNaN(b))
             {
-                SensorUnit calibrationUnit = SensorUnit.mV;
+                SensorUnit calibrationUnit = SensorUnit.MilliVolt;
 
                 // The unit is taken from the previous calibration when that was not mV. Otherwise
                 // the sensor's current unit is used.
                 if (SelectedBriteZaCalibration != null)
                 {
-                    if (SelectedBriteZaCalibration.Unit != SensorUnit.mV)
+                    if (SelectedBriteZaCalibration.Unit != SensorUnit.MilliVolt)
                     {
                         calibrationUnit = SelectedBriteZaCalibration.Unit;
                     }
@@ -1445,9 +1445,9 @@ namespace Suite.Module.Calibration.Models
                  Intercept = fitResultModel2.E0,
                  R2 =1,
                  Comment = Sensor.Name,
-                 Unit = SensorUnit.mmol_per_N_dm3,  // we assume that the user selected mg-N/L
+                 Unit = SensorUnit.NitrogenmgPrl,  // we assume that the user selected mg-N/L
                  SerialNumber = SelectedBriteZaCalibration?.SerialNumber,
-                 Calibration_type = (int)NitrateCalibrationType.Field,
+                 Calibration_type = (int)NitrateCalibrationType.FieldCalibration,
                  Interference_Cbg = FitResult.Cbg
             };
             return c;
@@ -1485,8 +1485,8 @@ namespace Suite.Module.Calibration.Models
                 R2 = 1,
                 SerialNumber = SelectedBriteZaCalibration?.SerialNumber,
                 Comment = Sensor.Name,
-                Unit = SensorUnit.mmol_per_N_dm3,
-                Calibration_type = (int)NitrateCalibrationType.Field_Compensation,
+                Unit = SensorUnit.NitrogenmgPrl,
+                Calibration_type = (int)NitrateCalibrationType.FieldCalibrationWithInterferenceCompensation,
                 // Store interference coefficients on the calibration object (source of truth).
                 Interference_Kij = kij,
                 Interference_Cj = cx,
@@ -1534,8 +1534,8 @@ namespace Suite.Module.Calibration.Models
                 Slope = fit.Slope,
                 Intercept = fit.Intercept,
                 R2 = fit.R2,
-                Calibration_type = (int)NitrateCalibrationType.Lab,
-                Unit = SensorUnit.mmol_per_N_dm3
+                Calibration_type = (int)NitrateCalibrationType.LabCalibration,
+                Unit = SensorUnit.NitrogenmgPrl
             };
             if (serialNumber != null)
             {

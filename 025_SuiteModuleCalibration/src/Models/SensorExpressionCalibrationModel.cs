@@ -171,7 +171,7 @@ namespace Suite.Module.Calibration.Models
 			_appInfrastructure.CalibrationsHelper.SetSelectedCalibration(Sensor, SelectedCalibration);
 
 			_appInfrastructure.Messenger.Send(new Infrastructure.Messages.MsgCalibrationChanged());
-			_appInfrastructure.Messenger.Send(new Infrastructure.Messages.MsgAddComment(SteadyClock.Now, Sensor.Name + ": Applied calibration " + SelectedCalibration.Id.ToString(), Infrastructure.Enums.CommentType.Auto));
+			_appInfrastructure.Messenger.Send(new Infrastructure.Messages.MsgAddComment(SteadyClock.Now, Sensor.Name + ": Applied calibration " + SelectedCalibration.Id.ToString(), Infrastructure.Enums.CommentType.Calibration));
 
 			Sensor.IsCalibrated = true;
 			Sensor.Unit = calibration.Unit;

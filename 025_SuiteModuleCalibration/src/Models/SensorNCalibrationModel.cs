@@ -321,7 +321,7 @@ namespace Suite.Module.Calibration.Models
 			CalibrationRetrieved?.Invoke(this, null);
 
 			_appInfrastructure.Messenger.Send(new MsgCalibrationChanged());
-			_appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, Sensor.Name + ": Applied calibration " + selectedCalibration.Id.ToString(), CommentType.Auto));
+			_appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, Sensor.Name + ": Applied calibration " + selectedCalibration.Id.ToString(), CommentType.Calibration));
 		}
 
 		/// <summary>
@@ -380,7 +380,7 @@ namespace Suite.Module.Calibration.Models
 				// relabelling below changes the calibration's own points.
 				var points = new List<CalibrationPoint>(selectedCalibration.Points);
 
-				if (Sensor.Type == SensorType.QsubO2)
+				if (Sensor.Type == SensorType.Light)
 				{
 					// A light calibration must be exactly off then on. Concentration -1 marks the
 					// off point and 1 marks the on point.
@@ -462,7 +462,7 @@ namespace Suite.Module.Calibration.Models
 				_appInfrastructure.CalibrationsHelper.SetSelectedCalibration(Sensor, SelectedCalibration);
 
 				_appInfrastructure.Messenger.Send(new MsgCalibrationChanged());
-				_appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, "Calibrated " + Sensor.Name, CommentType.Auto));
+				_appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, "Calibrated " + Sensor.Name, CommentType.Calibration));
 
 				LightCalibrationChanged?.Invoke(this, null);
 			}

@@ -99,7 +99,7 @@ namespace Suite.Module.Calibration.Models
                 CalibrationRetrieved(this, null);
 
             _appInfrastructure.Messenger.Send(new MsgCalibrationChanged());
-            _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, Sensor.Name + ": Applied calibration " + selectedCalibration.Id, CommentType.System, -1L));
+            _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, Sensor.Name + ": Applied calibration " + selectedCalibration.Id, CommentType.Calibration, -1L));
         }
 
         public FirestingCalibrationStatus FirestingCalibrationStatus { get; set; }
@@ -639,7 +639,7 @@ namespace Suite.Module.Calibration.Models
                         RefDuration = 0,
                         Salinity = cf.Salinity,
                         TempPeriod = 0,
-                        Unit = SensorUnit.MmHg,
+                        Unit = SensorUnit.mmHg,
                         Factor_f = (long) (parameters.f * 1000),
                         Factor_m = (long) (parameters.m20 * 1000),
                         comp_m_T = (long) (parameters.mt * 1000000.0),
@@ -671,7 +671,7 @@ namespace Suite.Module.Calibration.Models
                         RefDuration = 0,
                         Salinity = cf.Salinity,
                         TempPeriod = 0,
-                        Unit = SensorUnit.MmHg,
+                        Unit = SensorUnit.mmHg,
                         Factor_f = (long)(parameters.f * 1000),
                         Factor_m = (long)(parameters.m20 * 1000),
                         comp_m_T = (long)(parameters.mt * 1000000.0),
@@ -702,7 +702,7 @@ namespace Suite.Module.Calibration.Models
                         RefDuration = 0,
                         Salinity = cf.Salinity,
                         TempPeriod = 0,
-                        Unit = SensorUnit.MmHg
+                        Unit = SensorUnit.mmHg
                     };
                 }
                 commonCal = SelectedCalibration;

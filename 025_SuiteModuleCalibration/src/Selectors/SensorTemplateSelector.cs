@@ -58,11 +58,11 @@ namespace Suite.Module.Calibration.Selectors
             {
                 // Sensor kind is checked before calibration type, so an NLight sensor gets the
                 // light template whatever its calibration.
-                if (viewModel.Sensor.Type == SensorType.NLight)
+                if (viewModel.Sensor.Type == SensorType.Light)
                 {
                     return this.LightSensorTemplate;
                 }
-                else if (viewModel.Sensor.Type == SensorType.OpticalOptode)
+                else if (viewModel.Sensor.Type == SensorType.O2)
                 {
 
                     // Matches the exact type only, so a class derived from SwBriteZaMmmSensor falls
@@ -71,7 +71,7 @@ namespace Suite.Module.Calibration.Selectors
                     {
                         // A BriteZa sensor whose temperature type is known still ends up with the
                         // temperature template below.
-                        if ((viewModel.Sensor as SwBriteZaMmmSensor).TemperatureType == BriteZaTemperatureSensorTypes.Unknown)
+                        if ((viewModel.Sensor as SwBriteZaMmmSensor).TemperatureType == BriteZaTemperatureSensorTypes.None)
                         {
                             return this.BriteZaSensorTemplate;
                         }
@@ -105,7 +105,7 @@ namespace Suite.Module.Calibration.Selectors
                 {
                     // Within TriPoint calibration, only the gas-phase temperature sensor uses the
                     // temperature template.
-                    if (viewModel.Sensor.Type == SensorType.WheelInGasPhaseTemperature)
+                    if (viewModel.Sensor.Type == SensorType.Temperature)
                     {
                         return this.FirestingTemperatureSensorTemplate;
                     }

@@ -98,7 +98,7 @@ namespace Suite.Module.Calibration.ViewModels
             CanRetrieveLastCalibration = false;
             IsCalibratingAllowed = false;
             // Outside Laborator mode, calibrating and retrieving are enabled from the start.
-            if (_appInfrastructure.AppMode != AppMode.Laborator)
+            if (_appInfrastructure.AppMode != AppMode.Loaded)
             {
                 IsCalibratingAllowed = true;
                 CanRetrieveLastCalibration = true;
@@ -187,7 +187,7 @@ namespace Suite.Module.Calibration.ViewModels
 
                 if (SensorType != "Temperature" && deviceSerial == tmp.SerialNumber)
                 {
-                    if ((_event == MultimeterDevice.EepromEvent.wasConnected) && newVal != LatestWarning)
+                    if ((_event == MultimeterDevice.EepromEvent.Connected) && newVal != LatestWarning)
                     {
                         CalibrationWarningInformationView warningWindow =
                             new CalibrationWarningInformationView();
@@ -236,7 +236,7 @@ namespace Suite.Module.Calibration.ViewModels
                 if (newComment != LatestComment)
                 {
                     _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now,
-                        newComment, CommentType.System));
+                        newComment, CommentType.Calibration));
                     LatestComment = newComment;
                 }
             }
@@ -269,19 +269,19 @@ namespace Suite.Module.Calibration.ViewModels
             }
             MultimeterDevice tmp = (MultimeterDevice)this.Device;
             // Removing channel 0 clears this list whatever channel this view model shows.
-            if (channel == 0 && _event == MultimeterDevice.EepromEvent.wasRemoved)
+            if (channel == 0 && _event == MultimeterDevice.EepromEvent.Disconnected)
             {
                 Log.Debug("1.1 Calibrations.Clear();");
                 Calibrations.Clear();
             }
-            if ((Sensor as SwBriteZaMmmSensor).ChannelNumber == channel && _event == MultimeterDevice.EepromEvent.wasRemoved)
+            if ((Sensor as SwBriteZaMmmSensor).ChannelNumber == channel && _event == MultimeterDevice.EepromEvent.Disconnected)
             {
                 Log.Debug("2.2 Calibrations.Clear();");
                 Calibrations.Clear();
             }
             if (deviceSerial == tmp.SerialNumber)
             {
-                CanPushCalibrations = _event == MultimeterDevice.EepromEvent.wasConnected;
+                CanPushCalibrations = _event == MultimeterDevice.EepromEvent.Connected;
 
                 var sni = (Sensor as BriteZaMmmSensor);
                 string sensorSize = sensorPropertiesHelper.GetSensorPropertiesSize(sni.SensorSizeId).Description;
@@ -289,7 +289,7 @@ namespace Suite.Module.Calibration.ViewModels
                 string sensorType = GetEnumDescription<SensorType>((int)(Sensor as BriteZaMmmSensor).Type);
                 // The sensor serial is padded to six digits. Example: 42 becomes "000042".
                 string sensorSerialNumber = (Sensor as BriteZaMmmSensor).SensorSerial.ToString().PadLeft(6, '0');
-                if (_event == MultimeterDevice.EepromEvent.wasConnected)
+                if (_event == MultimeterDevice.EepromEvent.Connected)
                 {
                     LatestType = sensorType;
                     LatestSensorSerial = serial;
@@ -299,7 +299,7 @@ namespace Suite.Module.Calibration.ViewModels
                 }
                 // wasConnected also reaches the else branch here, so its freshly read type, serial
                 // and fitting are swapped for the values cached from the last event.
-                if (_event == MultimeterDevice.EepromEvent.wasChanged)
+                if (_event == MultimeterDevice.EepromEvent.Changed)
                 {
                     LatestType = sensorType;
                     LatestSensorSerial = serial;
@@ -319,7 +319,7 @@ namespace Suite.Module.Calibration.ViewModels
 
                 string newComment = "";
                 string ch = channel.ToString();
-                if (_event == MultimeterDevice.EepromEvent.wasRemoved)
+                if (_event == MultimeterDevice.EepromEvent.Disconnected)
                 {
                     newComment = string.Format("Device: {2} Channel: {0}, {1} - Sensor was removed.",
                         ch,
@@ -342,7 +342,7 @@ namespace Suite.Module.Calibration.ViewModels
                 ISensor sensor = (tmp as BriteZaMmm).Sensors.First(d => d.ChannelNumber == channel);
                 Log.Debug("OndeviceChanged ACalibrationViewModel 2 - channel: " + sensor.ChannelNumber.ToString());
                 MsgDeviceChanged fromUni = new MsgDeviceChanged(deviceSerial, channel, serial, _event);
-                if ((sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.ELECTROCHEMICAL)
+                if ((sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.electrochemical)
                 {
                     fromUni.Polarisation = (int)(sensor as SwBriteZaMmmSensor).Polarisation;
                     fromUni.PreAmp = (int)(sensor as SwBriteZaMmmSensor).PreAmp;
@@ -378,12 +378,12 @@ namespace Suite.Module.Calibration.ViewModels
                     if (newComment != LatestComment)
                     {
                         _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now,
-                            newComment, CommentType.System));
+                            newComment, CommentType.Calibration));
                         LatestComment = newComment;
                     }
                 }
-                else if ((sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.OPTO &&
-                    _event != MultimeterDevice.EepromEvent.wasRemoved)
+                else if ((sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode &&
+                    _event != MultimeterDevice.EepromEvent.Disconnected)
                 {
                     fromUni.AnalogOut = (sensor as SwBriteZaMmmSensor).UseAnalogOut;
                     fromUni.AnalogOutCalibrated = (sensor as SwBriteZaMmmSensor).UseAnalogOutCalibrated;
@@ -404,7 +404,7 @@ namespace Suite.Module.Calibration.ViewModels
                     if (newComment != LatestComment)
                     {
                         _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now,
-                            newComment, CommentType.System));
+                            newComment, CommentType.Calibration));
                         LatestComment = newComment;
                     }
                 }
@@ -417,7 +417,7 @@ namespace Suite.Module.Calibration.ViewModels
                     if (newComment != LatestComment)
                     {
                         _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now,
-                            newComment, CommentType.System));
+                            newComment, CommentType.Calibration));
                         LatestComment = newComment;
                     }
                 }
@@ -670,7 +670,7 @@ namespace Suite.Module.Calibration.ViewModels
                 if (device.Device.Id == this.Device.Id)
                 {
 
-                    if (this.Sensor.CalibrationType == Foundation.CalibrationType.Firesting)
+                    if (this.Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
                     {
                         if (device.Device.GetType() != typeof(BriteZaMmm))
                         {
@@ -708,7 +708,7 @@ namespace Suite.Module.Calibration.ViewModels
                                     LedIntensity = fireCal.LedIntensity,
                                     PDAampLevel = fireCal.PDAampLevel,
                                     ExperimentId = 0,
-                                    Unit = SensorUnit.percSat,
+                                    Unit = SensorUnit.mmHg,
                                     comp_KSV_T = fireCal.comp_KSV_T,
                                     comp_tau0_T = fireCal.comp_tau0_T,
                                     comp_m_T = fireCal.comp_m_T,
@@ -775,7 +775,7 @@ namespace Suite.Module.Calibration.ViewModels
                                     LedIntensity = latestUniCalib.LedIntensity,
                                     PDAampLevel = latestUniCalib.PDAampLevel,
                                     ExperimentId = 0,
-                                    Unit = SensorUnit.percSat,
+                                    Unit = SensorUnit.mmHg,
                                     comp_KSV_T = latestUniCalib.comp_KSV_T,
                                     comp_tau0_T = latestUniCalib.comp_tau0_T,
                                     comp_m_T = latestUniCalib.comp_m_T,
@@ -848,8 +848,8 @@ namespace Suite.Module.Calibration.ViewModels
             bool newCal =
                 Calibrations.Any(s => ((BriteZaCalibration)s.Calibration).SerialNumber == ((BriteZaCalibration)icdvm.Calibration).SerialNumber &&
                 s.Calibration.TimeCreated == icdvm.Calibration.TimeCreated &&
-                s.Calibration.Slope == icdvm.Calibration.Slope &&
-                s.Calibration.Intercept == icdvm.Calibration.Intercept &&
+                ((BriteZaCalibration)s.Calibration).Slope == ((BriteZaCalibration)icdvm.Calibration).Slope &&
+                ((BriteZaCalibration)s.Calibration).Intercept == ((BriteZaCalibration)icdvm.Calibration).Intercept &&
                 (s.Calibration as BriteZaCalibration).calibration_pressure == (icdvm.Calibration as BriteZaCalibration).calibration_pressure &&
                 (s.Calibration as BriteZaCalibration).calibration_Temp == (icdvm.Calibration as BriteZaCalibration).calibration_Temp) == false;
             if (newCal)
@@ -869,7 +869,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             if (this.Device.GetType() == typeof(FirestingDeviceV2))
             {
-                if (_appInfrastructure.AppMode != AppMode.Laborator)
+                if (_appInfrastructure.AppMode != AppMode.Loaded)
                 {
                     Log.Debug("3.3 Calibrations.Clear();");
                     Calibrations.Clear();
@@ -893,9 +893,9 @@ namespace Suite.Module.Calibration.ViewModels
             }
             else if (this.Device.GetType() == typeof(BriteZaMmm))
             {
-                if (_appInfrastructure.AppMode != AppMode.Laborator)
+                if (_appInfrastructure.AppMode != AppMode.Loaded)
                 {
-                    if ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.ELECTROCHEMICAL)
+                    if ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.electrochemical)
                     {
                         ICalibrationDataViewModel cal =
                             RetrieveBriteZaCalibration(CalibrationRetrievalType.FieldCalibration, Sensor);
@@ -918,7 +918,7 @@ namespace Suite.Module.Calibration.ViewModels
                             }
                         }
                     }
-                    else if ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.OPTO)
+                    else if ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode)
                     {
                         ICalibrationDataViewModel cald =
                             RetrieveCalibration(CalibrationRetrievalType.FactoryCalibration);
@@ -976,14 +976,14 @@ namespace Suite.Module.Calibration.ViewModels
             else if (this.Device.GetType() == typeof(BriteZaMmm))
             {
                 RetrieveCalibrations();
-                if ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.OPTO)
+                if ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode)
                 {
                     Dispatcher.CurrentDispatcher.Invoke(() =>
                     {
                         GetLastLocalBriteZaCalibration();
                     });
                 }
-                else if ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.ELECTROCHEMICAL)
+                else if ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.electrochemical)
                 {
                     // Skips reselection after the user has cleared the selection on purpose.
                     if (CalibrationIsDeselected == false)
@@ -1052,7 +1052,7 @@ namespace Suite.Module.Calibration.ViewModels
             BriteZaMmmSensor sensor = Sensor as BriteZaMmmSensor;
             string devSerial = sensor.DeviceSerial;
             string sensorSerial = sensor.SensorSerial;
-            MultimeterDevice.EepromEvent _event = MultimeterDevice.EepromEvent.wasChanged;
+            MultimeterDevice.EepromEvent _event = MultimeterDevice.EepromEvent.Changed;
             ICalibration cal;
             if (calibration.GetType() == typeof(TwoPointCalibrationDataViewModel))
             {
@@ -1203,7 +1203,7 @@ namespace Suite.Module.Calibration.ViewModels
 
             foreach (var device in _appInfrastructure.DeviceManager.ExperimentDaqDevices)
             {
-                if (device.Device.DeviceType == Suite.Device.Enums.DeviceType.BRITEZA_MULTIMETER)
+                if (device.Device.DeviceType == Suite.Device.Enums.DeviceType.BriteZaMultimeter)
                 {
                     if (device.Device.Id == this.Device.Id)
                     {
@@ -1218,7 +1218,7 @@ namespace Suite.Module.Calibration.ViewModels
                                 cal = (sensor as SwBriteZaMmmSensor).FieldCalibration;
                             }
                         }
-                        else if (sensor.CalibrationType == Foundation.CalibrationType.Firesting)
+                        else if (sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
                         {
                             if (cal_type == CalibrationRetrievalType.FactoryCalibration)
                             {
@@ -1240,7 +1240,7 @@ namespace Suite.Module.Calibration.ViewModels
                             "Factory calibration (eeprom)" : 
                             "User calibration (eeprom)";
 
-                        if (sensor.CalibrationType == Foundation.CalibrationType.Firesting)
+                        if (sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
                         {
                             ((TwoPointCalibration)(cal as ICalibration)).FiberType = "0";
                             calib = new BriteZaTwoPointCalibrationDataViewModel((BriteZaTwoPointCalibration)cal, Calibrations.Count + 1);
@@ -1366,7 +1366,7 @@ namespace Suite.Module.Calibration.ViewModels
                     // BriteZa channels can push only when the channel is active and its common
                     // sensor type is neither PIVOTAS nor NONE.
                     return ((this.Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.PIVOTAS) && 
-                        ((this.Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.NONE) && 
+                        ((this.Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.not_present) && 
                         (this.Sensor as SwBriteZaMmmSensor).IsActive;
                 }
                 return false;
@@ -1403,7 +1403,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (this.Device.GetType() == typeof(Suite.Device.MiniDataLogger.Device) && this.Sensor.Type == Suite.Device.Enums.SensorType.TEMPERATURE)
+                if (this.Device.GetType() == typeof(Suite.Device.MiniDataLogger.Device) && this.Sensor.Type == Suite.Device.Enums.SensorType.Temperature)
                 {
                     return true;
                 }
@@ -1415,7 +1415,7 @@ namespace Suite.Module.Calibration.ViewModels
                     }
                     // In Laborator mode a Firesting non-temperature sensor falls through to the
                     // model's IsCalibrated.
-                    if (_appInfrastructure.AppMode != AppMode.Laborator)
+                    if (_appInfrastructure.AppMode != AppMode.Loaded)
                     {
                         return (this.Device as FirestingDeviceV2).EEPromIsConnected;
                     }
@@ -1448,7 +1448,7 @@ namespace Suite.Module.Calibration.ViewModels
                         // counts as calibrated without any further check.
                         return true;
                     }
-                    else if (Sensor.CalibrationType == Foundation.CalibrationType.Firesting)
+                    else if (Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
                     {
                         return true;
                     }
@@ -1568,7 +1568,7 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     IsCalibratingAllowed = false;
                 }
-                else if (calUnit == expUnit && _appInfrastructure.AppMode != AppMode.Laborator)
+                else if (calUnit == expUnit && _appInfrastructure.AppMode != AppMode.Loaded)
                 {
                     IsCalibratingAllowed = true;
                 }

@@ -66,16 +66,16 @@ namespace Suite.Module.Calibration.ViewModels
                             }
 
                         break;
-                        case CalibrationType.N:
+                        case CalibrationType.Manual:
                         case CalibrationType.N_BriteZa:
                             calibrationViewModel = new SensorNCalibrationViewModel(_appInfrastructure, 
                                 (SensorNCalibrationModel)sensorCalibration);
                         break;
-                        case CalibrationType.PSensor:
+                        case CalibrationType.BriteZaMultimeter:
                             calibrationViewModel = new SensorBriteZaCalibrationViewModel(_appInfrastructure, 
                                 (SensorBriteZaCalibrationModel)sensorCalibration);
                         break;
-                        case CalibrationType.Two:
+                        case CalibrationType.TwoPoint:
                             // A Two sensor may carry an N-point model. Only an exact
                             // SensorNCalibrationModel goes to the N view model.
                             if (sensorCalibration.GetType() == typeof(SensorNCalibrationModel))

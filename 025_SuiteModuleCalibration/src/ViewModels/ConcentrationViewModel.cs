@@ -120,23 +120,23 @@ namespace Suite.Module.Calibration.ViewModels
         private void SetItemDescriptions()
         {
 
-            outputItems_O2 = new List<string> { GetDescription(SensorUnit.µmol_L),
-                GetDescription(SensorUnit.mg_L),GetDescription(SensorUnit.mmHg),
-                GetDescription(SensorUnit.Torr),GetDescription(SensorUnit.Pascal)};
+            outputItems_O2 = new List<string> { GetDescription(SensorUnit.umolL),
+                GetDescription(SensorUnit.mgl),GetDescription(SensorUnit.mmHg),
+                GetDescription(SensorUnit.Torr),GetDescription(SensorUnit.Pa)};
 
-            outputItems_H2 = new List<string> { GetDescription(SensorUnit.µmol_L) , GetDescription(SensorUnit.nM_L),
-                GetDescription(SensorUnit.mg_L) , GetDescription(SensorUnit.mmHg),
-                GetDescription(SensorUnit.Pascal)};
+            outputItems_H2 = new List<string> { GetDescription(SensorUnit.umolL) , GetDescription(SensorUnit.nmol),
+                GetDescription(SensorUnit.mgl) , GetDescription(SensorUnit.mmHg),
+                GetDescription(SensorUnit.Pa)};
 
-            outputItems_N2O = new List<string> { GetDescription(SensorUnit.µmol_L),
-                GetDescription(SensorUnit.mg_L),GetDescription(SensorUnit.mmHg),
+            outputItems_N2O = new List<string> { GetDescription(SensorUnit.umolL),
+                GetDescription(SensorUnit.mgl),GetDescription(SensorUnit.mmHg),
                 GetDescription(SensorUnit.Torr),
-                GetDescription(SensorUnit.Pascal)};
+                GetDescription(SensorUnit.Pa)};
 
-            outputItems_H2S = new List<string> { GetDescription(SensorUnit.µmol_L) ,
-                GetDescription(SensorUnit.nM_L),
-                GetDescription(SensorUnit.mg_L),GetDescription(SensorUnit.ug_L),GetDescription(SensorUnit.mmHg),
-                GetDescription(SensorUnit.Pascal)};
+            outputItems_H2S = new List<string> { GetDescription(SensorUnit.umolL) ,
+                GetDescription(SensorUnit.nmol),
+                GetDescription(SensorUnit.mgl),GetDescription(SensorUnit.ug_L),GetDescription(SensorUnit.mmHg),
+                GetDescription(SensorUnit.Pa)};
 
         }
         public static string GetDescription(SensorUnit value)
@@ -303,22 +303,22 @@ namespace Suite.Module.Calibration.ViewModels
             switch (unit)
             {
                 case "nmol/L":
-                    SetUnits(SensorUnit.nM_L);
+                    SetUnits(SensorUnit.nmol);
                     break;
                 case "µmol/L":
-                    SetUnits(SensorUnit.µmol_L);
+                    SetUnits(SensorUnit.umolL);
                     break;
                 case "mg/L":
-                    SetUnits(SensorUnit.mg_L);
+                    SetUnits(SensorUnit.mgl);
                     break;
                 case "mmHg":
                     SetUnits(SensorUnit.mmHg);
                     break;
                 case "Pa":
-                    SetUnits(SensorUnit.Pascal);
+                    SetUnits(SensorUnit.Pa);
                     break;
                 default:
-                    SetUnits(SensorUnit.µmol_L);
+                    SetUnits(SensorUnit.umolL);
                     break;
             }
             OnPropertyChanged(() => Unit);

@@ -91,7 +91,7 @@ namespace Suite.Module.Calibration.ViewModels
 
             // Status timers exist only outside browsing. In browsing the fields stay null, which
             // is why closing stops them with ?.
-            if (_appInfrastructure.AppMode != AppMode.Browsing)
+            if (_appInfrastructure.AppMode != AppMode.Loaded)
             {
                 _updateFirestingStatusTimer =
                 new Timer
@@ -112,12 +112,12 @@ namespace Suite.Module.Calibration.ViewModels
             ConcentrationView = DependencyResolver.Instance.Get<ConcentrationView>(_appInfrastructure.AppContext);
 
             // Light sensors have no BriteZa calibration to import.
-            if (Sensor.Type != SensorType.LightSensor)
+            if (Sensor.Type != Suite.Device.Enums.SensorType.Light)
             {
                 SetLastCalibration();
             }
 
-            if (_appInfrastructure.AppMode != AppMode.Browsing)
+            if (_appInfrastructure.AppMode != AppMode.Loaded)
             {
                 IsCalibratingAllowed = true;
                 setImportCalibrationButton();
@@ -131,7 +131,7 @@ namespace Suite.Module.Calibration.ViewModels
 
             if (Device.GetType() == typeof(BriteZaMmm))
             {
-                if (_appInfrastructure.AppMode != AppMode.Browsing)
+                if (_appInfrastructure.AppMode != AppMode.Loaded)
                 {
                     try
                     {
@@ -153,7 +153,7 @@ namespace Suite.Module.Calibration.ViewModels
                             _model.SaveBriteZaCalibration(curCal.Calibration);
                         }
 
-                        if (Sensor.Type != SensorType.LightSensor)
+                        if (Sensor.Type != Suite.Device.Enums.SensorType.Light)
                         {
                             GetLastLocalCalibration();
                         }
@@ -161,7 +161,7 @@ namespace Suite.Module.Calibration.ViewModels
                     }
                     catch (Exception) { }
                 }
-                else if (_appInfrastructure.AppMode == AppMode.Browsing)
+                else if (_appInfrastructure.AppMode == AppMode.Loaded)
                 {
                     // In browsing, the experiment's data is recalculated with the stored
                     // calibrations instead of reading them from the device.
@@ -247,7 +247,7 @@ namespace Suite.Module.Calibration.ViewModels
                 if (Device.GetType() == typeof(BriteZaMmm) &&
                     (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.CUSTOM &&
                     (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.SALINITY &&
-                    (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.ODO)
+                    (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.optode)
                 {
                     (Sensor as SwBriteZaMmmSensor)._calibrationFacet.ManualPressureValue = _firestingPressure;
                 }
@@ -271,7 +271,7 @@ namespace Suite.Module.Calibration.ViewModels
             else
             {
                 if ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.SALINITY &&
-                    (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.ODO &&
+                    (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.optode &&
                     (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.CUSTOM)
                 {
                     // In manual mode, the entered temperature is pushed to the facet every tick,
@@ -292,9 +292,9 @@ namespace Suite.Module.Calibration.ViewModels
             if (OptodeSelectedPressureMode.CalibrationType != OptodePressureViewModel.CalibrationTypes.Manual && (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.SALINITY)
             {
                 ISensor pressureSensor = null;
-                if (OptodeSelectedPressureMode.Device.Sensors.Any(s => s.Type == SensorType.PressureSensor))
+                if (OptodeSelectedPressureMode.Device.Sensors.Any(s => s.Type == Suite.Device.Enums.SensorType.Pressure))
                 {
-                    pressureSensor = OptodeSelectedPressureMode.Device.Sensors.Single(s => s.Type == SensorType.PressureSensor);
+                    pressureSensor = OptodeSelectedPressureMode.Device.Sensors.Single(s => s.Type == Suite.Device.Enums.SensorType.Pressure);
                 }
                 if (_facet != null && pressureSensor != null)
                 {
@@ -328,7 +328,7 @@ namespace Suite.Module.Calibration.ViewModels
 
         private void UpdateCalibrations()
         {
-            if ((_model.Device != null) && (_model.Device.DeviceType == DeviceType.BriteZaMmm))
+            if ((_model.Device != null) && (_model.Device.DeviceType == DeviceType.BriteZaMultimeter))
             {
                 ObservableCollection<ICalibrationDataViewModel> calibrations = new ObservableCollection<ICalibrationDataViewModel>();
                 var i = 1;
@@ -367,7 +367,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             foreach (AppDaqDevice device in _appInfrastructure.DeviceManager.ExperimentDaqDevices)
             {
-                if (device.Device.Id == Device.Id && Sensor.CalibrationType == CalibrationType.Briteza)
+                if (device.Device.Id == Device.Id && Sensor.CalibrationType == CalibrationType.BriteZaMultimeter)
                 {
                     var briteZaCalibration = _appInfrastructure.CalibrationsHelper.GetLastBriteZaCalibration((device.Device as BriteZaMmm).SerialNumber, Sensor);
                     if (briteZaCalibration == null)
@@ -501,14 +501,14 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 switch (Sensor.Type)
                 {
-                    case SensorType.NitrousOxideConverter:
+                    case Suite.Device.Enums.SensorType.N2O:
                         return "N₂O table.";
-                    case SensorType.H2SConverter:
-                    case SensorType.H2SSensor:
+                    case Suite.Device.Enums.SensorType.Sulf:
+                    case Suite.Device.Enums.SensorType.H2S:
                         return "H₂S table.";
-                    case SensorType.HydrogenSensor:
+                    case Suite.Device.Enums.SensorType.H2:
                         return "H₂ table.";
-                    case SensorType.DO:
+                    case Suite.Device.Enums.SensorType.O2:
                         return "O₂ table.";
                     default:
                         return "";
@@ -522,14 +522,14 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 switch (Sensor.Type)
                 {
-                    case SensorType.NitrousOxideConverter:
+                    case Suite.Device.Enums.SensorType.N2O:
                         return Visibility.Visible;
-                    case SensorType.HydrogenSensor:
+                    case Suite.Device.Enums.SensorType.H2:
                         return Visibility.Visible;
-                    case SensorType.H2SConverter:
-                    case SensorType.H2SSensor:
+                    case Suite.Device.Enums.SensorType.Sulf:
+                    case Suite.Device.Enums.SensorType.H2S:
                         return Visibility.Visible;
-                    case SensorType.DO:
+                    case Suite.Device.Enums.SensorType.O2:
                         return Visibility.Visible;
                     default:
                         return Visibility.Hidden;
@@ -579,7 +579,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Sensor.Type == SensorType.Redox)
+                if (Sensor.Type == Suite.Device.Enums.SensorType.Redox)
                 {
                     return Visibility.Visible;
                 }
@@ -635,7 +635,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Sensor.Type == SensorType.LightSensor)
+                if (Sensor.Type == Suite.Device.Enums.SensorType.Light)
                 {
                     return "Light Off (-1), Light On (1)";
                 }
@@ -900,7 +900,7 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     CalibrationPoints.Add(point);
                 }
-                if (_model.Sensor.Type == SensorType.LightSensor)
+                if (_model.Sensor.Type == Suite.Device.Enums.SensorType.Light)
                 {
                     // Calibration Line points are all light
                     CalibrationLinePoints = CalibrationPoints;
@@ -920,7 +920,7 @@ namespace Suite.Module.Calibration.ViewModels
 
         private void LoadCalibrationData()
         {
-            if (_model.Sensor.Type == SensorType.LightSensor)
+            if (_model.Sensor.Type == Suite.Device.Enums.SensorType.Light)
             {
                 LightSensorSpecific sensorSpecific = (LightSensorSpecific)_model.Sensor.SensorSpecific;
                 sensorSpecific.LightToOnChanged += (a, c) => IsLightOn = true;
@@ -940,7 +940,7 @@ namespace Suite.Module.Calibration.ViewModels
 
                 Calibrations = new ObservableCollection<ICalibrationDataViewModel>(GetCalibations());
 
-                if (_appInfrastructure.AppMode == AppMode.Browsing)
+                if (_appInfrastructure.AppMode == AppMode.Loaded)
                 {
                     SelectCalibration();
                 }
@@ -1077,7 +1077,7 @@ namespace Suite.Module.Calibration.ViewModels
                 }
 
                 // Get list of relevant devices?
-                IEnumerable<ISensor> temperatureDevices = _appInfrastructure.DeviceManager.ExperimentSensors.Where(s => s.Type == SensorType.Temperature && _appInfrastructure.CalibrationsHelper.IsCalibrated(s));
+                IEnumerable<ISensor> temperatureDevices = _appInfrastructure.DeviceManager.ExperimentSensors.Where(s => s.Type == Suite.Device.Enums.SensorType.Temperature && _appInfrastructure.CalibrationsHelper.IsCalibrated(s));
 
                 // Remove non existing and add newly found.
                 for (int i = TemperatureSensors.Count - 1; i >= 0; i--)
@@ -1103,7 +1103,7 @@ namespace Suite.Module.Calibration.ViewModels
                                 Sensor = device,
                                 CalibrationType = Sensor.CalibrationType == CalibrationType.Optode
                                                ? OptodeTemperatureViewModel.CalibrationTypes.Sensor
-                                               : OptodeTemperatureViewModel.CalibrationTypes.ExternalTemperatureSensor
+                                               : OptodeTemperatureViewModel.CalibrationTypes.External
                             };
                         TemperatureSensors.Add(newOptodeTemperatureViewModel);
                     }
@@ -1126,17 +1126,17 @@ namespace Suite.Module.Calibration.ViewModels
         {
             switch (Sensor.Type)
             {
-                case SensorType.HydrogenSensor:
+                case Suite.Device.Enums.SensorType.H2:
                     _radWindow.Header = _radWindow.Header = "Get H₂ value";
                     break;
-                case SensorType.H2SConverter:
-                case SensorType.H2SSensor:
+                case Suite.Device.Enums.SensorType.Sulf:
+                case Suite.Device.Enums.SensorType.H2S:
                     _radWindow.Header = _radWindow.Header = "Get H₂S value";
                     break;
-                case SensorType.NitrousOxideConverter:
+                case Suite.Device.Enums.SensorType.N2O:
                     _radWindow.Header = _radWindow.Header = "Get N₂O value";
                     break;
-                case SensorType.DO:
+                case Suite.Device.Enums.SensorType.O2:
                     _radWindow.Header = _radWindow.Header = "Get O₂ value";
                     break;
                 default:
@@ -1178,7 +1178,7 @@ namespace Suite.Module.Calibration.ViewModels
         private void AddPoint()
         {
             // Redox in one-point mode records the temperature together with the known value.
-            if (Sensor.Type == SensorType.Redox && UseOnePointCalibration == true)
+            if (Sensor.Type == Suite.Device.Enums.SensorType.Redox && UseOnePointCalibration == true)
             {
                 _model.AddPointRedox(Concentration, Temperature);
                 return;
@@ -1188,7 +1188,7 @@ namespace Suite.Module.Calibration.ViewModels
 
         private bool CanAddPoint(object obj)
         {
-            if (_appInfrastructure.AppMode == AppMode.Browsing)
+            if (_appInfrastructure.AppMode == AppMode.Loaded)
             {
                 return false;
             }
@@ -1280,7 +1280,7 @@ namespace Suite.Module.Calibration.ViewModels
 
         private bool CanApplyCalibration(object obj)
         {
-            if (_appInfrastructure.AppMode == AppMode.Browsing)
+            if (_appInfrastructure.AppMode == AppMode.Loaded)
             {
                 return false;
             }
@@ -1333,12 +1333,12 @@ namespace Suite.Module.Calibration.ViewModels
             // PH and SALINITY sensors register the BriteZa calibration as selected. All other types
             // register the two-point one, which is null for a BriteZaCalibration, so their comment
             // then shows an empty id.
-            if ((_model.Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.PH || (_model.Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.SALINITY )
+            if ((_model.Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.electrochemical || (_model.Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.SALINITY )
             {
                 _appInfrastructure.CalibrationsHelper.SetSelectedCalibration(Sensor, _model.SelectedBriteZaCalibration);
 
                 // Save the calibration in the commentary
-                Dispatcher.CurrentDispatcher.Invoke(() => _appInfrastructure.Messenger.Send<MsgAddComment>(new MsgAddComment(SteadyClock.Now, (Sensor.Name + ": Applied calibration " + _model.SelectedBriteZaCalibration.Id), CommentType.Automatic)));
+                Dispatcher.CurrentDispatcher.Invoke(() => _appInfrastructure.Messenger.Send<MsgAddComment>(new MsgAddComment(SteadyClock.Now, (Sensor.Name + ": Applied calibration " + _model.SelectedBriteZaCalibration.Id), CommentType.Calibration)));
 
                 Application.Current.Dispatcher.Invoke(new Action(async () =>
                 {
@@ -1352,7 +1352,7 @@ namespace Suite.Module.Calibration.ViewModels
                 Application.Current.Dispatcher.Invoke(new Action(async () =>
                 {
                     // Save the calibration in the commentary
-                    _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, (Sensor.Name + ": Applied calibration " + _model.SelectedCalibration?.Id), CommentType.Automatic));
+                    _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, (Sensor.Name + ": Applied calibration " + _model.SelectedCalibration?.Id), CommentType.Calibration));
                     OnPropertyChanged(() => ChartXTitle);
                     OnPropertyChanged(() => KnownUnitTitle);
                     OnPropertyChanged(() => IsCalibrated);
@@ -1365,7 +1365,7 @@ namespace Suite.Module.Calibration.ViewModels
             _model.ClearPoints();
             CalibrationLinePoints.Clear();
 
-            if (_appInfrastructure.AppMode != AppMode.Browsing)
+            if (_appInfrastructure.AppMode != AppMode.Loaded)
             {
                 string sensorUnit = Suite.Infrastructure.Helpers.SensorsHelper.GetSensorUnits(Sensor);
                 if (SelectedCalibration != null)
@@ -1442,7 +1442,7 @@ namespace Suite.Module.Calibration.ViewModels
 
         private bool CanCalibrateLight(object obj)
         {
-            if (_appInfrastructure.AppMode == AppMode.Browsing)
+            if (_appInfrastructure.AppMode == AppMode.Loaded)
             {
                 return false;
             }
@@ -1464,7 +1464,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Device.DeviceType == DeviceType.BriteZaMmm &&
+                if (Device.DeviceType == DeviceType.BriteZaMultimeter &&
                     (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.SALINITY)
                 {
                     return true;
@@ -1481,7 +1481,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Device.DeviceType == DeviceType.BriteZaMmm &&
+                if (Device.DeviceType == DeviceType.BriteZaMultimeter &&
                     (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.SALINITY)
                 {
                     return true;
@@ -1498,10 +1498,10 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Device.DeviceType == DeviceType.BriteZaMmm)
+                if (Device.DeviceType == DeviceType.BriteZaMultimeter)
                 {
-                    if (Sensor.Type == SensorType.HydrogenSensor || Sensor.Type == SensorType.H2SConverter || Sensor.Type == SensorType.H2SSensor
-                       || Sensor.Type == SensorType.NitrousOxideConverter || Sensor.Type == SensorType.DO)
+                    if (Sensor.Type == Suite.Device.Enums.SensorType.H2 || Sensor.Type == Suite.Device.Enums.SensorType.Sulf || Sensor.Type == Suite.Device.Enums.SensorType.H2S
+                       || Sensor.Type == Suite.Device.Enums.SensorType.N2O || Sensor.Type == Suite.Device.Enums.SensorType.O2)
                     {
                         return Visibility.Visible;
                     }
@@ -1514,7 +1514,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Device.DeviceType == DeviceType.BriteZaMmm &&
+                if (Device.DeviceType == DeviceType.BriteZaMultimeter &&
                                     (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.SALINITY)
                 {
                     return true;
@@ -1531,7 +1531,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Device.DeviceType == DeviceType.BriteZaMmm &&
+                if (Device.DeviceType == DeviceType.BriteZaMultimeter &&
                     (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.SALINITY)
                 {
                     return true;
@@ -1548,10 +1548,10 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Device.DeviceType == DeviceType.BriteZaMmm)
+                if (Device.DeviceType == DeviceType.BriteZaMultimeter)
                 {
-                    if (Sensor.Type == SensorType.HydrogenSensor || Sensor.Type == SensorType.H2SConverter || Sensor.Type == SensorType.H2SSensor
-                        || Sensor.Type == SensorType.NitrousOxideConverter || Sensor.Type == SensorType.DO)
+                    if (Sensor.Type == Suite.Device.Enums.SensorType.H2 || Sensor.Type == Suite.Device.Enums.SensorType.Sulf || Sensor.Type == Suite.Device.Enums.SensorType.H2S
+                        || Sensor.Type == Suite.Device.Enums.SensorType.N2O || Sensor.Type == Suite.Device.Enums.SensorType.O2)
                     {
                         return true;
                     }
@@ -1572,7 +1572,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Device.DeviceType == DeviceType.BriteZaMmm &&
+                if (Device.DeviceType == DeviceType.BriteZaMultimeter &&
                                     (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.SALINITY )
                 {
                     return true;
@@ -1686,7 +1686,7 @@ namespace Suite.Module.Calibration.ViewModels
                     // Each actual change of temperature mode is logged as an automatic comment
                     // before it is stored.
                     _appInfrastructure.Messenger.Send<MsgAddComment>(new MsgAddComment(SteadyClock.Now, Sensor.Name + ": Temperature mode changed to: " + value.Name
-                        ,CommentType.Automatic));
+                        ,CommentType.Calibration));
                              
                     _optodeSelectedTemperatureMode = value;
                     if (_optodeSelectedTemperatureMode != null)
@@ -1729,7 +1729,7 @@ namespace Suite.Module.Calibration.ViewModels
                     
                     // Each actual change of pressure mode is logged as a PressureAndSalinity
                     // comment.
-                    _appInfrastructure.Messenger.Send<MsgAddComment>(new MsgAddComment(SteadyClock.Now, Sensor.Name + ": Pressure mode changed to: " + value.Name, CommentType.PressureAndSalinity));
+                    _appInfrastructure.Messenger.Send<MsgAddComment>(new MsgAddComment(SteadyClock.Now, Sensor.Name + ": Pressure mode changed to: " + value.Name, CommentType.Instruments));
                     OnPropertyChanged(() => OptodeSelectedPressureMode);
                 }
             }

@@ -177,7 +177,7 @@ namespace Suite.Module.Calibration.ViewModels
             TrackDeviceReconfiguration();
             // Live polling is skipped in data review, so both timers remain null there;
             // AppInfrastructureOnCloseExperiment uses ?. for that reason.
-            if (_appInfrastructure.AppMode != AppMode.DataReview)
+            if (_appInfrastructure.AppMode != AppMode.Loaded)
             {
                 _updateFirestingStatusTimer = new DispatcherTimer {Interval = TimeSpan.FromMilliseconds(1000)};
                 _updateFirestingStatusTimer.Tick += UpdateOptodeStatus;
@@ -191,12 +191,12 @@ namespace Suite.Module.Calibration.ViewModels
                 DependencyResolver.Instance.Get<ConcentrationView>(_appInfrastructure.AppContext) as
                     ConcentrationView;
 
-            if (Sensor.Type != SensorType.Irradiance)
+            if (Sensor.Type != Suite.Device.Enums.SensorType.Light)
             {
                 SetLastCalibration();
             }
 
-            if (_appInfrastructure.AppMode != AppMode.DataReview)
+            if (_appInfrastructure.AppMode != AppMode.Loaded)
             {
                 IsCalibratingAllowed = true;
 
@@ -217,7 +217,7 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 // Last used factory/field calibrations will be retrieived from the database,
                 // if the device is configured.
-                if (_appInfrastructure.AppMode != AppMode.DataReview)
+                if (_appInfrastructure.AppMode != AppMode.Loaded)
                 {
                     // Any exception during retrieval is swallowed, so a device without stored
                     // calibrations still opens the screen with whatever was added before the
@@ -244,7 +244,7 @@ namespace Suite.Module.Calibration.ViewModels
                             _model.SaveBriteZaCalibration((calField.Calibration));
                         }
 
-                        if (Sensor.Type != SensorType.Irradiance)
+                        if (Sensor.Type != Suite.Device.Enums.SensorType.Light)
                         {
                             GetLastLocalCalibration();
                         }
@@ -258,7 +258,7 @@ namespace Suite.Module.Calibration.ViewModels
                     }
                 }
 
-                if (_appInfrastructure.AppMode == AppMode.DataReview)
+                if (_appInfrastructure.AppMode == AppMode.Loaded)
                 {
                     _model.RecalibrateExperiment();
                 }
@@ -382,16 +382,16 @@ namespace Suite.Module.Calibration.ViewModels
             if (message._CalibrationType == CalibrationType.NitrateNewMultiPoint)
             {
                 UseInterferenceCompensation = true;
-                (Sensor as SwBriteZaMmmSensor).NewLogCalibrationType = NitrateCalibrationType.NitrateNewLog;
+                (Sensor as SwBriteZaMmmSensor).NewLogCalibrationType = NitrateCalibrationType.FieldCalibrationWithInterferenceCompensation;
             }
             else if (message._CalibrationType == CalibrationType.MultiPoint)
             {
                 UseInterferenceCompensation = false;
-                (Sensor as SwBriteZaMmmSensor).NewLogCalibrationType = NitrateCalibrationType.NitrateLog;
+                (Sensor as SwBriteZaMmmSensor).NewLogCalibrationType = NitrateCalibrationType.FieldCalibration;
             }
             else if (message._CalibrationType == CalibrationType.Uinterference)
             {
-                (Sensor as SwBriteZaMmmSensor).NewLogCalibrationType = NitrateCalibrationType.NitrateLab;
+                (Sensor as SwBriteZaMmmSensor).NewLogCalibrationType = NitrateCalibrationType.LabCalibration;
             }
 
             OnPropertyChanged(() => DisplayFieldInterferenceCalibration);
@@ -423,9 +423,9 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     // The bitwise | evaluates both comparisons; the result equals || here. An
                     // EEPROM read or a calibration write reloads the field calibration.
-                    if (message.eepromEventBriteZa == Suite.Device.BriteZa.Multimeter.MultimeterDevice.EepromEvent.Read
+                    if (message.eepromEventBriteZa == Suite.Device.BriteZa.Multimeter.MultimeterDevice.EepromEvent.Changed
                         | message.eepromEventBriteZa ==
-                        Suite.Device.BriteZa.Multimeter.MultimeterDevice.EepromEvent.WriteCalibration)
+                        Suite.Device.BriteZa.Multimeter.MultimeterDevice.EepromEvent.Changed)
                     {
                         RefreshFieldCalibration();
                     }
@@ -520,9 +520,9 @@ namespace Suite.Module.Calibration.ViewModels
                 // model.
                 if (Device.GetType() == typeof(BriteZaMmm) &&
                     ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.EhOrpSensor &&
-                     (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.NotSet &&
+                     (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.not_present &&
                      (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType !=
-                     BriteZaCommonSettingSensorType.UserDefinedSensor))
+                     BriteZaCommonSettingSensorType.CUSTOM))
                 {
                     (Sensor as SwBriteZaMmmSensor)._calibrationFacet.ManualPressureValue = _firestingPressure;
                 }
@@ -548,9 +548,9 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 if ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType !=
                     BriteZaCommonSettingSensorType.EhOrpSensor &&
-                    (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.NotSet &&
+                    (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.not_present &&
                     (Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType !=
-                    BriteZaCommonSettingSensorType.UserDefinedSensor)
+                    BriteZaCommonSettingSensorType.CUSTOM)
                 {
                     // In manual mode the value entered by the user is pushed to the facet on every
                     // tick.
@@ -570,10 +570,10 @@ namespace Suite.Module.Calibration.ViewModels
                 ISensor optodeSensor = null;
                 // Single throws if the device has more than one pressure sensor; Any only guards
                 // against there being none.
-                if (OptodeSelectedPressureMode.Device.Sensors.Any(s => s.Type == SensorType.Pressure))
+                if (OptodeSelectedPressureMode.Device.Sensors.Any(s => s.Type == Suite.Device.Enums.SensorType.Pressure))
                 {
                     optodeSensor =
-                        OptodeSelectedPressureMode.Device.Sensors.Single(s => s.Type == SensorType.Pressure);
+                        OptodeSelectedPressureMode.Device.Sensors.Single(s => s.Type == Suite.Device.Enums.SensorType.Pressure);
                 }
 
                 // Check choice
@@ -613,7 +613,7 @@ namespace Suite.Module.Calibration.ViewModels
 
         private void UpdateCalibrations()
         {
-            if ((_model.Device != null) && (_model.Device.DeviceType == DeviceType.BriteZaMmm))
+            if ((_model.Device != null) && (_model.Device.DeviceType == DeviceType.BriteZaMultimeter))
             {
                 var items = new ObservableCollection<ICalibrationDataViewModel>();
                 int number = 1;
@@ -797,12 +797,12 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 // Lab reads the linear fit's intercept, log reads E0 of the model 2 fit, and
                 // anything else reads the model 3 fit. A missing fit shows 0.
-                if ((_model.Sensor as SwBriteZaMmmSensor).NewLogCalibrationType == NitrateCalibrationType.NitrateLab)
+                if ((_model.Sensor as SwBriteZaMmmSensor).NewLogCalibrationType == NitrateCalibrationType.LabCalibration)
                 {
                     return Math.Round(_model.FitResultLab?.Intercept ?? 0, 2);
                 }
 
-                if ((_model.Sensor as SwBriteZaMmmSensor).NewLogCalibrationType == NitrateCalibrationType.NitrateLog)
+                if ((_model.Sensor as SwBriteZaMmmSensor).NewLogCalibrationType == NitrateCalibrationType.FieldCalibration)
                 {
                     return Math.Round(_model.FitResult?.E0 ?? 0, 2);
                 }
@@ -818,7 +818,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if ((_model.Sensor as SwBriteZaMmmSensor).NewLogCalibrationType == NitrateCalibrationType.NitrateLab)
+                if ((_model.Sensor as SwBriteZaMmmSensor).NewLogCalibrationType == NitrateCalibrationType.LabCalibration)
                 {
                     // currently used by 'model 1' (Uinterference)
                     if (Model1Curve != null && Model1Curve.Any())
@@ -827,7 +827,7 @@ namespace Suite.Module.Calibration.ViewModels
                     }
                 }
                 else if ((_model.Sensor as SwBriteZaMmmSensor).NewLogCalibrationType ==
-                         NitrateCalibrationType.NitrateLog)
+                         NitrateCalibrationType.FieldCalibration)
                 {
                     // currently used by 'model 2' (MultiPoint)
                     if (Model2Curve != null && Model2Curve.Any())
@@ -869,12 +869,12 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if ((_model.Sensor as SwBriteZaMmmSensor).NewLogCalibrationType == NitrateCalibrationType.NitrateLab)
+                if ((_model.Sensor as SwBriteZaMmmSensor).NewLogCalibrationType == NitrateCalibrationType.LabCalibration)
                 {
                     return Math.Round(_model.FitResultLab?.Slope ?? 0, 2);
                 }
 
-                if ((_model.Sensor as SwBriteZaMmmSensor).NewLogCalibrationType == NitrateCalibrationType.NitrateLog)
+                if ((_model.Sensor as SwBriteZaMmmSensor).NewLogCalibrationType == NitrateCalibrationType.FieldCalibration)
                 {
                     return Math.Round(_model.FitResult?.S ?? 0, 2);
                 }
@@ -905,7 +905,7 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 // The choice uses the model's SelectedNitrateCalibrationModel, not the sensor's
                 // NewLogCalibrationType used by FittedE0 and FittedS, so the two can disagree.
-                if (_model.SelectedNitrateCalibrationModel == NitrateCalibrationType.NitrateLog)
+                if (_model.SelectedNitrateCalibrationModel == NitrateCalibrationType.FieldCalibration)
                 {
                     return Math.Round(_model.FitResult?.Cbg ?? 0, 3);
                 }
@@ -948,17 +948,17 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 switch (Sensor.Type)
                 {
-                    case SensorType.NitrousOxide:
+                    case Suite.Device.Enums.SensorType.N2O:
                         return "N₂O table";
 
-                    case SensorType.Sulfide: // Fallthrough
-                    case SensorType.Sulfide_Disolved_NotVeryAccurate:
+                    case Suite.Device.Enums.SensorType.Sulf: // Fallthrough
+                    case Suite.Device.Enums.SensorType.H2S:
                         return "H₂S table";
 
-                    case SensorType.Hydrogen:
+                    case Suite.Device.Enums.SensorType.H2:
                         return "H₂ table";
 
-                    case SensorType.Oxygen:
+                    case Suite.Device.Enums.SensorType.O2:
                         return "O₂ table";
 
                     default:
@@ -973,14 +973,14 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 switch (Sensor.Type)
                 {
-                    case SensorType.NitrousOxide:
+                    case Suite.Device.Enums.SensorType.N2O:
                         return Visibility.Visible;
-                    case SensorType.Hydrogen:
+                    case Suite.Device.Enums.SensorType.H2:
                         return Visibility.Visible;
-                    case SensorType.Sulfide: // Fallthrough
-                    case SensorType.Sulfide_Disolved_NotVeryAccurate:
+                    case Suite.Device.Enums.SensorType.Sulf: // Fallthrough
+                    case Suite.Device.Enums.SensorType.H2S:
                         return Visibility.Visible;
-                    case SensorType.Oxygen:
+                    case Suite.Device.Enums.SensorType.O2:
                         return Visibility.Visible;
                     default:
                         return Visibility.Hidden;
@@ -1055,7 +1055,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Sensor.Type == SensorType.Irradiance)
+                if (Sensor.Type == Suite.Device.Enums.SensorType.Light)
                 {
                     return "Light Off (-1), Light On (1)";
                 }
@@ -1277,7 +1277,7 @@ namespace Suite.Module.Calibration.ViewModels
                     CalibrationPoints.Add(point);
                 }
 
-                if (_model.Sensor.Type == SensorType.Irradiance)
+                if (_model.Sensor.Type == Suite.Device.Enums.SensorType.Light)
                 {
                     // Irradiance shares one collection between points and line, so changing either
                     // list changes both.
@@ -1304,7 +1304,7 @@ namespace Suite.Module.Calibration.ViewModels
             Calibrations = new ObservableCollection<ICalibrationDataViewModel>(GetCalibations());
 
             // If in DataReview Mode
-            if (_appInfrastructure.AppMode == AppMode.DataReview)
+            if (_appInfrastructure.AppMode == AppMode.Loaded)
             {
                 // In data review the calibration recorded for this experiment is ticked without a
                 // confirmation warning.
@@ -1418,17 +1418,17 @@ namespace Suite.Module.Calibration.ViewModels
                 // onNitrateCalibrationChanged and other listeners switch their models.
                 if (displayLabCalibration)
                 {
-                    (Sensor as SwBriteZaMmmSensor).NewLogCalibrationType = NitrateCalibrationType.NitrateLab;
+                    (Sensor as SwBriteZaMmmSensor).NewLogCalibrationType = NitrateCalibrationType.LabCalibration;
                     msg = new MsgChangeNitrateSensorCalibration(CalibrationType.Uinterference);
                 }
                 else if (UseInterferenceCompensation)
                 {
-                    (Sensor as SwBriteZaMmmSensor).NewLogCalibrationType = NitrateCalibrationType.NitrateNewLog;
+                    (Sensor as SwBriteZaMmmSensor).NewLogCalibrationType = NitrateCalibrationType.FieldCalibrationWithInterferenceCompensation;
                     msg = new MsgChangeNitrateSensorCalibration(CalibrationType.NitrateNewMultiPoint);
                 }
                 else
                 {
-                    (Sensor as SwBriteZaMmmSensor).NewLogCalibrationType = NitrateCalibrationType.NitrateLog;
+                    (Sensor as SwBriteZaMmmSensor).NewLogCalibrationType = NitrateCalibrationType.FieldCalibration;
                     msg = new MsgChangeNitrateSensorCalibration(CalibrationType.MultiPoint);
                 }
 
@@ -1536,7 +1536,7 @@ namespace Suite.Module.Calibration.ViewModels
 
                 // Only temperature sensors that already have a calibration are offered as sources.
                 var temperatureSensors = _appInfrastructure.DeviceManager.ExperimentSensors
-                    .Where(s => s.Type == SensorType.Temperature
+                    .Where(s => s.Type == Suite.Device.Enums.SensorType.Temperature
                                 && _appInfrastructure.CalibrationsHelper.IsCalibrated(s));
 
                 // Remove temperature modes for temperature sensors that don't exist any more
@@ -1559,7 +1559,7 @@ namespace Suite.Module.Calibration.ViewModels
                             Name = sensor.Name,
                             Sensor = sensor,
                             CalibrationType =
-                                Sensor.CalibrationType == CalibrationType.User
+                                Sensor.CalibrationType == CalibrationType.Manual
                                     ? OptodeTemperatureViewModel.CalibrationTypes.Manual
                                     : OptodeTemperatureViewModel.CalibrationTypes.Sensor
                         };
@@ -1593,20 +1593,20 @@ namespace Suite.Module.Calibration.ViewModels
         {
             switch (Sensor.Type)
             {
-                case SensorType.Hydrogen:
+                case Suite.Device.Enums.SensorType.H2:
                     _radWindow.Header = _radWindow.Header = "Get H₂ value";
                     break;
 
-                case SensorType.Sulfide:
-                case SensorType.Sulfide_Disolved_NotVeryAccurate:
+                case Suite.Device.Enums.SensorType.Sulf:
+                case Suite.Device.Enums.SensorType.H2S:
                     _radWindow.Header = _radWindow.Header = "Get H₂S value";
                     break;
 
-                case SensorType.NitrousOxide:
+                case Suite.Device.Enums.SensorType.N2O:
                     _radWindow.Header = _radWindow.Header = "Get N₂O value";
                     break;
 
-                case SensorType.Oxygen:
+                case Suite.Device.Enums.SensorType.O2:
                     _radWindow.Header = _radWindow.Header = "Get O₂ value";
                     break;
 
@@ -1668,7 +1668,7 @@ namespace Suite.Module.Calibration.ViewModels
 
         private bool CanAddPoint(object obj)
         {
-            if (_appInfrastructure.AppMode == AppMode.DataReview) return false;
+            if (_appInfrastructure.AppMode == AppMode.Loaded) return false;
 
             return true;
         }
@@ -1698,7 +1698,7 @@ namespace Suite.Module.Calibration.ViewModels
             if (((_model.Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType !=
                  BriteZaCommonSettingSensorType.EhOrpSensor) &&
                 ((_model.Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType !=
-                 BriteZaCommonSettingSensorType.UserDefinedSensor))
+                 BriteZaCommonSettingSensorType.CUSTOM))
             {
                 (_model.Sensor as BriteZaMmmSensor).CalibrationPressure =
                     (int) (Sensor as SwBriteZaMmmSensor)._calibrationFacet.ManualPressureValue;
@@ -1749,7 +1749,7 @@ namespace Suite.Module.Calibration.ViewModels
 
         private bool CanApplyCalibration(object obj)
         {
-            if (_appInfrastructure.AppMode == AppMode.DataReview) return false;
+            if (_appInfrastructure.AppMode == AppMode.Loaded) return false;
 
             if ((_model.SelectedBriteZaCalibration == null) || (CalibrationPoints == null))
             {
@@ -1876,7 +1876,7 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     _appInfrastructure.Messenger.Send<MsgAddComment>(new MsgAddComment(SteadyClock.Now,
                         Sensor.Name + ": Applied calibration " + _model.SelectedBriteZaCalibration.Id,
-                        CommentType.Experiment));
+                        CommentType.Calibration));
                 }));
 
                 Application.Current.Dispatcher.Invoke(new Action(async () =>
@@ -1894,7 +1894,7 @@ namespace Suite.Module.Calibration.ViewModels
                     _appInfrastructure.Messenger.Send<MsgCalibrationChanged>(new MsgCalibrationChanged());
                     _appInfrastructure.Messenger.Send<MsgAddComment>(new MsgAddComment(SteadyClock.Now,
                         Sensor.Name + ": Applied calibration " + _model.SelectedCalibration?.Id,
-                        CommentType.Experiment));
+                        CommentType.Calibration));
                     base.OnPropertyChanged(() => ChartXTitle);
                     base.OnPropertyChanged(() => KnownUnitTitle);
                     base.OnPropertyChanged(() => IsCalibrated);
@@ -1913,7 +1913,7 @@ namespace Suite.Module.Calibration.ViewModels
             OnPropertyChanged(() => DisplayFitLegend);
 
 
-            if (_appInfrastructure.AppMode != AppMode.DataReview)
+            if (_appInfrastructure.AppMode != AppMode.Loaded)
             {
                 var tmpUnitsFromSensor = SensorsHelper.GetSensorUnits(Sensor);
 
@@ -1950,7 +1950,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if ((Device.DeviceType == DeviceType.BriteZaMmm)
+                if ((Device.DeviceType == DeviceType.BriteZaMultimeter)
                     && ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType !=
                         BriteZaCommonSettingSensorType.EhOrpSensor))
                 {
@@ -1967,7 +1967,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                return (Device.DeviceType == DeviceType.BriteZaMmm)
+                return (Device.DeviceType == DeviceType.BriteZaMultimeter)
                        && ((Sensor as BriteZaMmmSensor).channelType == 1);
             }
         }
@@ -1984,13 +1984,13 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Device.DeviceType == DeviceType.BriteZaMmm)
+                if (Device.DeviceType == DeviceType.BriteZaMultimeter)
                 {
-                    if ((Sensor.Type == SensorType.Hydrogen)
-                        || (Sensor.Type == SensorType.Sulfide)
-                        || (Sensor.Type == SensorType.Sulfide_Disolved_NotVeryAccurate)
-                        || (Sensor.Type == SensorType.NitrousOxide)
-                        || (Sensor.Type == SensorType.Oxygen))
+                    if ((Sensor.Type == Suite.Device.Enums.SensorType.H2)
+                        || (Sensor.Type == Suite.Device.Enums.SensorType.Sulf)
+                        || (Sensor.Type == Suite.Device.Enums.SensorType.H2S)
+                        || (Sensor.Type == Suite.Device.Enums.SensorType.N2O)
+                        || (Sensor.Type == Suite.Device.Enums.SensorType.O2))
                     {
                         return Visibility.Visible;
                     }
@@ -2012,7 +2012,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if ((Device.DeviceType == DeviceType.BriteZaMmm) && ((Sensor as SwBriteZaMmmSensor)
+                if ((Device.DeviceType == DeviceType.BriteZaMultimeter) && ((Sensor as SwBriteZaMmmSensor)
                         .BriteZaCommonSensorType != BriteZaCommonSettingSensorType.EhOrpSensor))
                 {
                     return true;
@@ -2028,13 +2028,13 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Device.DeviceType == DeviceType.BriteZaMmm)
+                if (Device.DeviceType == DeviceType.BriteZaMultimeter)
                 {
-                    if ((Sensor.Type == SensorType.Hydrogen)
-                        || (Sensor.Type == SensorType.Sulfide)
-                        || (Sensor.Type == SensorType.Sulfide_Disolved_NotVeryAccurate)
-                        || (Sensor.Type == SensorType.NitrousOxide)
-                        || (Sensor.Type == SensorType.Oxygen))
+                    if ((Sensor.Type == Suite.Device.Enums.SensorType.H2)
+                        || (Sensor.Type == Suite.Device.Enums.SensorType.Sulf)
+                        || (Sensor.Type == Suite.Device.Enums.SensorType.H2S)
+                        || (Sensor.Type == Suite.Device.Enums.SensorType.N2O)
+                        || (Sensor.Type == Suite.Device.Enums.SensorType.O2))
                     {
                         return true;
                     }
@@ -2056,7 +2056,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if ((Device.DeviceType == DeviceType.BriteZaMmm) && ((Sensor as SwBriteZaMmmSensor)
+                if ((Device.DeviceType == DeviceType.BriteZaMultimeter) && ((Sensor as SwBriteZaMmmSensor)
                         .BriteZaCommonSensorType != BriteZaCommonSettingSensorType.EhOrpSensor))
                 {
                     return true;
@@ -2091,7 +2091,7 @@ namespace Suite.Module.Calibration.ViewModels
                 if ((Device.GetType() == typeof(BriteZaMmm))
                     && (((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType
                         .EhOrpSensor))
-                    && (((SwBriteZaMmmSensor) Sensor).Type == SensorType.CarbonMonoxide)
+                    && (((SwBriteZaMmmSensor) Sensor).Type == Suite.Device.Enums.SensorType.NO3)
                    )
                 {
                     return true;
@@ -2181,7 +2181,7 @@ namespace Suite.Module.Calibration.ViewModels
                     // Get warning message when on temperature changes
                     _appInfrastructure.Messenger.Send<MsgAddComment>(new MsgAddComment(SteadyClock.Now,
                         Sensor.Name + ": Temperature mode changed to: " + value.Name,
-                        CommentType.Experiment));
+                        CommentType.Calibration));
                     _optodeSelectedTemperatureMode = value;
                     if (_optodeSelectedTemperatureMode != null)
                     {
@@ -2220,7 +2220,7 @@ namespace Suite.Module.Calibration.ViewModels
 
                     _appInfrastructure.Messenger.Send<MsgAddComment>(new MsgAddComment(SteadyClock.Now,
                         Sensor.Name + ": Pressure mode changed to: " + value.Name,
-                        CommentType.Device));
+                        CommentType.Instruments));
                     OnPropertyChanged(() => OptodeSelectedPressureMode);
                 }
             }

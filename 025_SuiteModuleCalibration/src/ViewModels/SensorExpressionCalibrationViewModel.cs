@@ -83,7 +83,7 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 // Only the current device, and only a sensor using expression calibration, can
                 // bring in a saved calibration.
-                if (device.Device.Id == Device.Id && Sensor.CalibrationType == CalibrationType.ExpressionCalibration)
+                if (device.Device.Id == Device.Id && Sensor.CalibrationType == CalibrationType.Expression)
                 {
                     var dbSensorExpressionCalibration = _appInfrastructure.CalibrationsHelper.GetLastExpressionCalibration(device.Device.SerialNumber, Sensor);
                     if (dbSensorExpressionCalibration != null)

@@ -99,7 +99,7 @@ namespace Suite.Module.Calibration.ViewModels
             SetLastCalibration();
             // The timer and manual calibration are only set up outside AutoExperiment. In that
             // mode _timer stays null, which is why the close handler uses ?.
-            if (_appInfrastructure.AppMode != AppMode.AutoExperiment)
+            if (_appInfrastructure.AppMode != AppMode.Loaded)
             {
                 IsCalibratingAllowed = true;
                 CanRetrieveLastCalibration = true;
@@ -184,14 +184,14 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 switch (Sensor.Type)
                 {
-                    case SensorType.N2O:
+                    case Suite.Device.Enums.SensorType.N2O:
                         return "N₂O table.";
-                    case SensorType.H2S:
-                    case SensorType.H2S_NH3:
+                    case Suite.Device.Enums.SensorType.H2S:
+                    case Suite.Device.Enums.SensorType.Sulf:
                         return "H₂S table.";
-                    case SensorType.H2:
+                    case Suite.Device.Enums.SensorType.H2:
                         return "H₂ table.";
-                    case SensorType.O2:
+                    case Suite.Device.Enums.SensorType.O2:
                         return "O₂ table.";
                     default:
                         return "";
@@ -208,14 +208,14 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 switch (Sensor.Type)
                 {
-                    case SensorType.H2:
+                    case Suite.Device.Enums.SensorType.H2:
                         return Visibility.Visible;
-                    case SensorType.H2S:
-                    case SensorType.H2S_NH3:
+                    case Suite.Device.Enums.SensorType.H2S:
+                    case Suite.Device.Enums.SensorType.Sulf:
                         return Visibility.Visible;
-                    case SensorType.N2O:
+                    case Suite.Device.Enums.SensorType.N2O:
                         return Visibility.Visible;
-                    case SensorType.O2:
+                    case Suite.Device.Enums.SensorType.O2:
                         return Visibility.Visible;
 
                     default:
@@ -247,7 +247,7 @@ namespace Suite.Module.Calibration.ViewModels
         /// field.
         /// </summary>
         public string SensorLastValue => ValueConverter.SignalVisualValue(_model.Sensor.GetLastValue());
-        public string ChartXTitle => Sensor.Type == SensorType.Light ? "Light Off (-1), Light On (1)" : "Known Value (" + EnumHelper<SensorUnit>.GetEnumDescription(Sensor.Unit.ToString()) + ")";
+        public string ChartXTitle => Sensor.Type == Suite.Device.Enums.SensorType.Light ? "Light Off (-1), Light On (1)" : "Known Value (" + EnumHelper<SensorUnit>.GetEnumDescription(Sensor.Unit.ToString()) + ")";
  
         #region Calculated Axis
         public double MinimumY
@@ -459,7 +459,7 @@ namespace Suite.Module.Calibration.ViewModels
                 }
                 // The light sensor has no fitted line. The same collection backs both the points
                 // and the line, so its points are drawn joined.
-                if (_model.Sensor.Type == SensorType.Light)
+                if (_model.Sensor.Type == Suite.Device.Enums.SensorType.Light)
                 {
                     CalibrationLinePoints = CalibrationPoints;
                 }
@@ -472,7 +472,7 @@ namespace Suite.Module.Calibration.ViewModels
         }
         private void LoadCalibrationData()
         {
-            if (_model.Sensor.Type == SensorType.Light)
+            if (_model.Sensor.Type == Suite.Device.Enums.SensorType.Light)
             {
                 // The cast assumes a Light sensor always carries LightSensorSpecific. The on/off
                 // events only update IsLightOn.
@@ -523,17 +523,17 @@ namespace Suite.Module.Calibration.ViewModels
         {
             switch (Sensor.Type)
             {
-                case SensorType.H2:
+                case Suite.Device.Enums.SensorType.H2:
                     _radWindow.Header = _radWindow.Header = "Get H₂ value";
                     break;
-                case SensorType.H2S:
-                case SensorType.H2S_NH3:
+                case Suite.Device.Enums.SensorType.H2S:
+                case Suite.Device.Enums.SensorType.Sulf:
                     _radWindow.Header = _radWindow.Header = "Get H₂S value";
                     break;
-                case SensorType.N2O:
+                case Suite.Device.Enums.SensorType.N2O:
                     _radWindow.Header = _radWindow.Header = "Get N₂O value";
                     break;
-                case SensorType.O2:
+                case Suite.Device.Enums.SensorType.O2:
                     _radWindow.Header = _radWindow.Header = "Get O₂ value";
                     break;
                 default:
@@ -566,7 +566,7 @@ namespace Suite.Module.Calibration.ViewModels
         private void AddPoint()
         {
             // 如果是氧化还原电势 + 单次电势模式
-            if (Sensor.Type == SensorType.ORP && UseOnePointCalibration) {
+            if (Sensor.Type == Suite.Device.Enums.SensorType.Redox && UseOnePointCalibration) {
                 _model.AddPointRedox(Concentration, Temperature);
             }
             else {
@@ -575,7 +575,7 @@ namespace Suite.Module.Calibration.ViewModels
         }
         private bool CanAddPoint(object obj)
         {
-            if (_appInfrastructure.AppMode == AppMode.AutoExperiment)
+            if (_appInfrastructure.AppMode == AppMode.Loaded)
                 return false;
             return true;
         }
@@ -619,7 +619,7 @@ namespace Suite.Module.Calibration.ViewModels
         }
         private bool CanApplyCalibration(object obj)
         {
-            if (_appInfrastructure.AppMode == AppMode.AutoExperiment)
+            if (_appInfrastructure.AppMode == AppMode.Loaded)
                 return false;
             // At least two points are needed, and not all at the same known value. Identical
             // concentrations give no usable slope.
@@ -651,7 +651,7 @@ namespace Suite.Module.Calibration.ViewModels
             // Calibrating is re-enabled when no calibration is selected, when the selected
             // calibration's unit matches the sensor's unit, or when no points remain. It is never
             // re-enabled in AutoExperiment.
-            CalibrationLinePoints.Clear(); if (_appInfrastructure.AppMode != AppMode.AutoExperiment)
+            CalibrationLinePoints.Clear(); if (_appInfrastructure.AppMode != AppMode.Loaded)
             {
                 string sensorUnit = SensorsHelper.GetSensorUnits(Sensor);
                 if (SelectedCalibration != null)
@@ -716,7 +716,7 @@ namespace Suite.Module.Calibration.ViewModels
         }
         private bool CanCalibrateLight(object obj)
         {
-            if (_appInfrastructure.AppMode == AppMode.AutoExperiment)
+            if (_appInfrastructure.AppMode == AppMode.Loaded)
                 return false;
             return true;
         }
@@ -764,7 +764,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Device.DeviceType == DeviceType.BriteZaMmm)
+                if (Device.DeviceType == DeviceType.BriteZaMultimeter)
                     return Visibility.Visible;
                 return Visibility.Collapsed;
             }
@@ -802,7 +802,7 @@ namespace Suite.Module.Calibration.ViewModels
 
         public Visibility IsRedoxSensor {
             get {
-                if (Sensor.Type == SensorType.ORP)
+                if (Sensor.Type == Suite.Device.Enums.SensorType.Redox)
                     return Visibility.Visible;
                 return Visibility.Collapsed;
             }
@@ -835,8 +835,8 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                if (Device.DeviceType == DeviceType.BriteZaMmm)
-                    if (Sensor.Type == SensorType.H2 || Sensor.Type == SensorType.H2S || Sensor.Type == SensorType.H2S_NH3 || Sensor.Type == SensorType.O2 || Sensor.Type == SensorType.N2O)
+                if (Device.DeviceType == DeviceType.BriteZaMultimeter)
+                    if (Sensor.Type == Suite.Device.Enums.SensorType.H2 || Sensor.Type == Suite.Device.Enums.SensorType.H2S || Sensor.Type == Suite.Device.Enums.SensorType.Sulf || Sensor.Type == Suite.Device.Enums.SensorType.O2 || Sensor.Type == Suite.Device.Enums.SensorType.N2O)
                         return Visibility.Visible;
                 return Visibility.Collapsed;
             }
@@ -854,7 +854,7 @@ namespace Suite.Module.Calibration.ViewModels
                 OnPropertyChanged(() => Salinity);
                 if (Device.GetType() == typeof(Suite.Device.BriteZa.BriteZaDevice.BriteZaMmm))
                 {
-                    if (((Suite.Device.BriteZa.BriteZaDevice.SwBriteZaMmmSensor)Sensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.TempPress)//temp press
+                    if (((Suite.Device.BriteZa.BriteZaDevice.SwBriteZaMmmSensor)Sensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.temperature)//temp press
                         ((Sensor)((Suite.Device.BriteZa.BriteZaDevice.SwBriteZaMmmSensor)Sensor)).Salinity = _salinity;
                 }
                 

@@ -61,7 +61,7 @@ namespace Suite.Module.Calibration.ViewModels
         {
             get
             {
-                return _appInfrastructure.AppMode != AppMode.Replay;
+                return _appInfrastructure.AppMode != AppMode.Loaded;
             }
         }
         protected override string DialogContent { get; } = "\nFor MicroOptodes, the chosen sensor parameters (temperature and salinity)\nwill also be applied to all data.\n\nPlease verify the sensor temperature and salinity settings are correct";
@@ -130,7 +130,7 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 if (dev.Device.Id == this.Device.Id)
                 {
-                    if (Sensor.CalibrationType == CalibrationType.TwoPointCalibration)
+                    if (Sensor.CalibrationType == CalibrationType.TwoPoint)
                     {
                         var cal = _appInfrastructure.CalibrationsHelper.GetLastFirestingCalibration(dev.Device.SerialNumber, Sensor);
                         if (cal != null)
@@ -157,7 +157,7 @@ namespace Suite.Module.Calibration.ViewModels
                                 LedIntensity = cal.LedIntensity,
                                 PDAampLevel = cal.PDAampLevel,
                                 ExperimentId = 0,
-                                Unit = SensorUnit.pO2
+                                Unit = SensorUnit.mmHg
                             };
                             LastCalibration = new TwoPointCalibrationDataViewModel(twoPointCalibration, 0);
                             LastCalibration.RequestSelectionOfThisCalibration += OnRequestSelectionOfThisCalibration;
@@ -206,7 +206,7 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 if (dev.Device.Id == this.Device.Id)
                 {
-                    if (Sensor.CalibrationType == CalibrationType.TwoPointCalibration)
+                    if (Sensor.CalibrationType == CalibrationType.TwoPoint)
                     {
                         FirestingCalibration cal;
 
@@ -267,7 +267,7 @@ namespace Suite.Module.Calibration.ViewModels
                                 LedIntensity = cal.LedIntensity,
                                 PDAampLevel = cal.PDAampLevel,
                                 ExperimentId = 0,
-                                Unit = SensorUnit.pO2,
+                                Unit = SensorUnit.mmHg,
                                 Factor_f = cal.Factor_f,
                                 Factor_m = cal.Factor_m,
                                 comp_KSV_T = cal.comp_KSV_T,
@@ -567,7 +567,7 @@ namespace Suite.Module.Calibration.ViewModels
 
             if (_model.Device != null)
             {
-                if (_model.Device.DeviceType == DeviceType.Optode || _model.Device.DeviceType == DeviceType.OptodeDualOutput
+                if (_model.Device.DeviceType == DeviceType.FireSting || _model.Device.DeviceType == DeviceType.FireStingDeviceV2
                     || _model.Device.GetType() == typeof(BriteZaMmm))
                 {
                     // Update Optode Temperature sensors and the Manual option:
@@ -581,7 +581,7 @@ namespace Suite.Module.Calibration.ViewModels
                         TemperatureSensors.Add(firestingOptodeTemperatureViewModel);
                     }
                     var calibratedSensors = _appInfrastructure.DeviceManager.ExperimentSensors
-                    .Where(s => s.Type == SensorType.Temperature && _appInfrastructure.CalibrationsHelper.IsCalibrated(s));
+                    .Where(s => s.Type == Suite.Device.Enums.SensorType.Temperature && _appInfrastructure.CalibrationsHelper.IsCalibrated(s));
 
                     // Remove list items, if the device disappered
                     for (var i = TemperatureSensors.Count - 1; i >= 0; i--)
@@ -603,8 +603,8 @@ namespace Suite.Module.Calibration.ViewModels
                             {
                                 Name = sensor.Name,
                                 Sensor = sensor,
-                                CalibrationType = Sensor.CalibrationType == CalibrationType.TwoPointCalibration ? OptodeTemperatureViewModel.CalibrationTypes.UsingOptode :
-                                    OptodeTemperatureViewModel.CalibrationTypes.Constant
+                                CalibrationType = Sensor.CalibrationType == CalibrationType.TwoPoint ? OptodeTemperatureViewModel.CalibrationTypes.Sensor :
+                                    OptodeTemperatureViewModel.CalibrationTypes.Manual
                             };
                             TemperatureSensors.Add(newItem);
                         }
@@ -627,8 +627,8 @@ namespace Suite.Module.Calibration.ViewModels
 
             if (_model.Device != null)
             {
-                if (_model.Device.DeviceType == DeviceType.Optode || _model.Device.DeviceType == DeviceType.OptodeDualOutput ||
-                    _model.Device.DeviceType == DeviceType.OxyMini || _model.Device.DeviceType == DeviceType.Xplorer)
+                if (_model.Device.DeviceType == DeviceType.FireSting || _model.Device.DeviceType == DeviceType.FireStingDeviceV2 ||
+                    _model.Device.DeviceType == DeviceType.FieldMultimeter || _model.Device.DeviceType == DeviceType.BriteZaMultimeter)
                 {
                     var tempList = new ObservableCollection<ICalibrationDataViewModel>();
 
@@ -776,7 +776,7 @@ namespace Suite.Module.Calibration.ViewModels
 
             // In Replay mode no timers are created, so both timer fields stay null. The close
             // handler null-checks them for this reason.
-            if (_appInfrastructure.AppMode != AppMode.Replay)
+            if (_appInfrastructure.AppMode != AppMode.Loaded)
             {
                 _updateFirestingStatusTimer = new DispatcherTimer();
                 _updateFirestingStatusTimer.Interval = TimeSpan.FromMilliseconds(1000); // 1 hz
@@ -790,7 +790,7 @@ namespace Suite.Module.Calibration.ViewModels
 
             if (this.Device.GetType() == typeof(FirestingDeviceV2))
             {
-                if (_appInfrastructure.AppMode != AppMode.Replay)
+                if (_appInfrastructure.AppMode != AppMode.Loaded)
                 {
                     // Factory, then field, then local calibrations are collected first.
                     // SelectMostRecentCalibration runs last, so it can pick the newest of all
@@ -817,7 +817,7 @@ namespace Suite.Module.Calibration.ViewModels
             }
             else if (this.Device.GetType() == typeof(BriteZaMmm))
             {
-                if (_appInfrastructure.AppMode != AppMode.Replay)
+                if (_appInfrastructure.AppMode != AppMode.Loaded)
                 {
                     var import1 = RetrieveBriteZaCalibration(CalibrationRetrievalType.FactoryCalibration, Sensor);
                     DateTime? dt = (import1 as Suite.Module.Calibration.ViewModels.DataViewModels.BriteZaTwoPointCalibrationDataViewModel)?.Calibration.TimeCreated;
@@ -975,7 +975,7 @@ namespace Suite.Module.Calibration.ViewModels
                 OnPropertyChanged(() => FirestingHumidity);
                 // The humidity is pushed to the facet and logged only for two-point sensors.
                 // Otherwise only the displayed value changes.
-                if (Sensor.CalibrationType == CalibrationType.TwoPointCalibration)
+                if (Sensor.CalibrationType == CalibrationType.TwoPoint)
                 {
                     _facet.Humidity = value;
                     _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now,
@@ -1113,7 +1113,7 @@ namespace Suite.Module.Calibration.ViewModels
                     }
 
                     _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now,
-                                (Sensor.Name + ": Pressure mode changed to: " + value.Name), CommentType.Barometric_Pressure, -1));
+                                (Sensor.Name + ": Pressure mode changed to: " + value.Name), CommentType.Instruments, -1));
 
                     Trace.Assert(_facet != null);
 
@@ -1171,9 +1171,9 @@ namespace Suite.Module.Calibration.ViewModels
                 { (dev1.Device as FirestingDeviceV2).Sleep(); }
                 if (dev1.Device.GetType() == typeof(BriteZaMmm) && !loggerWasAwake)
                 {
-                    if (((BriteZaMmm)dev1.Device).Sensors.Any(s => (s as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.PDA))
+                    if (((BriteZaMmm)dev1.Device).Sensors.Any(s => (s as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode))
                     {
-                        ((((BriteZaMmm)dev1.Device).Sensors.First(s => (s as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.PDA)
+                        ((((BriteZaMmm)dev1.Device).Sensors.First(s => (s as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode)
                             as SwBriteZaMmmSensor))?.Sleep();
                     }
                 }
@@ -1197,9 +1197,9 @@ namespace Suite.Module.Calibration.ViewModels
                 }
                 if (dev1.Device.GetType() == typeof(BriteZaMmm))
                 {
-                    if (((BriteZaMmm)dev1.Device).Sensors.Any(s => (s as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.PDA))
+                    if (((BriteZaMmm)dev1.Device).Sensors.Any(s => (s as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode))
                     {
-                        var sensor = ((((BriteZaMmm)dev1.Device).Sensors.First(s => (s as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.PDA)
+                        var sensor = ((((BriteZaMmm)dev1.Device).Sensors.First(s => (s as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.optode)
                             as SwBriteZaMmmSensor));
                         if (sensor != null)
                         {

@@ -72,7 +72,7 @@ namespace Suite.Module.Motors.Services
                     {
                         motorDevice = new MotorDevice(string.Empty);
                     }
-                    else if (mode == MotorMode.FieldMotor)
+                    else if (mode == MotorMode.FieldMultimeterMotor)
                     {
                         // The field motor is given the dispatcher of whichever thread calls Load.
                         motorDevice = new FieldMotorDevice(Dispatcher.CurrentDispatcher, string.Empty);

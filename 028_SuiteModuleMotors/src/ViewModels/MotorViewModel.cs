@@ -424,7 +424,7 @@ namespace Suite.Module.Motors.ViewModels
                 var context = new ActivationContext
                 {
                     MotorDevice = _model.MotorDevice,
-                    Type = PluginType.Channel
+                    Type = PluginType.ChannelEditor
                 };
 
                 var registrations = ManagerHolder.Instance.GetRegistrations(context);

@@ -23,7 +23,7 @@ namespace Suite.Module.Motors.ViewModels
         private ObservableCollection<MotorViewModel> _motors;
         private bool _isBusy;
         public bool IsEnabled => License.IsProductLicenced
-                && _appInfrastructure.AppMode == AppMode.Workcell;
+                && _appInfrastructure.AppMode == AppMode.New;
 
         /// <summary>
         /// True when at least one motor is manual.
@@ -44,7 +44,7 @@ namespace Suite.Module.Motors.ViewModels
             }
         }
 
-        public bool IsHiddenOnLoad => _appInfrastructure.AppMode == AppMode.Offline;
+        public bool IsHiddenOnLoad => _appInfrastructure.AppMode == AppMode.Loaded;
 
         public ObservableCollection<MotorViewModel> Motors
         {
@@ -112,7 +112,7 @@ namespace Suite.Module.Motors.ViewModels
 
             // In Workcell mode the view stays busy until the model reports motors; other modes
             // load at once.
-            if (_appInfrastructure.AppMode == AppMode.Workcell)
+            if (_appInfrastructure.AppMode == AppMode.New)
             {
                 IsBusy = true;
             }
@@ -176,7 +176,7 @@ namespace Suite.Module.Motors.ViewModels
                 // Checks every motor added so far, earlier virtual ones included, so no two
                 // entries keep the same axis.
                 if (Motors.Any(entry => entry.Axis==motor.Axis.ToString()))
-                    newMotor.SelectedAxis = MotorAxis.None;
+                    newMotor.SelectedAxis = MotorAxis.Unknown;
 
                 Motors.Add(newMotor);
             }
@@ -210,7 +210,7 @@ namespace Suite.Module.Motors.ViewModels
                 
                 // The flag is held true only while the entry's axis is reset.
                 entry.DisableAxisChangedEvent = true;
-                entry.SelectedAxis = MotorAxis.None;
+                entry.SelectedAxis = MotorAxis.Unknown;
                 entry.DisableAxisChangedEvent = false;
 
             }
@@ -237,7 +237,7 @@ namespace Suite.Module.Motors.ViewModels
 
         bool CanScanMotors(object obj)
         {
-            return _appInfrastructure.AppMode == AppMode.Workcell
+            return _appInfrastructure.AppMode == AppMode.New
                 && !_model.IsScanning;
         }
 
@@ -253,7 +253,7 @@ namespace Suite.Module.Motors.ViewModels
         /// </summary>
         bool CanAddManualMotor(object o)
         {
-            if (_appInfrastructure.AppMode != AppMode.Workcell) return false;
+            if (_appInfrastructure.AppMode != AppMode.New) return false;
 
             if (SelectedVirtualMotorAxis != MotorAxis.Unknown)
             {

@@ -36,7 +36,7 @@ namespace Suite.Module.Comments.ViewModels
                 // The parse result is ignored; on failure commentType holds the enum's default
                 // value.
                 System.Enum.TryParse(CommentType, out commentType);
-                if (commentType == Infrastructure.Enums.CommentType.VHL)
+                if (commentType == Infrastructure.Enums.CommentType.StartExperiment)
                 {
                     return true; // Don't allow editing comment if it is the autocreated (VHL) comment.
                 }

@@ -47,7 +47,7 @@ namespace Suite.Module.Comments.ViewModels
         public bool IsReadonly
         {
             // Comments are editable only in Annotate mode.
-            get { return _appInfrastructure.AppMode != AppMode.Annotate; }
+            get { return _appInfrastructure.AppMode != AppMode.Started; }
         }
 
         public Common.ViewModels.CommentViewModel Comment

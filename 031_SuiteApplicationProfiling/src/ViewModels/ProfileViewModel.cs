@@ -220,7 +220,7 @@ namespace Suite.Application.Profiling.ViewModels
                     _appInfrastructure.Messenger.Send(msg);
                     var deletedMessage = new MsgProfilingSectionDeleted
                     {
-                        TypeDeleted = DeleteType.ProfileAnalysis,
+                        TypeDeleted = DeleteType.AnalyseSettings,
                         Id = _analysisIdToBeDeleted
                     };
                     _appInfrastructure.Messenger.Send(deletedMessage);

@@ -43,18 +43,18 @@ namespace Suite.Module.ProjectExplorer.Models
             {
                 switch (_appInfrastructure.ExperimentSettings.Type)
                 {
-                    case Suite.Infrastructure.Enums.ExperimentType.PhotoExperiment:
+                    case Suite.Infrastructure.Enums.ExperimentType.Photo:
                         // Each loader replaces Items with a new list rather than filling the
                         // cleared one, so holders of the old reference keep a stale empty list.
                         this.LoadSloperExperiments(_appInfrastructure.ExperimentSettings.ExperimentId);
                         break;
-                    case Suite.Infrastructure.Enums.ExperimentType.LoggerExperiment:
+                    case Suite.Infrastructure.Enums.ExperimentType.Logger:
                         this.LoadLoggers(_appInfrastructure.ExperimentSettings.ExperimentId);
                         break;
-                    case Suite.Infrastructure.Enums.ExperimentType.ProfileExperiment:
+                    case Suite.Infrastructure.Enums.ExperimentType.Profiling:
                         this.LoadProfileExperiments(_appInfrastructure.ExperimentSettings.ExperimentId);
                         break;
-                    case Suite.Infrastructure.Enums.ExperimentType.DiverExperiment:
+                    case Suite.Infrastructure.Enums.ExperimentType.Rate:
                         break;
                 }
             }

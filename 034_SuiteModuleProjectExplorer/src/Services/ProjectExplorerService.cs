@@ -85,7 +85,7 @@ namespace Suite.Module.ProjectExplorer.Services
                                 // The parent id is the profile experiment, not the profile that
                                 // holds this analysis.
                                 analysisProjItem.ParentId = (long)pExperiment.Id;
-                                analysisProjItem.Description = getDescription(CommentType.Analysis, analysis.Id);
+                                analysisProjItem.Description = getDescription(CommentType.ProfilingAnalysis, analysis.Id);
                                 analysisProjItem.LoadType = LoadType.AnalyseData;
 
                                 profileProjItem.Children.Add(analysisProjItem);

@@ -20,7 +20,7 @@ namespace Suite.Module.Profiling.Models
          _appInfrastructure.CloseExperiment -= AppInfrastructureOnCloseExperiment;
          // Motor-settings and profiling handlers are only removed in Collect mode, which assumes
          // they were only added in that mode.
-         if (_appInfrastructure.AppMode == AppMode.Collect)
+         if (_appInfrastructure.AppMode == AppMode.Started)
          {
             _motorSettingsViewModel.SettingsChanged -= OnMotorSettingsChanged;
             _profilingViewModel.ProfilingEndedApplicationUpdate -= OnProfilingEndedApplicationUpdate;

@@ -29,9 +29,9 @@ namespace Suite.Module.Profiling.Models
          // formulas below use them in that crossed way.
          foreach (MotorModel motor in profileMotors)
          {
-            if (motor.Axis == MotorAxis.XAxis && motorSettings.MoveXMotor)
+            if (motor.Axis == MotorAxis.X && motorSettings.MoveXMotor)
                y_pos = motor.Position;
-            if (motor.Axis == MotorAxis.YAxis && motorSettings.MoveYMotor)
+            if (motor.Axis == MotorAxis.Y && motorSettings.MoveYMotor)
                x_pos = motor.Position;
          }
 
@@ -54,11 +54,11 @@ namespace Suite.Module.Profiling.Models
          double timeFromActualPositionToStartPosition = 0;
          foreach (MotorModel motor in profileMotors)
          {
-            if (motor.Axis == MotorAxis.ZAxis)
+            if (motor.Axis == MotorAxis.Z)
                timeFromActualPositionToStartPosition += motor.ConvertFromDistanceToTime(motor.Position - safe);
-            if (motor.Axis == MotorAxis.XAxis && motorSettings.MoveXMotor)
+            if (motor.Axis == MotorAxis.X && motorSettings.MoveXMotor)
                timeFromActualPositionToStartPosition += motor.ConvertFromDistanceToTime(motor.Position - motorSettings.StartX);
-            if (motor.Axis == MotorAxis.YAxis && motorSettings.MoveYMotor)
+            if (motor.Axis == MotorAxis.Y && motorSettings.MoveYMotor)
                timeFromActualPositionToStartPosition += motor.ConvertFromDistanceToTime(motor.Position - motorSettings.StartY);
          }
          return Math.Abs(timeFromActualPositionToStartPosition);

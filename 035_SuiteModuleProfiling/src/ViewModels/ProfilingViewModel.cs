@@ -101,7 +101,7 @@ namespace Suite.Module.Profiling.ViewModels
 			{
 				foreach (MotorModel motor in Model.ProfileMotors)
 				{
-					if (motor.Axis == Device.Enums.MotorAxis.Signal0 &&
+					if (motor.Axis == Device.Enums.MotorAxis.Z &&
 						MotorSettings.MoveZMotor)
 					{
 						int nrOfZMovments;
@@ -156,7 +156,7 @@ namespace Suite.Module.Profiling.ViewModels
 						totalDuration += ProfileTimeEstimator.EstimateStaticWaitTime(Replicates, WaitBeforeMeasures,
 							MeasurePeriods, DelayBetween, RemainingCycles, nrOfZMovments);
 					}
-					else if (motor.Axis == Device.Enums.MotorAxis.Signal1 && MotorSettings.MoveXMotor)
+					else if (motor.Axis == Device.Enums.MotorAxis.X && MotorSettings.MoveXMotor)
 					{
 						int nrOfMovmentsX;
 						//if profiling is active
@@ -175,7 +175,7 @@ namespace Suite.Module.Profiling.ViewModels
 							totalDuration += nrOfMovmentsX * motor.ConvertFromDistanceToTime(MotorSettings.StepSizeX);
 						}
 					}
-					else if (motor.Axis == Device.Enums.MotorAxis.Signal2 && MotorSettings.MoveYMotor)
+					else if (motor.Axis == Device.Enums.MotorAxis.Y && MotorSettings.MoveYMotor)
 					{
 						int nrOfMovmentsY;
 						//if profiling is active

@@ -75,7 +75,7 @@ namespace Suite.Module.Profiling.Views
                 _viewModel.ProfileVisibilityChanged += OnProfileVisibilityChanged;
                 // In simulation mode, data is loaded and plotted right away instead of waiting for
                 // the view model to signal.
-                if (_viewModel.AppInfrastructure.AppMode == AppMode.Simulation)
+                if (_viewModel.AppInfrastructure.AppMode == AppMode.Started)
                 {
                     _viewModel.SetData();
                     _viewModel.ProfilePlot();

@@ -152,7 +152,7 @@ namespace Suite.Module.LiveData.Models
                             double valueY = sensor.GetLastValue(MaxPeriod, Frequency);
                             double? valueY2 = null;
                             // если калибровка линейная - сразу пересчитаем. в противном случае - калибровку проведем при обработке графика
-                            if (sensor.CalibrationType != Suite.Foundation.CalibrationType.Pwl)
+                            if (sensor.CalibrationType != Suite.Foundation.CalibrationType.Piecewise)
                             {
                                 if (sensor.IsCalibrated)
                                 {

@@ -206,7 +206,7 @@ namespace Suite.Module.LiveData.ViewModels
             {
                 if (chartItems != null && chartItems.Count > 0)
                 {
-                    if (_appInfrastructure.AppMode == AppMode.Postrun && _first)
+                    if (_appInfrastructure.AppMode == AppMode.Loaded && _first)
                     {
                         _series = Data.ToDictionary(chartSeries => chartSeries.Sensor,
                             chartSeries => new DateTimeSeries());
@@ -227,7 +227,7 @@ namespace Suite.Module.LiveData.ViewModels
                             double y;
                             // For IOModule sensors the plotted raw Y is taken from the calibrated
                             // value, so both traces show the same number.
-                            if (item.Sensor.CalibrationType == Suite.Foundation.CalibrationType.IOModule)
+                            if (item.Sensor.CalibrationType == Suite.Foundation.CalibrationType.Internal)
                             {
                                 y = y2;
                             }
@@ -566,7 +566,7 @@ namespace Suite.Module.LiveData.ViewModels
                 IsPaused = true;
             }
             ZoomedInChanged?.Invoke(this, null);
-            if (_appInfrastructure.AppMode == AppMode.Postrun)
+            if (_appInfrastructure.AppMode == AppMode.Loaded)
                 ScrollXScale();
         }
 

@@ -136,7 +136,7 @@ namespace Suite.Module.LiveData.ViewModels
             {
                 // In live mode each tick pulls new readings and comments. In Postrun mode it only
                 // rescales the axes.
-                if (_appInfrastructure.AppMode != AppMode.Postrun)
+                if (_appInfrastructure.AppMode != AppMode.Loaded)
                 {
                     var chartItems = _model.GetLastSensorsData();
                     if (ChartData?.Data != null)

@@ -39,10 +39,10 @@ namespace Suite.Module.Instruments.Models
             // attaches no change handler. Any other mode does neither, so Instruments stays null.
             switch (_appInfrastructure.AppMode)
             {
-                case AppMode.Recording:
+                case AppMode.New:
                     _appInfrastructure.DeviceManager.AllDaqDevicesChanged += InfrastructureOnDaqDevicesChanged;
                     break;
-                case AppMode.Replay:
+                case AppMode.Loaded:
                     Instruments = LoadInstruments();
                     break;
             }
@@ -201,7 +201,7 @@ namespace Suite.Module.Instruments.Models
                     {
                         // Every saved sensor is marked connected, since StartExperiment saves only
                         // connected sensors.
-                        var instrument = new Instrument(daqDevice.Device, sensor, _appInfrastructure.AppMode==AppMode.Replay)
+                        var instrument = new Instrument(daqDevice.Device, sensor, _appInfrastructure.AppMode==AppMode.Loaded)
                         {
                             IsConnected = true
                         };
@@ -227,8 +227,8 @@ namespace Suite.Module.Instruments.Models
                     // In gas-reaction experiments, field multimeters are left out of the list
                     // entirely.
                     if (_appInfrastructure.ExperimentSettings != null
-                        && _appInfrastructure.ExperimentSettings.Type == ExperimentType.GasReaction
-                        && daqDevice.DeviceType == DeviceType.Field_Multimeter)
+                        && _appInfrastructure.ExperimentSettings.Type == ExperimentType.Rate
+                        && daqDevice.DeviceType == DeviceType.FieldMultimeter)
                     {
                         continue;
                     }
@@ -247,20 +247,20 @@ namespace Suite.Module.Instruments.Models
                             }
                             // On M1, channels 4 and 5 are forced to K-type temperature in Celsius
                             // and start unchecked. M2 does the same for channels 2 and 3.
-                            if (daqDevice.DeviceType == DeviceType.Multimeter_M1 && ((sensor.ChannelNumber == 4) || (sensor.ChannelNumber == 5)))
+                            if (daqDevice.DeviceType == DeviceType.MicroCYRANA6 && ((sensor.ChannelNumber == 4) || (sensor.ChannelNumber == 5)))
                             {
-                                sensor.Type = SensorType.TemperatureK;
-                                sensor.Unit = SensorUnit.Celsius;
+                                sensor.Type = SensorType.Temperature;
+                                sensor.Unit = SensorUnit.Temperature;
                                 isConnected = false;
                             }
-                            if (daqDevice.DeviceType == DeviceType.Multimeter_M2 && ((sensor.ChannelNumber == 2) || (sensor.ChannelNumber == 3)))
+                            if (daqDevice.DeviceType == DeviceType.MicroCYRANA4 && ((sensor.ChannelNumber == 2) || (sensor.ChannelNumber == 3)))
                             {
-                                sensor.Type = SensorType.TemperatureK;
-                                sensor.Unit = SensorUnit.Celsius;
+                                sensor.Type = SensorType.Temperature;
+                                sensor.Unit = SensorUnit.Temperature;
                                 isConnected = false;
                             }
                         }
-                        else if (daqDevice.DeviceType == DeviceType.Field_Multimeter)
+                        else if (daqDevice.DeviceType == DeviceType.FieldMultimeter)
                         {
                             if (!((FieldMultimeterSensor)sensor).IsInserted)
                             {
@@ -322,7 +322,7 @@ namespace Suite.Module.Instruments.Models
         private bool IsMultimeterType(IDAQDevice d)
         {
             DeviceType daqDeviceType = d.DeviceType;
-            if ((daqDeviceType == DeviceType.Multimeter) || (daqDeviceType == DeviceType.Multimeter_M1) || (daqDeviceType == DeviceType.Multimeter_M2))
+            if ((daqDeviceType == DeviceType.Multimeter) || (daqDeviceType == DeviceType.MicroCYRANA6) || (daqDeviceType == DeviceType.MicroCYRANA4))
             { return true; }
             return false;
         }
@@ -330,7 +330,7 @@ namespace Suite.Module.Instruments.Models
         private bool IsBriteZaType(IDAQDevice d)
         {
             DeviceType daqDeviceType = d.DeviceType;
-            if ((daqDeviceType == DeviceType.BriteZa_UA1)||(daqDeviceType==DeviceType.BriteZa_UA3))
+            if ((daqDeviceType == DeviceType.BriteZa)||(daqDeviceType==DeviceType.BriteZaMultimeter))
             { return true; }
             return false;
         }
@@ -344,12 +344,12 @@ namespace Suite.Module.Instruments.Models
             switch (daqDeviceType)
             {
                 case DeviceType.GasInterface: return SensorType.GasV;
-                case DeviceType.TemperatureDiffInterface: return SensorType.TemperatureK;
+                case DeviceType.TemperatureDiffInterface: return SensorType.Temperature;
                 case DeviceType.GeigerCounterInterface: return SensorType.RadiationCpm;
                 case DeviceType.FW: return SensorType.FWPresent;
                 case DeviceType.FW_USB: return SensorType.FWPresent;
                 case DeviceType.FW_Iolite:return SensorType.FWPresent;
-                default: return SensorType.PressureV;
+                default: return SensorType.Pressure;
             }
         }
     }

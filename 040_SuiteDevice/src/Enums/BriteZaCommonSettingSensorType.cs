@@ -11,6 +11,13 @@ namespace Suite.Device.Enums
         temperature = 3,
         pressure = 4,
         analogin = 5,
-        digitalin = 6
+        digitalin = 6,
+        Conductivity = 7,
+        LightFlash = 8,
+        NO3 = 9,
+        SALINITY = 10,
+        CUSTOM = 11,
+        EhOrpSensor = 12,
+        PIVOTAS = 13
     }
 }

@@ -29,9 +29,19 @@ namespace Suite.Device.Enums
         Monometer = 51,
         FieldMultimeter = 52,
         MiniDataLogger = 53,
+        MicroCYRANA6 = 54,
+        MicroCYRANA4 = 55,
         FireStingDeviceV2 = 60,
         BriteZa = 70,
         BriteZaMultimeter = 71,
-        Dummy = 100
+        Dummy = 100,
+        Ndis = 101,
+        NdisSensor = 102,
+        GasInterface = 103,
+        TemperatureDiffInterface = 104,
+        GeigerCounterInterface = 105,
+        FW = 106,
+        FW_USB = 107,
+        FW_Iolite = 108
     }
 }

@@ -9,6 +9,7 @@ namespace Suite.Device.Enums
         Z = 0,
         X = 1,
         Y = 2,
-        Disabled = 3
+        Disabled = 3,
+        R = 4
     }
 }

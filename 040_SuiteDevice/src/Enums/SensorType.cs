@@ -74,5 +74,37 @@ namespace Suite.Device.Enums
         Diff = 29,
         [Description("STOX")]
         STOX = 30,
+        [Description("Lux light")]
+        LuxLight = 31,
+        [Description("Reflected light")]
+        ReflectedLight = 32,
+        [Description("Junction temperature")]
+        JunctionTemperature = 33,
+        [Description("Probe temperature")]
+        ProbeTemperature = 34,
+        [Description("Current")]
+        Current = 35,
+        [Description("Time")]
+        Time = 36,
+        [Description("Humidity")]
+        Humidity = 37,
+        [Description("Digital in")]
+        DIN = 38,
+        [Description("Derived")]
+        Derived = 39,
+        [Description("Phase angle")]
+        PhaseAngle = 40,
+        [Description("Salinity")]
+        Salinity = 41,
+        [Description("Solubility")]
+        Solubility = 42,
+        [Description("Air")]
+        Air = 43,
+        [Description("Gas")]
+        GasV = 44,
+        [Description("Radiation")]
+        RadiationCpm = 45,
+        [Description("FW")]
+        FWPresent = 46,
     }
 }

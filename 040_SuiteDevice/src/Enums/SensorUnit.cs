@@ -68,5 +68,35 @@ namespace Suite.Device.Enums
         kPa = 27,
         [Description("Pa")]
         Pa = 28,
+        [Description("Torr")]
+        Torr = 29,
+        [Description("bar")]
+        Bar = 30,
+        [Description("V")]
+        Volt = 31,
+        [Description("A")]
+        A = 32,
+        [Description("s")]
+        Seconds = 33,
+        [Description("ADC")]
+        AdcCount = 34,
+        [Description("µmol/L x10")]
+        MicroMolPerLiterTimes10 = 35,
+        [Description("mbar x100")]
+        MillibarAbsolutTimes100 = 36,
+        [Description("°C x100")]
+        DegreecelsiusTimes100 = 37,
+        [Description("PSU x10")]
+        PSUTimes10 = 38,
+        [Description("ppm")]
+        ppm = 39,
+        [Description("Ω")]
+        Ohm = 40,
+        [Description("kΩ")]
+        kOhm = 41,
+        [Description("Rate")]
+        Rate = 42,
+        [Description("µg/L")]
+        ug_L = 43,
     }
 }

@@ -1,5 +1,4 @@
 using Suite.Foundation;
-using Suite.Foundation.Events;
 using Suite.Device.Interfaces;
 using Suite.Device.Enums;
 using Suite.Device.Sensors;

@@ -124,16 +124,15 @@ namespace Suite.Device.Helpers {
                 // Denormalized number
                 mantissa = (mantissa | 0x800000) >> (1 - exponent);
                 // The implicit leading 1 is restored before shifting into subnormal position.
-                return (ushort)(sign | (mantissa >> 13));
+                return (ushort)(sign | ((mantissa + 0x1000) >> 13));
             }
             else if (exponent >= 0x1f) {
                 // Overflow, return infinity
                 return (ushort)(sign | 0x7c00);
             }
 
-            // The low 13 mantissa bits are dropped without rounding, so values are truncated
-            // toward zero.
-            return (ushort)(sign | (exponent << 10) | (mantissa >> 13));
+            // The low 13 mantissa bits are rounded half up; a carry moves into the exponent.
+            return (ushort)(sign | ((exponent << 10) + ((mantissa + 0x1000) >> 13)));
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Suite.Device.Sensors;
 using Suite.Device.Enums;
 using System.Xml.Serialization;
-using DDW.Collections;
 using Suite.Foundation;
 
 namespace Suite.Device.Interfaces

@@ -29,7 +29,7 @@ namespace Suite.Device.Interfaces
 		/// <summary>
 		/// Averages readings over averagePeriod seconds, looking back at most maxPeriod seconds.
 		/// </summary>
-		double GetLastValue(double averagePeriod, double maxPeriod = 1);
+		double GetLastValue(double averagePeriod = 1, double maxPeriod = 1);
 
 		bool IsDataAvailable { get; set; }
 

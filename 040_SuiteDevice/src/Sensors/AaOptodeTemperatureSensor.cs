@@ -2,8 +2,6 @@ using Suite.Device.Enums;
 using Suite.Device.Events;
 using Suite.Device.Interfaces;
 using Suite.Foundation;
-using Suite.Utilities.Drawing;
-using Suite.Foundation.Events;
 
 namespace Suite.Device.Sensors
 {
@@ -17,7 +15,7 @@ namespace Suite.Device.Sensors
             : base(channelNumber, limit)
         {
             RawUnit = SensorUnit.Temperature;
-            CalibrationType = CalibrationType.ExpressionCalibration;
+            CalibrationType = CalibrationType.Expression;
         }
 
         /// <summary>

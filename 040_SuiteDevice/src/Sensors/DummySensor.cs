@@ -17,7 +17,7 @@ namespace Suite.Device.Sensors
         {
             IsAlwaysCalibrated = false;
             RawUnit = SensorUnit.MilliVolt;
-            CalibrationType = CalibrationType.NPointCalibration;
+            CalibrationType = CalibrationType.Manual;
             Type = SensorType.Other;
             Unit = SensorUnit.AU;
             ChannelNumber = channelNumber;
@@ -164,7 +164,7 @@ namespace Suite.Device.Sensors
         public ICalibrationFacet CreateCalibrationFacet()
         {
             ICalibrationFacet res = DoCreateCalibrationFacet();
-            if (CalibrationType == CalibrationType.TwoPointCalibration)
+            if (CalibrationType == CalibrationType.TwoPoint)
             {
                 Trace.Assert(res is ITwoPointCalibrationFacet);
             }

@@ -132,7 +132,7 @@ namespace Suite.Device.Sensors
         /// = 1000. The count is capped at BufferSize and is at least 1. maxPeriod only caps
         /// averagePeriod. An empty buffer returns 0.
         /// </summary>
-        public virtual double GetLastValue(double maxPeriod, double averagePeriod)
+        public virtual double GetLastValue(double maxPeriod = 1, double averagePeriod = 1)
         {
             lock (Monitor)
             {
@@ -254,6 +254,11 @@ namespace Suite.Device.Sensors
         public double BNumber { get; set; }
         public double BNumberFactory { get; set; }
         public double Salinity { get; set; }
+        public double InterferenceK1 { get; set; }
+        public double InterferenceC1 { get; set; }
+        public double InterferenceK2 { get; set; }
+        public double InterferenceC2 { get; set; }
+        public double InterferenceCBG { get; set; }
         public int ChannelNumber { get; set; }
         public string Comment { get; set; }
 

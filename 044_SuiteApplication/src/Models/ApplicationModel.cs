@@ -77,26 +77,26 @@ namespace Suite.Application.Models
 
             // Slopes sessions open with no licence check at all; every other type needs its
             // matching licence flag or falls through to the registration window.
-            if (_experimentType == ExperimentType.Slopes)
+            if (_experimentType == ExperimentType.Logger)
             {
                 StartApplication<LoggerApplication>(experiment);
                 return;
             }
 
-            // A Profile or Delay request without the Profile licence skips this block and ends at
+            // A Photo or Profiling request without the Profile licence skips this block and ends at
             // the registration window, just as a Rate request without the Rate licence does.
-            if (_experimentType == ExperimentType.Profile || _experimentType == ExperimentType.Delay)
+            if (_experimentType == ExperimentType.Photo || _experimentType == ExperimentType.Profiling)
             {
                 if (_isLicensedProfile)
                 {
                     switch (_experimentType)
                     {
-                        case ExperimentType.Delay:
+                        case ExperimentType.Profiling:
                             StartApplication<ProfilingApplication>(experiment);
                             break;
-                        // Profile maps to SloperApplication and Delay to ProfilingApplication;
+                        // Photo maps to SloperApplication and Profiling to ProfilingApplication;
                         // keep this mapping in mind before renaming either case.
-                        case ExperimentType.Profile:
+                        case ExperimentType.Photo:
                             StartApplication<SloperApplication>(experiment);
                             break;
                     }
@@ -180,7 +180,7 @@ namespace Suite.Application.Models
 
                 appInfrastructure.ExperimentSettings.ExperimentDescription = experiment.Description;
                 appInfrastructure.ExperimentSettings.Created = UnixTimeConverter.FromDBTime(experiment.TimeCreated);
-                appInfrastructure.AppMode = _isLoad ? AppMode.Load : AppMode.Normal;
+                appInfrastructure.AppMode = _isLoad ? AppMode.Loaded : AppMode.New;
                 appInfrastructure.CalibrationsHelper = new CalibrationsHelper(
                     appInfrastructure.ExperimentSettings, appInfrastructure, new InfrastructureService());
                 appInfrastructure.ExperimentSettings.ExperimentId = experiment.Id;

@@ -73,7 +73,7 @@ namespace Suite.Module.RateExperiment.Models
 
             // Timers are only created in Simulation mode; elsewhere they stay null and every use
             // is null-guarded.
-            if (_appInfrastructure.AppMode == AppMode.Simulation)
+            if (_appInfrastructure.AppMode == AppMode.Started)
             {
                 // The first tick fires after 1 ms, then OnDataCollectTimer resets the interval to
                 // Frequency seconds.
@@ -190,12 +190,12 @@ namespace Suite.Module.RateExperiment.Models
 
         public void AddComment(DateTime time, string comment)
         {
-            _appInfrastructure.Messenger.Send(new MsgAddComment(time, comment, CommentType.RateExperiment, -1));
+            _appInfrastructure.Messenger.Send(new MsgAddComment(time, comment, CommentType.Rate, -1));
         }
 
         public void Load()
         {
-            if (_appInfrastructure.AppMode == AppMode.Default)
+            if (_appInfrastructure.AppMode == AppMode.Loaded)
             {
                 Measurements = _service.Load(Chamber, _appInfrastructure.DeviceManager.ExperimentSensors, _appInfrastructure.CalibrationsHelper);
                 Measurement = new MeasurementData();
@@ -226,7 +226,7 @@ namespace Suite.Module.RateExperiment.Models
             {
                 MeasureStart = SteadyClock.Now;
                 string message = $"Started logging: Chamber {Chamber.Number}, {Sensor.Name}";
-                _appInfrastructure.Messenger.Send(new MsgAddComment(MeasureStart, message, CommentType.RateExperiment, -1));
+                _appInfrastructure.Messenger.Send(new MsgAddComment(MeasureStart, message, CommentType.Rate, -1));
                 // Registers the sensor as busy; Dictionary.Add throws if it is already measuring,
                 // which CanMeasure is meant to prevent.
                 _configuration.SensorsMeasuring.Add(Sensor, ChamberNumber);
@@ -349,7 +349,7 @@ namespace Suite.Module.RateExperiment.Models
                 _service.UpdateMeasurement(Measurement);
 
                 string message = $"Stopped logging: Chamber {Chamber.Number}, {Sensor.Name}";
-                _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, message, CommentType.RateExperiment, -1));
+                _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now, message, CommentType.Rate, -1));
                 IsMeasuring = false;
                 _configuration.SensorsMeasuring.Remove(Sensor);
 

@@ -70,7 +70,7 @@ namespace Suite.Module.RateExperiment.Models
         public void SetRatesWithin(RatesWithinViewModel rates)
         {
             _ratesWithin = rates;
-            if (_appInfrastructure.AppMode == Enums.AppMode.Default)
+            if (_appInfrastructure.AppMode == Enums.AppMode.Loaded)
             {
                 _ratesWithin.Refresh(Chambers, ChamberConfigurations);
             }
@@ -79,7 +79,7 @@ namespace Suite.Module.RateExperiment.Models
         public void SetRateVSConcentration(RateVSConcentrationViewModel rateVSConcentration)
         {
             _rateVSConcentration = rateVSConcentration;
-            if (_appInfrastructure.AppMode == Enums.AppMode.Default)
+            if (_appInfrastructure.AppMode == Enums.AppMode.Loaded)
             {
                 // Reads Measurements from both the within and between charts, so in Default mode
                 // both must already be set before this setter runs.
@@ -90,7 +90,7 @@ namespace Suite.Module.RateExperiment.Models
         public void SetRatesBetween(RatesBetweenViewModel rates)
         {
             _ratesBetween = rates;
-            if (_appInfrastructure.AppMode == Enums.AppMode.Default)
+            if (_appInfrastructure.AppMode == Enums.AppMode.Loaded)
             {
                 _ratesBetween.Refresh(Chambers, ChamberConfigurations);
             }

@@ -96,7 +96,7 @@ namespace Suite.Module.RateExperiment.Models
 
 					// Measurements without points or in a non-concentration unit never reach
 					// either wrapper.
-					if (measurement.Points == null || measurement.Points.Count <= 0 || measurement.Sensor.Unit != SensorUnit.Concentration)
+					if (measurement.Points == null || measurement.Points.Count <= 0 || measurement.Sensor.Unit != SensorUnit.umolL)
 					{
 						continue;
 					}

@@ -63,7 +63,7 @@ namespace Suite.Module.RateExperiment.Models
 				{
 					if (measurement.Points != null && measurement.Points.Count > 0)
 					{
-						if (measurement.Sensor.Unit == Device.Enums.SensorUnit.Concentration)
+						if (measurement.Sensor.Unit == Device.Enums.SensorUnit.umolL)
 						{
 							Measurements.Add(measurement);
 						}

@@ -120,7 +120,7 @@ namespace Suite.Module.RateExperiment.ViewModels
                 {
                     foreach (AppDaqDevice daq in _appInfrastructure.DeviceManager.ExperimentDaqDevices)
                     {
-                        if (daq.Device.DeviceType == DeviceType.OptodeDevice)
+                        if (daq.Device.DeviceType == DeviceType.FireSting)
                         {
                             RadWindow.Alert("An Optode sensor is connected. \nBe aware that the sample interval for an Optode sensor cant be lower than " + MAX_OPTODE_SAMPLE_INTERVAL.ToString() );
                         }
@@ -148,7 +148,7 @@ namespace Suite.Module.RateExperiment.ViewModels
         {
             get
             {
-                if (_appInfrastructure.AppMode == AppMode.ExpEvaluation )
+                if (_appInfrastructure.AppMode == AppMode.Loaded )
                     return false;
                 return !Model.IsMeasuring;
             }
@@ -260,7 +260,7 @@ namespace Suite.Module.RateExperiment.ViewModels
 
             Chart.ExportDataChanged += (e, l) => Model.Export();
 
-            if (_appInfrastructure.AppMode == AppMode.ExpMeasurement)
+            if (_appInfrastructure.AppMode == AppMode.Started)
             {
                 Chart.UpdatePointsChanged += (e, l) => 
                     UpdateChartData();
@@ -285,7 +285,7 @@ namespace Suite.Module.RateExperiment.ViewModels
             _appInfrastructure.CloseExperiment += AppInfrastructureOnCloseExperiment;
             OnPropertyChanged(()=>IsMeasuring);
             _isFirstTimeStart = true;
-            IsMeasurementADayLong = _appInfrastructure.AppMode == AppMode.ExpEvaluation;
+            IsMeasurementADayLong = _appInfrastructure.AppMode == AppMode.Loaded;
             OnPropertyChanged(()=>SlopeSensorUnit);
             _appInfrastructure.Messenger.Register<MsgCalibrationChanged>(this, CalibrationChanged);
             _appInfrastructure.Messenger.Register<MsgChangeSamplingFrequency>(this, OnRequestSamplingFrquencyChange);
@@ -357,7 +357,7 @@ namespace Suite.Module.RateExperiment.ViewModels
 
         private bool CanMeasure(object obj)
         {
-            if (_appInfrastructure.AppMode == AppMode.ExpEvaluation )
+            if (_appInfrastructure.AppMode == AppMode.Loaded )
             {
                 // if the user wants to changes calibration of one chamber, he does not need to measure actual
                 return false;
@@ -427,7 +427,7 @@ namespace Suite.Module.RateExperiment.ViewModels
         private void UpdateChartData()
         {
             // if not in the experiment evaluation mode
-            if (_appInfrastructure.AppMode != AppMode.ExpEvaluation)
+            if (_appInfrastructure.AppMode != AppMode.Loaded)
             {
                 DoUpdateChartData(Model.GetLastSensorsData());
             }
@@ -653,10 +653,10 @@ namespace Suite.Module.RateExperiment.ViewModels
 
                     if ((daq.Device as BriteZaMmm).Sensors
                         .Any(s => (s as SwBriteZaMmmSensor).BriteZaCommonSensorType ==
-                                  BriteZaCommonSettingSensorType.Optical))
+                                  BriteZaCommonSettingSensorType.optode))
                     {
                         ((daq.Device as BriteZaMmm).Sensors.First(s => (s as SwBriteZaMmmSensor).BriteZaCommonSensorType ==
-                                                         BriteZaCommonSettingSensorType.Optical) as SwBriteZaMmmSensor)?.Sleep();
+                                                         BriteZaCommonSettingSensorType.optode) as SwBriteZaMmmSensor)?.Sleep();
                     }
 
                 }
@@ -680,10 +680,10 @@ namespace Suite.Module.RateExperiment.ViewModels
                 {
                     if ((daq.Device as BriteZaMmm).Sensors
                         .Any(s => (s as SwBriteZaMmmSensor).BriteZaCommonSensorType ==
-                                  BriteZaCommonSettingSensorType.Optical))
+                                  BriteZaCommonSettingSensorType.optode))
                     {
                         var sensor = (daq.Device as BriteZaMmm).Sensors.FirstOrDefault(s => (s as SwBriteZaMmmSensor).BriteZaCommonSensorType ==
-                                                         BriteZaCommonSettingSensorType.Optical);
+                                                         BriteZaCommonSettingSensorType.optode);
                         if ((sensor as SwBriteZaMmmSensor).InSleepMode)
                         {
                             (sensor as SwBriteZaMmmSensor).ChangeSampling(Frequency);

@@ -239,7 +239,7 @@ namespace Suite.Module.RateExperiment.ViewModels
                 // A replay has no live window, so the calculation window is set to cover exactly
                 // the batch just loaded. End is set after Start and may clamp Start back if the
                 // batch runs backwards.
-                if (_appInfrastructure.AppMode == AppMode.ReplayExperiment)
+                if (_appInfrastructure.AppMode == AppMode.Loaded)
                 {
                     CalculationStart = dates.First();
                     CalculationEnd = dates.Last();
@@ -457,7 +457,7 @@ namespace Suite.Module.RateExperiment.ViewModels
             _appInfrastructure = appInfrastructure;
             ChartInterval = -1;
             IsPauseEnabled = true;
-            IsLoaded = _appInfrastructure.AppMode == AppMode.ReplayExperiment;
+            IsLoaded = _appInfrastructure.AppMode == AppMode.Loaded;
 
             Data = new SensorChartSeriesModel((ISensor)null, (Brush)null, ChartInterval, maxBufferLength);
             Data.ShowCalibratedPoints = true;
@@ -467,7 +467,7 @@ namespace Suite.Module.RateExperiment.ViewModels
             ExportCommand = new RelayCommand(
                 param => Export());
 
-            if (AppMode.ReplayExperiment == _appInfrastructure.AppMode)
+            if (AppMode.Loaded == _appInfrastructure.AppMode)
             {
                 IsPauseEnabled = false;
             }

@@ -89,7 +89,7 @@ namespace Suite.Module.RateExperiment.ViewModels
         {
             get
             {
-                return _appInfrastructure.DeviceManager.ExperimentSensors.Where(s => s.Unit == SensorUnit.Concentration);
+                return _appInfrastructure.DeviceManager.ExperimentSensors.Where(s => s.Unit == SensorUnit.umolL);
             }
         }
 

@@ -50,19 +50,19 @@ namespace Suite.Module.Common.ViewModels
             
             switch (type)
             {
-                case CommentType.PointAnalysis:
+                case CommentType.ProfilingAnalysis:
                     searchPattern = "^Analysis \\d+ - ";
                     break;
                     
-                case CommentType.ProfilePoint:
+                case CommentType.Profile:
                     searchPattern = "^Profile \\d+\\.\\d+ - ";
                     break;
 
-                case CommentType.ProfileAnalysis:
+                case CommentType.ProfileExperiment:
                     searchPattern = "^Profile experiment \\d+ - ";
                     break;
                     
-                case CommentType.ImportedFluorescence:
+                case CommentType.LoggerExperiment:
                     searchPattern = "^Logger \\d+ - ";
                     break;
 

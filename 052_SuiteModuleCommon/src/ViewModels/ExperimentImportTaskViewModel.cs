@@ -118,7 +118,7 @@ namespace Suite.Module.Common.ViewModels
                 {
                     switch (stateInfo_.State)
                     {
-                        case ImportState.Queued:
+                        case ImportState.Waiting:
                             status = "Waiting";
                             break;
 
@@ -137,7 +137,7 @@ namespace Suite.Module.Common.ViewModels
                         case ImportState.Completed:
                             switch (stateInfo_.Result)
                             {
-                                case ImportResult.Unknown:
+                                case ImportResult.NA:
                                     // A completed task is expected to have a known result. Unknown
                                     // leaves the status empty.
                                     Trace.Assert(false);

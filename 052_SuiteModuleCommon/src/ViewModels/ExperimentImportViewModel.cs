@@ -291,10 +291,10 @@ using Path = System.IO.Path;
                 {
                     switch(ExperimentType)
                     {
-                        case ExperimentType.Profile:
+                        case ExperimentType.Profiling:
                             filePath = _suiteExperimentFolderPath + "\\" + importExperiment.Name + ".upro";
                             break;
-                        case ExperimentType.Log:
+                        case ExperimentType.Logger:
                             filePath = _suiteExperimentFolderPath + "\\" + importExperiment.Name + ".ulog";
                             break;
                     }
@@ -309,10 +309,10 @@ using Path = System.IO.Path;
                         {
                             fileNumber += 1;
 
-                            if (ExperimentType == ExperimentType.Log)
+                            if (ExperimentType == ExperimentType.Logger)
                             {
                                 filePath = _suiteExperimentFolderPath + "\\" + importExperiment.Name + " (" + fileNumber + ")" + ".ulog";
-                            }else if (ExperimentType == ExperimentType.Profile)
+                            }else if (ExperimentType == ExperimentType.Profiling)
                             {
                                 filePath = _suiteExperimentFolderPath + "\\" + importExperiment.Name + " (" + fileNumber + ")" + ".upro";
                             }
@@ -371,11 +371,11 @@ using Path = System.IO.Path;
                 {
                     fileNumber += 1;
 
-                    if (ExperimentType == ExperimentType.Log)
+                    if (ExperimentType == ExperimentType.Logger)
                     {
                         filePath = _suiteExperimentFolderPath + "\\" + importExperiment.Name + " (" + fileNumber + ")" + ".ulog";
                     }
-                    else if (ExperimentType == ExperimentType.Profile)
+                    else if (ExperimentType == ExperimentType.Profiling)
                     {
                         filePath = _suiteExperimentFolderPath + "\\" + importExperiment.Name + " (" + fileNumber + ")" + ".upro";
                     }
@@ -592,7 +592,7 @@ using Path = System.IO.Path;
             // Starts in current-time mode, which also sets IsTimeManuel to false and clears the
             // time.
             SetCurrentTime = true;
-            Type = CommentType.Information;
+            Type = CommentType.General;
         }
 
         /// <summary>

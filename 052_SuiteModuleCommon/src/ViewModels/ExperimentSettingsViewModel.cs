@@ -100,7 +100,7 @@ namespace Suite.Module.Common.ViewModels
             // When the semaphore is already taken in Catalog mode, only the new experiment info is
             // shown and no device scan starts; otherwise the controls are shown, and in Catalog
             // mode all devices are scanned.
-            if (_appInfrastructure.HasSemaphoreBeenTaken && _appInfrastructure.AppMode == AppMode.Catalog) 
+            if (_appInfrastructure.HasSemaphoreBeenTaken && _appInfrastructure.AppMode == AppMode.New) 
             {
                 NewExperimentInfoVisibility = Visibility.Visible;
                 ExperimentControlsVisibility = Visibility.Collapsed;
@@ -109,7 +109,7 @@ namespace Suite.Module.Common.ViewModels
             {
                 NewExperimentInfoVisibility = Visibility.Collapsed;
                 ExperimentControlsVisibility = Visibility.Visible;
-                if(_appInfrastructure.AppMode==AppMode.Catalog)
+                if(_appInfrastructure.AppMode==AppMode.New)
                 {
                     _appInfrastructure.DeviceManager.ScanAllDevices();
                 }
@@ -156,7 +156,7 @@ namespace Suite.Module.Common.ViewModels
             // type stops here with an alert.
             if (!_appInfrastructure.IsSemaphoreTaken())
                 _appInfrastructure.TakeSemaphore();
-            else if (_appInfrastructure.ExperimentSettings.Type!= ExperimentType.AutomaticDetectSystem)
+            else if (_appInfrastructure.ExperimentSettings.Type!= ExperimentType.Logger)
             {
                 RadWindow.Alert(new DialogParameters()
                 {
@@ -193,7 +193,7 @@ namespace Suite.Module.Common.ViewModels
             stopWatch.Restart();
             // Motors on the CMR axis are dropped, and the filtered list is assigned to both
             // MotorsHelper.Motors and MotorDevices, so both refer to one list without CMR motors.
-            var mtrs = _appInfrastructure.DeviceManager.MotorsHelper.Motors.Where(motor => motor.Axis != MotorAxis.CMR).ToList();
+            var mtrs = _appInfrastructure.DeviceManager.MotorsHelper.Motors.Where(motor => motor.Axis != MotorAxis.Disabled).ToList();
             _appInfrastructure.DeviceManager.MotorDevices = _appInfrastructure.DeviceManager.MotorsHelper.Motors = mtrs;
             stopWatch.Stop();
             Console.WriteLine(stopWatch.ElapsedMilliseconds);
@@ -201,7 +201,7 @@ namespace Suite.Module.Common.ViewModels
             // From here on AppMode is no longer Catalog, so CanStartExperiment and
             // CanStartManageLANDevices both return false and the two commands are disabled while
             // the experiment runs.
-            _appInfrastructure.AppMode = AppMode.Experiment;
+            _appInfrastructure.AppMode = AppMode.Started;
 
             stopWatch.Stop();
             Console.WriteLine(stopWatch.ElapsedMilliseconds);
@@ -230,17 +230,17 @@ namespace Suite.Module.Common.ViewModels
             // The unit warning covers only these three experiment types. Any sensor not in µmol/L
             // triggers it, except that HandOperatedExperiment also accepts Percent; for example, a
             // Percent sensor in a ManualDetectSystem experiment still shows the alert.
-            if (_appInfrastructure.ExperimentSettings.Type == ExperimentType.HandOperatedExperiment ||
-                _appInfrastructure.ExperimentSettings.Type == ExperimentType.CatalystMovingCatalog ||
-                _appInfrastructure.ExperimentSettings.Type == ExperimentType.ManualDetectSystem)
+            if (_appInfrastructure.ExperimentSettings.Type == ExperimentType.Profiling ||
+                _appInfrastructure.ExperimentSettings.Type == ExperimentType.Rate ||
+                _appInfrastructure.ExperimentSettings.Type == ExperimentType.Photo)
             {
                 foreach (var daqDevice in _appInfrastructure.DeviceManager.ExperimentDaqDevices)
                 {
                     foreach (var sensor in daqDevice.Sensors)
                     {
-                        if (sensor.Unit != SensorUnit.MicromolPerLiter)
+                        if (sensor.Unit != SensorUnit.umolL)
                         {
-                            if (_appInfrastructure.ExperimentSettings.Type != ExperimentType.HandOperatedExperiment || sensor.Unit != SensorUnit.Percent)
+                            if (_appInfrastructure.ExperimentSettings.Type != ExperimentType.Profiling || sensor.Unit != SensorUnit.saturation)
                             {
                                 showMessage = true;
                             }
@@ -273,11 +273,11 @@ namespace Suite.Module.Common.ViewModels
             {
                 // Each battery status device gets its own percentage status bar item, sent only
                 // after the experiment has started.
-                if (daqDevice.Device.DeviceType == DeviceType.BatteryStatusDevice) 
+                if (daqDevice.Device.DeviceType == DeviceType.MiniDataLogger) 
                 {
                     MsgAddStatusBarItem msg = new MsgAddStatusBarItem();
                     msg.BatteryStatusDevice = daqDevice.Device;
-                    msg.Type = StatusBarType.Percentage;
+                    msg.Type = StatusBarType.BatteryStatus;
                     _appInfrastructure.Messenger.Send(msg);
                 }
             }
@@ -305,7 +305,7 @@ namespace Suite.Module.Common.ViewModels
         /// </summary>
         private bool CanStartExperiment(object o)
         {
-            if (_appInfrastructure.AppMode != AppMode.Catalog || _appInfrastructure.DeviceManager.IsScanning)
+            if (_appInfrastructure.AppMode != AppMode.New || _appInfrastructure.DeviceManager.IsScanning)
             {
                 return false;
             }
@@ -320,7 +320,7 @@ namespace Suite.Module.Common.ViewModels
 
         private bool CanStartManageLANDevices(object o)
         {
-            if (_appInfrastructure.AppMode == AppMode.Catalog)
+            if (_appInfrastructure.AppMode == AppMode.New)
             {
                 return true;
             }

@@ -222,7 +222,7 @@ namespace Suite.Module.Common.ViewModels
                     defaultExtension = "ulog";
                     filter = "Logger file (*.ulog)|*.ulog|Profiler file (*.upro)|*.upro|Rate file (*.urat)|*.urat|Photo file (*.upho)|*.upho|All SensorTrace Suite types|*.ulog;*.upro;*.urat;*.upho";
                     break;
-                case ExperimentType.Profiler:
+                case ExperimentType.Profiling:
                     defaultExtension = "upro";
                     filter = "Profiler file (*.upro)|*.upro|Logger file (*.ulog)|*.ulog|Rate file (*.urat)|*.urat|Photo file (*.upho)|*.upho|All SensorTrace Suite types|*.ulog;*.upro;*.urat;*.upho";
                     break;
@@ -308,10 +308,10 @@ namespace Suite.Module.Common.ViewModels
             // Importing calibrations is allowed only for the four file-based experiment types and
             // never in Instrument mode.
             return (_appInfrastructure.ExperimentSettings.Type == ExperimentType.Logger
-                || _appInfrastructure.ExperimentSettings.Type == ExperimentType.Profiler
+                || _appInfrastructure.ExperimentSettings.Type == ExperimentType.Profiling
                 || _appInfrastructure.ExperimentSettings.Type == ExperimentType.Rate
                 || _appInfrastructure.ExperimentSettings.Type == ExperimentType.Photo)
-                && _appInfrastructure.AppMode != AppMode.Instrument;
+                && _appInfrastructure.AppMode != AppMode.New;
         }
 
         private void ShowInFolder()
@@ -322,7 +322,7 @@ namespace Suite.Module.Common.ViewModels
 
         private bool CanShowInFolder()
         {
-            return _appInfrastructure.AppMode != AppMode.Instrument;
+            return _appInfrastructure.AppMode != AppMode.New;
         }
 
         /// <summary>
@@ -372,7 +372,7 @@ namespace Suite.Module.Common.ViewModels
         {
             // Device import is blocked whenever an experiment file is open, because the import
             // would target a new experiment.
-            if (_appInfrastructure.AppMode == AppMode.Experiment)
+            if (_appInfrastructure.AppMode == AppMode.Started)
             {
                 RadWindow.Alert(new DialogParameters()
                 {
@@ -425,9 +425,9 @@ namespace Suite.Module.Common.ViewModels
 
         private bool CanImportFromDevice()
         {
-            return _appInfrastructure.AppMode == AppMode.Instrument
+            return _appInfrastructure.AppMode == AppMode.New
                 && _appInfrastructure.ExperimentSettings.Type == ExperimentType.Logger
-                || _appInfrastructure.ExperimentSettings.Type == ExperimentType.Profiler;
+                || _appInfrastructure.ExperimentSettings.Type == ExperimentType.Profiling;
         }
 
         /// <summary>
@@ -436,7 +436,7 @@ namespace Suite.Module.Common.ViewModels
         /// </summary>
         private void ImportFromDirectory()
         {
-            if (_appInfrastructure.AppMode == AppMode.Experiment)
+            if (_appInfrastructure.AppMode == AppMode.Started)
             {
                 RadWindow.Alert(new DialogParameters()
                 {
@@ -492,7 +492,7 @@ namespace Suite.Module.Common.ViewModels
             {
                 foreach (var item in StatusBar.Items)
                 {
-                    if (item is SuiteStatusBarItem statusBarItem && statusBarItem.Type == StatusBarType.Battery)
+                    if (item is SuiteStatusBarItem statusBarItem && statusBarItem.Type == StatusBarType.BatteryStatus)
                     {
                         var batteryAmount = statusBarItem.BatteryStatusDevice.GetBatteryStatus();
                         var power = statusBarItem.BatteryStatusDevice.GetExtPowerStatus();
@@ -517,12 +517,12 @@ namespace Suite.Module.Common.ViewModels
         /// </summary>
         private void AddStatusBarItem(MsgAddStatusBarItem message)
         {
-            if (message.Type == StatusBarType.Battery)
+            if (message.Type == StatusBarType.BatteryStatus)
             {
                 var statusBarItem = new SuiteStatusBarItem
                 {
                     BatteryStatusDevice = message.BatteryStatusDevice,
-                    Type = StatusBarType.Battery
+                    Type = StatusBarType.BatteryStatus
                 };
 
                 StatusBar.Items.Add(statusBarItem);
@@ -671,7 +671,7 @@ namespace Suite.Module.Common.ViewModels
             // Units, selection index and calculator type are reset before every opening so state
             // left by the previous calculator does not leak into this one. UpdateConcentration
             // runs last so it uses those settings.
-            viewModel.SetUnits(SensorUnit.AirSat);
+            viewModel.SetUnits(SensorUnit.Airsaturation);
             viewModel.SetUnitSelectionIndex(0);
             viewModel.SetCalculatorType(calculatorType);
             // Saving is disabled because the menu calculator has no sensor to store a value into.
@@ -882,7 +882,7 @@ namespace Suite.Module.Common.ViewModels
             // Files are copied into the upload folder before uploading. Whatever fails to send
             // stays there for a later attempt.
             logUploader.CopyFilesToUploadFolder();
-            var result = logUploader.UploadFilesFromUploadFolder(UploadReason.UserReport);
+            var result = logUploader.UploadFilesFromUploadFolder(UploadReason.UserSubmitted);
             e.Result = result;
         }
 
@@ -950,7 +950,7 @@ namespace Suite.Module.Common.ViewModels
 
             // In Instrument mode this process exits once the experiment opens, so only the opened
             // experiment remains running. In other modes the current process keeps running.
-            if (_appInfrastructure.AppMode == AppMode.Instrument && canOpenExperiment)
+            if (_appInfrastructure.AppMode == AppMode.New && canOpenExperiment)
                 Environment.Exit(0);
         }
 

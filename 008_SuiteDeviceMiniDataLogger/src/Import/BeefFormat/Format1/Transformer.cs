@@ -57,14 +57,14 @@ namespace Suite.Device.MiniDataLogger.Import.BeefFormat.Format1
         static Transformer()
         {
             SENSORTYPE_FROM_EXTERNAL_MAP = new Dictionary<ushort, SensorType>();
-            SENSORTYPE_FROM_EXTERNAL_MAP.Add(0, SensorType.NA);
+            SENSORTYPE_FROM_EXTERNAL_MAP.Add(0, SensorType.None);
             SENSORTYPE_FROM_EXTERNAL_MAP.Add(1, SensorType.LuxLight);
             SENSORTYPE_FROM_EXTERNAL_MAP.Add(2, SensorType.ReflectedLight);
             SENSORTYPE_FROM_EXTERNAL_MAP.Add(3, SensorType.Temperature);
             SENSORTYPE_FROM_EXTERNAL_MAP.Add(4, SensorType.JunctionTemperature);
             SENSORTYPE_FROM_EXTERNAL_MAP.Add(5, SensorType.Current);
             SENSORTYPE_FROM_EXTERNAL_MAP.Add(6, SensorType.ProbeTemperature);
-            SENSORTYPE_FROM_EXTERNAL_MAP.Add(7, SensorType.PARLight);
+            SENSORTYPE_FROM_EXTERNAL_MAP.Add(7, SensorType.Light);
         }
 
         const string INSERT_SAMPLE_SQL = "INSERT INTO LoggerData (LoggerId, SensorId, CalibrationId, SensorSignal, CalibratedSensorSignal, Time, IsEmpty, MotorPositionZ) VALUES (@LoggerId, @SensorId, @CalibrationId, @SensorSignal, @CalibratedSensorSignal, @Time, @IsEmpty, @MotorPositionZ)";
@@ -182,28 +182,28 @@ namespace Suite.Device.MiniDataLogger.Import.BeefFormat.Format1
                     for (int ch = 0; ch < header_.ChannelCount; ch++)
                     {
                         ++currentSensorIndex;
-                        string unitID = (SensorUnit.V).ToString();
+                        string unitID = (SensorUnit.Volt).ToString();
 
                         if (currentIndex > 0)
                         {
                             // Whatever is chosen here is overwritten just below; only the PARLight
                             // check decides the unit.
-                            unitID = (ch > 3) ? (SensorUnit.A).ToString() : (SensorUnit.V).ToString();
+                            unitID = (ch > 3) ? (SensorUnit.A).ToString() : (SensorUnit.Volt).ToString();
                         }
 
-                        if (header_.ChannelInfoByIdx[ch].SensorType == SensorType.PARLight)
+                        if (header_.ChannelInfoByIdx[ch].SensorType == SensorType.Light)
                         {
                             unitID = (SensorUnit.A).ToString();
                         }
 
                         else
                         {
-                            unitID = (SensorUnit.V).ToString();
+                            unitID = (SensorUnit.Volt).ToString();
                         }
 
-                        CalibrationType calibrationType = (header_.ChannelInfoByIdx[ch].SensorType == SensorType.PARLight) ? CalibrationType.Current : CalibrationType.Voltage;
+                        CalibrationType calibrationType = (header_.ChannelInfoByIdx[ch].SensorType == SensorType.Light) ? CalibrationType.Current : CalibrationType.Voltage;
 
-                        SensorUnit sensorUnit = (header_.ChannelInfoByIdx[ch].SensorType == SensorType.PARLight) ? SensorUnit.A : SensorUnit.V;
+                        SensorUnit sensorUnit = (header_.ChannelInfoByIdx[ch].SensorType == SensorType.Light) ? SensorUnit.A : SensorUnit.Volt;
 
 
                         //Creating sensor
@@ -256,7 +256,7 @@ namespace Suite.Device.MiniDataLogger.Import.BeefFormat.Format1
 
                                 // Only PARLight channels get the raw value copied into the
                                 // calibrated column; all others store 0.
-                                sensorCalibrationstatus[ch] = header_.ChannelInfoByIdx[ch].SensorType == SensorType.PARLight ? true : false;
+                                sensorCalibrationstatus[ch] = header_.ChannelInfoByIdx[ch].SensorType == SensorType.Light ? true : false;
                             }
 
                             WriteMySample(command, timestamp, channelValues, sensorCalibrationstatus, sensorOffset);
