@@ -19,12 +19,15 @@ namespace Suite.ServiceAgent
              // Stored codes are persisted, so existing numbers must never be renumbered or reused.
              MAPPING = new Bictionary<int, CalibrationType>()
             {
-                {0, CalibrationType.Unknown},
+                {0, CalibrationType.None},
                 {1, CalibrationType.Linear},
                 {2, CalibrationType.Piecewise},
-                {3, CalibrationType.Firesting},
+                {3, CalibrationType.FirestingOxygen},
                 {4, CalibrationType.Polynomial},
-                {5, CalibrationType.Exponential}
+                {5, CalibrationType.Exponential},
+                {6, CalibrationType.Robust},
+                {7, CalibrationType.Internal},
+                {8, CalibrationType.Standard}
             };
         }
 
@@ -33,7 +36,15 @@ namespace Suite.ServiceAgent
         /// </summary>
         public static CalibrationType Convert(int value)
         {
-            return MAPPING.GetRightOrDefault(value, CalibrationType.Unknown);
+            return MAPPING.GetRightOrDefault(value, CalibrationType.None);
+        }
+
+        /// <summary>
+        /// Reads a calibration type stored by its name; an unknown name gives None.
+        /// </summary>
+        public static CalibrationType Convert(string value)
+        {
+            return Enum.TryParse(value, out CalibrationType type) ? type : CalibrationType.None;
         }
 
         /// <summary>

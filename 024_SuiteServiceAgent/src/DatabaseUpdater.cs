@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using log4net;
 using System.Data.SQLite;
 using Telerik.Windows.Controls;
@@ -166,8 +167,7 @@ namespace Suite.ServiceAgent
 
 
         /// <summary>
-        /// Packages 5 and above run against CommonDB.s3db, lower ones against Suite.s3db, both
-        /// under the common application data folder rather than _databasePath.
+        /// Runs the package against the database at _databasePath, whose version it then records.
         /// </summary>
         private bool ExecuteUpdate(string sqlQuery, int version)
         {
@@ -179,8 +179,7 @@ namespace Suite.ServiceAgent
                 GC.Collect();
                 GC.WaitForPendingFinalizers();
 
-                SQLiteDatabase db = new SQLiteDatabase(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Cyveto", "SensorTrace Suite",
-                version >4 ? "CommonDB.s3db" : "Suite.s3db"));
+                SQLiteDatabase db = new SQLiteDatabase(this._databasePath);
                 db.ExecuteNonQuery(sqlQuery);
                 success = true;
 
@@ -222,12 +221,7 @@ namespace Suite.ServiceAgent
             catch (System.IO.FileLoadException ex)
             {
                 Log.Warn("Error loading a file", ex);
-                RadWindow.Alert("The application is missing a dependency and will not proceed.\n Follow the guidelines below:" + "\n\n" + 
-                    "1. Make sure to use the newest version of SensorTrace Suite" + "\n" +
-                    "(http://www.cyveto.com/Software_download/)" + "\n\n" +
-                    "2. If you use the newest version then try to uninstall" + "\n" +
-                    " and then install SensorTrace Suite again" + "\n\n" +
-                    "3. If none of this works please contact Cyveto for support.");
+                AlertMissingDependency();
                 Environment.Exit(0);
             }
             catch (Exception ex)
@@ -238,19 +232,47 @@ namespace Suite.ServiceAgent
         }
 
         /// <summary>
-        /// Writes the version into the database at _databasePath, which ExecuteUpdate does not use.
+        /// Kept out of GetCurrentDbVersion, so reading the version does not load the WPF assemblies
+        /// that only this alert needs.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void AlertMissingDependency()
+        {
+            RadWindow.Alert("The application is missing a dependency and will not proceed.\n Follow the guidelines below:" + "\n\n" + 
+                "1. Make sure to use the newest version of SensorTrace Suite" + "\n" +
+                "(http://www.cyveto.com/Software_download/)" + "\n\n" +
+                "2. If you use the newest version then try to uninstall" + "\n" +
+                " and then install SensorTrace Suite again" + "\n\n" +
+                "3. If none of this works please contact Cyveto for support.");
+        }
+
+        /// <summary>
+        /// Writes the version into the database at _databasePath, adding the Version row where it
+        /// is missing.
         /// </summary>
         private void UpdateDabaseVersion(int dbVersion)
         {
             using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + this._databasePath + ";Version=3;"))
             {
                 connection.Open();
-                new SQLiteCommand("UPDATE Settings SET Value = '" + dbVersion + "' WHERE Parameter='Version'", connection).ExecuteNonQuery();
+                if (new SQLiteCommand("UPDATE Settings SET Value = '" + dbVersion + "' WHERE Parameter='Version'", connection).ExecuteNonQuery() == 0)
+                {
+                    var insert = new SQLiteCommand("INSERT INTO Settings (Parameter, Value) VALUES ('Version', @value)", connection);
+                    insert.Parameters.AddWithValue("@value", dbVersion.ToString());
+                    insert.ExecuteNonQuery();
+                }
                 connection.Close();
             }
         }
 
         #endregion
 
+        /// <summary>
+        /// Called on every start after Run. No table of the common schema holds an interference cbg
+        /// value, so there is no column to fix.
+        /// </summary>
+        public void FixInterferenceCbgColumn()
+        {
+        }
     }
 }

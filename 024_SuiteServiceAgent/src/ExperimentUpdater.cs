@@ -30,7 +30,8 @@ namespace Suite.ServiceAgent
             new Package10(),
             new Package11(), 
             new Package12(), 
-            new Package13()
+            new Package13(),
+            new Package14()
         };
 
 
@@ -52,6 +53,11 @@ namespace Suite.ServiceAgent
                 return Packages.Max(p => p.DbVersion);
             }
         }
+
+        /// <summary>
+        /// False when the Version table could not be read: not an experiment file, or a corrupt one.
+        /// </summary>
+        public bool IsReadable { get; private set; }
 
         public bool IsUpToDate
         {
@@ -196,6 +202,7 @@ namespace Suite.ServiceAgent
                     {
                         dbVersion = Convert.ToInt32(reader["DatabaseVersion"]);
                     }
+                    IsReadable = true;
                 }
             }
             catch (Exception ex)

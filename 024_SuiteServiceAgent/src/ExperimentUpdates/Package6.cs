@@ -51,13 +51,13 @@ namespace Suite.ServiceAgent.ExperimentUpdates
 							calibrationType = CalibrationType.Robust;
 							break;
 						case "FomOxygen":
-							calibrationType = CalibrationType.Factory;
+							calibrationType = CalibrationType.Internal;
 							break;
 						case "FomTemperature":
 							calibrationType = CalibrationType.Robust;
 							break;
 						case "LabOptodeOxygen":
-							calibrationType = CalibrationType.Factory;
+							calibrationType = CalibrationType.Internal;
 							break;
 						case "LabOptodeTemperature":
 							calibrationType = CalibrationType.Robust;
@@ -66,7 +66,7 @@ namespace Suite.ServiceAgent.ExperimentUpdates
 							calibrationType = CalibrationType.Robust;
 							break;
 						case "LabOptodeOxygenV2":
-							calibrationType = CalibrationType.Factory;
+							calibrationType = CalibrationType.Internal;
 							break;
 						default:
 							calibrationType = CalibrationType.Standard;

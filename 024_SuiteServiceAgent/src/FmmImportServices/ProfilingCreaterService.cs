@@ -50,9 +50,8 @@ namespace Suite.ServiceAgent.FmmImportServices
             {
                 con.Open();
 
-                // The lookup matches the name alone, so a name already used in another profile
-                // experiment returns that row.
-                var cmd = new SQLiteCommand("SELECT Id FROM Profile WHERE Name = @name", con);
+                // The lookup matches the name within this profile experiment only.
+                var cmd = new SQLiteCommand("SELECT Id FROM Profile WHERE Name = @name AND ProfileExperimentId = @profileExperimentId", con);
                 cmd.Parameters.AddWithValue("@name", name ?? string.Empty);
                 // Added now so the same parameter set serves the insert below.
                 cmd.Parameters.AddWithValue("@profileExperimentId", profileExperimentId);
