@@ -27,12 +27,32 @@ namespace Suite.ServiceAgent
                 {5, CalibrationType.Exponential},
                 {6, CalibrationType.Robust},
                 {7, CalibrationType.Internal},
-                {8, CalibrationType.Standard}
+                {8, CalibrationType.Standard},
+                {9, CalibrationType.Manual},
+                {10, CalibrationType.TwoPoint},
+                {11, CalibrationType.Expression},
+                {12, CalibrationType.BriteZaMultimeter},
+                {13, CalibrationType.Gain},
+                {14, CalibrationType.Uinterference},
+                {15, CalibrationType.MultiPoint},
+                {16, CalibrationType.NitrateNewMultiPoint},
+                {17, CalibrationType.SinglePoint},
+                {18, CalibrationType.TriPoint},
+                {19, CalibrationType.FourPoint},
+                {20, CalibrationType.NPointCalibration},
+                {21, CalibrationType.N_BriteZa},
+                {22, CalibrationType.Two_BriteZa},
+                {23, CalibrationType.Temperature},
+                {24, CalibrationType.Dissolution0},
+                {25, CalibrationType.Optode},
+                {26, CalibrationType.Raw},
+                {27, CalibrationType.Current},
+                {28, CalibrationType.Voltage}
             };
         }
 
         /// <summary>
-        /// Unmapped codes fall back to Unknown instead of failing.
+        /// Unmapped codes fall back to None instead of failing.
         /// </summary>
         public static CalibrationType Convert(int value)
         {

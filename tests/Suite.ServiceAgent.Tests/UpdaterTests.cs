@@ -105,11 +105,11 @@ namespace Suite.ServiceAgent.Tests
         }
 
         [Fact]
-        public void CalibrationTypeConverter_MapsEachStoredCodeAndName()
+        public void CalibrationTypeConverter_StoresEveryCalibrationType()
         {
-            foreach (var code in Enumerable.Range(0, 9))
+            foreach (CalibrationType type in Enum.GetValues(typeof(CalibrationType)))
             {
-                Assert.Equal(code, CalibrationTypeConverter.Convert(CalibrationTypeConverter.Convert(code)));
+                Assert.Equal(type, CalibrationTypeConverter.Convert(CalibrationTypeConverter.Convert(type)));
             }
             Assert.Equal(CalibrationTypeConverter.Convert(0), CalibrationTypeConverter.Convert(99));
             Assert.Equal(CalibrationType.Manual, CalibrationTypeConverter.Convert("Manual"));

@@ -35,7 +35,7 @@ namespace Suite.ServiceAgent.ExperimentUpdates
 			foreach (var sensor in sensorEntities)
 			{
 				CalibrationType calibrationType;
-				// Oxygen types of FOM and LabOptode get Factory. Every other listed type,
+				// Oxygen types of FOM and LabOptode get Internal. Every other listed type,
 				// AaOptodeOxygen included, gets Robust. An unlisted or empty TypeId falls back to
 				// Standard.
 				if (!String.IsNullOrEmpty(sensor.TypeId)) {  
