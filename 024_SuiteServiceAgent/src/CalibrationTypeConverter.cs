@@ -39,7 +39,6 @@ namespace Suite.ServiceAgent
                 {17, CalibrationType.SinglePoint},
                 {18, CalibrationType.TriPoint},
                 {19, CalibrationType.FourPoint},
-                {20, CalibrationType.NPointCalibration},
                 {21, CalibrationType.N_BriteZa},
                 {22, CalibrationType.Two_BriteZa},
                 {23, CalibrationType.Temperature},

@@ -27,7 +27,6 @@ namespace Suite.Foundation
         SinglePoint,
         TriPoint,
         FourPoint,
-        NPointCalibration,
         N_BriteZa,
         Two_BriteZa,
         Temperature,

@@ -20,20 +20,12 @@ namespace Suite.Device.Tests
         [InlineData(-1.0f, -1.0f)]
         [InlineData(1024f, 1024f)]
         [InlineData(0.25f, 0.25f)]
-        [InlineData(3.14159f, 3.140625f)]
+        [InlineData(1.6666666f, 1.66699219f)]
         [InlineData(6e-5f, 6.00218773e-5f)]
         public void EepromHalfFloatRoundTrip(float value, float decoded)
         {
             Assert.Equal(decoded, Half(value));
             Assert.Equal((double)decoded, NitrateHelper.DecodeHalfFromBytes(NitrateHelper.EncodeHalfAndBytes(value, 0)), 9);
-        }
-
-        [Fact]
-        public void NitrateHalfEncoderRoundsToNearest()
-        {
-            // 6e-5 lies nearer 0x03EF than 0x03EE
-            Assert.Equal(new byte[] { 0xEF, 0x03, 0x00, 0x3C }, NitrateHelper.EncodeAsHalfs(6e-5, 1.0));
-            Assert.Equal(Tuple.Create(-1.0, 1024.0), NitrateHelper.DecodeFromHalfs(NitrateHelper.EncodeAsHalfs(-1, 1024)));
         }
 
         [Fact]

@@ -423,7 +423,7 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     // The bitwise | evaluates both comparisons; the result equals || here. An
                     // EEPROM read or a calibration write reloads the field calibration.
-                    if (message.eepromEventBriteZa == Suite.Device.BriteZa.Multimeter.MultimeterDevice.EepromEvent.Changed
+                    if (message.eepromEventBriteZa == Suite.Device.BriteZa.Multimeter.MultimeterDevice.EepromEvent.Connected
                         | message.eepromEventBriteZa ==
                         Suite.Device.BriteZa.Multimeter.MultimeterDevice.EepromEvent.Changed)
                     {
