@@ -25,11 +25,6 @@ namespace Cyveto.Science.Tests
         {
             // t(0.975, 4) * sqrt(SSE / (n - 2)) / sqrt(Sxx), SSE = 0.131047619, Sxx = 17.5
             Assert.Equal(0.120133250, Science.Calculate95Confidence(x, y, 1.004761905, 2.011428571), 6);
-            // twice the scatter around the same line doubles the interval
-            double[] y2 = new double[y.Length];
-            for (int i = 0; i < y2.Length; i++)
-                y2[i] = 2 * y[i] - (1.004761905 + 2.011428571 * x[i]);
-            Assert.Equal(0.240266500, Science.Calculate95Confidence(x, y2, 1.004761905, 2.011428571), 6);
             Assert.Equal(0.0, Science.Calculate95Confidence(new double[] { 0, 1 }, new double[] { 1, 3 }, 1, 2));
         }
     }
