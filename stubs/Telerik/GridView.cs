@@ -20,7 +20,7 @@ namespace Telerik.Windows.Controls
         public static readonly RoutedEvent RowEditEndedEvent =
             EventManager.RegisterRoutedEvent("RowEditEnded", RoutingStrategy.Bubble, typeof(EventHandler<GridViewRowEditEndedEventArgs>), typeof(RadGridView));
 
-        public static readonly new RoutedEvent SelectedCellsChangedEvent =
+        public static readonly RoutedEvent SelectedCellsChangedEvent =
             EventManager.RegisterRoutedEvent("SelectedCellsChanged", RoutingStrategy.Bubble, typeof(EventHandler<GridViewSelectedCellsChangedEventArgs>), typeof(RadGridView));
 
         public new event EventHandler<SelectionChangeEventArgs> SelectionChanged

@@ -1,4 +1,4 @@
-// Stand-in for Ninject's fluent binding syntax (To, ToSelf, InSingletonScope).
+// Stand-in for Ninject's fluent binding syntax (To, InSingletonScope).
 namespace Ninject.Syntax
 {
     public class BindingSyntax<T>
@@ -13,12 +13,6 @@ namespace Ninject.Syntax
         public BindingSyntax<T> To<TImplementation>() where TImplementation : T
         {
             _binding.Implementation = typeof(TImplementation);
-            return this;
-        }
-
-        public BindingSyntax<T> ToSelf()
-        {
-            _binding.Implementation = typeof(T);
             return this;
         }
 
