@@ -115,6 +115,16 @@ namespace Suite.Infrastructure
         public bool IsTempFile { get; set; }
 
         /// <summary>
+        /// Set when a read-only experiment is opened through a temporary copy, which is what
+        /// IsTempFile tells the modules.
+        /// </summary>
+        public bool ExperimentOpenedAsReadOnly
+        {
+            get { return IsTempFile; }
+            set { IsTempFile = value; }
+        }
+
+        /// <summary>
         /// Refreshes the application title
         /// Should be called when measurement has been saved with a different name that the temporary
         /// </summary>

@@ -99,12 +99,12 @@ namespace Suite.Infrastructure
             return _kernel.Get(serviceType);
         }
 
-        public object Get<TType>(object appContext)
+        public TType Get<TType>(object appContext)
         {
             // AppContext is set on the shared instance only while the service is built, so
             // constructors resolved here can read it. Afterwards it is null again.
             DependencyResolver.Instance.AppContext = appContext;
-            object obj = DependencyResolver.Instance.Get<TType>();
+            TType obj = DependencyResolver.Instance.Get<TType>();
             DependencyResolver.Instance.AppContext = null;
 
             return obj;

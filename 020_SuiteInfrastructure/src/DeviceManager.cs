@@ -10,13 +10,10 @@ using Ninject;
 using Suite.Device;
 using Suite.Device.Detail;
 using Suite.Device.Enums;
-using Suite.Device.Models;
 using Suite.Foundation;
 using Suite.Infrastructure.Events;
 using Suite.Infrastructure.Helpers;
-using Suite.Infrastructure.Logging;
 using Suite.Infrastructure.Messages;
-using Suite.Tools.TemperatureCompensationHelper;
 
 using log4net;
 
@@ -29,14 +26,16 @@ using Suite.Infrastructure.Services;
 using Telerik.Windows.Controls;
 
 using Suite.Infrastructure.Enums;
-using Suite.Infrastructure.Events.EventHandlers;
-using Suite.Infrastructure.Events.InfrastructureEvents;
+using static Suite.Infrastructure.Events.EventHandlers;
+using static Suite.Infrastructure.Events.InfrastructureEvents;
 
 using Suite.Infrastructure.Interfaces;
 
 using Suite.Device.Interfaces;
 using Suite.Device.Motor;
+#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.BriteZaDevice;
+#endif
 namespace Suite.Infrastructure
 {
     class DeviceManager : IDeviceManager
@@ -198,6 +197,7 @@ namespace Suite.Infrastructure
             // instantiated.
             var sessionDeviceNames = sessionxml.Elements("session").Elements("devices").Elements("device").Select(dev => dev.Element("name").Value).ToList();
             
+#if !PENDING_DRIVERS
             if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("multimeter")))
                 searchDevices.Add(new Device.Multimeter.MultimeterDeviceEnumerator());
 
@@ -211,6 +211,7 @@ namespace Suite.Infrastructure
 
             if (sessionDeviceNames.Any(n => n.ToLower().Contains("mdl")))
                 searchDevices.Add(new Device.MiniDataLogger.Enumerator());
+#endif
 
 
             // Instantiate session devices 
@@ -364,7 +365,9 @@ namespace Suite.Infrastructure
     public class DevicesEnumerator : IDevicesEnumerator
     {
         private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
+#if !PENDING_DRIVERS
         private BriteZaDeviceEnumerator briteZaEnumerator;
+#endif
         public string Exceptions { get; set; }
         public bool HasExceptions { get; set; }
 
@@ -406,13 +409,17 @@ namespace Suite.Infrastructure
 
             var searchDevices = new List<IDeviceEnumerator>
             {
+#if !PENDING_DRIVERS
                 new Device.Multimeter.MultimeterDeviceEnumerator(),
+#endif
                 new Device.UL.UlDeviceEnumerator(),
+#if !PENDING_DRIVERS
                 new Device.Firesting.FirestingDeviceEnumerator(),
                 new Device.FieldMultimeter.FieldMultimeterDeviceEnumerator(_service.LoadFieldDevices(), _mainDispatcher, fieldMultimeterTimeout),
                 new BriteZaDeviceEnumerator(true),
                 new Device.Firesting.FirestingDeviceV2Enumerator(),
                 new Device.MiniDataLogger.Enumerator()
+#endif
             };
 
             var args = Environment.GetCommandLineArgs();
@@ -462,10 +469,12 @@ namespace Suite.Infrastructure
                         AddDaqDevice((IDAQDevice)d);
                         // In Photo experiments, multimeters found by this scan have their
                         // streaming interval set to 10.
+#if !PENDING_DRIVERS
                         if (appInfrastructure.ExperimentSettings.Type == ExperimentType.Photo && d.GetType() == typeof(Device.Multimeter.MultimeterDevice))
                         {
                             (d as Device.Multimeter.MultimeterDevice).ChangeStreamingInterval(10);
                         }
+#endif
 
                     }
                 }
@@ -530,10 +539,12 @@ namespace Suite.Infrastructure
                     foreach (var d in daqList)
                     {
                         AddDaqDevice((IDAQDevice)d);
+#if !PENDING_DRIVERS
                         if (appInfrastructure.ExperimentSettings.Type == ExperimentType.Photo && d.GetType() == typeof(Device.Multimeter.MultimeterDevice))
                         {
                             (d as Device.Multimeter.MultimeterDevice).ChangeStreamingInterval(10);
                         }
+#endif
 
                     }
                 }
@@ -555,10 +566,12 @@ namespace Suite.Infrastructure
         {
             // A separate enumerator is created for each firmware check and disconnected once the
             // check is done.
+#if !PENDING_DRIVERS
             briteZaEnumerator = new BriteZaDeviceEnumerator();
             briteZaEnumerator?.DoBriteZaCheck(msg.BriteZaFirmwareVersion);
             briteZaEnumerator.Disconnect();
             briteZaEnumerator = null;
+#endif
         }
 
         public IEnumerable<IMotorDevice> ScanMotorDevices(int fieldMotorTimeout)
@@ -581,16 +594,22 @@ namespace Suite.Infrastructure
             _motorDevices = new List<IMotorDevice>();
 
             var searchDevices = new List<IDeviceEnumerator>();
+#if !PENDING_DRIVERS
             searchDevices.Add(new Device.QuavaRix.MotorDeviceEnumerator());
             searchDevices.Add(new Device.FieldMotor.FieldMotorDeviceEnumerator(_mainDispatcher, _service.LoadFieldDevices(), fieldMotorTimeout));
+#endif
             searchDevices.Add(new Device.Motor.MotorDeviceEnumerator());
+#if !PENDING_DRIVERS
             searchDevices.Add(new Device.MotorPI.PIMotorDeviceEnumerator());
+#endif
 
             var args = Environment.GetCommandLineArgs();
             if (args.Length >= 4 && args[3] == "debug")
             {
                 searchDevices.Add(new Device.UL.DummyULDevice.DummyDeviceEnumerator());
+#if !PENDING_DRIVERS
                 searchDevices.Add(new Device.QuavaRix.MotorDeviceEnumerator(true));
+#endif
             }
 
             var totalTime = 0l;

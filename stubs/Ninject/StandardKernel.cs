@@ -32,11 +32,25 @@ namespace Ninject
         // Every public, non-abstract module with a parameterless constructor is loaded.
         public void Load(IEnumerable<Assembly> assemblies)
         {
-            Load(assemblies.SelectMany(a => a.GetExportedTypes())
+            Load(assemblies.SelectMany(ExportedTypes)
                 .Where(t => typeof(INinjectModule).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface
                             && t.GetConstructor(Type.EmptyTypes) != null)
                 .Select(t => (INinjectModule)Activator.CreateInstance(t))
                 .ToArray());
+        }
+
+        // The public types that can be loaded: under Mono, which has no WPF, an assembly's WPF types
+        // cannot, and its modules are found among the others.
+        private static IEnumerable<Type> ExportedTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetExportedTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null && t.IsVisible);
+            }
         }
 
         public void Load(params INinjectModule[] modules)

@@ -1,7 +1,11 @@
 using Suite.Device;
+#if !PENDING_DRIVERS
 using Suite.Device.Firesting;
+#endif
 using Suite.Device.Interfaces;
+#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.Multimeter;
+#endif
 using Suite.Infrastructure.Enums;
 using System;
 using System.Collections.Generic;
@@ -170,16 +174,20 @@ namespace Suite.Infrastructure.Messages
         /// </value>
         public string eeprom { get; set; }
 
+#if !PENDING_DRIVERS
         /// <summary>
         /// Occurs when [eeprom changed].
         /// </summary>
         public FirestingDeviceV2.EepromEvent eepromEvent { get; set; }
+#endif
 
+#if !PENDING_DRIVERS
         /// <summary>
         /// Separate from eepromEvent because each device class declares its own EepromEvent type;
         /// which of the two is meaningful depends on the constructor used.
         /// </summary>
         public MultimeterDevice.EepromEvent eepromEventBriteZa { get; set; }
+#endif
 
         public int Polarisation;
         public int PreAmp;
@@ -213,6 +221,7 @@ namespace Suite.Infrastructure.Messages
         {
         }
 
+#if !PENDING_DRIVERS
         /// <summary>
         /// This overload identifies the device by serial and leaves channel at 0, and it fills only
         /// the event for the multimeter device.
@@ -223,7 +232,9 @@ namespace Suite.Infrastructure.Messages
             eeprom = _eepromserial;
             eepromEventBriteZa = _event;
         }
+#endif
 
+#if !PENDING_DRIVERS
         /// <summary>
         /// This overload fills only the event for the Firesting device; deviceSerial stays null and
         /// eepromEventBriteZa keeps its default.
@@ -234,7 +245,9 @@ namespace Suite.Infrastructure.Messages
             eeprom = _eepromserial;
             eepromEvent = _event;
         }
+#endif
 
+#if !PENDING_DRIVERS
         /// <summary>
         /// Same as the serial-only overload, with the channel added.
         /// </summary>
@@ -245,6 +258,7 @@ namespace Suite.Infrastructure.Messages
             eeprom = _eepromserial;
             eepromEventBriteZa = _event;
         }
+#endif
     }
 
     /// <summary>
@@ -268,11 +282,14 @@ namespace Suite.Infrastructure.Messages
         /// </value>
         public int eeprom { get; set; }
 
+#if !PENDING_DRIVERS
         /// <summary>
         /// "Action to trigger for eeprom change
         /// </summary>
         public FirestingDeviceV2.EepromEvent eepromEvent { get; set; }
+#endif
         
+#if !PENDING_DRIVERS
         /// <summary>
         /// Unlike MsgDeviceChanged, the eeprom id here is an int rather than a string.
         /// </summary>
@@ -282,6 +299,7 @@ namespace Suite.Infrastructure.Messages
             eeprom = _eepromserial;
             eepromEvent = _event;
         }
+#endif
     }
 
     /// <summary>

@@ -5,10 +5,14 @@ using System.Diagnostics;
 using System.Linq;
 using Suite.Device;
 using Suite.Device.Enums;
+#if !PENDING_DRIVERS
 using Suite.Device.Firesting;
+#endif
 using Suite.Device.Interfaces;
 using Suite.Device.Motor.Interface;
+#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.BriteZaDevice;
+#endif
 using Suite.Foundation;
 using Suite.Foundation.Converters;
 using Suite.ServiceAgent;
@@ -600,9 +604,13 @@ namespace Suite.Infrastructure.Services
             {
                 // The cast assumes a BriteZaMmmSensor; another sensor type gives a null reference.
                 // A missing serial becomes "-1", which is expected to match no calibration.
+#if !PENDING_DRIVERS
                 string sensorSerial = (currentSensor as BriteZaMmmSensor).SensorSerial == null
                                           ? "-1"
                                           : (currentSensor as BriteZaMmmSensor).SensorSerial.ToString();
+#else
+                string sensorSerial = "-1";
+#endif
                 var importedCalibrations =
                     commonDb.CommonCalibrations.Where(
                         c =>
@@ -674,9 +682,9 @@ namespace Suite.Infrastructure.Services
 
             // Duplicate ids reduce to their newest entry; the last surviving calibration is
             // returned, or null if none matched.
-            IEnumerable<BriteZaCalibration> calib = calibrations.GroupBy(n => n.Id)
+            IEnumerable<BriteZaCalibration> newest = calibrations.GroupBy(n => n.Id)
                 .Select(g => ((IEnumerable<BriteZaCalibration>)g).OrderByDescending(t => t.TimeCreated).FirstOrDefault());
-            IList<BriteZaCalibration> calibrationsDistinct = calib as IList<BriteZaCalibration> ?? calib.ToList();
+            IList<BriteZaCalibration> calibrationsDistinct = newest as IList<BriteZaCalibration> ?? newest.ToList();
             w.Stop();
             Console.WriteLine(w.ElapsedMilliseconds);
 
@@ -772,9 +780,9 @@ namespace Suite.Infrastructure.Services
                 }
             }
 
-            IEnumerable<NPointCalibration> calib = calibrations.GroupBy(n => n.Id)
+            IEnumerable<NPointCalibration> newest = calibrations.GroupBy(n => n.Id)
                 .Select(g => g.OrderByDescending(t => t.TimeCreated).FirstOrDefault());
-            IList<NPointCalibration> calibrationsDistinct = calib as IList<NPointCalibration> ?? calib.ToList();
+            IList<NPointCalibration> calibrationsDistinct = newest as IList<NPointCalibration> ?? newest.ToList();
             w.Stop();
             Console.WriteLine(w.ElapsedMilliseconds);
             return calibrationsDistinct.Any() ? calibrationsDistinct.ToList().LastOrDefault() : null;
