@@ -198,7 +198,7 @@ namespace Suite.Infrastructure
             var sessionDeviceNames = sessionxml.Elements("session").Elements("devices").Elements("device").Select(dev => dev.Element("name").Value).ToList();
             
 #if !PENDING_DRIVERS
-            if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("multimeter")))
+            if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("microcyrana")))
                 searchDevices.Add(new Device.Multimeter.MultimeterDeviceEnumerator());
 
             if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("opto-f")))
@@ -209,7 +209,7 @@ namespace Suite.Infrastructure
             if (sessionDeviceNames.Any(n => n.ToLower().Contains("briteza") && !n.ToLower().Contains("opto-f")))
                 searchDevices.Add(new BriteZaDeviceEnumerator(true));
 
-            if (sessionDeviceNames.Any(n => n.ToLower().Contains("mdl")))
+            if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("belvavio-mini")))
                 searchDevices.Add(new Device.MiniDataLogger.Enumerator());
 #endif
 
