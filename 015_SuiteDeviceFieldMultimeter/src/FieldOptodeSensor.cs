@@ -6,6 +6,7 @@ using Suite.Foundation;
 using TelvaLio.Services.FOM;
 using TelvaLio.Services.Daq;
 using TelvaLio.OptodeSupport;
+using Client = TelvaLio.Services.FOM.Client;
 
 namespace Suite.Device.FieldMultimeter
 {

@@ -34,9 +34,13 @@ namespace Suite.Device.FieldMultimeter
 			{
 				DateTime now = SteadyClock.Now;
 
+				// Frames of the other DAQs go to their own handlers.
+				if (eventArgs.DAQId != _daq.Id)
+					return;
+
 				// The first batch only sets the reference time and is dropped, since no interval
 				// exists yet.
-				if (_currentTime.HasValue && eventArgs.DAQId == _daq.Id)
+				if (_currentTime.HasValue)
 				{
 					int index = 0;
 					// Elapsed time is split evenly over the frames: 1000 ms over 40 values on 4
@@ -74,7 +78,6 @@ namespace Suite.Device.FieldMultimeter
 					}
 				}
 
-				// Set even for another DAQ's event, which shortens the next interval for this one.
 				_currentTime = now;
 			}
 			catch (Exception e)

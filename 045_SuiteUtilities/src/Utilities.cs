@@ -896,11 +896,22 @@ namespace Suite.Utilities
 
     public static class FieldDeviceSettings
     {
+        /// <summary>
+        /// The direct mode addresses, or the hosts of the "FieldHostList" appSettings entry
+        /// (separated by commas) when the program's configuration has one.
+        /// </summary>
         public static List<string> FieldHostList
         {
             get
             {
                 List<string> tempHostList = new List<string>();
+
+                var configuredHosts = System.Configuration.ConfigurationManager.AppSettings["FieldHostList"];
+                if (configuredHosts != null)
+                {
+                    tempHostList.AddRange(configuredHosts.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(host => host.Trim()));
+                    return tempHostList;
+                }
 
                 tempHostList.Add("10.254.1.1");
                 tempHostList.Add("10.254.2.1");

@@ -87,6 +87,46 @@ namespace Suite.Device.FieldMotor
         }
 
         /// <summary>
+        /// A motor stored with an experiment: connects to the motor service of the host that
+        /// ipAddress names and drives the first motor it lists. An empty or unreachable host gives
+        /// a device without a motor.
+        /// </summary>
+        /// <param name="mainDispatcher"></param>
+        /// <param name="ipAddress"></param>
+        public FieldMotorDevice(System.Windows.Threading.Dispatcher mainDispatcher, string ipAddress)
+            : this(mainDispatcher, ipAddress, ConnectFirstMotor(ipAddress, out var client, out var serialNumber), client, serialNumber)
+        {
+        }
+
+        private static IMotorRecord ConnectFirstMotor(string ipAddress, out Client client, out string serialNumber)
+        {
+            client = null;
+            serialNumber = string.Empty;
+            if (string.IsNullOrEmpty(ipAddress))
+            {
+                return null;
+            }
+
+            try
+            {
+                var transport = TelvaLio.Services.TransportFactories.CreateForHttp(ipAddress);
+                var motorService = new Client(transport);
+                motorService.Connect();
+                var productInfoService = new TelvaLio.Services.ProductInfo.Client(transport);
+                productInfoService.Connect();
+                serialNumber = productInfoService.GetHWInfo().Serial;
+                var motor = motorService.List().FirstOrDefault();
+                client = motorService;
+                return motor;
+            }
+            catch (TelvaLio.Services.ServiceException serviceException)
+            {
+                Log.Warn("Failed to connect to the Field Motor at " + ipAddress, serviceException);
+                return null;
+            }
+        }
+
+        /// <summary>
         /// Set color on the motor's LED.
         /// </summary>
         /// <param name="color"></param>

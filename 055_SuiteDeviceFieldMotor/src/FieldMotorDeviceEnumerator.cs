@@ -101,10 +101,10 @@ namespace Suite.Device.FieldMotor
                 catch (OperationLogicException operationLogicException)
                 {
                     Log.Warn("Logic exception occurred during enumeration of the Field Motors(Field Device IP address: " + currentHost + ")", operationLogicException);
-
-                    // This ends the whole process with exit code 0 from a worker thread. Hosts
-                    // still being enumerated are abandoned.
-                    Environment.Exit(0);
+                    lock (Exceptions)
+                    {
+                        Exceptions.Add("The Field Motors(Field Device IP address: " + currentHost + ") rejected a request.\n");
+                    }
                 }
                 catch (VersionException versionException)
                 {

@@ -250,9 +250,9 @@ namespace Suite.Device.FieldMultimeter.Import {
                     Thread.Sleep(1000);
                     _importFiles = new List<ImportFile>();
                     // The download puts files in a subfolder named from the record prefix plus the
-                    // name with illegal characters removed.
+                    // name.
                     var folderName = Path.Combine(_temporaryFolderImportFolder,
-                        record.FilePrefix + Helper.RemoveIllegalCharacters(record.Name));
+                        record.FilePrefix + record.Name);
                     ConvertToObjects(record, folderName, progressReporter);
 
                     // These ids must be set before the Create steps below, because each one uses
@@ -295,8 +295,8 @@ namespace Suite.Device.FieldMultimeter.Import {
 
                 if (file.Contains(DEFAULT_DATA_FILE_IDENTIFIER)) {
                     var definitionFile = GetDefinitionFile(file, folderName);
-                    var calibrationFile = folderName + "\\" + record.FilePrefix +
-                                          "daqCalibrations.xml";
+                    var calibrationFile = Path.Combine(folderName, record.FilePrefix +
+                                          "daqCalibrations.xml");
                     if (File.Exists(definitionFile) &&
                         File.Exists(calibrationFile)) {
                         _importFiles.Add(
@@ -313,8 +313,8 @@ namespace Suite.Device.FieldMultimeter.Import {
                     }
                 } else if (file.Contains(FIELD_OPTODE_DATA_FILE_IDENTIFIER)) {
                     var definitionFile = GetDefinitionFile(file, folderName);
-                    var calibrationFile = folderName + "\\" + record.FilePrefix +
-                                          "daqCalibrations.xml";
+                    var calibrationFile = Path.Combine(folderName, record.FilePrefix +
+                                          "daqCalibrations.xml");
                     if (File.Exists(definitionFile) &&
                         File.Exists(calibrationFile)) {
                         _importFiles.Add(
@@ -325,8 +325,8 @@ namespace Suite.Device.FieldMultimeter.Import {
                     }
                 } else if (file.Contains(AANDERAA_OPTODE_DATA_FILE_IDENTIFIER)) {
                     var definitionFile = GetDefinitionFile(file, folderName);
-                    var calibrationFile = folderName + "\\" + record.FilePrefix +
-                                          "daqCalibrations.xml";
+                    var calibrationFile = Path.Combine(folderName, record.FilePrefix +
+                                          "daqCalibrations.xml");
                     if (File.Exists(definitionFile) &&
                         File.Exists(calibrationFile)) {
                         _importFiles.Add(
@@ -426,7 +426,7 @@ namespace Suite.Device.FieldMultimeter.Import {
                     }
                     
                     Science.LinearRegression(keys, values, 0, keys.Length,
-                        ref correlation, ref multiplyer, ref offset);
+                        out correlation, out multiplyer, out offset);
 
                     var calibrationId = CommonCreaterService.CreateCalibration(
                         suiteDatabasePath, _experimentId, settings.SensorId, offset,
@@ -495,6 +495,7 @@ namespace Suite.Device.FieldMultimeter.Import {
         private void RemoveTemporaryImportData() {
             try {
                 Trace.Assert(_temporaryFolderImportFolder.StartsWith(Path.GetTempPath()));
+                Directory.Delete(_temporaryFolderImportFolder, true);
             } catch (Exception) {
                 Log.Warn(string.Format(
                     "Unable to remove temporary data at {0} after import",

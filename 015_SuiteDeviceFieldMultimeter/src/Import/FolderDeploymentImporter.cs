@@ -235,7 +235,7 @@ namespace Suite.Device.FieldMultimeter.Import
             var record = new FolderDeploymentRecord(
                 id:           0,
                 name:         DeploymentFolderName,
-                result:       Result.Parsed,
+                result:       Result.None,
                 sequenceName: string.Empty,
                 timestamp:    DateTime.Now,
                 dataSize:     dataSize,

@@ -1,7 +1,5 @@
 using System;
 using System.IO.Ports;
-using Suite.Utilities.OperatingSystem;
-using Suite.Utilities.OperatingSystem.Interop;
 
 namespace Suite.Device.FieldMultimeter.Import
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Suite.Device.Enums;
 using Suite.Foundation;
-using Suite.Foundation.Db;
 
 namespace Suite.Device.FieldMultimeter.Import
 {

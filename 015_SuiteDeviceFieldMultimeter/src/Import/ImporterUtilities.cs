@@ -7,6 +7,7 @@ using log4net;
 using Suite.Device.Exceptions;
 using Suite.Foundation;
 using TelvaLio.Foundation;
+using CalibrationTypeConverter = Suite.ServiceAgent.CalibrationTypeConverter;
 
 namespace Suite.Device.FieldMultimeter.Import
 {
@@ -183,7 +184,8 @@ namespace Suite.Device.FieldMultimeter.Import
             var channelSettings = new ChannelSettings();
             foreach (var metaCol in csvMetaData.Columns)
             {
-                if (metaCol.Type == "daq" && metaCol.Properties["sensorType"] != "None" && metaCol.Properties["isCalibrated"] == "false")
+                // Temperature columns are added as temperature channels below.
+                if (metaCol.Type == "daq" && metaCol.Properties["sensorType"] != "None" && metaCol.Properties["sensorType"] != "Temperature" && metaCol.Properties["isCalibrated"] == "false")
                 {
                     channelSettings = new ChannelSettings();
                     // Calibration is always null on a new instance, so only the calibration type

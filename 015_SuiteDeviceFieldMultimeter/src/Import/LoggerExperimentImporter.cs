@@ -61,9 +61,9 @@ namespace Suite.Device.FieldMultimeter.Import
             var isLoggerCreated = false;
             var loggerId = 0L;
             var loggerDataRows = new List<DataFileRow>();
-            var loggerSensors = new List<long>();
             foreach (var groupId in uniqueGroupIds)
             {
+                var loggerSensors = new List<long>();
                 foreach (var importFile in importFiles.Where(importFile => importFile.Type == ImportFileType.AanderaaOptodeDataFile || importFile.Type == ImportFileType.FieldOptodeMeterDataFile || importFile.Type == ImportFileType.DefaultDataFile ))
                 {
                     var gId = groupId;
@@ -93,8 +93,7 @@ namespace Suite.Device.FieldMultimeter.Import
 
                 }
                 
-                // Sensors are linked after the data rows, and loggerSensors is not reset per
-                // group, so later loggers also get earlier groups' sensors.
+                // Sensors are linked after the data rows.
                 foreach (var sensorId in loggerSensors)
                 {
                     LoggerCreaterService.CreateLoggerSensor(suiteDatabasePath, loggerId, sensorId);

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using Suite.Device.Enums;
 using Suite.Device.Events;
-using Suite.Device.Plugins.Attributes;
 using Suite.Foundation;
-using Suite.Foundation.DateTimeUtilities;
-using Suite.Foundation.Db;
 using Suite.ServiceAgent;
 using log4net;
 using Suite.Utilities;

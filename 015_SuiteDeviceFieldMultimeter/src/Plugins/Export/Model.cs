@@ -8,7 +8,6 @@ using System.Data.SQLite;
 using System.Reflection;
 using Suite.Utilities;
 using System.Diagnostics;
-using Suite.Foundation.Diagnostics;
 
 namespace Suite.Device.FieldMultimeter.Plugins.Export
 {
@@ -98,6 +97,28 @@ namespace Suite.Device.FieldMultimeter.Plugins.Export
             }
 
             return sensors;
+        }
+
+        /// <summary>
+        /// Queries the sensors whose stored data can be exported beside the vector data.
+        /// </summary>
+        /// <returns>Sensors to export or null if unable to read sensors.</returns>
+        public IEnumerable<Sensor> QueryExportableSensors(bool exportRawData = false)
+        {
+            var sensors = QuerySensors();
+            if (sensors == null)
+            {
+                return null;
+            }
+
+            using (SQLiteConnection connection = new SQLiteConnection("URI=file:" + experimentDbPath_))
+            {
+                connection.Open();
+                var exportData = ReadExportData(connection);
+                return sensors.Where(sensor => exportRawData
+                    ? InternalHasRawSensorData(connection, exportData, sensor)
+                    : InternalHasSensorData(connection, exportData, sensor)).ToList();
+            }
         }
 
         /// <summary>

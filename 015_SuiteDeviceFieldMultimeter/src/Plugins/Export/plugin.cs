@@ -18,7 +18,7 @@ namespace Suite.Device.FieldMultimeter.Plugins.Export
     /// Invoke runs the dialog on the UI thread and blocks the caller until the window closes. The
     /// method always returns true.
     /// </summary>
-    public bool Activate(Device.Plugins.ActivationContext context)
+    public bool Activate(Suite.Device.Plugins.ActivationContext context)
     {
       var initialSelection = new List<ISensor>();
       // A sensor passed in the context starts preselected in the dialog.

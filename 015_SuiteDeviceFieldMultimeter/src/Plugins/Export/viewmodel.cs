@@ -34,7 +34,7 @@ namespace Suite.Device.FieldMultimeter.Plugins.Export
 
       // The calibrated list is ordered by DaqId, and only sensors in initialSelection start
       // selected. The raw list keeps query order and starts unselected.
-      this.Sensors = model.QueryExportableSensors(exportRaw: false).OrderBy(sensor => sensor.DaqId)
+      this.Sensors = model.QueryExportableSensors(exportRawData: false).OrderBy(sensor => sensor.DaqId)
                           .Select(sensor => new ExportableSensor(sensor)
                                             {
                                               IsSelected = initialSelection.Any(selectedSensor => selectedSensor.Id == sensor.Id)

@@ -6,7 +6,7 @@ using System.Reflection;
 using log4net;
 using Suite.Device.Enums;
 using Suite.Foundation;
-using Suite.ServiceAgent;
+using FmmImportServices = Suite.ServiceAgent.FmmImportServices;
 
 namespace Suite.Device.FieldMultimeter.Import.EC.BinaryData
 {

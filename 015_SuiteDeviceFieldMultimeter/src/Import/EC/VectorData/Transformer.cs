@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Suite.Foundation;
-using Suite.ServiceAgent;
+using FmmImportServices = Suite.ServiceAgent.FmmImportServices;
 using log4net;
 
 namespace Suite.Device.FieldMultimeter.Import.EC.VectorData
