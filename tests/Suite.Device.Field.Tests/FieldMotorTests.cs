@@ -1,0 +1,44 @@
+using System.Linq;
+using System.Threading;
+using System.Windows.Threading;
+using Suite.Device.Enums;
+using Suite.Device.FieldMotor;
+using Xunit;
+
+namespace Suite.Device.Field.Tests
+{
+    public class FieldMotorTests : FieldDeviceTests
+    {
+        [Fact]
+        public void EnumeratorFindsTheMotors_AndAMoveToEndsAtThePosition()
+        {
+            var motors = new FieldMotorDeviceEnumerator(Dispatcher.CurrentDispatcher, new string[0], 3000).FindDevices().Cast<FieldMotorDevice>().ToList();
+
+            Assert.Equal(new[] { "Motor 1|X", "Motor 2|Y" }, motors.Select(m => m.ConnectionPort + "|" + m.Axis).OrderBy(m => m));
+            var motor = motors.Single(m => m.Axis == MotorAxis.X);
+            // Mono's Dispatcher lacks the BeginInvoke(Delegate, object[]) that the notice of a stopped
+            // motor takes, so the move starts before the polls: they see it moving, then at its end.
+            motor.MoveAbsolute(2500, false);
+            motor.StartPositionStream();
+            for (var i = 0; i < 50 && motor.Position != 2500; i++)
+                Thread.Sleep(100);
+            motor.Disconnect();
+
+            Assert.Equal(2500, motor.Position);
+            Assert.Equal("2.5000", StandIn.Ask("position m1"));
+        }
+
+        [Fact]
+        public void AHostAnswering400DuringAScan_IsReported_AndTheScanGoesOn()
+        {
+            StandIn.Ask("fail /service/motor/list 1");
+            // the host is asked twice, from the setting and from the user's list: one of the two gets the 400
+            var enumerator = new FieldMotorDeviceEnumerator(Dispatcher.CurrentDispatcher, new[] { Address }, 3000);
+
+            var motors = enumerator.FindDevices().ToList();
+
+            Assert.Equal(2, motors.Count);
+            Assert.Contains(Address, Assert.Single(enumerator.Exceptions));
+        }
+    }
+}
