@@ -29,6 +29,19 @@ namespace Suite.Device.Field.Tests
         }
 
         [Fact]
+        public void AStoredMotorWithAHost_DrivesTheHostsFirstMotor()
+        {
+            var motor = new FieldMotorDevice(Dispatcher.CurrentDispatcher, Address);
+
+            Assert.Equal("Motor 1", motor.ConnectionPort);
+            Assert.Equal("Field Motor 1410", motor.DeviceDescription);
+            motor.MoveRelative(-1500, false);
+            for (var i = 0; i < 50 && StandIn.Ask("position m1") != "-1.5000"; i++)
+                Thread.Sleep(100);
+            Assert.Equal("-1.5000", StandIn.Ask("position m1"));
+        }
+
+        [Fact]
         public void AHostAnswering400DuringAScan_IsReported_AndTheScanGoesOn()
         {
             StandIn.Ask("fail /service/motor/list 1");
