@@ -19,7 +19,7 @@ namespace Suite.Device.Multimeter
 	/// <summary>
 	/// Defines multimeter based signal acquisition device.
 	/// </summary>
-	public class MultimeterDevice : DaqDevice, ICOMDevice
+	public class MultimeterDevice : DaqDevice, IDAQDevice
 	{
 		private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
@@ -311,15 +311,21 @@ namespace Suite.Device.Multimeter
 		}
 
 		/// <summary>
-		/// Gets the device presence.
+		/// The boards are powered from the bus.
+		/// </summary>
+		public string GetExtPowerStatus()
+		{
+			return "External";
+		}
+
+		/// <summary>
+		/// Gets the device presence: a board found by the enumeration stays present.
 		/// </summary>
 		public bool IsAlive
 		{
 			get 
 			{
-				// Reading this stops acquisition and the timer, and it always reports false.
-				StopIOBackground ();
-				return false;
+				return true;
 			}
 		}
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
+using MultimeterBoard;
 
 namespace Suite.Device.Multimeter.Wrapper
 {
@@ -126,6 +128,86 @@ namespace Suite.Device.Multimeter.Wrapper
         private unsafe MultimeterWrapperAttributes* _impl;
         private bool _isConnected;
         private static bool isLowerLevelInitialized_ = false;//maintain only one instance of initLower during complete life cycle of this process.
+        private const int ScanRate = 1000;
+
+        public unsafe MultimeterWrapper()
+        {
+            _devices = new List<MDevice>();
+            _impl = (MultimeterWrapperAttributes*)Module1.AllocateMemory((uint)sizeof(MultimeterWrapperAttributes));
+            _impl->_chanSettings = (ScanSettings*)Module1.AllocateMemory((uint)sizeof(ScanSettings));
+            if (!isLowerLevelInitialized_)
+            {
+                BoardLibrary.Initialize();
+                isLowerLevelInitialized_ = true;
+            }
+            GC.KeepAlive(this);
+        }
+
+        /// <summary>
+        /// One MDevice per board the library finds, with the sensor and pre-amplifier each channel
+        /// reports.
+        /// </summary>
+        public IEnumerable<MDevice> FindDevices()
+        {
+            _devices = new List<MDevice>();
+            for (int board = 0; board < BoardLibrary.GetBoardCount(); board++)
+            {
+                var device = new MDevice(BoardLibrary.GetChannelCount(board), BoardLibrary.GetSerialNumber(board), board);
+                var settings = new List<MultimeterChannelSettings>();
+                for (int channel = 0; channel < device.GetNumberOfChannels(); channel++)
+                {
+                    BoardLibrary.GetChannelId(board, channel, out int sensor, out int preAmp);
+                    settings.Add(new MultimeterChannelSettings { Sensor = sensor, PreAmp = preAmp, ChannelNumber = channel });
+                }
+                device.SetChannelSettings(settings);
+                _devices.Add(device);
+            }
+            return _devices;
+        }
+
+        /// <summary>
+        /// Loads the device's channels with their gain codes and starts the board's continuous scan;
+        /// 0 when it runs, else the library's error code (-1 for an unknown serial number).
+        /// </summary>
+        public unsafe int StartStreaming(int serial)
+        {
+            MDevice device = _devices.FirstOrDefault(d => d.GetSerialNumber() == serial);
+            if (device == null)
+            {
+                return -1;
+            }
+            int board = device.GetBoardNumber();
+            int result = BoardLibrary.ALoadQueue(board, device.GetChannelArray(), device.GetAdcGain(), device.GetNumberOfChannels());
+            if (result == BoardLibrary.NoError)
+            {
+                _impl->_chanSettings->FirstChannel = 0;
+                _impl->_chanSettings->Rate = ScanRate;
+                result = BoardLibrary.StartScan(board, ScanRate);
+            }
+            _isConnected = result == BoardLibrary.NoError;
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        /// <summary>
+        /// Mean of the channel's newest samples over averagePeriod seconds (at most maxPeriod), in mV
+        /// of the bipolar range; NaN while the board does not stream.
+        /// </summary>
+        public unsafe double GetLastValue(double maxPeriod, double averagePeriod, int channel, int board, int rangeMilliVolts)
+        {
+            if (BoardLibrary.GetStatus(board, out long scanCount) != BoardLibrary.NoError || scanCount == 0)
+            {
+                return double.NaN;
+            }
+            long scans = Math.Max(1, Math.Min(scanCount, (long)Math.Round(Math.Min(averagePeriod, maxPeriod) * _impl->_chanSettings->Rate)));
+            double sum = 0;
+            for (long scan = scanCount - scans; scan < scanCount; scan++)
+            {
+                sum += BoardLibrary.ReadSample(board, scan, channel - _impl->_chanSettings->FirstChannel);
+            }
+            GC.KeepAlive(this);
+            return (sum / scans / 32768.0 - 1.0) * rangeMilliVolts;
+        }
 
         private unsafe void DeleteMembers()
         {
