@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using log4net;
@@ -148,12 +149,12 @@ namespace Suite.Device.Firesting
         public DeviceType DeviceType { get; set; }
 
         /// <summary>
-        /// Takes a list index, not a device channel number: oxygen channel n is at n - 1. Out of
-        /// range throws ArgumentOutOfRangeException.
+        /// The first sensor on that channel, or null; the temperature sensor's channel 3 is also
+        /// oxygen channel 3's.
         /// </summary>
         public ISensor GetSensor(int channelNr)
         {
-            return _sensors[channelNr];
+            return _sensors.FirstOrDefault(sensor => sensor.ChannelNumber == channelNr);
         }
 
         #endregion

@@ -32,15 +32,15 @@ namespace Suite.Device.Firesting
                 deviceListOfPorts = enumerator
                                     .Devices
                                     .Select(s => new FirestingDeviceV2(s)).ToList();
-                
+                // Must run before the channel lookups below, because IdentifyDeviceChannelNumber
+                // searches the list GetWmi fills; without WMI that list stays empty and the
+                // channel numbers come from the port names.
+                WmiEnumerator.GetWmi();
             }
             catch (Exception ex)
             {
                 FirestingDeviceV2Enumerator.Log.Info("FirestingDevice enumeration ex: " + ex.ToString());
             }
-            // Must run before the channel lookups below, because IdentifyDeviceChannelNumber
-            // searches the list GetWmi fills.
-            WmiEnumerator.GetWmi();
 
             foreach (ICOMDevice device in deviceListOfPorts)
             {
@@ -78,7 +78,7 @@ namespace Suite.Device.Firesting
                         
                         string serialNo = (((FirestingDeviceV2)inputList.ElementAt(m)).SerialNumber);
 
-                        (((FirestingDeviceV2)inputList.ElementAt(m))).DisplayName = string.Format("Opto-F4 BriteZa ({0})", serialNo, serialNo.PadLeft(6, '0'));
+                        (((FirestingDeviceV2)inputList.ElementAt(m))).DisplayName = string.Format("Opto-F4 BriteZa ({1})", serialNo, serialNo.PadLeft(6, '0'));
                         (((FirestingDeviceV2)inputList.ElementAt(m))).DisplayChannelNumber = (((FirestingDeviceV2)inputList.ElementAt(m))).DeviceChannelNumber.ToString();
                         // Channel 1 becomes master. Element 0 is handled first (m starts at 0), so
                         // it is already master when later channels take its pressure provider.

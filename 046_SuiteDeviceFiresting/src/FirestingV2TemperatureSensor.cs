@@ -1,5 +1,4 @@
 using Suite.Device.Sensors;
-using Suite.Device.Sensors.Settings;
 using Suite.Device.Interfaces;
 using Suite.Device.Firesting.Pressure;
 using Suite.Device.Enums;

@@ -102,9 +102,9 @@ namespace Suite.Device.Firesting
                 // CalibrationTemperatureHi must be set before this call. It is stored in
                 // thousandths, e.g. 20000 gives 20.0.
                 calibrationStage1.T100_ = this.CalibrationTemperatureHi / 1000.0;
-                calibrationStage1.dphi100_ = this.handle.device.GetRegister(this.handle.ChannelNumber, CalibrationRegister.CRegTau0) / 1000.0;
+                calibrationStage1.dphi100_ = this.handle.device.GetRegister(this.handle.ChannelNumber, CalibrationRegister.DPHI100) / 1000.0;
 
-                int result = this.handle.device.GetRegister(this.handle.ChannelNumber, ResultRegister.ResReg);
+                int result = this.handle.device.GetRegister(this.handle.ChannelNumber, ResultRegister.Pressure);
                 // Integer division drops the fraction, e.g. 1013250 gives 1013.
                 this.CalibrationPressure = result / 1000;
                 this.calibrationStage1.totalPressure_ = result / 1000;
@@ -118,7 +118,7 @@ namespace Suite.Device.Firesting
                 this.handle.device.CalibrateLo(this.handle.ChannelNumber, CALIBRATION_REPETITIONCOUNT, CALIBRATION_RESTINGPERIOD_DS);
 
                 calibrationStage1.T0_ = this.CalibrationTemperatureLo / 1000.0;
-                calibrationStage1.dphi0_ = this.handle.device.GetRegister(this.handle.ChannelNumber, CalibrationRegister.CRegTau100) / 1000.0;
+                calibrationStage1.dphi0_ = this.handle.device.GetRegister(this.handle.ChannelNumber, CalibrationRegister.DPHI0) / 1000.0;
 
                 this.SetCalibrationTimeStamp();
             }
@@ -316,10 +316,10 @@ namespace Suite.Device.Firesting
                     case SensorUnit.umolL:    //--> oxygen in µmol/l umol/l
                         returnValue = measuredValue;
                         break;
-                    case SensorUnit.mgl: //mol/l
+                    case SensorUnit.mgl: //mg/l
                         returnValue = (measuredValue * 31.999) / 1000.0;
                         break;
-                    case SensorUnit.nmol: //ml/l
+                    case SensorUnit.nmol: //nmol/l
                         returnValue = measuredValue * 1000.0;
                         break;
                     case SensorUnit.mmHg:  //--> pp mmHg
@@ -475,12 +475,12 @@ namespace Suite.Device.Firesting
         }
 
         /// <summary>
-        /// Load-time instances get no device and null parameters. Only the channel number comes
-        /// from the factory.
+        /// Load-time instances get no device and the fixed default parameters. Only the channel
+        /// number comes from the factory.
         /// </summary>
         internal static void RegisterType(ISensorRegistrar registrar)
         {
-            LoadTimeFactory createHandle = no => new SwFirestingSensorV2(null, no, 0.0, null);
+            LoadTimeFactory createHandle = no => new SwFirestingSensorV2(null, no, 0.0);
             registrar.Register("LabOptodeOxygenV2", createHandle, typeof(SwFirestingSensorV2));
         }
     }
