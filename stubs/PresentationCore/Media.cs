@@ -1,6 +1,6 @@
-// Stand-in for WPF's PresentationCore under Mono, which has no WPF: the types that the signatures of
-// the tested classes name (a motor's LED brush, the application icon) and the members that their
-// tested paths call. Nothing is drawn.
+// Stands in for WPF's PresentationCore where Mono has none (the tests): the brush types that the motor
+// device interface and Suite.Utilities' Helper name, and the image type of the application icon, so
+// that the classes using them load. Nothing draws.
 namespace System.Windows.Media
 {
     public abstract class Brush
@@ -13,5 +13,20 @@ namespace System.Windows.Media
 
     public abstract class ImageSource
     {
+    }
+
+    /// <summary>The brushes Helper's sensor colours take.</summary>
+    public static class Brushes
+    {
+        public static SolidColorBrush Blue { get; } = new SolidColorBrush();
+        public static SolidColorBrush Red { get; } = new SolidColorBrush();
+        public static SolidColorBrush Green { get; } = new SolidColorBrush();
+        public static SolidColorBrush Orange { get; } = new SolidColorBrush();
+        public static SolidColorBrush Purple { get; } = new SolidColorBrush();
+        public static SolidColorBrush Brown { get; } = new SolidColorBrush();
+        public static SolidColorBrush DeepPink { get; } = new SolidColorBrush();
+        public static SolidColorBrush Teal { get; } = new SolidColorBrush();
+        public static SolidColorBrush Olive { get; } = new SolidColorBrush();
+        public static SolidColorBrush Navy { get; } = new SolidColorBrush();
     }
 }
