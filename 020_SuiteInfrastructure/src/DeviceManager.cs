@@ -84,6 +84,7 @@ namespace Suite.Infrastructure
             MotorDevices = new List<IMotorDevice>();
             DevicesEnumerator = new DevicesEnumerator(service);
             MotorsHelper = new MotorsHelper(service);
+            _service = service;
             // The dispatcher is captured here, so DeviceManager must be constructed on the UI
             // thread for the issue dialogs to reach it.
             _mainDispatcher = Dispatcher.CurrentDispatcher;
@@ -197,13 +198,19 @@ namespace Suite.Infrastructure
             // instantiated.
             var sessionDeviceNames = sessionxml.Elements("session").Elements("devices").Elements("device").Select(dev => dev.Element("name").Value).ToList();
             
-#if !PENDING_DRIVERS
             if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("microcyrana")))
                 searchDevices.Add(new Device.Multimeter.MultimeterDeviceEnumerator());
 
             if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("opto-f")))
                 searchDevices.Add(new Device.Firesting.FirestingDeviceV2Enumerator());
+
+            if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("microoptode")))
+                searchDevices.Add(new Device.Firesting.FirestingDeviceEnumerator());
+
+            if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("field multimeter")))
+                searchDevices.Add(new Device.FieldMultimeter.FieldMultimeterDeviceEnumerator(_service.LoadFieldDevices(), _mainDispatcher, FIRST_FIELD_MULTIMETER_SCAN_TIMEOUT));
             
+#if !PENDING_DRIVERS
             // Names that contain both "briteza" and "opto-f" are left to the Firesting V2
             // enumerator above, so they do not also start a BriteZa search.
             if (sessionDeviceNames.Any(n => n.ToLower().Contains("briteza") && !n.ToLower().Contains("opto-f")))
@@ -357,6 +364,7 @@ namespace Suite.Infrastructure
         public bool IsScanning { get; set; }
         public IDevicesEnumerator DevicesEnumerator { get; }
         private readonly Dispatcher _mainDispatcher;
+        private readonly IInfrastructureService _service;
         private const string SCAN_ERROR_DESCRIPTION = "One or more issues occurred during the device scanning:\n\n";
         private const int FIRST_FIELD_MULTIMETER_SCAN_TIMEOUT = 500;
         private IEnumerable<IDAQDevice> _instDaqDevices;
@@ -409,15 +417,15 @@ namespace Suite.Infrastructure
 
             var searchDevices = new List<IDeviceEnumerator>
             {
-#if !PENDING_DRIVERS
                 new Device.Multimeter.MultimeterDeviceEnumerator(),
-#endif
                 new Device.UL.UlDeviceEnumerator(),
-#if !PENDING_DRIVERS
                 new Device.Firesting.FirestingDeviceEnumerator(),
                 new Device.FieldMultimeter.FieldMultimeterDeviceEnumerator(_service.LoadFieldDevices(), _mainDispatcher, fieldMultimeterTimeout),
+#if !PENDING_DRIVERS
                 new BriteZaDeviceEnumerator(true),
+#endif
                 new Device.Firesting.FirestingDeviceV2Enumerator(),
+#if !PENDING_DRIVERS
                 new Device.MiniDataLogger.Enumerator()
 #endif
             };
@@ -469,12 +477,10 @@ namespace Suite.Infrastructure
                         AddDaqDevice((IDAQDevice)d);
                         // In Photo experiments, multimeters found by this scan have their
                         // streaming interval set to 10.
-#if !PENDING_DRIVERS
                         if (appInfrastructure.ExperimentSettings.Type == ExperimentType.Photo && d.GetType() == typeof(Device.Multimeter.MultimeterDevice))
                         {
                             (d as Device.Multimeter.MultimeterDevice).ChangeStreamingInterval(10);
                         }
-#endif
 
                     }
                 }
@@ -539,12 +545,10 @@ namespace Suite.Infrastructure
                     foreach (var d in daqList)
                     {
                         AddDaqDevice((IDAQDevice)d);
-#if !PENDING_DRIVERS
                         if (appInfrastructure.ExperimentSettings.Type == ExperimentType.Photo && d.GetType() == typeof(Device.Multimeter.MultimeterDevice))
                         {
                             (d as Device.Multimeter.MultimeterDevice).ChangeStreamingInterval(10);
                         }
-#endif
 
                     }
                 }
@@ -596,8 +600,8 @@ namespace Suite.Infrastructure
             var searchDevices = new List<IDeviceEnumerator>();
 #if !PENDING_DRIVERS
             searchDevices.Add(new Device.QuavaRix.MotorDeviceEnumerator());
-            searchDevices.Add(new Device.FieldMotor.FieldMotorDeviceEnumerator(_mainDispatcher, _service.LoadFieldDevices(), fieldMotorTimeout));
 #endif
+            searchDevices.Add(new Device.FieldMotor.FieldMotorDeviceEnumerator(_mainDispatcher, _service.LoadFieldDevices(), fieldMotorTimeout));
             searchDevices.Add(new Device.Motor.MotorDeviceEnumerator());
 #if !PENDING_DRIVERS
             searchDevices.Add(new Device.MotorPI.PIMotorDeviceEnumerator());

@@ -1,10 +1,6 @@
 using System;
 using System.Reflection;
 using Suite.Infrastructure;
-using Xunit;
-
-// The tests share the program's one infrastructure and its current experiment, so they run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Suite.Infrastructure.Tests
 {

@@ -1,7 +1,5 @@
 using Suite.Device;
-#if !PENDING_DRIVERS
 using Suite.Device.Firesting;
-#endif
 using Suite.Device.Interfaces;
 #if !PENDING_DRIVERS
 using Suite.Device.BriteZa.Multimeter;
@@ -174,12 +172,10 @@ namespace Suite.Infrastructure.Messages
         /// </value>
         public string eeprom { get; set; }
 
-#if !PENDING_DRIVERS
         /// <summary>
         /// Occurs when [eeprom changed].
         /// </summary>
         public FirestingDeviceV2.EepromEvent eepromEvent { get; set; }
-#endif
 
 #if !PENDING_DRIVERS
         /// <summary>
@@ -234,7 +230,6 @@ namespace Suite.Infrastructure.Messages
         }
 #endif
 
-#if !PENDING_DRIVERS
         /// <summary>
         /// This overload fills only the event for the Firesting device; deviceSerial stays null and
         /// eepromEventBriteZa keeps its default.
@@ -245,7 +240,6 @@ namespace Suite.Infrastructure.Messages
             eeprom = _eepromserial;
             eepromEvent = _event;
         }
-#endif
 
 #if !PENDING_DRIVERS
         /// <summary>
@@ -282,14 +276,11 @@ namespace Suite.Infrastructure.Messages
         /// </value>
         public int eeprom { get; set; }
 
-#if !PENDING_DRIVERS
         /// <summary>
         /// "Action to trigger for eeprom change
         /// </summary>
         public FirestingDeviceV2.EepromEvent eepromEvent { get; set; }
-#endif
         
-#if !PENDING_DRIVERS
         /// <summary>
         /// Unlike MsgDeviceChanged, the eeprom id here is an int rather than a string.
         /// </summary>
@@ -299,7 +290,6 @@ namespace Suite.Infrastructure.Messages
             eeprom = _eepromserial;
             eepromEvent = _event;
         }
-#endif
     }
 
     /// <summary>

@@ -5,9 +5,7 @@ using System.Diagnostics;
 using System.Linq;
 using Suite.Device;
 using Suite.Device.Enums;
-#if !PENDING_DRIVERS
 using Suite.Device.Firesting;
-#endif
 using Suite.Device.Interfaces;
 using Suite.Device.Motor.Interface;
 #if !PENDING_DRIVERS
