@@ -15,6 +15,8 @@ namespace SequenceTool.Models
     using System.Security.Cryptography;
     using System.Text;
     using System.Windows;
+    using TelvaLio.Foundation;
+    using Version = System.Version;
 
 
     internal class MainModel : IMainModel
@@ -113,7 +115,7 @@ namespace SequenceTool.Models
             monitoredExpressionsModel.SetScriptModel(scriptModel);
 
             connectionState = ConnectionState.Idle;
-            targetSequencerState = SequencerState.None;
+            targetSequencerState = SequencerState.Running;
             this.connectionMonitor = new object();
 
             this.scriptModel = scriptModel;
@@ -147,7 +149,7 @@ namespace SequenceTool.Models
         {
             get
             {
-                // Only meaningful while connected; targetSequencerState is reset to None on
+                // Only meaningful while connected; targetSequencerState is reset to Running on
                 // disconnect.
                 if (this.ConnectionState != ConnectionState.Connected)
                     throw new InvalidOperationException("Not connected");
@@ -1156,7 +1158,7 @@ namespace SequenceTool.Models
                 connectionData.connection.LogEntriesReceived -= this.OnLogEntriesReceived;
 
                 this.connectionState = ConnectionState.Idle;
-                this.targetSequencerState = SequencerState.None;
+                this.targetSequencerState = SequencerState.Running;
                 if (this.StateChanged != null)
                     this.NotifyStateChanged();
 
@@ -1616,9 +1618,9 @@ namespace SequenceTool.Models
             if (this.ConnectionState != ConnectionState.Connected)
                 throw new InvalidOperationException("Not connected");
 
-            // Expressions are evaluated only while the sequencer is None or Idle. The same states
+            // Expressions are evaluated only while the sequencer runs or has completed. The same states
             // keep expression monitoring active.
-            if (this.TargetSequencerState != SequencerState.None && this.TargetSequencerState != SequencerState.Idle)
+            if (this.TargetSequencerState != SequencerState.Running && this.TargetSequencerState != SequencerState.Completed)
                 throw new InvalidOperationException("Target not running or paused");
 
             try
@@ -1638,7 +1640,7 @@ namespace SequenceTool.Models
             if (this.ConnectionState != ConnectionState.Connected)
                 throw new InvalidOperationException("Not connected");
 
-            if (this.TargetSequencerState != SequencerState.None && this.TargetSequencerState != SequencerState.Idle)
+            if (this.TargetSequencerState != SequencerState.Running && this.TargetSequencerState != SequencerState.Completed)
                 throw new InvalidOperationException("Target not running or paused");
 
             try
@@ -2225,7 +2227,7 @@ namespace SequenceTool.Models
                         newConnectionData.connection.SequencerStateChanged += this.OnTargetSequencerStateChanged;
                         newConnectionData.connection.SequenceMonitoringUpdated += this.OnSequenceMonitoringUpdated;
 
-                        SequencerState sequencerState = SequencerState.None;
+                        SequencerState sequencerState = SequencerState.Running;
                         try
                         {
                             sequencerState = GetTargetSequencerState(newConnectionData.connection);
@@ -2284,9 +2286,9 @@ namespace SequenceTool.Models
                             try
                             {
                                 this.monitoredExpressionsModel.BeginConnectionSession(newConnectionData.connection);
-                                // Expression monitoring runs only while the sequencer is None or
-                                // Idle. A failure here does not fail the connection.
-                                this.monitoredExpressionsModel.IsActive = sequencerState == SequencerState.None || sequencerState == SequencerState.Idle;
+                                // Expression monitoring runs only while the sequencer runs or has
+                                // completed. A failure here does not fail the connection.
+                                this.monitoredExpressionsModel.IsActive = sequencerState == SequencerState.Running || sequencerState == SequencerState.Completed;
                                 newConnectionData.isMonitoringExpressions = true;
                             }
                             catch (ConnectionException ex)
@@ -2425,12 +2427,12 @@ namespace SequenceTool.Models
                     if (connectionData.isMonitoringExpressions)
                     {
                         // Pause monitoring on pause or stop
-                        this.monitoredExpressionsModel.IsActive = targetSequencerState == SequencerState.None || targetSequencerState == SequencerState.Idle;
+                        this.monitoredExpressionsModel.IsActive = targetSequencerState == SequencerState.Running || targetSequencerState == SequencerState.Completed;
                     }
 
                     // The pause flag is cleared on every state change. A pause request only lasts
                     // until the next reported state.
-                    if (this.isPauseRequestIssued && this.targetSequencerState == SequencerState.None)
+                    if (this.isPauseRequestIssued && this.targetSequencerState == SequencerState.Running)
                     {
                         // This shouldn't happen (with 2.2), but sequencer state does still support pausing, so compensate
                         // if things happen unexpectedly (the reason For PauseOnNextStep being discontinued is not documented).

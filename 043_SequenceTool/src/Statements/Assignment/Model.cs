@@ -19,7 +19,7 @@ namespace SequenceTool.Statements.Assignment
       public Model(IProjectModel projectData) : base(projectData)
       {
          symbol = "i";
-         Value v = TypeSystem.DefaultValueOf(MivetixNET.ValueType.vtINTEGER);
+         Value v = TypeSystem.DefaultValueOf(MivetixNET.ValueType.Number);
          expression = TypeSystem.ValueToString(v);
       }
 

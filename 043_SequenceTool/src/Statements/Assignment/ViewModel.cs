@@ -4,8 +4,6 @@ using System.Text;
 using System.Windows.Media;
 using SequenceTool.Utils;
 using SequenceTool.ViewModels;
-using SequenceTool.Tools;
-using SequenceTool.Views;
 using SequenceTool.Models;
 using Task = System.Threading.Tasks.Task;
 using MivetixNET;

@@ -8,8 +8,8 @@ namespace SequenceTool.Statements.Continue
    {
       public Model(IProjectModel projectData) : base(projectData)
       {
-         // Continue builds an exit statement and never changes it.
-         Statement = Builder.CreateExitStatement();
+         // Continue builds a continue statement and never changes it.
+         Statement = Builder.CreateContinueStatement();
       }
 
       /// <summary>

@@ -85,19 +85,19 @@ namespace SequenceTool.Statements.For
     {
       // All three values are checked before any is applied, so a bad file throws DataException and
       // leaves the model unchanged.
-      String symbol = Utils.GetSingleDataSection(section, "Symbol").Value;
+      String symbol = section.GetSingleDataSection("Symbol").Value;
       if (!IsValidIdentifier(symbol))
       {
         throw new DataException("Invalid symbol");
       }
 
-      String from = Utils.GetSingleDataSection(section, "From").Value;
+      String from = section.GetSingleDataSection("From").Value;
       if (!IsValidExpression(from))
       {
         throw new DataException("Invalid from expression");
       }
 
-      String to = Utils.GetSingleDataSection(section, "To").Value;
+      String to = section.GetSingleDataSection("To").Value;
       if (!IsValidExpression(to))
       {
         throw new DataException("Invalid to expression");

@@ -34,12 +34,12 @@ namespace SequenceTool.Statements.For
       this.symbolProperty = symbolProperty;
       properties.Add(symbolProperty);
 
-      ExpressionProperty fromProperty = new ExpressionProperty(MivetixNET.ValueType.INTEGER, "From", model.From);
+      ExpressionProperty fromProperty = new ExpressionProperty(MivetixNET.ValueType.Number, "From", model.From);
       fromProperty.ExpressionChanged += OnFromChanged;
       this.fromProperty = fromProperty;
       properties.Add(fromProperty);
 
-      ExpressionProperty toProperty = new ExpressionProperty(MivetixNET.ValueType.INTEGER, "To", model.To);
+      ExpressionProperty toProperty = new ExpressionProperty(MivetixNET.ValueType.Number, "To", model.To);
       toProperty.ExpressionChanged += OnToChanged;
       this.toProperty = toProperty;
       properties.Add(toProperty);

@@ -64,7 +64,7 @@ namespace SequenceTool.Statements.If
     {
       // The condition is checked before it is applied, so a bad file throws DataException and
       // leaves the model unchanged.
-      string condition = Utils.GetSingleDataSection(section, "Condition").Value;
+      string condition = section.GetSingleDataSection("Condition").Value;
       if (!IsValidExpression(condition))
       {
         throw new DataException("Invalid condition");

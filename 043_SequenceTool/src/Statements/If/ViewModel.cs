@@ -26,7 +26,7 @@ namespace SequenceTool.Statements.If
 
       properties = new List<Property>();
 
-      conditionProperty = new ExpressionProperty(MivetixNET.ValueType.BOOLEAN, "Condition", model.Condition);
+      conditionProperty = new ExpressionProperty(MivetixNET.ValueType.Boolean, "Condition", model.Condition);
       conditionProperty.ExpressionChanged += OnConditionChanged;
       properties.Add(conditionProperty);
 

@@ -25,7 +25,7 @@ namespace SequenceTool.Statements.Loop
       properties = new List<Property>();
 
       // The field is typed BOOLEAN so the editor only accepts a true/false expression.
-      ExpressionProperty conditionProperty = new ExpressionProperty(MivetixNET.ValueType.BOOLEAN, "Condition", model.Condition);
+      ExpressionProperty conditionProperty = new ExpressionProperty(MivetixNET.ValueType.Boolean, "Condition", model.Condition);
       conditionProperty.ExpressionChanged += OnConditionChanged;
       this.conditionProperty = conditionProperty;
       properties.Add(conditionProperty);

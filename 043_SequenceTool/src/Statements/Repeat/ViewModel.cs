@@ -28,7 +28,7 @@ namespace SequenceTool.Statements.Repeat
 
       // The field starts from the model's current count so an existing step opens with its saved
       // value.
-      ExpressionProperty countProperty = new ExpressionProperty(MivetixNET.ValueType.INTEGER, "Count", model.Count);
+      ExpressionProperty countProperty = new ExpressionProperty(MivetixNET.ValueType.Number, "Count", model.Count);
       countProperty.ExpressionChanged += OnCountChanged;
       this.countProperty = countProperty;
       properties.Add(countProperty);

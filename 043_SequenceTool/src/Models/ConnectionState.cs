@@ -1,0 +1,9 @@
+namespace SequenceTool.Models
+{
+    public enum ConnectionState
+    {
+        Idle,
+        Connecting,
+        Connected
+    }
+}

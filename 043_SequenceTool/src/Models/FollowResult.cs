@@ -1,0 +1,16 @@
+namespace SequenceTool.Models
+{
+    /// <summary>
+    /// How an attempt to follow the target's run ended (MainModel.FollowTarget).
+    /// </summary>
+    public enum FollowResult
+    {
+        OK,
+        UnknownError,
+        ConcurrencyError,
+        RemoteProjectMissing,
+        RemoteProjectInvalid,
+        RemoteProjectUnsupportedVersion,
+        RemoteSequenceDeleted
+    }
+}

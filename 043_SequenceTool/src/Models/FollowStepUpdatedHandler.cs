@@ -1,0 +1,4 @@
+namespace SequenceTool.Models
+{
+    public delegate void FollowStepUpdatedHandler(object sender, FollowStepUpdatedEventArgs eventArgs);
+}

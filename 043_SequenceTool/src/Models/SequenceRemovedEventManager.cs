@@ -1,0 +1,15 @@
+namespace SequenceTool.Models
+{
+    public class SequenceRemovedEventManager : ProjectEventManager<SequenceRemovedEventManager>
+    {
+        protected override void Subscribe(IProjectModel project)
+        {
+            project.SequenceRemoved += OnEvent;
+        }
+
+        protected override void Unsubscribe(IProjectModel project)
+        {
+            project.SequenceRemoved -= OnEvent;
+        }
+    }
+}

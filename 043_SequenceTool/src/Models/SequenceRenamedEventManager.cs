@@ -1,0 +1,15 @@
+namespace SequenceTool.Models
+{
+    public class SequenceRenamedEventManager : ProjectEventManager<SequenceRenamedEventManager>
+    {
+        protected override void Subscribe(IProjectModel project)
+        {
+            project.SequenceRenamed += OnEvent;
+        }
+
+        protected override void Unsubscribe(IProjectModel project)
+        {
+            project.SequenceRenamed -= OnEvent;
+        }
+    }
+}

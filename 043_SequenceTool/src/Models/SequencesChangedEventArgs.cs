@@ -1,0 +1,8 @@
+using System;
+
+namespace SequenceTool.Models
+{
+    public class SequencesChangedEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,15 @@
+namespace SequenceTool.Models
+{
+    public class SequencesChangedEventManager : ProjectEventManager<SequencesChangedEventManager>
+    {
+        protected override void Subscribe(IProjectModel project)
+        {
+            project.SequencesChanged += OnEvent;
+        }
+
+        protected override void Unsubscribe(IProjectModel project)
+        {
+            project.SequencesChanged -= OnEvent;
+        }
+    }
+}

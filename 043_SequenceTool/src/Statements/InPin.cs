@@ -1,0 +1,13 @@
+namespace SequenceTool.Statements
+{
+    /// <summary>
+    /// Where a connection from the statement before enters.
+    /// </summary>
+    public class InPin : Pin
+    {
+        public InPin()
+            : base("IN")
+        {
+        }
+    }
+}
