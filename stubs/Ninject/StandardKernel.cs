@@ -29,14 +29,38 @@ namespace Ninject
             Load(new[] { assembly });
         }
 
-        // Every public, non-abstract module with a parameterless constructor is loaded.
+        // Every public, non-abstract module with a parameterless constructor is loaded. Types that
+        // can't be loaded (their base lives in an assembly this runtime lacks) are passed over.
         public void Load(IEnumerable<Assembly> assemblies)
         {
-            Load(assemblies.SelectMany(a => a.GetExportedTypes())
-                .Where(t => typeof(INinjectModule).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface
-                            && t.GetConstructor(Type.EmptyTypes) != null)
+            Load(assemblies.SelectMany(ExportedTypes).Where(IsModule)
                 .Select(t => (INinjectModule)Activator.CreateInstance(t))
                 .ToArray());
+        }
+
+        private static IEnumerable<Type> ExportedTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetExportedTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null && t.IsPublic);
+            }
+        }
+
+        private static bool IsModule(Type type)
+        {
+            try
+            {
+                return typeof(INinjectModule).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface
+                    && type.GetConstructor(Type.EmptyTypes) != null;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
         }
 
         public void Load(params INinjectModule[] modules)

@@ -43,10 +43,7 @@ namespace SequenceTool.Models
             foreach (var statementSection in (statementsSection != null ? statementsSection.FindSections("Statement") : null) ?? new List<ISection>())
             {
                 var type = statementSection.GetSingleDataSection("Type").Value;
-                Func<StatementFactory> factory;
-                if (!Factories.TryGetValue(type, out factory))
-                    throw new DataException("Unknown statement type: " + type);
-                var statement = factory().CreateStatement(statementSection.GetSingleDataSection("Data"), project);
+                var statement = CreateFactory(type).CreateStatement(statementSection.GetSingleDataSection("Data"), project);
                 statement.Cell = new Cell(ReadInt(statementSection, "Column"), ReadInt(statementSection, "Row"));
                 InternalAddStatement(statement);
             }
@@ -64,25 +61,6 @@ namespace SequenceTool.Models
                 connections.Add(new StatementToStatementConnection(from, outPin, to, inPin));
             }
         }
-
-        /// <summary>
-        /// The statement kinds a project file names, by name. Calls of core and tool methods load
-        /// through a factory of their kind; the method is read from the saved call.
-        /// </summary>
-        private static readonly Dictionary<string, Func<StatementFactory>> Factories = new Dictionary<string, Func<StatementFactory>>
-        {
-            { Statements.Assignment.Factory.NAME, () => new Statements.Assignment.Factory() },
-            { Statements.If.Factory.NAME, () => new Statements.If.Factory() },
-            { Statements.For.Factory.NAME, () => new Statements.For.Factory() },
-            { Statements.DoWhile.Factory.NAME, () => new Statements.DoWhile.Factory() },
-            { Statements.DoUntil.Factory.NAME, () => new Statements.DoUntil.Factory() },
-            { Statements.Repeat.Factory.NAME, () => new Statements.Repeat.Factory() },
-            { Statements.Exit.Factory.NAME, () => new Statements.Exit.Factory() },
-            { Statements.Continue.Factory.NAME, () => new Statements.Continue.Factory() },
-            { Statements.EmbedSequence.Factory.NAME, () => new Statements.EmbedSequence.Factory() },
-            { Statements.CoreMethodCall.Factory.NAME, () => new Statements.CoreMethodCall.Factory(null) },
-            { Statements.ToolCall.Factory.NAME, () => new Statements.ToolCall.Factory(null, null) },
-        };
 
         public string Name { get; private set; }
 
@@ -271,6 +249,37 @@ namespace SequenceTool.Models
         {
             statements.Add(statement);
             statement.Model.Changed += OnStatementChanged;
+        }
+
+        /// <summary>
+        /// The factory of a statement kind a project file names. Calls of core and tool methods
+        /// load through a factory of their kind; the method is read from the saved call.
+        /// </summary>
+        private static StatementFactory CreateFactory(string type)
+        {
+            if (type == Statements.Assignment.Factory.NAME)
+                return new Statements.Assignment.Factory();
+            if (type == Statements.If.Factory.NAME)
+                return new Statements.If.Factory();
+            if (type == Statements.For.Factory.NAME)
+                return new Statements.For.Factory();
+            if (type == Statements.DoWhile.Factory.NAME)
+                return new Statements.DoWhile.Factory();
+            if (type == Statements.DoUntil.Factory.NAME)
+                return new Statements.DoUntil.Factory();
+            if (type == Statements.Repeat.Factory.NAME)
+                return new Statements.Repeat.Factory();
+            if (type == Statements.Exit.Factory.NAME)
+                return new Statements.Exit.Factory();
+            if (type == Statements.Continue.Factory.NAME)
+                return new Statements.Continue.Factory();
+            if (type == Statements.EmbedSequence.Factory.NAME)
+                return new Statements.EmbedSequence.Factory();
+            if (type == Statements.CoreMethodCall.Factory.NAME)
+                return new Statements.CoreMethodCall.Factory(null);
+            if (type == Statements.ToolCall.Factory.NAME)
+                return new Statements.ToolCall.Factory(null, null);
+            throw new DataException("Unknown statement type: " + type);
         }
 
         private StatementNode StatementAt(int index)

@@ -11,11 +11,12 @@ namespace SequenceTool.Statements
     /// <summary>
     /// What the editor shows of a statement: its kind (Name, FriendlyName, Icon), a summary, its
     /// editable properties and its pins. A statement with branches maps each branch pin to the
-    /// branch of its model; the DONE pin leads to the next statement.
+    /// branch of its model; the DONE pin leads to the next statement. The icon is held as an
+    /// object, so that the models that hold statements load where WPF is absent.
     /// </summary>
-    public abstract class StatementViewModel : INotifyPropertyChanged, IPropertyContextViewModel
+    public abstract class StatementViewModel : INotifyPropertyChanged
     {
-        private readonly ImageSource icon;
+        private readonly object icon;
         private bool isSelected;
 
         protected StatementViewModel(StatementModel model, string name, string friendlyName, ImageSource icon)
@@ -32,7 +33,7 @@ namespace SequenceTool.Statements
 
         public ImageSource Icon
         {
-            get { return icon; }
+            get { return (ImageSource)icon; }
         }
 
         public virtual string InstanceName
