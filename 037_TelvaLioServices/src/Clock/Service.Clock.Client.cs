@@ -53,7 +53,7 @@ namespace TelvaLio.Services.Clock {
         /// </summary>
         /// <param name="dateTime">a timestamp</param>
         public void SetCurrentTime(DateTime dateTime) {
-            string dateTimeString = dateTime.ToString(DATETIME_FORMAT);
+            string dateTimeString = dateTime.ToString(DATETIME_FORMAT, CultureInfo.InvariantCulture);
             Execute("set", new Parameter("value", dateTimeString));
         }
     }

@@ -8,6 +8,7 @@ namespace SequenceTool.Models
         OK,
         UnknownError,
         ConcurrencyError,
+        LocalProjectHasErrors,
         RemoteProjectMissing,
         RemoteProjectInvalid,
         RemoteProjectUnsupportedVersion,

@@ -625,9 +625,10 @@ namespace SequenceTool.Models
             string appVersionS = Persistence.Utils.GetSingleDataSection(sectionProject, "AppVersion").Value;
             Version appVersion = LoadAppVersion(appVersionS);
 
-            // This result is not used to reject the file. Old and unsupported projects still load,
-            // as the note below describes.
+            // A file of another major version, or of a newer version, is refused.
             bool isDataCompatible = MainModel.IsSupportedAppVersion(appVersion);
+            if (!isDataCompatible)
+                throw new DataVersionException("Unsupported app version: " + appVersion);
 
             string targetAddress = Persistence.Utils.GetSingleDataSection(sectionProject, "TargetAddress").Value;
             if (MainModel.IsValidTargetAddress(targetAddress))
@@ -916,7 +917,7 @@ namespace SequenceTool.Models
             if (!this.IsProjectOpen)
                 throw new InvalidOperationException("No project is open");
 
-            using (Stream stream = new FileStream(projectPath, FileMode.Open))
+            using (Stream stream = new FileStream(projectPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 Persistence.ISection sectionProject = this.LoadProjectSections(stream);
 
@@ -1038,7 +1039,7 @@ namespace SequenceTool.Models
             if (!this.IsProjectOpen)
                 throw new InvalidOperationException("No project is open");
 
-            if (data.projectPath == null)
+            if (data.IsNew)
                 throw new InvalidOperationException("Missing filename for new project");
 
             // NOTE: This is to avoid saving a bad project, since DoSerializeProject() depends
@@ -1052,8 +1053,8 @@ namespace SequenceTool.Models
 
         public void Save(string projectPath)
         {
-            if (data.projectPath == null)
-                throw new InvalidOperationException("Missing filename for new project");
+            if (!this.IsProjectOpen)
+                throw new InvalidOperationException("No project is open");
 
             try
             {
@@ -1253,13 +1254,15 @@ namespace SequenceTool.Models
                 errors.Add(new SequenceErrorItem(exCircIgnore.Model, exCircIgnore.Statement, Strings.ResourceManager.GetString("Model_Project_ErrorCircularReference")));
             }
 
-            // The error list is replaced on every check. Note that a successful parse already
-            // stored the parser's errors in CheckScript, and this line then overwrites them.
-            data.errors = errors;
+            // The error list is replaced on every check: by the traversal's errors, or else by
+            // the parser's, which CheckScript stored.
             if (errors.Count > 0)
             {
+                data.errors = errors;
                 data.currentScript = null;
             }
+
+            this.NotifyErrorListChanged();
 
             return deployment;
         }
@@ -1361,9 +1364,9 @@ namespace SequenceTool.Models
             }
             catch (MivetixClientEnv.ConnectionException ex)
             {
-                log.Error("Failed to pause target", ex);
+                log.Error("Failed to resume target", ex);
 
-                throw new ConnectionException("Failed to pause target");
+                throw new ConnectionException("Failed to resume target");
             }
         }
 
@@ -1498,7 +1501,7 @@ namespace SequenceTool.Models
             }
             catch (MivetixClientEnv.ConnectionException ex)
             {
-                log.Error("Failed to deploy to target", ex);
+                log.Error("Failed to find deployed sequence id by name", ex);
 
                 throw new ConnectionException("Unable to find deployed sequence id by name");
             }
@@ -1515,7 +1518,7 @@ namespace SequenceTool.Models
             }
             catch (MivetixClientEnv.ConnectionException ex)
             {
-                log.Error("Failed to deploy to target", ex);
+                log.Error("Failed to delete deployed sequence", ex);
 
                 throw new ConnectionException("Unable to delete sequence");
             }
@@ -1725,7 +1728,7 @@ namespace SequenceTool.Models
             {
                 log.Error("Failed to get sequence associated project data", ex);
 
-                throw new ConnectionException("Failed to deploy to target");
+                throw new ConnectionException("Failed to get sequence associated project data");
             }
 
             // Returns null when the run has no stored project. FollowTarget reports that as
@@ -1771,7 +1774,7 @@ namespace SequenceTool.Models
             {
                 log.Error("Failed to get sequence associated project data", ex);
 
-                throw new ConnectionException("Failed to deploy to target");
+                throw new ConnectionException("Failed to get sequence associated project data");
             }
 
             if (haveProjectData && projectData != null)
@@ -1798,7 +1801,7 @@ namespace SequenceTool.Models
             {
                 log.Error("Failed to get sequence associated project data", ex);
 
-                throw new ConnectionException("Failed to deploy to target");
+                throw new ConnectionException("Failed to get sequence associated project data");
             }
 
             // The stored project text is written unchanged as UTF-8. It is not parsed or
@@ -1924,8 +1927,8 @@ namespace SequenceTool.Models
 
             try
             {
-                if (runEdited)
-                    this.InternalRunOnTarget();
+                if (runEdited && this.InternalRunOnTarget() == -1)
+                    return FollowResult.LocalProjectHasErrors;
 
                 MonitorSession monitorSession = this.connectionData.connection.BeginMonitor();
 
@@ -2362,6 +2365,7 @@ namespace SequenceTool.Models
                     System.Diagnostics.Trace.Assert(eventArgs.Error is ConnectionException);
 
                     this.connectionState = ConnectionState.Idle;
+                    this.NotifyStateChanged();
                 }
             }
             else

@@ -53,7 +53,7 @@ namespace SequenceTool.Models
         {
             MivetixNET.IScriptObject scriptObject = interpreter.Parse(script);
 
-            errors = ConvertScriptObjectErrors(scriptObject);
+            errors = this.errors = ConvertScriptObjectErrors(scriptObject);
 
             return scriptObject;
         }
@@ -105,7 +105,7 @@ namespace SequenceTool.Models
         /// </summary>
         /// <param name="scriptObject">Script object.</param>
         /// <returns>Script error items.</returns>
-        private static IEnumerable<IErrorItem> ConvertScriptObjectErrors(MivetixNET.IScriptObject scriptObject)
+        private static ICollection<IErrorItem> ConvertScriptObjectErrors(MivetixNET.IScriptObject scriptObject)
         {
             ICollection<IErrorItem> errors = new List<IErrorItem>();
 

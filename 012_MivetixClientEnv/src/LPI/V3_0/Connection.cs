@@ -63,6 +63,16 @@ namespace MivetixClientEnv.LPI.V3_0
         Client client;
         
         /// <summary>
+        /// The most log entries one read asks for.
+        /// </summary>
+        internal const int MAX_LOGENTRY_COUNT = 100;
+
+        /// <summary>
+        /// Start of the Unix timestamps the target sends.
+        /// </summary>
+        static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+        /// <summary>
         /// Max time config key support string.
         /// </summary>
         static readonly string MAXTIME_CONFIGKEY = "MaxTime";
@@ -341,8 +351,8 @@ namespace MivetixClientEnv.LPI.V3_0
                         case MethodType.Setter:
                             methodType = ToolMethodType.Setter;
                             break;
-                        // continue moves to the next method; nothing is written to this index of
-                        // b_methods.
+                        // continue moves to the next method; its empty slot of b_methods is
+                        // dropped when the tool record is made.
                         default:
                             log.Warn("Ignoring method of unknown type: " + m2.methodType.ToString());
                             continue;
@@ -385,7 +395,7 @@ namespace MivetixClientEnv.LPI.V3_0
                     b_methods[iMethod] = new MethodRecord(m2.name, description, m2.toolSet, parameters, m2.durationExpression, methodType, returnType);
                 }
 
-                _tools.Add(new ToolRecord(toolWireData.name, b_methods));
+                _tools.Add(new ToolRecord(toolWireData.name, b_methods.Where(m => m != null).ToArray()));
             }
 
             return _tools;
@@ -448,10 +458,9 @@ namespace MivetixClientEnv.LPI.V3_0
                 foreach (V3_0.Types.SequenceRecord sData in sequenceData)
                 {
                     // .NET and integer timestamps: http://stackoverflow.com/a/7540864
-                    DateTime stamp = new DateTime(1970, 01, 01).AddSeconds(sData.creationTimestamp);
+                    DateTime stamp = UnixEpoch.AddSeconds(sData.creationTimestamp).ToLocalTime();
 
-                    // stamp is creationTimestamp seconds after 1970-01-01. For example, 86400
-                    // gives 1970-01-02 00:00. DateTime.Kind is Unspecified.
+                    // stamp is creationTimestamp seconds after 1970-01-01 UTC, in local time.
                     sequences.Add(
                         new SequenceRecord(sData.id, sData.name, stamp)
                     );
@@ -495,7 +504,7 @@ namespace MivetixClientEnv.LPI.V3_0
                 V3_0.Types.SequenceRecord seq = seqRecords.First();
 
                 // .NET and integer timestamps: http://stackoverflow.com/a/7540864
-                DateTime stamp = new DateTime(1970, 01, 01).AddSeconds(seq.creationTimestamp);
+                DateTime stamp = UnixEpoch.AddSeconds(seq.creationTimestamp).ToLocalTime();
 
                 // Same seconds-since-1970 conversion as in GetSequences.
                 return new SequenceRecord(seq.id, seq.name, stamp);
@@ -1260,12 +1269,11 @@ namespace MivetixClientEnv.LPI.V3_0
             if (LogEntriesReceived != null)
             {
                 IList<ILogEntry> eventsOut = new List<ILogEntry>();
-                // timestamp is seconds after 1970-01-01 00:00. For example, 3600 gives 01:00 that
-                // day.
+                // timestamp is seconds after 1970-01-01 00:00 UTC, shown in local time.
                 foreach (V3_0.Types.LogEntry entryIn in entriesIn)
                 {
                     // Convert timestamp to epoch [http://stackoverflow.com/a/7540864]
-                    DateTime epoch = new DateTime (1970, 1, 1, 0, 0, 0).AddSeconds (entryIn.timestamp);
+                    DateTime epoch = UnixEpoch.AddSeconds (entryIn.timestamp).ToLocalTime ();
 
                     // Convert severity
                     LogEventSeverity severity = Convert(entryIn.severity);
@@ -1317,9 +1325,8 @@ namespace MivetixClientEnv.LPI.V3_0
                 try
                 {
                     Console.WriteLine("Before get log");
-                    // This uses a fixed 4000 ms timeout rather than operationTimeout, and passes
-                    // TOOLSET_MANUALCONTROL as the argument.
-                    V3_0.Types.LogWindow logWindow = client.Service.GetLogEntries(TOOLSET_MANUALCONTROL).Execute(4000);
+                    // This uses a fixed 4000 ms timeout rather than operationTimeout.
+                    V3_0.Types.LogWindow logWindow = client.Service.GetLogEntries(MAX_LOGENTRY_COUNT).Execute(4000);
                     Console.WriteLine("After get log");
                     if (logWindow.entries.Count != 0)
                     {
@@ -1453,8 +1460,7 @@ namespace MivetixClientEnv.LPI.V3_0
                 {
                     try
                     {
-                        // The argument 10 equals Connection.TOOLSET_MANUALCONTROL.
-                        V3_0.Types.LogWindow logWindow = client.Service.GetLogEntries(10).Execute(4000);
+                        V3_0.Types.LogWindow logWindow = client.Service.GetLogEntries(Connection.MAX_LOGENTRY_COUNT).Execute(4000);
                         if (logWindow.entries.Count != 0)
                         {
                             entryHandler(logWindow.entries, logWindow.hasOverflow);
