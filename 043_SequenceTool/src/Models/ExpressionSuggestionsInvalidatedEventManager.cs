@@ -6,10 +6,5 @@ namespace SequenceTool.Models
         {
             model.ExpressionSuggestionsInvalidated += OnEvent;
         }
-
-        protected override void Unsubscribe(IExpressionModel model)
-        {
-            model.ExpressionSuggestionsInvalidated -= OnEvent;
-        }
     }
 }

@@ -6,10 +6,5 @@ namespace SequenceTool.Models
         {
             project.SequenceAdded += OnEvent;
         }
-
-        protected override void Unsubscribe(IProjectModel project)
-        {
-            project.SequenceAdded -= OnEvent;
-        }
     }
 }

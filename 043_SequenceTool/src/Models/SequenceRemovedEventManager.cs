@@ -6,10 +6,5 @@ namespace SequenceTool.Models
         {
             project.SequenceRemoved += OnEvent;
         }
-
-        protected override void Unsubscribe(IProjectModel project)
-        {
-            project.SequenceRemoved -= OnEvent;
-        }
     }
 }

@@ -6,10 +6,5 @@ namespace SequenceTool.Models
         {
             project.SequenceRenamed += OnEvent;
         }
-
-        protected override void Unsubscribe(IProjectModel project)
-        {
-            project.SequenceRenamed -= OnEvent;
-        }
     }
 }

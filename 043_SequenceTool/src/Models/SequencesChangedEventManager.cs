@@ -6,10 +6,5 @@ namespace SequenceTool.Models
         {
             project.SequencesChanged += OnEvent;
         }
-
-        protected override void Unsubscribe(IProjectModel project)
-        {
-            project.SequencesChanged -= OnEvent;
-        }
     }
 }
