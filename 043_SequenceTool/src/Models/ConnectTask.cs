@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Threading;
 using log4net;
 using MivetixClientEnv;
 
@@ -77,7 +78,7 @@ namespace SequenceTool.Models
                 error = new ConnectionException("Unable to connect");
             }
 
-            GlobalsHost.Instance.Dispatcher.BeginInvoke(new Action(() => Complete(result, error)));
+            GlobalsHost.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => Complete(result, error)));
         }
 
         private void Complete(ConnectTaskResult result, Exception error)

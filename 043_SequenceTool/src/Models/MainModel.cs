@@ -15,6 +15,7 @@ namespace SequenceTool.Models
     using System.Security.Cryptography;
     using System.Text;
     using System.Windows;
+    using System.Windows.Threading;
     using TelvaLio.Foundation;
     using Version = System.Version;
 
@@ -2393,7 +2394,7 @@ namespace SequenceTool.Models
             // Raised on the connection's thread. It is marshalled to the dispatcher together with
             // the current session id, so entries from a connection that has since closed are not
             // forwarded to listeners.
-            GlobalsHost.Instance.Dispatcher.BeginInvoke(new InternalLogEntriesReceivedHandler(this.OnLogEntriesReceived), new object[] { entries, hasOverflow, this.GetConnectionSessionId() });
+            GlobalsHost.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new InternalLogEntriesReceivedHandler(this.OnLogEntriesReceived), entries, new object[] { hasOverflow, this.GetConnectionSessionId() });
         }
 
         private delegate void InternalLogEntriesReceivedHandler(IList<ILogEntry> entries, bool hasOverflow, int sessionId);
@@ -2410,10 +2411,11 @@ namespace SequenceTool.Models
 
         private void OnTargetSequencerStateChanged(object sender, EventArgs eventArgs)
         {
-            // The session id is read only when this runs on the dispatcher, not when the
-            // connection raised the event. A disconnect queued ahead of it has already set the id
-            // to -1, so the check below still drops the event.
-            GlobalsHost.Instance.Dispatcher.BeginInvoke(new Action(() => OnTargetSequencerStateChanged(this.GetConnectionSessionId())));
+            // The session id is read here, on the connection's thread, so that an event of a
+            // connection closed before the dispatcher runs the handler is dropped.
+            int sessionId = this.GetConnectionSessionId();
+
+            GlobalsHost.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnTargetSequencerStateChanged(sessionId)));
         }
 
         private void OnTargetSequencerStateChanged(int connectionSessionId)
@@ -2466,7 +2468,7 @@ namespace SequenceTool.Models
             // differ and the update is ignored.
             int sessionId = this.GetConnectionSessionId();
 
-            GlobalsHost.Instance.Dispatcher.BeginInvoke(new Action(() => this.OnSequenceMonitoringUpdated(sessionId)));
+            GlobalsHost.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => this.OnSequenceMonitoringUpdated(sessionId)));
         }
 
         private void OnSequenceMonitoringUpdated(int connectionSessionId)
