@@ -12,7 +12,7 @@ namespace BELVAVIOProgrammingToolEngine.Tests
     [Collection("Engine")]
     public class TargetTests
     {
-        private static IMainModel Connected()
+        internal static IMainModel Connected()
         {
             var model = Ui.FreshModel();
             Ui.Run(() =>
@@ -26,7 +26,7 @@ namespace BELVAVIOProgrammingToolEngine.Tests
         }
 
         /// <summary>A script of three steps, as a check of a project with three statements makes it.</summary>
-        private static Deployment ThreeSteps(IMainModel model)
+        internal static Deployment ThreeSteps(IMainModel model)
         {
             var builder = new Builder();
             builder.Main().Add(Builder.CreateAssignment("i", "0"));
