@@ -15,6 +15,9 @@ namespace SequenceTool.Models
     using System.Security.Cryptography;
     using System.Text;
     using System.Windows;
+    using System.Windows.Threading;
+    using TelvaLio.Foundation;
+    using Version = System.Version;
 
 
     internal class MainModel : IMainModel
@@ -113,7 +116,7 @@ namespace SequenceTool.Models
             monitoredExpressionsModel.SetScriptModel(scriptModel);
 
             connectionState = ConnectionState.Idle;
-            targetSequencerState = SequencerState.None;
+            targetSequencerState = SequencerState.Running;
             this.connectionMonitor = new object();
 
             this.scriptModel = scriptModel;
@@ -147,7 +150,7 @@ namespace SequenceTool.Models
         {
             get
             {
-                // Only meaningful while connected; targetSequencerState is reset to None on
+                // Only meaningful while connected; targetSequencerState is reset to Running on
                 // disconnect.
                 if (this.ConnectionState != ConnectionState.Connected)
                     throw new InvalidOperationException("Not connected");
@@ -623,9 +626,10 @@ namespace SequenceTool.Models
             string appVersionS = Persistence.Utils.GetSingleDataSection(sectionProject, "AppVersion").Value;
             Version appVersion = LoadAppVersion(appVersionS);
 
-            // This result is not used to reject the file. Old and unsupported projects still load,
-            // as the note below describes.
+            // A file of another major version, or of a newer version, is refused.
             bool isDataCompatible = MainModel.IsSupportedAppVersion(appVersion);
+            if (!isDataCompatible)
+                throw new DataVersionException("Unsupported app version: " + appVersion);
 
             string targetAddress = Persistence.Utils.GetSingleDataSection(sectionProject, "TargetAddress").Value;
             if (MainModel.IsValidTargetAddress(targetAddress))
@@ -914,7 +918,7 @@ namespace SequenceTool.Models
             if (!this.IsProjectOpen)
                 throw new InvalidOperationException("No project is open");
 
-            using (Stream stream = new FileStream(projectPath, FileMode.Open))
+            using (Stream stream = new FileStream(projectPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 Persistence.ISection sectionProject = this.LoadProjectSections(stream);
 
@@ -1036,7 +1040,7 @@ namespace SequenceTool.Models
             if (!this.IsProjectOpen)
                 throw new InvalidOperationException("No project is open");
 
-            if (data.projectPath == null)
+            if (data.IsNew)
                 throw new InvalidOperationException("Missing filename for new project");
 
             // NOTE: This is to avoid saving a bad project, since DoSerializeProject() depends
@@ -1050,8 +1054,8 @@ namespace SequenceTool.Models
 
         public void Save(string projectPath)
         {
-            if (data.projectPath == null)
-                throw new InvalidOperationException("Missing filename for new project");
+            if (!this.IsProjectOpen)
+                throw new InvalidOperationException("No project is open");
 
             try
             {
@@ -1156,7 +1160,7 @@ namespace SequenceTool.Models
                 connectionData.connection.LogEntriesReceived -= this.OnLogEntriesReceived;
 
                 this.connectionState = ConnectionState.Idle;
-                this.targetSequencerState = SequencerState.None;
+                this.targetSequencerState = SequencerState.Running;
                 if (this.StateChanged != null)
                     this.NotifyStateChanged();
 
@@ -1251,13 +1255,15 @@ namespace SequenceTool.Models
                 errors.Add(new SequenceErrorItem(exCircIgnore.Model, exCircIgnore.Statement, Strings.ResourceManager.GetString("Model_Project_ErrorCircularReference")));
             }
 
-            // The error list is replaced on every check. Note that a successful parse already
-            // stored the parser's errors in CheckScript, and this line then overwrites them.
-            data.errors = errors;
+            // The error list is replaced on every check: by the traversal's errors, or else by
+            // the parser's, which CheckScript stored.
             if (errors.Count > 0)
             {
+                data.errors = errors;
                 data.currentScript = null;
             }
+
+            this.NotifyErrorListChanged();
 
             return deployment;
         }
@@ -1359,9 +1365,9 @@ namespace SequenceTool.Models
             }
             catch (MivetixClientEnv.ConnectionException ex)
             {
-                log.Error("Failed to pause target", ex);
+                log.Error("Failed to resume target", ex);
 
-                throw new ConnectionException("Failed to pause target");
+                throw new ConnectionException("Failed to resume target");
             }
         }
 
@@ -1496,7 +1502,7 @@ namespace SequenceTool.Models
             }
             catch (MivetixClientEnv.ConnectionException ex)
             {
-                log.Error("Failed to deploy to target", ex);
+                log.Error("Failed to find deployed sequence id by name", ex);
 
                 throw new ConnectionException("Unable to find deployed sequence id by name");
             }
@@ -1513,7 +1519,7 @@ namespace SequenceTool.Models
             }
             catch (MivetixClientEnv.ConnectionException ex)
             {
-                log.Error("Failed to deploy to target", ex);
+                log.Error("Failed to delete deployed sequence", ex);
 
                 throw new ConnectionException("Unable to delete sequence");
             }
@@ -1616,9 +1622,9 @@ namespace SequenceTool.Models
             if (this.ConnectionState != ConnectionState.Connected)
                 throw new InvalidOperationException("Not connected");
 
-            // Expressions are evaluated only while the sequencer is None or Idle. The same states
+            // Expressions are evaluated only while the sequencer runs or has completed. The same states
             // keep expression monitoring active.
-            if (this.TargetSequencerState != SequencerState.None && this.TargetSequencerState != SequencerState.Idle)
+            if (this.TargetSequencerState != SequencerState.Running && this.TargetSequencerState != SequencerState.Completed)
                 throw new InvalidOperationException("Target not running or paused");
 
             try
@@ -1638,7 +1644,7 @@ namespace SequenceTool.Models
             if (this.ConnectionState != ConnectionState.Connected)
                 throw new InvalidOperationException("Not connected");
 
-            if (this.TargetSequencerState != SequencerState.None && this.TargetSequencerState != SequencerState.Idle)
+            if (this.TargetSequencerState != SequencerState.Running && this.TargetSequencerState != SequencerState.Completed)
                 throw new InvalidOperationException("Target not running or paused");
 
             try
@@ -1723,7 +1729,7 @@ namespace SequenceTool.Models
             {
                 log.Error("Failed to get sequence associated project data", ex);
 
-                throw new ConnectionException("Failed to deploy to target");
+                throw new ConnectionException("Failed to get sequence associated project data");
             }
 
             // Returns null when the run has no stored project. FollowTarget reports that as
@@ -1769,7 +1775,7 @@ namespace SequenceTool.Models
             {
                 log.Error("Failed to get sequence associated project data", ex);
 
-                throw new ConnectionException("Failed to deploy to target");
+                throw new ConnectionException("Failed to get sequence associated project data");
             }
 
             if (haveProjectData && projectData != null)
@@ -1796,7 +1802,7 @@ namespace SequenceTool.Models
             {
                 log.Error("Failed to get sequence associated project data", ex);
 
-                throw new ConnectionException("Failed to deploy to target");
+                throw new ConnectionException("Failed to get sequence associated project data");
             }
 
             // The stored project text is written unchanged as UTF-8. It is not parsed or
@@ -1922,8 +1928,8 @@ namespace SequenceTool.Models
 
             try
             {
-                if (runEdited)
-                    this.InternalRunOnTarget();
+                if (runEdited && this.InternalRunOnTarget() == -1)
+                    return FollowResult.LocalProjectHasErrors;
 
                 MonitorSession monitorSession = this.connectionData.connection.BeginMonitor();
 
@@ -2225,7 +2231,7 @@ namespace SequenceTool.Models
                         newConnectionData.connection.SequencerStateChanged += this.OnTargetSequencerStateChanged;
                         newConnectionData.connection.SequenceMonitoringUpdated += this.OnSequenceMonitoringUpdated;
 
-                        SequencerState sequencerState = SequencerState.None;
+                        SequencerState sequencerState = SequencerState.Running;
                         try
                         {
                             sequencerState = GetTargetSequencerState(newConnectionData.connection);
@@ -2284,9 +2290,9 @@ namespace SequenceTool.Models
                             try
                             {
                                 this.monitoredExpressionsModel.BeginConnectionSession(newConnectionData.connection);
-                                // Expression monitoring runs only while the sequencer is None or
-                                // Idle. A failure here does not fail the connection.
-                                this.monitoredExpressionsModel.IsActive = sequencerState == SequencerState.None || sequencerState == SequencerState.Idle;
+                                // Expression monitoring runs only while the sequencer runs or has
+                                // completed. A failure here does not fail the connection.
+                                this.monitoredExpressionsModel.IsActive = sequencerState == SequencerState.Running || sequencerState == SequencerState.Completed;
                                 newConnectionData.isMonitoringExpressions = true;
                             }
                             catch (ConnectionException ex)
@@ -2360,6 +2366,7 @@ namespace SequenceTool.Models
                     System.Diagnostics.Trace.Assert(eventArgs.Error is ConnectionException);
 
                     this.connectionState = ConnectionState.Idle;
+                    this.NotifyStateChanged();
                 }
             }
             else
@@ -2387,7 +2394,7 @@ namespace SequenceTool.Models
             // Raised on the connection's thread. It is marshalled to the dispatcher together with
             // the current session id, so entries from a connection that has since closed are not
             // forwarded to listeners.
-            GlobalsHost.Instance.Dispatcher.BeginInvoke(new InternalLogEntriesReceivedHandler(this.OnLogEntriesReceived), new object[] { entries, hasOverflow, this.GetConnectionSessionId() });
+            GlobalsHost.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new InternalLogEntriesReceivedHandler(this.OnLogEntriesReceived), entries, new object[] { hasOverflow, this.GetConnectionSessionId() });
         }
 
         private delegate void InternalLogEntriesReceivedHandler(IList<ILogEntry> entries, bool hasOverflow, int sessionId);
@@ -2404,10 +2411,11 @@ namespace SequenceTool.Models
 
         private void OnTargetSequencerStateChanged(object sender, EventArgs eventArgs)
         {
-            // The session id is read only when this runs on the dispatcher, not when the
-            // connection raised the event. A disconnect queued ahead of it has already set the id
-            // to -1, so the check below still drops the event.
-            GlobalsHost.Instance.Dispatcher.BeginInvoke(new Action(() => OnTargetSequencerStateChanged(this.GetConnectionSessionId())));
+            // The session id is read here, on the connection's thread, so that an event of a
+            // connection closed before the dispatcher runs the handler is dropped.
+            int sessionId = this.GetConnectionSessionId();
+
+            GlobalsHost.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnTargetSequencerStateChanged(sessionId)));
         }
 
         private void OnTargetSequencerStateChanged(int connectionSessionId)
@@ -2425,12 +2433,12 @@ namespace SequenceTool.Models
                     if (connectionData.isMonitoringExpressions)
                     {
                         // Pause monitoring on pause or stop
-                        this.monitoredExpressionsModel.IsActive = targetSequencerState == SequencerState.None || targetSequencerState == SequencerState.Idle;
+                        this.monitoredExpressionsModel.IsActive = targetSequencerState == SequencerState.Running || targetSequencerState == SequencerState.Completed;
                     }
 
                     // The pause flag is cleared on every state change. A pause request only lasts
                     // until the next reported state.
-                    if (this.isPauseRequestIssued && this.targetSequencerState == SequencerState.None)
+                    if (this.isPauseRequestIssued && this.targetSequencerState == SequencerState.Running)
                     {
                         // This shouldn't happen (with 2.2), but sequencer state does still support pausing, so compensate
                         // if things happen unexpectedly (the reason For PauseOnNextStep being discontinued is not documented).
@@ -2460,7 +2468,7 @@ namespace SequenceTool.Models
             // differ and the update is ignored.
             int sessionId = this.GetConnectionSessionId();
 
-            GlobalsHost.Instance.Dispatcher.BeginInvoke(new Action(() => this.OnSequenceMonitoringUpdated(sessionId)));
+            GlobalsHost.Instance.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => this.OnSequenceMonitoringUpdated(sessionId)));
         }
 
         private void OnSequenceMonitoringUpdated(int connectionSessionId)

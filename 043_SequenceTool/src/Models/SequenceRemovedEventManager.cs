@@ -1,0 +1,10 @@
+namespace SequenceTool.Models
+{
+    public class SequenceRemovedEventManager : ProjectEventManager<SequenceRemovedEventManager>
+    {
+        protected override void Subscribe(IProjectModel project)
+        {
+            project.SequenceRemoved += OnEvent;
+        }
+    }
+}
