@@ -3,7 +3,7 @@
 # stdout, and removes the link when the stand-in ends or its stdin is closed by whoever started it.
 # Each line on stdin is handed to the stand-in's inspect(line), whose answer (its state, for a test to
 # check) is written back as one line.
-import os, pty, signal, sys, threading, tty
+import glob, os, pty, signal, sys, threading, tty
 
 
 def open_linked_pty(inspect=None):
@@ -11,11 +11,12 @@ def open_linked_pty(inspect=None):
     tty.setraw(master)
     tty.setraw(slave)
     target = os.ttyname(slave)
+    for link in glob.glob("/dev/ttyUSB*"):
+        if os.path.islink(link) and (not os.path.exists(link) or os.readlink(link) == target):
+            os.unlink(link)  # left behind by a stand-in that was killed (its pty may be this one now)
     n = 0
     while True:
         link = "/dev/ttyUSB%d" % n
-        if os.path.islink(link) and not os.path.exists(link):
-            os.unlink(link)  # left behind by a stand-in that was killed
         try:
             os.symlink(target, link)
             break
