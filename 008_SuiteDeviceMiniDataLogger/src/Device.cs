@@ -7,7 +7,9 @@ using Suite.Device.MiniDataLogger.Plugins.Clock;
 using Suite.Device.MiniDataLogger.Plugins.DeviceSetting;
 using Suite.Device.MiniDataLogger.Plugins.Info;
 using Suite.Device.Plugins;
+using ActivationContext = Suite.Device.Plugins.ActivationContext;
 using Suite.Device.Sensors;
+using SensorData = Suite.Device.Sensors.SensorData;
 using Suite.ServiceAgent;
 using Suite.Utilities;
 using System;
@@ -349,7 +351,7 @@ namespace Suite.Device.MiniDataLogger
       CurrentConnectionState = ConnectionState.Idle;
     }
 
-    public Task<Tuple<SampleStateInfo>> GetSampleStateInfo(TaskCompletionHandler<Tuple<SampleStateInfo>> completionHandler)
+    public Task<Tuple<SampleStateInfo>> GetSampleStateInfo(TaskCompletionHandler<Tuple<SampleStateInfo>> completionHandler = null)
     {
       // Returns null if the device does not answer or the state text does not parse. The caller
       // cannot tell these two cases apart.
@@ -368,7 +370,7 @@ namespace Suite.Device.MiniDataLogger
       });
     }
 
-    public Task<bool> SetSampleStateInfo(SampleStateInfo state, TaskCompletionHandler<bool> completionHandler)
+    public Task<bool> SetSampleStateInfo(SampleStateInfo state, TaskCompletionHandler<bool> completionHandler = null)
     {
       return EnqueueTask(completionHandler, delegate (TaskImpl<bool> task)
       {
@@ -381,7 +383,7 @@ namespace Suite.Device.MiniDataLogger
       });
     }
 
-    public Task<Tuple<bool, int>> GetPolVoltage(int channel, TaskCompletionHandler<Tuple<bool, int>> completionHandler)
+    public Task<Tuple<bool, int>> GetPolVoltage(int channel, TaskCompletionHandler<Tuple<bool, int>> completionHandler = null)
     {
       return EnqueueTask(completionHandler, delegate (TaskImpl<Tuple<bool, int>> task)
       {
@@ -404,7 +406,7 @@ namespace Suite.Device.MiniDataLogger
       });
     }
 
-    public Task<bool> SetPolVoltage(int channel, int voltage, TaskCompletionHandler<bool> completionHandler)
+    public Task<bool> SetPolVoltage(int channel, int voltage, TaskCompletionHandler<bool> completionHandler = null)
     {
       return EnqueueTask(completionHandler, delegate (TaskImpl<bool> task)
       {
@@ -452,7 +454,7 @@ namespace Suite.Device.MiniDataLogger
       });
     }
 
-    public Task<Tuple<bool, int, int>> GetStox(int channel, TaskCompletionHandler<Tuple<bool, int, int>> completionHandler)
+    public Task<Tuple<bool, int, int>> GetStox(int channel, TaskCompletionHandler<Tuple<bool, int, int>> completionHandler = null)
     {
       return EnqueueTask(completionHandler, delegate (TaskImpl<Tuple<bool, int, int>> task)
       {
@@ -482,7 +484,7 @@ namespace Suite.Device.MiniDataLogger
       });
     }
 
-    public Task<bool> SetStox(int channel, bool enable, int ontime, int offtime, TaskCompletionHandler<bool> completionHandler)
+    public Task<bool> SetStox(int channel, bool enable, int ontime, int offtime, TaskCompletionHandler<bool> completionHandler = null)
     {
       return EnqueueTask(completionHandler, delegate (TaskImpl<bool> task)
       {
@@ -525,7 +527,7 @@ namespace Suite.Device.MiniDataLogger
       });
     }
 
-    public Task<bool> SetTime(DateTime aValue, TaskCompletionHandler<bool> completionHandler)
+    public Task<bool> SetTime(DateTime aValue, TaskCompletionHandler<bool> completionHandler = null)
     {
       return EnqueueTask(completionHandler, delegate (TaskImpl<bool> task)
       {
@@ -603,7 +605,7 @@ namespace Suite.Device.MiniDataLogger
       });
     }
 
-    public Task<DeploymentMeta> ReadDeploymentMeta(int id, TaskCompletionHandler<DeploymentMeta> completionHandler)
+    public Task<DeploymentMeta> ReadDeploymentMeta(int id, TaskCompletionHandler<DeploymentMeta> completionHandler = null)
     {
       return EnqueueTask(completionHandler, delegate (TaskImpl<DeploymentMeta> task)
       {
@@ -617,7 +619,7 @@ namespace Suite.Device.MiniDataLogger
       });
     }
 
-    public Task<UInt32?> GetDeploymentDataSize(int id, int daqId, TaskCompletionHandler<UInt32?> completionHandler)
+    public Task<UInt32?> GetDeploymentDataSize(int id, int daqId, TaskCompletionHandler<UInt32?> completionHandler = null)
     {
       return EnqueueTask(completionHandler, delegate (TaskImpl<UInt32?> task)
       {
@@ -819,7 +821,7 @@ namespace Suite.Device.MiniDataLogger
       return result;
     }
 
-    public Task<IList<Int32>> GetDeployments(TaskCompletionHandler<IList<Int32>> completionHandler)
+    public Task<IList<Int32>> GetDeployments(TaskCompletionHandler<IList<Int32>> completionHandler = null)
     {
       return EnqueueTask(completionHandler, delegate (TaskImpl<IList<Int32>> task)
       {
@@ -833,7 +835,7 @@ namespace Suite.Device.MiniDataLogger
       });
     }
 
-    public Task<bool> DeleteDeployment(int id, TaskCompletionHandler<bool> completionHandler)
+    public Task<bool> DeleteDeployment(int id, TaskCompletionHandler<bool> completionHandler = null)
     {
       return EnqueueTask(completionHandler, delegate (TaskImpl<bool> task)
       {
@@ -1050,8 +1052,8 @@ namespace Suite.Device.MiniDataLogger
     }
 
     /// <summary>
-    /// Starts the worker only when the device is Idle. The plugins are registered even when the
-    /// state check fails.
+    /// Starts the worker only when the device is Idle, and returns whether it did. The plugins are
+    /// registered even when the state check fails.
     /// </summary>
     public bool Connect()
     {
@@ -1063,6 +1065,7 @@ namespace Suite.Device.MiniDataLogger
           jobThread_ = new Thread(JobProc);
           jobThread_.Start();
           CurrentConnectionState = ConnectionState.Connected;
+          result = true;
         }
       }
 

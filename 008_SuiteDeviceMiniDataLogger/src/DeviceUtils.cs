@@ -20,6 +20,12 @@ namespace Suite.Device.MiniDataLogger
         /// </summary>
         public delegate void ProgressHandler(ulong bytesTransferred);
 
+        /// <summary>
+        /// Silence allowed per reply line of a device command, in whole seconds as ReadLine counts
+        /// them; discovery uses 1 and the deployment data chunks 5.
+        /// </summary>
+        public const int COMMAND_TIMEOUT = 2;
+
         // Commands are terminated with a line feed
         private static readonly char TERM = '\n';
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
+using Suite.Device.Enums;
 using Suite.Device.Interfaces;
 using Suite.Foundation;
 
@@ -217,14 +218,14 @@ namespace Suite.Device.MiniDataLogger
                 SensorEnable[] enableInfos = new SensorEnable[channelCount];
                 for (int i = 0; i < channelCount; ++i)
                 {
-                    // Parsed with bool.TryParse, so "True" or "false" work in any case. Other text
-                    // gives false; no reply gives true.
+                    // The reply is 1 or 0, as Device.GetSensorEnable reads it. Other text gives
+                    // false; no reply gives true.
                     response = ExecuteCommand(port, 1, "GETSENSORENABLE", 0, i);
                     if (response != null && response.Count > 0)
                     {
-                        bool flag = false;
-                        bool.TryParse(response[0], out flag);
-                        enableInfos[i] = new SensorEnable(i, flag);
+                        uint flag = 0;
+                        uint.TryParse(response[0], out flag);
+                        enableInfos[i] = new SensorEnable(i, flag == 1);
                     }
                     else
                     {

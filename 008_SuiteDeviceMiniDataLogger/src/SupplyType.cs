@@ -1,5 +1,3 @@
-using Suite.Device.MiniDataLogger.Device;
-
 
 namespace Suite.Device.MiniDataLogger
 {

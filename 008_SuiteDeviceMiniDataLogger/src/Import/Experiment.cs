@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Suite.Device.Interfaces;
 using Suite.ServiceAgent;
+using Version = System.Version;
+using FmmImportServices = Suite.ServiceAgent.FmmImportServices;
 
 namespace Suite.Device.MiniDataLogger.Import
 {
@@ -303,19 +305,20 @@ namespace Suite.Device.MiniDataLogger.Import
                 int magicCount = 0;
                 for (int i = 0; i < binaryStreamLength; i++)
                 {
-                    if (magicCount == magicBeef.Count - 1)
-                    {
-                        // The offset is worked back from the current index: with magicCount at 3
-                        // and i at 7, the offset recorded is 7 - 4 + 1 = 4.
-                        matches.Add(i - magicBeef.Count + 1);
-                        magicCount = 0;
-                    }
                     if (magicBeef[magicCount] == currentByte)
                     {
                         magicCount++;
                     }
                     else
                     {
+                        // A byte that breaks a partial match may itself start the signature.
+                        magicCount = magicBeef[0] == currentByte ? 1 : 0;
+                    }
+                    if (magicCount == magicBeef.Count)
+                    {
+                        // The offset is worked back from the index of the fourth byte: i at 7 gives
+                        // 7 - 4 + 1 = 4.
+                        matches.Add(i - magicBeef.Count + 1);
                         magicCount = 0;
                     }
                     currentByte = Convert.ToByte(binaryStream.ReadByte());
@@ -625,7 +628,10 @@ namespace Suite.Device.MiniDataLogger.Import
 
             public IEnumerable<ImportIssue> GetIssues()
             {
-                return null;
+                lock (this)
+                {
+                    return issues_.ToList();
+                }
             }
 
             /// <summary>

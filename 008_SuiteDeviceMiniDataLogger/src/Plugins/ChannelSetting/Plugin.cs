@@ -1,5 +1,6 @@
 using Suite.Device.Enums;
 using Suite.Device.Plugins;
+using ActivationContext = Suite.Device.Plugins.ActivationContext;
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -14,9 +15,10 @@ namespace Suite.Device.MiniDataLogger.Plugins.ChannelSetting
 	class Plugin : IPlugin
 	{
 		/// <summary>
-		///  The window displaying the plugins's UI
+		///  The window displaying the plugins's UI, held as its DispatcherObject so that the plugin
+		///  (and the device holding it) loads where the WPF window classes are missing, as under Mono
 		/// </summary>
-		private MainWindow currentWindow = null;
+		private System.Windows.Threading.DispatcherObject currentWindow = null;
 
 		/// <summary>
 		/// A  dispatcher for the current window. Used for UI thread switches
@@ -38,7 +40,7 @@ namespace Suite.Device.MiniDataLogger.Plugins.ChannelSetting
 					// Dare to use Dispatcher.Invoke() here? Problem is, if the dialog is currently running
 					// (due to some other persons UI dispatcher fumbling), we are deadlocked.
 					// Tough call - which one is better? freezing up entirely vs having this stuff still going on?
-					currentWindowDispatcher.BeginInvoke(new Action(() => currentWindow.Close()));
+					currentWindowDispatcher.BeginInvoke(new Action(() => ((Window)currentWindow).Close()));
 				}
 				// This is set even when no window is open, so every later Activate returns false.
 				isReady = false;
@@ -88,7 +90,7 @@ namespace Suite.Device.MiniDataLogger.Plugins.ChannelSetting
 					System.Windows.Threading.Dispatcher currentDispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
 
 					//Create dialog and dialogmodel and connect model to dialog-datacontext.
-					MainWindow wnd = new MainWindow(){ Topmost = true, Owner = currentWindow};
+					MainWindow wnd = new MainWindow(){ Topmost = true, Owner = (Window)currentWindow};
 					// The view model works on the channel number of the selected sensor.
 					ViewModel worker = new ViewModel(device, sensor.ChannelNumber, currentDispatcher, new DialogService());
 					wnd.DataContext = worker;
@@ -105,7 +107,7 @@ namespace Suite.Device.MiniDataLogger.Plugins.ChannelSetting
 			{
 				try
 				{
-					currentWindow.ShowDialog();
+					((Window)currentWindow).ShowDialog();
 				}
 				finally
 				{

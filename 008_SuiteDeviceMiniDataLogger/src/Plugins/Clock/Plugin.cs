@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.Linq;
+using System.Windows;
 using Suite.Device.Plugins;
+using ActivationContext = Suite.Device.Plugins.ActivationContext;
 
 namespace Suite.Device.MiniDataLogger.Plugins.Clock
 {
@@ -12,9 +14,10 @@ namespace Suite.Device.MiniDataLogger.Plugins.Clock
 	class Plugin : IPlugin
 	{
 		/// <summary>
-		///  The window displaying the plugins's UI
+		///  The window displaying the plugins's UI, held as its DispatcherObject so that the plugin
+		///  (and the device holding it) loads where the WPF window classes are missing, as under Mono
 		/// </summary>
-		private MainWindow currentWindow = null;
+		private System.Windows.Threading.DispatcherObject currentWindow = null;
 
 		/// <summary>
 		/// A  dispatcher for the current window. Used for UI thread switches
@@ -36,7 +39,7 @@ namespace Suite.Device.MiniDataLogger.Plugins.Clock
 					// Dare to use Dispatcher.Invoke() here? Problem is, if the dialog is currently running
 					// (due to some other persons UI dispatcher fumbling), we are deadlocked.
 					// Tough call - which one is better? freezing up entirely vs having this stuff still going on?
-					currentWindowDispatcher.BeginInvoke(new Action(() => currentWindow.Close()));
+					currentWindowDispatcher.BeginInvoke(new Action(() => ((Window)currentWindow).Close()));
 				}
 				// This is set even when no window is open, so every later Activate returns false.
 				isReady = false;
@@ -89,7 +92,7 @@ namespace Suite.Device.MiniDataLogger.Plugins.Clock
 			{
 				try
 				{
-					currentWindow.ShowDialog();
+					((Window)currentWindow).ShowDialog();
 				}
 				finally
 				{

@@ -1,5 +1,6 @@
 using Suite.Device.Enums;
 using Suite.Device.Plugins;
+using ActivationContext = Suite.Device.Plugins.ActivationContext;
 using System;
 using System.Diagnostics;
 using System.Linq;
@@ -15,9 +16,10 @@ namespace Suite.Device.MiniDataLogger.Plugins.DeviceSetting
 	class Plugin : IPlugin
 	{
 		/// <summary>
-		///  The window displaying the plugins's UI
+		///  The window displaying the plugins's UI, held as its DispatcherObject so that the plugin
+		///  (and the device holding it) loads where the WPF window classes are missing, as under Mono
 		/// </summary>
-		private MainWindow currentWindow = null;
+		private System.Windows.Threading.DispatcherObject currentWindow = null;
 
 		/// <summary>
 		/// A  dispatcher for the current window. Used for UI thread switches
@@ -39,7 +41,7 @@ namespace Suite.Device.MiniDataLogger.Plugins.DeviceSetting
 					// Dare to use Dispatcher.Invoke() here? Problem is, if the dialog is currently running
 					// (due to some other persons UI dispatcher fumbling), we are deadlocked.
 					// Tough call - which one is better? freezing up entirely vs having this stuff still going on?
-					currentWindowDispatcher.BeginInvoke(new Action(() => currentWindow.Close()));
+					currentWindowDispatcher.BeginInvoke(new Action(() => ((Window)currentWindow).Close()));
 				}
 				// This is set even when no window is open, so every later Activate returns false.
 				isReady = false;
@@ -78,7 +80,7 @@ namespace Suite.Device.MiniDataLogger.Plugins.DeviceSetting
 					//Create dialog and dialogmodel and connect model to dialog-datacontext.
 					MainWindow wnd = new MainWindow()
 					{
-						Owner = currentWindow
+						Owner = (Window)currentWindow
 					};
 					ViewModel worker = new ViewModel(device, currentDispatcher, new DialogService());
 					wnd.DataContext = worker;
@@ -97,8 +99,8 @@ namespace Suite.Device.MiniDataLogger.Plugins.DeviceSetting
 				{
 					// Set before ShowDialog, because the startup location applies only when the
 					// window is first shown.
-					currentWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
-					currentWindow.ShowDialog();
+					((Window)currentWindow).WindowStartupLocation = WindowStartupLocation.CenterOwner;
+					((Window)currentWindow).ShowDialog();
 				}
 				finally
 				{

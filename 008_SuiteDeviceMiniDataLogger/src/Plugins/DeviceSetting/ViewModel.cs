@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
-using Suite.Utilities.GlobalExceptionHandling;
 using log4net;
 using static Suite.Device.MiniDataLogger.Device;
 using System.Windows.Threading;

@@ -1,5 +1,6 @@
 using Suite.Device.Enums;
 using Suite.Device.Plugins;
+using ActivationContext = Suite.Device.Plugins.ActivationContext;
 using System;
 using System.Diagnostics;
 using System.Windows;
@@ -14,9 +15,10 @@ namespace Suite.Device.MiniDataLogger.Plugins.Info
 	class Plugin : IPlugin
 	{
 		/// <summary>
-		///  The window displaying the plugins's UI
+		///  The window displaying the plugins's UI, held as its DispatcherObject so that the plugin
+		///  (and the device holding it) loads where the WPF window classes are missing, as under Mono
 		/// </summary>
-		private MainWindow currentWindow = null;
+		private System.Windows.Threading.DispatcherObject currentWindow = null;
 
 		/// <summary>
 		/// A  dispatcher for the current window. Used for UI thread switches
@@ -38,7 +40,7 @@ namespace Suite.Device.MiniDataLogger.Plugins.Info
 					// Dare to use Dispatcher.Invoke() here? Problem is, if the dialog is currently running
 					// (due to some other persons UI dispatcher fumbling), we are deadlocked.
 					// Tough call - which one is better? freezing up entirely vs having this stuff still going on?
-					currentWindowDispatcher.BeginInvoke(new Action(() => currentWindow.Close()));
+					currentWindowDispatcher.BeginInvoke(new Action(() => ((Window)currentWindow).Close()));
 				}
 				// This is set even when no window is open, so every later Activate returns false.
 				isReady = false;
@@ -91,7 +93,7 @@ namespace Suite.Device.MiniDataLogger.Plugins.Info
 			{
 				try
 				{
-					currentWindow.ShowDialog();
+					((Window)currentWindow).ShowDialog();
 				}
 				finally
 				{

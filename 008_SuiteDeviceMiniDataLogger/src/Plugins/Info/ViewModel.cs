@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
-using Suite.Utilities.GlobalExceptionHandling;
 using log4net;
 using static Suite.Device.MiniDataLogger.Device;
 
@@ -159,7 +158,7 @@ namespace Suite.Device.MiniDataLogger.Plugins.Info
 		/// Only these names are raised after a state event. A property reading lastDeviceStateInfo
 		/// is refreshed in the view on an event only if it is listed here.
 		/// </summary>
-		private static readonly string[] STATE_PROPS = { "State", "StorageFree", "StorageTotal" };
+		private static readonly string[] STATE_PROPS = { "State", "SupplyType", "BatteryState", "BatteryLevel", "StorageFree", "StorageTotal" };
 
 		/// <summary>
 		/// Maps the device state to display text. Any value not listed throws.

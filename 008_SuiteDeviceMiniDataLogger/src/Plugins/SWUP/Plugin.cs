@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using Suite.Device.MiniDataLogger;
 using Suite.Device.Plugins;
+using ActivationContext = Suite.Device.Plugins.ActivationContext;
 
 namespace Suite.Device.MiniDataLogger.Plugins.SWUP
 {

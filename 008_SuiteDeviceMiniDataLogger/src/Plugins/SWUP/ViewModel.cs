@@ -4,8 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Suite.Foundation;
-using Suite.Foundation.UI;
-using Suite.Foundation.ViewModel;
 using Suite.Utilities.ViewModel;
 
 namespace Suite.Device.MiniDataLogger.Plugins.SWUP

@@ -9,13 +9,10 @@ using System.Data.SQLite;
 using Suite.Foundation.Converters;
 using Suite.Device.Enums;
 using Suite.Foundation;
-using AtFilter = Suite.Utilities.AtFilter;
 using System.Diagnostics;
 using System.Threading;
 using Suite.ServiceAgent.FmmImportServices;
 using Suite.Device.MiniDataLogger.Import;
-using Suite.Foundation.Ipc;
-using Suite.Device.Eximp;
 
 
 namespace Suite.Device.MiniDataLogger.Import.BeefFormat.Format1
@@ -93,15 +90,15 @@ namespace Suite.Device.MiniDataLogger.Import.BeefFormat.Format1
             bool retVal = false;
             List<Stream> daqStreams = new List<Stream>();
 
-            // With more than one index, the first entry is skipped and each later entry gives the
-            // byte length of the block before it; the last block takes the rest of the stream.
-            for (int daqIndex = (daqIndexes_.Count == 1 ? 0 : 1); daqIndex < daqIndexes_.Count; daqIndex++)
+            // Each index is the offset of a block's signature, so a block runs up to the next
+            // index; the last block takes the rest of the stream.
+            for (int daqIndex = 0; daqIndex < daqIndexes_.Count; daqIndex++)
             {
                 Stream daqStream = new MemoryStream();
 
                 if (daqIndex < daqIndexes_.Count - 1)
                 {
-                    for (int DAQByte = 0; DAQByte < daqIndexes_[daqIndex + 1]; DAQByte++)
+                    for (int DAQByte = 0; DAQByte < daqIndexes_[daqIndex + 1] - daqIndexes_[daqIndex]; DAQByte++)
                     {
                         // ReadByte returns -1 at end of stream, and Convert.ToByte then throws
                         // OverflowException, so a short source stops the copy there.
@@ -172,6 +169,14 @@ namespace Suite.Device.MiniDataLogger.Import.BeefFormat.Format1
                 foreach (var header in fileHeaders)
                 {
                     header_ = header;
+
+                    // The block before is committed first: this block's sensors are made through
+                    // connections of their own, which its open transaction would lock out.
+                    if (dbTran != null)
+                    {
+                        dbTran.Commit();
+                        dbTran = null;
+                    }
 
                     // Blocks are replayed from their own start here, and sample reading goes on
                     // from wherever the reader stops in the stream.
