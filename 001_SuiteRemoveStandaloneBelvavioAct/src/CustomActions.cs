@@ -18,7 +18,7 @@ namespace Suite.RemoveStandaloneBelvavioAction
 				{
 					var vInfo = FileVersionInfo.GetVersionInfo(StandaloneBELVAVIOPath);
 
-					if (Convert.ToDouble(vInfo.FileVersion) >= 2)
+					if (vInfo.FileMajorPart >= 2)
 					{		
 						Process process = new Process();
 						ProcessStartInfo startInfo = new ProcessStartInfo();

@@ -1,7 +1,12 @@
 // Stands in for WPF's PresentationCore where Mono has none (the tests): the brush types that the motor
-// device interface and Suite.Utilities' Helper name, so that the classes using them load. Nothing draws.
+// device interface and Suite.Utilities' Helper name, and the image type of the SequenceTool's statement
+// view models (as property contexts), so that the classes using them load. Nothing draws.
 namespace System.Windows.Media
 {
+    public abstract class ImageSource
+    {
+    }
+
     public abstract class Brush
     {
     }

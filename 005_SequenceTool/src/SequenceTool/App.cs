@@ -17,8 +17,8 @@ namespace SequenceTool {
 		IMainDialogService mainDialogService;
 
 		/// <summary>
-		/// Only exactly one argument counts as a project path; none or several are ignored.
-		/// Exceptions from Load other than these two pass to the caller.
+		/// Only exactly one argument counts as a project path; none or several are ignored. A file
+		/// that can't be read (missing, locked) is reported too.
 		/// </summary>
 		protected virtual void ProcessArgs(string[] args) {
 			if (args.Length == 1) {
@@ -30,6 +30,8 @@ namespace SequenceTool {
 					mainDialogService.ReportUnsupportedProjectVersion(projectPath);
 				} catch (DataException) {
 					mainDialogService.ReportInvalidProject(projectPath);
+				} catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
+					mainDialogService.ReportProjectLoadFailed(projectPath);
 				}
 			}
 		}

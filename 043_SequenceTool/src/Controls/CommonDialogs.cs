@@ -45,9 +45,7 @@ namespace SequenceTool.Controls
         public static MessageBoxResult ShowWarning(string message, MessageBoxButton button, params string[] args)
         {
             string title = Strings.ResourceManager.GetString("Control_CommonDialogs_WarningTitle");
-            // Warnings use the same Asterisk icon as information boxes, so only the title
-            // distinguishes them.
-            MessageBoxImage icon = MessageBoxImage.Asterisk;
+            MessageBoxImage icon = MessageBoxImage.Warning;
 
             return MessageBox.Show(string.Format(message, args), title, button, icon);
         }

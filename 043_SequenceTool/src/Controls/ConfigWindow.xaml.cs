@@ -20,6 +20,11 @@ namespace SequenceTool.Controls
             }
         }
 
+        private void OnOkClick(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
+
         /// <summary>
         /// When a template-column cell enters edit mode, focuses the element named "editingElement"
         /// and selects all of its text if it is a TextBox, so typing replaces the old value.

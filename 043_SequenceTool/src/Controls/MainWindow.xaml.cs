@@ -31,6 +31,7 @@ namespace SequenceTool.Controls
         public MainWindow()
         {
             InitializeComponent();
+            GlobalsHost.Instance.DependencyResolver.Bind<IMainContextService>().ToConstant(this);
 
             // These subscriptions need DataContext to already hold an IMainViewModel, because the
             // ViewModel getter returns null otherwise.
@@ -162,6 +163,12 @@ namespace SequenceTool.Controls
                 Trace.Assert(editor != null);
                 (editor as SequenceArea).SelectAll();
             }
+        }
+
+        void DeleteExecuted(object sender, ExecutedRoutedEventArgs e)
+        {
+            if (ViewModel.ActiveDocument is SequenceDocumentViewModel)
+                (ViewModel.ActiveDocument as SequenceDocumentViewModel).ViewModel.RemoveSelection();
         }
 
         void CanSelectAll(object sender, CanExecuteRoutedEventArgs e)

@@ -17,10 +17,16 @@ namespace SequenceTool.Controls
             InitializeComponent();
         }
 
+        public static readonly DependencyProperty IsReadOnlyProperty =
+            DependencyProperty.Register("IsReadOnly", typeof(bool), typeof(PropertyEditorControl));
+
+        /// <summary>
+        /// The values can't be changed while it is set.
+        /// </summary>
         public bool IsReadOnly
         {
-            get { return true; }
-            set { }
+            get { return (bool)GetValue(IsReadOnlyProperty); }
+            set { SetValue(IsReadOnlyProperty, value); }
         }
 
         private void OnValueBoxKeyDown(object sender, KeyEventArgs e)

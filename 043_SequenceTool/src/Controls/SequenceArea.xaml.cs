@@ -45,7 +45,6 @@ namespace SequenceTool.Controls
             this.connectionArrowPen       = new Pen(new SolidColorBrush(Colors.Black ), 2.0);
             this.connectionActiveArrowPen = new Pen(new SolidColorBrush(Colors.Black ), 2.0);
             this.selectedConnectionPen    = new Pen(new SolidColorBrush(Colors.Red   ), 2.0);
-            this.markedConnectionPen      = new Pen(new SolidColorBrush(Colors.Yellow), 2.0);
             this.markedConnectionPen      = new Pen(new SolidColorBrush(Colors.Gold), 2.0);
 
             this.connectionArrowBrush       = Brushes.Black;

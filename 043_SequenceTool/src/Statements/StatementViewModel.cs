@@ -11,10 +11,11 @@ namespace SequenceTool.Statements
     /// <summary>
     /// What the editor shows of a statement: its kind (Name, FriendlyName, Icon), a summary, its
     /// editable properties and its pins. A statement with branches maps each branch pin to the
-    /// branch of its model; the DONE pin leads to the next statement. The icon is held as an
-    /// object, so that the models that hold statements load where WPF is absent.
+    /// branch of its model; the DONE pin leads to the next statement. It is the context the
+    /// property editor shows. The icon is held as an object, so that the models that hold
+    /// statements load where WPF is absent.
     /// </summary>
-    public abstract class StatementViewModel : INotifyPropertyChanged
+    public abstract class StatementViewModel : INotifyPropertyChanged, IPropertyContextViewModel
     {
         private readonly object icon;
         private bool isSelected;

@@ -4,6 +4,7 @@ using System.Windows.Input;
 using SequenceTool.Models;
 using System.Linq;
 using System;
+using Suite.Utilities.ViewModel;
 
 namespace SequenceTool.ViewModels
 {

@@ -1,4 +1,4 @@
-// Stand-in for Ninject's fluent binding syntax (To, InSingletonScope).
+// Stand-in for Ninject's fluent binding syntax (To, ToConstant, InSingletonScope).
 namespace Ninject.Syntax
 {
     public class BindingSyntax<T>
@@ -13,6 +13,14 @@ namespace Ninject.Syntax
         public BindingSyntax<T> To<TImplementation>() where TImplementation : T
         {
             _binding.Implementation = typeof(TImplementation);
+            return this;
+        }
+
+        public BindingSyntax<T> ToConstant(T value)
+        {
+            _binding.Implementation = value.GetType();
+            _binding.Singleton = true;
+            _binding.Instance = value;
             return this;
         }
 

@@ -20,7 +20,7 @@ namespace SequenceTool.Statements.Assignment
 
       static Factory()
       {
-         var url = @"pack://application:,,,/ElraTia;component/Assets/Statements/Assignment.png";
+         var url = @"pack://application:,,,/BELVAVIOProgrammingToolEngine;component/Assets/Statements/Assignment.png";
          ICON = new BitmapImage(new Uri(url));
       }
 

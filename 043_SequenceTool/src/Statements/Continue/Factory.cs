@@ -20,7 +20,7 @@ namespace SequenceTool.Statements.Continue
 
       static Factory()
       {
-         var url = @"pack://application:,,,/ElraTia;component/Assets/Statements/Continue.png";
+         var url = @"pack://application:,,,/BELVAVIOProgrammingToolEngine;component/Assets/Statements/Continue.png";
          ICON = new BitmapImage(new Uri(url));
       }
 

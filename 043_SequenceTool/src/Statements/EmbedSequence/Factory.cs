@@ -17,7 +17,7 @@ namespace SequenceTool.Statements.EmbedSequence
     {
       NAME = "EmbedSequence";
       FRIENDLYNAME = "Sequence";
-      ICON = new BitmapImage(new Uri("pack://application:,,,/ElraTia;component/Assets/Statements/EmbedSequence.png"));
+      ICON = new BitmapImage(new Uri("pack://application:,,,/BELVAVIOProgrammingToolEngine;component/Assets/Statements/EmbedSequence.png"));
     }
 
     public Factory()

@@ -16,7 +16,7 @@ namespace SequenceTool.Statements.Exit
     {
       NAME = "Exit";
       FRIENDLYNAME = NAME;
-      ICON = new BitmapImage(new Uri("pack://application:,,,/ElraTia;component/Assets/Statements/Continue.png"));
+      ICON = new BitmapImage(new Uri("pack://application:,,,/BELVAVIOProgrammingToolEngine;component/Assets/Statements/Continue.png"));
     }
 
     public Factory()

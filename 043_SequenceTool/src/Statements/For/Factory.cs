@@ -16,7 +16,7 @@ namespace SequenceTool.Statements.For
     {
       NAME = "For";
       FRIENDLYNAME = NAME;
-      ICON = new BitmapImage(new Uri("pack://application:,,,/ElraTia;component/Assets/Statements/Loop.png"));
+      ICON = new BitmapImage(new Uri("pack://application:,,,/BELVAVIOProgrammingToolEngine;component/Assets/Statements/Loop.png"));
     }
 
     public Factory()

@@ -20,7 +20,7 @@ namespace SequenceTool.Statements.If
     {
       NAME = "If";
       FRIENDLYNAME = NAME;
-      ICON = new BitmapImage(new Uri("pack://application:,,,/ElraTia;component/Assets/Statements/If.png"));
+      ICON = new BitmapImage(new Uri("pack://application:,,,/BELVAVIOProgrammingToolEngine;component/Assets/Statements/If.png"));
     }
 
     public Factory()

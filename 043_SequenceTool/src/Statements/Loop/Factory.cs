@@ -33,7 +33,7 @@ namespace SequenceTool.Statements.Loop
     /// </summary>
     static Factory()
     {
-      ICON = new BitmapImage(new Uri("pack://application:,,,/ElraTia;component/Assets/Statements/Loop.png"));
+      ICON = new BitmapImage(new Uri("pack://application:,,,/BELVAVIOProgrammingToolEngine;component/Assets/Statements/Loop.png"));
     }
   }
 }

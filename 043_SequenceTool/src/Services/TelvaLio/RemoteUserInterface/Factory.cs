@@ -11,7 +11,7 @@ namespace SequenceTool.Services.TelvaLio.RemoteUserInterface
 
       static Factory()
       {
-         ICON = new BitmapImage(new Uri("pack://application:,,,/ElraTia;component/Services/TelvaLio/RemoteUserInterface/Assets/Icon.png"));
+         ICON = new BitmapImage(new Uri("pack://application:,,,/BELVAVIOProgrammingToolEngine;component/Services/TelvaLio/RemoteUserInterface/Assets/Icon.png"));
       }
 
       public IService CreateService()
