@@ -671,6 +671,8 @@ namespace SequenceTool.ViewModels
                 if (DocumentContextChanged != null)
                     DocumentContextChanged(this, EventArgs.Empty);
             }
+            SequenceDocumentViewModel active = activeDocument as SequenceDocumentViewModel;
+            UpdateSelectedStatement(active != null ? active.ViewModel : null);
             OnTargetSequencerStateChanged();
             OnPropertyChanged("IsEditing");
             OnPropertyChanged("IsFollowing");
