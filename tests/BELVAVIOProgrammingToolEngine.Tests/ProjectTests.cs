@@ -75,6 +75,7 @@ namespace BELVAVIOProgrammingToolEngine.Tests
                 model.NewProject();
                 var project = model.Project;
                 project.AddSequence("Fill");
+                Assert.True(project.IsModified);
                 var embedding = new SequenceTool.Statements.EmbedSequence.Model(project) { SequenceName = "Fill" };
 
                 project.RenameSequence("Fill", "Flush");

@@ -2601,6 +2601,7 @@ namespace SequenceTool.Models
                 SequenceModel sequence = new SequenceModel(this, name);
 
                 this.InternalAddSequence(sequence);
+                this.SetIsModified(true);
 
                 if (SequenceAdded != null)
                     SequenceAdded(this, new SequenceAddedEventArgs(sequence));
@@ -2645,6 +2646,7 @@ namespace SequenceTool.Models
                 SequencesByName.Remove(sequence.Name);
 
                 sequence.Updated -= OnSequenceUpdated;
+                this.SetIsModified(true);
 
                 if (SequenceRemoved != null)
                     SequenceRemoved(this, new SequenceRemovedEventArgs(sequence));
