@@ -215,10 +215,10 @@ namespace Suite.Infrastructure
             // enumerator above, so they do not also start a BriteZa search.
             if (sessionDeviceNames.Any(n => n.ToLower().Contains("briteza") && !n.ToLower().Contains("opto-f")))
                 searchDevices.Add(new BriteZaDeviceEnumerator(true));
+#endif
 
             if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("belvavio-mini")))
                 searchDevices.Add(new Device.MiniDataLogger.Enumerator());
-#endif
 
 
             // Instantiate session devices 
@@ -425,9 +425,7 @@ namespace Suite.Infrastructure
                 new BriteZaDeviceEnumerator(true),
 #endif
                 new Device.Firesting.FirestingDeviceV2Enumerator(),
-#if !PENDING_DRIVERS
                 new Device.MiniDataLogger.Enumerator()
-#endif
             };
 
             var args = Environment.GetCommandLineArgs();

@@ -30,6 +30,7 @@ namespace Suite.Device.Serial.Tests
 
         private readonly SuiteDataScope _suiteData = new SuiteDataScope(SuiteConnection.CommonDbPath, LicenseFileHandler.LicenseFilePath, SessionFilePath);
         private readonly SerialStandIn _fieldDevice;
+        private readonly SerialStandIn _logger = new SerialStandIn("MiniDataLogger/logger.py");
         private readonly AppInfrastructure _app;
 
         public DeviceScanTests()
@@ -57,7 +58,7 @@ namespace Suite.Device.Serial.Tests
             var names = scanned.Daqs.Select(d => ((IDevice)d).Name).OrderBy(n => n).ToList();
             Assert.Equal(new[]
             {
-                "Field MultiMeter 1410", "MicroCYRANA4 S/N 10402", "MicroCYRANA6 S/N 10601", "MicroOptode Meter",
+                "BELVAVIO-Mini 4711", "Field MultiMeter 1410", "MicroCYRANA4 S/N 10402", "MicroCYRANA6 S/N 10601", "MicroOptode Meter",
                 "Opto-F1 BriteZa (005678)", "Opto-F4 BriteZa (001234)", "Opto-F4 BriteZa (001234)", "Opto-F4 BriteZa (001234)", "Opto-F4 BriteZa (001234)"
             }, names);
             Assert.Equal(new[] { "Motor 1", "Motor 2" }, scanned.Motors.Select(m => m.ConnectionPort).OrderBy(p => p));
@@ -127,6 +128,7 @@ namespace Suite.Device.Serial.Tests
         {
             _app.DeviceManager.DisconnectDevices();
             _fieldDevice.Dispose();
+            _logger.Dispose();
             SQLiteConnection.ClearAllPools();
             _suiteData.Dispose();
         }

@@ -1,0 +1,10 @@
+namespace SequenceTool.Models
+{
+    public class SequencesChangedEventManager : ProjectEventManager<SequencesChangedEventManager>
+    {
+        protected override void Subscribe(IProjectModel project)
+        {
+            project.SequencesChanged += OnEvent;
+        }
+    }
+}
