@@ -306,6 +306,10 @@ namespace Telerik.Windows.Controls.ChartView
     public class CartesianCustomAnnotation : CartesianChartAnnotation
     {
         public object Content { get; set; }
+
+        public object HorizontalValue { get; set; }
+
+        public object VerticalValue { get; set; }
     }
 
     public class CartesianMarkedZoneAnnotation : CartesianChartAnnotation

@@ -5,6 +5,7 @@ namespace Telerik.Charting
 {
     public abstract class DataPoint
     {
+        public object DataItem { get; set; }
     }
 
     public class CategoricalDataPoint : DataPoint

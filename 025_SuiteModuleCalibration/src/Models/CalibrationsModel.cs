@@ -73,15 +73,17 @@ namespace Suite.Module.Calibration.Models
                                     // model.
                                     case CalibrationType.TriPoint:
                                     case CalibrationType.FourPoint:
+                                    // Every other type (Linear, the default of a sensor, Manual,
+                                    // None, ...) is calibrated with a line too, as CreateView
+                                    // gives it the N-point view model.
+                                    default:
                                         SensorCalibrations.Add(new SensorNCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
                                         break;
+#if !PENDING_DRIVERS
                                     case CalibrationType.BriteZaMultimeter:
                                         SensorCalibrations.Add(new SensorBriteZaCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
                                         break;
-                                    default:
-                                        // An unknown calibration type aborts the whole build; the
-                                        // catch below logs it and the event is not raised.
-                                        throw new ArgumentOutOfRangeException();
+#endif
 
                                 }
                             }

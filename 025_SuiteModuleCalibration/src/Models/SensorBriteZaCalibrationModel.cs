@@ -13,9 +13,8 @@ using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Helpers;
 using Suite.Infrastructure.Interfaces;
-using Suite.Infrastructure.Models;
 using Suite.Module.Calibration.Events;
-using Suite.Module.Calibration.Events.EventHandlers;
+using static Suite.Module.Calibration.Events.EventHandlers;
 using Suite.Module.Calibration.Services;
 using Suite.Module.Calibration.ViewModels;
 using Suite.Utilities;
@@ -125,7 +124,7 @@ namespace Suite.Module.Calibration.Models
 
         public BriteZaCalibration SelectedBriteZaCalibration { get; set; }
 
-        public TwoPointCalibration SelectedCalibration { get; set; }
+        public new TwoPointCalibration SelectedCalibration { get => base.SelectedCalibration as TwoPointCalibration; set => base.SelectedCalibration = value; }
         public double Concentration { get; set; }
 
         public List<CalibrationPoint> CalibrationPoints { get; private set; }

@@ -7,14 +7,12 @@ using Suite.Foundation;
 using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Helpers;
-using Suite.Infrastructure.Helpers.ContextHelpers;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.Messages;
 using Suite.Module.Calibration.Events;
-using Suite.Module.Calibration.Events.EventHandlers;
+using static Suite.Module.Calibration.Events.EventHandlers;
 using Suite.Module.Calibration.Services;
 using Suite.Module.Calibration.ViewModels;
-using Suite.ServiceAgent.CommonDatabase.SQLite;
 using Suite.Utilities;
 using Suite.Utilities.Progressdialog;
 using System;
@@ -1112,7 +1110,7 @@ namespace Suite.Module.Calibration.Models
             // comes back empty.
             do
             {
-                sampleData = _service.LoadAllLoggerDataBinary(Sensor.Id, DateTime.MinValue, samples);
+                sampleData = _service.LoadAllLoggerDataBinary(Sensor.Id, DateTime.MinValue, samples, false);
                 data.AddRange(sampleData.Samples);
                 samples = samples + sampleData.Samples.Count;
             } while (sampleData.Samples.Count != 0);

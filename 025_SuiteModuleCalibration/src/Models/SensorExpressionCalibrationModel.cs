@@ -26,7 +26,7 @@ namespace Suite.Module.Calibration.Models
 
 		private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
-		public ExpressionCalibrationS SelectedCalibration { get; set; }
+		public new ExpressionCalibrationS SelectedCalibration { get => base.SelectedCalibration as ExpressionCalibrationS; set => base.SelectedCalibration = value; }
 
 		public SensorExpressionCalibrationModel(ICalibrationService service, IAppInfrastructure appInfrastructure , ISensor sensor, IDevice device, int channelNumber):base(service, appInfrastructure ,sensor, device, channelNumber)
 		{
@@ -64,7 +64,7 @@ namespace Suite.Module.Calibration.Models
 			// held in memory before the update.
 			do
 			{
-				result = _service.LoadAllLoggerDataBinary(Sensor.Id, DateTime.MinValue, offset);
+				result = _service.LoadAllLoggerDataBinary(Sensor.Id, DateTime.MinValue, offset, false);
 				binaryData.AddRange(result.Samples);
 				offset += result.Samples.Count;
 			} while (result.Samples.Count != 0);
@@ -84,7 +84,7 @@ namespace Suite.Module.Calibration.Models
 		{
 			var exCalibration = SelectedCalibration;
 
-			var data = _service.LoadAllData(Sensor.Id);
+			var data = _service.LoadAllData(Sensor.Id, false);
 
 			for (var j = 0; j<data.allSeries.Count; j++)
 			{
@@ -135,8 +135,15 @@ namespace Suite.Module.Calibration.Models
 			_service.SaveExpressionCalibration(Sensor, lastCalibration as ExpressionCalibrationS);
 		}
 
+		/// <summary>
+		/// Null, and nothing stored, for an expression that gives no number.
+		/// </summary>
 		public ExpressionCalibrationS CalculateLatestExpression(string expression)
 		{
+			if (!_expressionCalibrationHelper.VerifyExpression(expression))
+			{
+				return null;
+			}
 			var eC = new ExpressionCalibrationS
 			{
 				TimeCreated = SteadyClock.Now,

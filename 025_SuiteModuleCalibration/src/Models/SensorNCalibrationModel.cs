@@ -37,7 +37,7 @@ namespace Suite.Module.Calibration.Models
 
 		private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
-		public NPointCalibration SelectedCalibration { get; private set; }
+		public new NPointCalibration SelectedCalibration { get => base.SelectedCalibration as NPointCalibration; private set => base.SelectedCalibration = value; }
 
 		public double Concentration { get; set; }
 
@@ -228,7 +228,7 @@ namespace Suite.Module.Calibration.Models
 			SampleData result;
 			do
 			{
-				result = _service.LoadAllLoggerDataBinary(Sensor.Id, DateTime.MinValue, offset);
+				result = _service.LoadAllLoggerDataBinary(Sensor.Id, DateTime.MinValue, offset, false);
 				binaryData.AddRange(result.Samples);
 				offset += result.Samples.Count;
 			} while (result.Samples.Count != 0);
@@ -246,7 +246,7 @@ namespace Suite.Module.Calibration.Models
 		{
 			var nCalibration = SelectedCalibration;
 
-			var data = _service.LoadAllData(Sensor.Id);
+			var data = _service.LoadAllData(Sensor.Id, false);
 			ProgressDialog.Report(bw, "Step 1/3: Recalibrating...");
 			
 			for (var j = 0; j < data.allSeries.Count; j++)

@@ -1,18 +1,18 @@
-using Infrastructure.Helpers;
 using log4net;
 using Suite.Device;
 using Suite.Device.Enums;
 using Suite.Device.Firesting;
 using Suite.Device.FieldMultimeter;
 using Suite.Device.Interfaces;
+#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.BriteZaDevice;
+#endif
 using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Interfaces;
 using Suite.Module.Calibration.Services;
 using Suite.Module.Calibration.ViewModels;
 using Suite.Utilities;
-using Suite.Utilities.Modals;
 using Suite.Utilities.Progressdialog;
 using System;
 using System.Collections.Generic;
@@ -47,7 +47,7 @@ namespace Suite.Module.Calibration.Models
 
 
         public int SelectedFirestingSensorCode { get; set; }
-        public TwoPointCalibration SelectedCalibration { get; set; }
+        public new TwoPointCalibration SelectedCalibration { get => base.SelectedCalibration as TwoPointCalibration; set => base.SelectedCalibration = value; }
 
         private readonly IAppInfrastructure _appInfrastructure;
 
@@ -105,13 +105,13 @@ namespace Suite.Module.Calibration.Models
         public FirestingCalibrationStatus FirestingCalibrationStatus { get; set; }
 
         /// <summary>
-        /// Only sensors of type FirestingOxygen can accept a code; every other type reports false
+        /// Only two-point (optode) sensors can accept a code; every other type reports false
         /// without asking the facet.
         /// </summary>
         public bool IsSensorCodeValid(int sensorCode)
         {
             var isValid = false;
-            if (Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+            if (Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
             {
                 var cf = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
                 System.Diagnostics.Trace.Assert(cf != null);
@@ -131,7 +131,7 @@ namespace Suite.Module.Calibration.Models
         {
             try
             {
-                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                 {
                     var cf = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
                     System.Diagnostics.Trace.Assert(cf != null);
@@ -200,11 +200,12 @@ namespace Suite.Module.Calibration.Models
         /// Same sequence as CalibrateFirestingHigh, for BriteZaMmm devices. Here the manual pressure
         /// mode and value come from the sensor's own calibration facet, not from the device.
         /// </summary>
+#if !PENDING_DRIVERS
         public void CalibrateFirestingHighBriteZa(int humidity, OptodeTemperatureViewModel temperatureMode, int firestingSensorCode, int salinity)
         {
             try
             {
-                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                 {
                     var cf = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
                     System.Diagnostics.Trace.Assert(cf != null);
@@ -256,6 +257,7 @@ namespace Suite.Module.Calibration.Models
                 throw;
             }
         }
+#endif
 
 
         /// <summary>
@@ -267,7 +269,7 @@ namespace Suite.Module.Calibration.Models
         {
             try
             {
-                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                 {
                     var cf = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
 
@@ -307,7 +309,7 @@ namespace Suite.Module.Calibration.Models
         {
             try
             {
-                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                 {
                     var cf = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
 
@@ -370,6 +372,7 @@ namespace Suite.Module.Calibration.Models
                     calibrate = (d, t) => firestingSensor.SWcalibratedValue(d, t);
                 }
             }
+#if !PENDING_DRIVERS
             else if (Sensor.GetType() == typeof(SwBriteZaMmmSensor))
             {
                 BriteZaMmmSensor britezaSensor = Sensor as SwBriteZaMmmSensor;
@@ -378,6 +381,7 @@ namespace Suite.Module.Calibration.Models
                     calibrate = (d, t) => britezaSensor.SWcalibratedValue(d, t);
                 }
             }
+#endif
             else
             {
                 FirestingSensor firestingSensor = Sensor as FirestingSensor;
@@ -609,7 +613,7 @@ namespace Suite.Module.Calibration.Models
         private void ApplyNewFirestingCalibration()
         {
             Sensor.IsCalibrated = true;
-            if (Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+            if (Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
             {
                 var cf = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
 
@@ -647,6 +651,7 @@ namespace Suite.Module.Calibration.Models
                         comp_KSV_T = (long) (parameters.kt * 100000.0)
                     };
                 }
+#if !PENDING_DRIVERS
                 else if (Sensor.GetType() == typeof(SwBriteZaMmmSensor))
                 {
                     Parameters parameters = ((SwBriteZaMmmSensor.CalibrationFacet)cf).Compensator.GetParameters();
@@ -679,6 +684,7 @@ namespace Suite.Module.Calibration.Models
                         comp_KSV_T = (long)(parameters.kt * 100000.0)
                     };
                 }
+#endif
                 else
                 {
                     SelectedCalibration = new TwoPointCalibration

@@ -15,8 +15,10 @@ using Suite.Device.Enums.SensorProperties;
 using Suite.Device.Firesting;
 using Suite.Device.Interfaces;
 using Suite.Device.MiniDataLogger;
+#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.Multimeter;
 using Suite.Device.BriteZa.BriteZaDevice;
+#endif
 using Suite.Foundation;
 using Suite.Foundation.Converters;
 using Suite.Infrastructure;
@@ -32,6 +34,7 @@ using Suite.ServiceAgent;
 using Suite.Utilities;
 using Suite.Utilities.Helpers;
 using Telerik.Windows.Controls;
+using Suite.Utilities.ViewModel;
 
 namespace Suite.Module.Calibration.ViewModels
 {
@@ -88,7 +91,9 @@ namespace Suite.Module.Calibration.ViewModels
             _appInfrastructure = appInfrastructure;
             sensorPropertiesHelper = new SensorPropertiesHelper();
            _appInfrastructure.Messenger.Register<MsgCloseFinishedPane>(this, SelectFolderHandler);
+#if !PENDING_DRIVERS
            _appInfrastructure.Messenger.Register<MsgSelectedBriteZaSensorSettingsChanged>(this, BriteZaSensorSettingsChanged);
+#endif
 
 
 
@@ -118,6 +123,7 @@ namespace Suite.Module.Calibration.ViewModels
                     ((FirestingDeviceV2)device.Device).eepromDelegate += this.onEepromChanged;
                     ((FirestingDeviceV2)device.Device).eepromDelegate += this.displayCalibrationWarning;
                 }
+#if !PENDING_DRIVERS
                 else if (device.Device.GetType() == typeof(BriteZaMmm))
                 {
                     if ((device.Device as BriteZaMmm).EepromDelegate == null)
@@ -132,6 +138,7 @@ namespace Suite.Module.Calibration.ViewModels
                     }
 
                 }
+#endif
             }
         }
         /// <summary>
@@ -170,6 +177,7 @@ namespace Suite.Module.Calibration.ViewModels
             }
         }
 
+#if !PENDING_DRIVERS
         private void displayCalibrationWarningBriteZa(int serial,
             int channel,
             MultimeterDevice.EepromEvent _event,
@@ -202,6 +210,7 @@ namespace Suite.Module.Calibration.ViewModels
                 Log.Error(e);
             }
         }
+#endif
         /// <summary>
         /// Firesting EEPROM handler. It acts only for this view model's channel and device, and
         /// never for temperature sensors. An empty channel means the device-level optode, reported
@@ -245,6 +254,7 @@ namespace Suite.Module.Calibration.ViewModels
         /// BriteZa EEPROM handler. Because only one view model subscribes per device, events for
         /// other channels arrive here too and are handled through the device's Sensors list.
         /// </summary>
+#if !PENDING_DRIVERS
         private void onBriteZaEepromChanged(string serial,
             int channel,
             MultimeterDevice.EepromEvent _event,
@@ -424,6 +434,7 @@ namespace Suite.Module.Calibration.ViewModels
             }
             Log.Debug("OnDeviceChanged: END");
         }
+#endif
 
         /// <summary>
         /// Boxes the int and unboxes it as T. This succeeds only when T is an enum whose underlying
@@ -464,6 +475,7 @@ namespace Suite.Module.Calibration.ViewModels
                     {
                         if (device.Device.CanPushCalibrations)
                         {
+#if !PENDING_DRIVERS
                             if (device.Device.GetType() == typeof(BriteZaMmm))
                             {
                                 if (SelectedCalibration == null)
@@ -503,6 +515,7 @@ namespace Suite.Module.Calibration.ViewModels
                                 }
                             }
                             else
+#endif
                             {
 
                                 device.Device.UpdateChannelSettings(1);
@@ -534,6 +547,7 @@ namespace Suite.Module.Calibration.ViewModels
                         cal = RetrieveCalibration(CalibrationRetrievalType.FieldCalibration);
                         AddToCalibrations(cal);
                     }
+#if !PENDING_DRIVERS
                     else if (dev.Device.GetType() == typeof(BriteZaMmm))
                     {
                         foreach (ISensor sensor in dev.Sensors)
@@ -557,6 +571,7 @@ namespace Suite.Module.Calibration.ViewModels
                             }
                         }
                     }
+#endif
                 }
             }
         }
@@ -670,9 +685,11 @@ namespace Suite.Module.Calibration.ViewModels
                 if (device.Device.Id == this.Device.Id)
                 {
 
-                    if (this.Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                    if (this.Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                     {
+#if !PENDING_DRIVERS
                         if (device.Device.GetType() != typeof(BriteZaMmm))
+#endif
                         {
                             FirestingCalibration fireCal = _appInfrastructure.CalibrationsHelper.GetLastFirestingCalibration((device.Device as FirestingDeviceV2).EepromSerialNumber, this.Sensor);
 
@@ -737,6 +754,7 @@ namespace Suite.Module.Calibration.ViewModels
                                 this._model.SaveCalibration(cal);
                             }
                         }
+#if !PENDING_DRIVERS
                         else
                         {
                             ServiceAgent.FirestingCalibration latestUniCalib =
@@ -798,6 +816,7 @@ namespace Suite.Module.Calibration.ViewModels
                                 this._model.SaveCalibration(cal);
                             }
                         }
+#endif
                     }
                 }
             }
@@ -806,6 +825,7 @@ namespace Suite.Module.Calibration.ViewModels
         /// Handles only Dissolution0 sensors. It returns with nothing added when the database has
         /// no calibration for this device serial and sensor.
         /// </summary>
+#if !PENDING_DRIVERS
         private void GetLastLocalBriteZaCalibration()
         {
             foreach (var device in _appInfrastructure.DeviceManager.ExperimentDaqDevices)
@@ -838,6 +858,7 @@ namespace Suite.Module.Calibration.ViewModels
                 }
             }
         }
+#endif
         /// <summary>
         /// Adds and saves only when no listed calibration matches on serial, creation time, slope,
         /// intercept, pressure and temperature. The casts assume every entry in the list is a
@@ -891,6 +912,7 @@ namespace Suite.Module.Calibration.ViewModels
                     }
                 }
             }
+#if !PENDING_DRIVERS
             else if (this.Device.GetType() == typeof(BriteZaMmm))
             {
                 if (_appInfrastructure.AppMode != AppMode.Loaded)
@@ -956,6 +978,7 @@ namespace Suite.Module.Calibration.ViewModels
                     }
                 }
             }
+#endif
         }
 
         /// <summary>
@@ -973,6 +996,7 @@ namespace Suite.Module.Calibration.ViewModels
                     GetLastLocalCalibration();
                 });
             }
+#if !PENDING_DRIVERS
             else if (this.Device.GetType() == typeof(BriteZaMmm))
             {
                 RetrieveCalibrations();
@@ -1007,6 +1031,7 @@ namespace Suite.Module.Calibration.ViewModels
                     });
                 }
             }
+#endif
             else
             {
                 // For other device types the stored LastCalibration is numbered one past the last
@@ -1046,6 +1071,7 @@ namespace Suite.Module.Calibration.ViewModels
         /// Broadcasts the channel settings as a wasChanged device event. Polarisation, gain and
         /// A-number are filled in only when the calibration is a plain BriteZaCalibration.
         /// </summary>
+#if !PENDING_DRIVERS
         private void UpdateBriteZa(ICalibrationDataViewModel calibration)
         {
             var dev = this.Device;
@@ -1089,6 +1115,7 @@ namespace Suite.Module.Calibration.ViewModels
 
             _appInfrastructure.Messenger.Send(tmp);
         }
+#endif
 
         /// <summary>
         /// BriteZa settings are broadcast only for models that are neither two-point nor N-point.
@@ -1096,11 +1123,13 @@ namespace Suite.Module.Calibration.ViewModels
         /// </summary>
         private void OnRetrieveCalibrationConfirmClosed(object sender, WindowClosedEventArgs e, ConfirmCalibrationSelectionEventArgs confirmArgs, ICalibrationDataViewModel calibration)
         {
+#if !PENDING_DRIVERS
             if ((_model is SensorTwoCalibrationModel) == false
                 && (_model is SensorNCalibrationModel) == false)
             {
                 UpdateBriteZa(calibration);
             }
+#endif
 
             SelectedCalibration = calibration;
             ApplyOldCalibration();
@@ -1158,6 +1187,7 @@ namespace Suite.Module.Calibration.ViewModels
                         calib.RequestSelectionOfThisCalibration += new ConfirmCalibrationSelectionHandler(OnRequestSelectionOfThisCalibration);
                     }
                 }
+#if !PENDING_DRIVERS
                 else if (device.Device.GetType() == typeof(BriteZaMmm))
                 {
                     // BriteZa calibrations come from this view model's sensor and not from the
@@ -1187,6 +1217,7 @@ namespace Suite.Module.Calibration.ViewModels
                         calib.RequestSelectionOfThisCalibration += new ConfirmCalibrationSelectionHandler(OnRequestSelectionOfThisCalibration);
                     }
                 }
+#endif
             }
             return calib;
         }
@@ -1195,6 +1226,7 @@ namespace Suite.Module.Calibration.ViewModels
         /// Chooses the view model type from the sensor's calibration type. Firesting gives a
         /// two-point entry and Dissolution0 gives a BriteZa entry. Any other type returns null.
         /// </summary>
+#if !PENDING_DRIVERS
         public ICalibrationDataViewModel RetrieveBriteZaCalibration(CalibrationRetrievalType cal_type, ISensor sensor)
         {
             ICalibration cal = null;
@@ -1218,7 +1250,7 @@ namespace Suite.Module.Calibration.ViewModels
                                 cal = (sensor as SwBriteZaMmmSensor).FieldCalibration;
                             }
                         }
-                        else if (sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                        else if (sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                         {
                             if (cal_type == CalibrationRetrievalType.FactoryCalibration)
                             {
@@ -1240,7 +1272,7 @@ namespace Suite.Module.Calibration.ViewModels
                             "Factory calibration (eeprom)" : 
                             "User calibration (eeprom)";
 
-                        if (sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                        if (sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                         {
                             ((TwoPointCalibration)(cal as ICalibration)).FiberType = "0";
                             calib = new BriteZaTwoPointCalibrationDataViewModel((BriteZaTwoPointCalibration)cal, Calibrations.Count + 1);
@@ -1258,6 +1290,7 @@ namespace Suite.Module.Calibration.ViewModels
             }
             return calib;
         }
+#endif
         /// <summary>
         /// Wraps an existing calibration as a BriteZa list entry. Only FieldCalibration is
         /// supported: with any other type calib stays null and setting Comment throws.
@@ -1361,6 +1394,7 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     return (this._model.Device as FirestingDeviceV2).EEPromIsConnected;
                 }
+#if !PENDING_DRIVERS
                 else if (this._model.Device.GetType() == typeof(BriteZaMmm))
                 {
                     // BriteZa channels can push only when the channel is active and its common
@@ -1369,6 +1403,7 @@ namespace Suite.Module.Calibration.ViewModels
                         ((this.Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.not_present) && 
                         (this.Sensor as SwBriteZaMmmSensor).IsActive;
                 }
+#endif
                 return false;
 
             }
@@ -1420,6 +1455,7 @@ namespace Suite.Module.Calibration.ViewModels
                         return (this.Device as FirestingDeviceV2).EEPromIsConnected;
                     }
                 }
+#if !PENDING_DRIVERS
                 else if (this.Device.GetType() == typeof(BriteZaMmm))
                 {
                     if ((_model.Sensor as BriteZaMmmSensor).IsActive)
@@ -1448,7 +1484,7 @@ namespace Suite.Module.Calibration.ViewModels
                         // counts as calibrated without any further check.
                         return true;
                     }
-                    else if (Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                    else if (Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                     {
                         return true;
                     }
@@ -1465,6 +1501,7 @@ namespace Suite.Module.Calibration.ViewModels
                         return false;
                     }
                 }
+#endif
                 return _model.IsCalibrated;
             }
         }
@@ -1584,6 +1621,7 @@ namespace Suite.Module.Calibration.ViewModels
         /// thread, and then writes the full configuration to the device. Failures are logged and
         /// not rethrown.
         /// </summary>
+#if !PENDING_DRIVERS
         private void BriteZaSensorSettingsChanged(MsgSelectedBriteZaSensorSettingsChanged obj)
         {
             if (this.Sensor.GetType() != typeof(SwBriteZaMmmSensor))
@@ -1668,5 +1706,6 @@ namespace Suite.Module.Calibration.ViewModels
                 }
              }
         }
+#endif
     }
 }

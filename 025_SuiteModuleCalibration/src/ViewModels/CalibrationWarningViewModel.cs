@@ -2,6 +2,7 @@ using System;
 using System.Linq.Expressions;
 using System.Windows.Input;
 using Suite.Infrastructure.ViewModels;
+using Suite.Utilities.ViewModel;
 
 namespace Suite.Module.Calibration.ViewModels
 {
@@ -53,12 +54,12 @@ namespace Suite.Module.Calibration.ViewModels
         /// <summary>
         /// Command bound to the OK button
         /// </summary>
-        public ICommand OkCommand { private get; set; }
+        public ICommand OkCommand { get; set; }
         
         /// <summary>
         /// Command bound to the Cancel button
         /// </summary>
-        public ICommand CancelCommand { private get; set; }
+        public ICommand CancelCommand { get; set; }
 
 
         /// <summary>

@@ -8,6 +8,7 @@ using Suite.Infrastructure.ViewModels;
 using Suite.Module.Calibration.Helpers;
 using Suite.Module.Calibration.Models;
 using Suite.Utilities.Helpers;
+using Suite.Utilities.ViewModel;
 
 namespace Suite.Module.Calibration.ViewModels
 {

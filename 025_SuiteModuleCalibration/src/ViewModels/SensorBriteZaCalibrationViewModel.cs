@@ -25,6 +25,7 @@ using Suite.Utilities;
 using Suite.Utilities.Helpers;
 using Telerik.Windows.Controls;
 using System.Collections.ObjectModel;
+using Suite.Utilities.ViewModel;
 using Timer = System.Windows.Threading.DispatcherTimer;
 
 namespace Suite.Module.Calibration.ViewModels

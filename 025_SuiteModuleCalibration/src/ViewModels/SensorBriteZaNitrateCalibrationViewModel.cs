@@ -33,6 +33,7 @@ using Suite.Module.BriteZa.Dashboard.Views;
 using Suite.Utilities;
 using Suite.Utilities.Helpers;
 using Telerik.Windows.Controls;
+using Suite.Utilities.ViewModel;
 
 namespace Suite.Module.Calibration.ViewModels
 {

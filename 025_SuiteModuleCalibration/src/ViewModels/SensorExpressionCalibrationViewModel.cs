@@ -5,9 +5,9 @@ using Suite.Foundation;
 using Suite.Foundation.Converters;
 using Suite.Infrastructure;
 using Suite.Infrastructure.ViewModels;
-using Suite.Infrastructure.ViewModels.ChartViewModels;
 using Suite.Module.Calibration.Models;
 using Suite.Module.Calibration.ViewModels.DataViewModels;
+using Suite.Utilities.ViewModel;
 
 namespace Suite.Module.Calibration.ViewModels
 {
@@ -48,6 +48,11 @@ namespace Suite.Module.Calibration.ViewModels
         void ApplyExpressionCalibration()
         {
             ExpressionCalibrationS expressionCalibration = _model.CalculateLatestExpression(this.Expression);
+            if (expressionCalibration == null)
+            {
+                Telerik.Windows.Controls.RadWindow.Alert("The expression gives no value: " + this.Expression);
+                return;
+            }
 
             SelectedCalibration = new ExpressionCalibrationDataViewModel(expressionCalibration, (int) _model.SelectedCalibration.Id)
             {

@@ -17,14 +17,14 @@ using Suite.Infrastructure.Helpers;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.ViewModels;
 using Suite.Module.Calibration.Events;
-using Suite.Module.Calibration.Events.EventHandlers;
+using static Suite.Module.Calibration.Events.EventHandlers;
 using Suite.Module.Calibration.Helpers;
 using Suite.Module.Calibration.Models;
 using Suite.Module.Calibration.ViewModels.DataViewModels;
 using Suite.Module.Calibration.Views;
-using Suite.Module.BriteZa.Dashboard.ExtendedViewModels;
 using Suite.Utilities.Helpers;
 using Telerik.Windows.Controls;
+using Suite.Utilities.ViewModel;
 using Math = System.Math;
 namespace Suite.Module.Calibration.ViewModels
 {
@@ -852,11 +852,13 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 _salinity = (int)value;
                 OnPropertyChanged(() => Salinity);
+#if !PENDING_DRIVERS
                 if (Device.GetType() == typeof(Suite.Device.BriteZa.BriteZaDevice.BriteZaMmm))
                 {
                     if (((Suite.Device.BriteZa.BriteZaDevice.SwBriteZaMmmSensor)Sensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.temperature)//temp press
                         ((Sensor)((Suite.Device.BriteZa.BriteZaDevice.SwBriteZaMmmSensor)Sensor)).Salinity = _salinity;
                 }
+#endif
                 
             }
         }

@@ -16,7 +16,9 @@ using Suite.Device;
 using Suite.Device.Enums;
 using Suite.Device.FieldMultimeter;
 using Suite.Device.Firesting;
+#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.BriteZaDevice;
+#endif
 using System.Collections.ObjectModel;
 using System.Linq;
 using Suite.Module.Calibration.ViewModels.DataViewModels;
@@ -26,6 +28,7 @@ using Suite.ServiceAgent;
 using Suite.Utilities;
 using System.Reflection;
 using log4net;
+using Suite.Utilities.ViewModel;
 
 #endregion
 

@@ -28,6 +28,7 @@ namespace Suite.Module.Calibration.Views
                 if (e.NewData != null)
                 {                    
                     // GetType() equality matches the exact type only, not derived types.
+#if !PENDING_DRIVERS
                     if (e.NewData.GetType() == typeof(BriteZaCalibrationDataViewModel))
                     {
                         EditBriteZaComment( e.NewData );
@@ -37,6 +38,7 @@ namespace Suite.Module.Calibration.Views
                         EditBriteZaComment( e.NewData );
                     }
                     else
+#endif
                     {
                         EditComment( e.NewData );
                     }
@@ -60,6 +62,7 @@ namespace Suite.Module.Calibration.Views
         /// Pushes the edited row's calibration to the BriteZa view model, falling back to the last
         /// view model seen before DataContext was cleared.
         /// </summary>
+#if !PENDING_DRIVERS
         private void EditBriteZaComment(object newData)
         {
             // A DataContext of another type makes this cast throw before the try block, so the
@@ -94,6 +97,7 @@ namespace Suite.Module.Calibration.Views
                 Log.Error(ex);
             }
         }
+#endif
 
         /// <summary>
         /// Same flow as EditBriteZaComment, for SensorNCalibrationViewModel.
@@ -151,10 +155,12 @@ namespace Suite.Module.Calibration.Views
                         previousViewModel = (SensorNCalibrationViewModel)e.OldValue;
                     }
 
+#if !PENDING_DRIVERS
                     if (e.NewValue == null && e.OldValue.GetType() == typeof(SensorBriteZaCalibrationViewModel))
                     {
                         previousViewModel = (SensorBriteZaCalibrationViewModel)e.OldValue;
                     }
+#endif
                 }
             }
             catch (System.Exception ex)

@@ -1,8 +1,9 @@
 using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
-using Suite.Module.BriteZa.Configuration;
+#if !PENDING_DRIVERS
 using Suite.Module.BriteZa.Dashboard.Views;
+#endif
 
 namespace Suite.Module.Calibration.Views
 {

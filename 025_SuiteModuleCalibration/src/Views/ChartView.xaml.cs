@@ -48,7 +48,7 @@ namespace Suite.Module.Calibration.Views
 	    /// </summary>
 	    private void On_MouseLeave(object sender, MouseEventArgs e)
 	    {
-            ((((this.chart.Behaviors[0]) as Telerik.Windows.Controls.ChartView.ChartPanAndZoomBehavior).DragMode = Telerik.Windows.Controls.ChartView.ChartDragMode.Zoom));
+            ((this.chart.Behaviors[0]) as Telerik.Windows.Controls.ChartView.ChartPanAndZoomBehavior).DragMode = Telerik.Windows.Controls.ChartView.ChartDragMode.Zoom;
 	        this._isPanning = false;
         }
 
@@ -64,7 +64,7 @@ namespace Suite.Module.Calibration.Views
             // Left Shift plus the mouse over the chart switches dragging from zoom to pan.
             if (Keyboard.IsKeyDown(Key.LeftShift) && this._isPanning)
             {
-                ((((this.chart.Behaviors[0]) as Telerik.Windows.Controls.ChartView.ChartPanAndZoomBehavior).DragMode = Telerik.Windows.Controls.ChartView.ChartDragMode.Pan));
+                ((this.chart.Behaviors[0]) as Telerik.Windows.Controls.ChartView.ChartPanAndZoomBehavior).DragMode = Telerik.Windows.Controls.ChartView.ChartDragMode.Pan;
             }
         }
 
@@ -73,7 +73,7 @@ namespace Suite.Module.Calibration.Views
             // Zoom is restored only once Left Shift is no longer down.
             if (!Keyboard.IsKeyDown(Key.LeftShift))
             {
-                ((((this.chart.Behaviors[0]) as Telerik.Windows.Controls.ChartView.ChartPanAndZoomBehavior).DragMode = Telerik.Windows.Controls.ChartView.ChartDragMode.Zoom));
+                ((this.chart.Behaviors[0]) as Telerik.Windows.Controls.ChartView.ChartPanAndZoomBehavior).DragMode = Telerik.Windows.Controls.ChartView.ChartDragMode.Zoom;
             }
         }
 
@@ -90,30 +90,55 @@ namespace Suite.Module.Calibration.Views
         private void DeletePointClick(object sender, RoutedEventArgs e)
         {
             SensorNCalibrationViewModel control = null;
+#if !PENDING_DRIVERS
             SensorBriteZaCalibrationViewModel uniCtrl = null;
+#endif
             if (this.DataContext.GetType() == typeof(SensorNCalibrationViewModel))
             {
                 control = (SensorNCalibrationViewModel)this.DataContext;
             }
+#if !PENDING_DRIVERS
             else
             {
                 uniCtrl = (SensorBriteZaCalibrationViewModel)this.DataContext;
             }
+#endif
 
             if (this.DataContext.GetType() == typeof(SensorNCalibrationViewModel))
 	        {
 	            control.DeletePoint();
 	        }
+#if !PENDING_DRIVERS
 	        else
             {
                 uniCtrl.DeletePoint();
             }
+#endif
             
 
             // Hides the point's annotation after deleting; this assumes the timer and annotation
             // already exist.
             _closeAnnotationTimer.Stop();
             this.annotation.Content = null;
+        }
+
+        /// <summary>
+        /// A click on a point marks it for deletion and shows its delete button.
+        /// </summary>
+        private void Ellipse_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            var point = PointAnnotation.Show(sender, chart, (DataTemplate)Resources["DeletePointTemplate"], ref annotation, ref _closeAnnotationTimer,
+                Annotation_OnMouseEnter, Annotation_OnMouseLeave, OnDataCollectDataCollectTimer);
+            if (DataContext is SensorNCalibrationViewModel control)
+            {
+                control.PointToDelete = point;
+            }
+#if !PENDING_DRIVERS
+            else
+            {
+                ((SensorBriteZaCalibrationViewModel)DataContext).PointToDelete = point;
+            }
+#endif
         }
 
         /// <summary>

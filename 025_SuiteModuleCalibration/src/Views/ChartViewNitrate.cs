@@ -99,6 +99,20 @@ namespace Suite.Module.Calibration.Views {
         }
         
         /// <summary>
+        /// A click on a point marks it for deletion and shows its delete button.
+        /// </summary>
+        private void Ellipse_MouseDown(object sender, MouseButtonEventArgs e) {
+            var point = PointAnnotation.Show(sender, this.chart, (DataTemplate)this.Resources["AnnotationTemplate"], ref this.annotation, ref this._closeAnnotationTimer,
+                this.Annotation_OnMouseEnter, this.Annotation_OnMouseLeave, this.OnDataCollectDataCollectTimer);
+            if (this.DataContext is SensorNCalibrationViewModel viewmodelN)
+                viewmodelN.PointToDelete = point;
+            else if (this.DataContext is SensorBriteZaNitrateCalibrationViewModel nitrate)
+                nitrate.PointToDelete = point;
+            else
+                ((SensorBriteZaCalibrationViewModel)this.DataContext).PointToDelete = point;
+        }
+
+        /// <summary>
         /// Zoom 1 by 1 with offset 0,0 returns the chart to its unzoomed, unpanned view.
         /// </summary>
         private void chart_MouseDoubleClick(object sender, MouseButtonEventArgs e) {

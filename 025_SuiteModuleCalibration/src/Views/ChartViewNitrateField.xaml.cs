@@ -105,6 +105,21 @@ namespace Suite.Module.Calibration.Views
             annotation.Content = null;
         }
 
+        /// <summary>
+        /// A click on a point marks it for deletion and shows its delete button.
+        /// </summary>
+        private void Ellipse_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            var point = PointAnnotation.Show(sender, chart, (DataTemplate)Resources["AnnotationTemplate"], ref annotation, ref _closeAnnotationTimer,
+                Annotation_OnMouseEnter, Annotation_OnMouseLeave, OnDataCollectDataCollectTimer);
+            if (DataContext is SensorNCalibrationViewModel viewModelN)
+                viewModelN.PointToDelete = point;
+            else if (DataContext is SensorBriteZaNitrateCalibrationViewModel nitrate)
+                nitrate.PointToDelete = point;
+            else
+                ((SensorBriteZaCalibrationViewModel)DataContext).PointToDelete = point;
+        }
+
         private void chart_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             // Double-click resets the view to no zoom and no pan offset.

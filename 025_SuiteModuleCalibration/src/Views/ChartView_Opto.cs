@@ -67,12 +67,22 @@ namespace Suite.Module.Calibration.Views {
         /// is hidden.
         /// </summary>
         private void DeletePointClick(object sender, System.Windows.RoutedEventArgs e) {
+#if !PENDING_DRIVERS
             Suite.Module.Calibration.ViewModels.SensorTwoCalibrationViewModel viewModel = (Suite.Module.Calibration.ViewModels.SensorTwoCalibrationViewModel)this.DataContext;
+#endif
             
             _closeAnnotationTimer.Stop();
             annotation.Content = null;
         }
         
+        /// <summary>
+        /// A click on a point shows its delete button.
+        /// </summary>
+        private void Ellipse_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e) {
+            PointAnnotation.Show(sender, this.chart, (System.Windows.DataTemplate)this.Resources["AnnotationTemplate"], ref this.annotation, ref this._closeAnnotationTimer,
+                this.Annotation_OnMouseEnter, this.Annotation_OnMouseLeave, this.OnDataCollectDataCollectTimer);
+        }
+
         /// <summary>
         /// Resets the chart to scale 1 and no pan offset.
         /// </summary>

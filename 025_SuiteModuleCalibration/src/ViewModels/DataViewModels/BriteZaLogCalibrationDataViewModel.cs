@@ -1,6 +1,5 @@
 using Suite.Device;
 using Suite.Device.Enums;
-using Suite.Device.Infrastructure;
 using Suite.Infrastructure.Converters;
 using Suite.Infrastructure.ViewModels;
 using Suite.Utilities.Helpers;

@@ -1,7 +1,6 @@
 using System;
 using Suite.Device;
 using Suite.Device.Enums;
-using Suite.Device.v3;
 using Suite.Infrastructure.ViewModels;
 using Suite.Utilities.Helpers;
 
