@@ -122,10 +122,9 @@ namespace Suite.Module.Calibration.Models
         }
 
         /// <summary>
-        /// First of the two calibration steps. In manual temperature mode the facet's own
-        /// temperature is rounded to whole degrees and scaled by 1000, e.g. 21.6 becomes 22000.
-        /// Otherwise the calibrated last reading of the chosen temperature sensor is scaled, e.g.
-        /// 21.6 becomes 21600, and that sensor is attached to the facet.
+        /// First of the two calibration steps. The temperature, in manual mode the facet's own and
+        /// otherwise the calibrated last reading of the chosen temperature sensor, which is then
+        /// attached to the facet, is scaled to thousandths of a degree, e.g. 21.6 becomes 21600.
         /// </summary>
         public void CalibrateFirestingHigh(int humidity, OptodeTemperatureViewModel temperatureMode, int firestingSensorCode, int salinity)
         {
@@ -142,7 +141,7 @@ namespace Suite.Module.Calibration.Models
                     cf.OtherTemperatureSensor = null;
                     if (temperatureMode.CalibrationType == OptodeTemperatureViewModel.CalibrationTypes.Manual)
                     {
-                        cf.CalibrationTemperatureHi = Convert.ToInt32(cf.Temperature) * 1000;
+                        cf.CalibrationTemperatureHi = (int)(cf.Temperature * 1000);
                         cf.Salinity = salinity * 1000;
                     }
                     else if (temperatureMode.CalibrationType != OptodeTemperatureViewModel.CalibrationTypes.Manual)
@@ -214,7 +213,7 @@ namespace Suite.Module.Calibration.Models
                     cf.OtherTemperatureSensor = null;
                     if (temperatureMode.CalibrationType == OptodeTemperatureViewModel.CalibrationTypes.Manual)
                     {
-                        cf.CalibrationTemperatureHi = Convert.ToInt32(cf.Temperature) * 1000;
+                        cf.CalibrationTemperatureHi = (int)(cf.Temperature * 1000);
                         cf.Salinity = salinity * 1000;
                     }
                     else if (temperatureMode.CalibrationType != OptodeTemperatureViewModel.CalibrationTypes.Manual)
@@ -277,13 +276,13 @@ namespace Suite.Module.Calibration.Models
                     cf.OtherTemperatureSensor = null;
                     if (temperatureMode.CalibrationType == OptodeTemperatureViewModel.CalibrationTypes.Manual)
                     {
-                        cf.CalibrationTemperatureLo = Convert.ToInt32(cf.Temperature) * 1000;
-                        cf.Salinity = salinity * 1000;
+                        cf.CalibrationTemperatureLo = (int)(cf.Temperature * 1000);
+                        cf.Salinity = salinity;
                     }
                     else if (temperatureMode.CalibrationType != OptodeTemperatureViewModel.CalibrationTypes.Manual)
                     {
                         cf.CalibrationTemperatureLo = ((int)(_appInfrastructure.CalibrationsHelper.GetCalibratedValue(temperatureMode.Sensor, temperatureMode.Sensor.GetLastValue(1, 1)) * 1000));
-                        cf.Salinity = salinity * 1000;
+                        cf.Salinity = salinity;
                         cf.OtherTemperatureSensor = temperatureMode.Sensor;
 
                     }
@@ -317,13 +316,13 @@ namespace Suite.Module.Calibration.Models
                     cf.OtherTemperatureSensor = null;
                     if (temperatureMode.CalibrationType == OptodeTemperatureViewModel.CalibrationTypes.Manual)
                     {
-                        cf.CalibrationTemperatureLo = Convert.ToInt32(cf.Temperature) * 1000;
-                        cf.Salinity = salinity * 1000;
+                        cf.CalibrationTemperatureLo = (int)(cf.Temperature * 1000);
+                        cf.Salinity = salinity;
                     }
                     else if (temperatureMode.CalibrationType != OptodeTemperatureViewModel.CalibrationTypes.Manual)
                     {
                         cf.CalibrationTemperatureLo = ((int)(_appInfrastructure.CalibrationsHelper.GetCalibratedValue(temperatureMode.Sensor, temperatureMode.Sensor.GetLastValue(1, 1)) * 1000));
-                        cf.Salinity = salinity * 1000;
+                        cf.Salinity = salinity;
                         cf.OtherTemperatureSensor = temperatureMode.Sensor;
 
                     }
@@ -641,7 +640,7 @@ namespace Suite.Module.Calibration.Models
                         Period = 0,
                         Pressure = _calibrationPressure,
                         RefDuration = 0,
-                        Salinity = cf.Salinity,
+                        Salinity = cf.Salinity * 1000,
                         TempPeriod = 0,
                         Unit = SensorUnit.mmHg,
                         Factor_f = (long) (parameters.f * 1000),
@@ -674,7 +673,7 @@ namespace Suite.Module.Calibration.Models
                         Period = 0,
                         Pressure = _calibrationPressure,
                         RefDuration = 0,
-                        Salinity = cf.Salinity,
+                        Salinity = cf.Salinity * 1000,
                         TempPeriod = 0,
                         Unit = SensorUnit.mmHg,
                         Factor_f = (long)(parameters.f * 1000),
@@ -706,7 +705,7 @@ namespace Suite.Module.Calibration.Models
                         Period = 0,
                         Pressure = _calibrationPressure,
                         RefDuration = 0,
-                        Salinity = cf.Salinity,
+                        Salinity = cf.Salinity * 1000,
                         TempPeriod = 0,
                         Unit = SensorUnit.mmHg
                     };
@@ -727,11 +726,8 @@ namespace Suite.Module.Calibration.Models
 
             _appInfrastructure.CalibrationsHelper.SetSelectedCalibration(Sensor, SelectedCalibration);
 
-            // The message is sent through the dispatcher of the calling thread.
-            Dispatcher.CurrentDispatcher.Invoke(() =>
-            {
-                _appInfrastructure.Messenger.Send(new MsgCalibrationChanged());
-            });
+            // Sent on the calling thread, which the current dispatcher's Invoke runs it on.
+            _appInfrastructure.Messenger.Send(new MsgCalibrationChanged());
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data.SQLite;
 using System.Linq;
 using Suite.Device;
+using Suite.Device.Firesting;
 using Suite.Device.Interfaces;
 using Suite.Foundation.Converters;
 using Suite.Infrastructure;
@@ -195,11 +196,15 @@ namespace Suite.Module.Calibration.Services
             SaveBriteZaCalibrationToCommonDatabase(sensor, device, calibration, calibrationData);
         }
 
+        /// <summary>
+        /// An optode's calibration goes with the optode: on a Firesting V2 it is filed under the
+        /// serial number of the optode's EEPROM, which the calibration view looks it up by.
+        /// </summary>
         public void SaveFirestingCalibrationToCommonDatabase(ISensor sensor, AppDaqDevice device, TwoPointCalibration calibration)
         {
             using (var db = new CommonDBEntities(SuiteConnection.CommonDbConnectionString))
             {
-                var sensorId = GetCommonSensorId(db, sensor, device);
+                var sensorId = GetCommonSensorId(db, sensor, device, (device.Device as FirestingDeviceV2)?.EepromSerialNumber);
                 var time = UnixTimeConverter.ToDBTime(calibration.TimeCreated);
                 var stored = db.CommonFirestingCalibrations.FirstOrDefault(c => c.SensorId == sensorId && c.TimeCreated == time);
                 var commentId = SetCommonComment(db, stored?.CommentId, calibration);
@@ -546,18 +551,20 @@ namespace Suite.Module.Calibration.Services
         }
 
         /// <summary>
-        /// The common database's sensor of the device's serial number, channel, DAQ, type and unit,
-        /// added with its device when it is not there yet.
+        /// The common database's sensor of the device's serial number, channel, DAQ and type, with
+        /// the sensor's name and unit now; added with its device when it is not there yet.
         /// </summary>
-        private static long GetCommonSensorId(CommonDBEntities db, ISensor sensor, AppDaqDevice device)
+        private static long GetCommonSensorId(CommonDBEntities db, ISensor sensor, AppDaqDevice device, string serialNumber = null)
         {
-            var serialNumber = device.Device.SerialNumber;
+            serialNumber = serialNumber ?? device.Device.SerialNumber;
             var commonDevice = db.CommonDevices.FirstOrDefault(d => d.SerialNumber == serialNumber)
                                ?? db.CommonDevices.Add(new CommonDevice { SerialNumber = serialNumber, Name = device.Device.Name, Type = device.Device.DeviceType.ToString() });
             db.SaveChanges();
-            string type = sensor.Type.ToString(), unit = sensor.Unit.ToString();
-            var commonSensor = db.CommonSensors.FirstOrDefault(s => s.DeviceId == commonDevice.Id && s.ChannelNr == sensor.ChannelNumber && s.DaqId == sensor.DaqId && s.Type == type && s.Unit == unit)
-                               ?? db.CommonSensors.Add(new CommonSensor { DeviceId = commonDevice.Id, ChannelNr = sensor.ChannelNumber, DaqId = sensor.DaqId, Type = type, Unit = unit, Name = sensor.Name, SerialNumber = sensor.SerialNumber });
+            var type = sensor.Type.ToString();
+            var commonSensor = db.CommonSensors.FirstOrDefault(s => s.DeviceId == commonDevice.Id && s.ChannelNr == sensor.ChannelNumber && s.DaqId == sensor.DaqId && s.Type == type)
+                               ?? db.CommonSensors.Add(new CommonSensor { DeviceId = commonDevice.Id, ChannelNr = sensor.ChannelNumber, DaqId = sensor.DaqId, Type = type, SerialNumber = sensor.SerialNumber });
+            commonSensor.Name = sensor.Name;
+            commonSensor.Unit = sensor.Unit.ToString();
             db.SaveChanges();
             return commonSensor.Id;
         }
