@@ -520,6 +520,10 @@ namespace Suite.Module.Calibration.Models
                 {
                     calibrate = (d, t) => fomSensor.SWcalibratedValue(d, t);
                 }
+                else if (Sensor is FirestingSensorV2 firestingSensorV2)
+                {
+                    calibrate = (d, t) => firestingSensorV2.SWcalibratedValue(d, t);
+                }
                 else
                 {
                     FirestingSensor firestingSensor = Sensor as FirestingSensor;

@@ -295,7 +295,7 @@ namespace Suite.Module.Calibration.ViewModels
 
         /// <summary>
         /// The string is passed to the model and then mapped to an enum and passed again, so the
-        /// model receives both forms. Unlisted strings, such as "Torr", fall back to µmol/L.
+        /// model receives both forms. Unlisted strings fall back to µmol/L.
         /// </summary>
         public void SetUnits(string unit)
         {
@@ -317,6 +317,12 @@ namespace Suite.Module.Calibration.ViewModels
                     break;
                 case "Pa":
                     SetUnits(SensorUnit.Pa);
+                    break;
+                case "Torr":
+                    SetUnits(SensorUnit.Torr);
+                    break;
+                case "µg/L":
+                    SetUnits(SensorUnit.ug_L);
                     break;
                 default:
                     SetUnits(SensorUnit.umolL);
