@@ -63,12 +63,12 @@ namespace Suite.Device.BriteZa.DeviceManager
         private void ComportStatusChange(string portName, ComportStatusEvent statusEvent)
         {
             Log.Debug(string.Format("Detected port:{0}, {1}", portName, statusEvent.ToString()));
-            // Only Eject and Add are acted on; other status values are logged and ignored.
+            // Only Eject and Insert are acted on; other status values are logged and ignored.
             if (statusEvent == ComportStatusEvent.Eject)
             {
                 PauseDevice(portName);
             }
-            else if (statusEvent == ComportStatusEvent.Add)
+            else if (statusEvent == ComportStatusEvent.Insert)
             {
                 ResumeDevice(portName);
             }

@@ -236,6 +236,7 @@ namespace Suite.Device.BriteZa.BriteZaDevice
         public void Disconnect()
         {
             Log.Debug("BriteZaDeviceEnumerator Disconnect()");
+            connectionTimer?.Stop();
             if (_proxy != null)
             {
                 Log.Debug("DISCONNECT");
@@ -421,7 +422,7 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                     // A status update refreshes only the channel named in the contract, and
                     // memory-read events are ignored. Both return early, so neither updates
                     // found_devices nor runs the firmware check.
-                    if (deviceContract.deviceEvent == DeviceEvent.statusUpdate)
+                    if (deviceContract.deviceEvent == DeviceEvent.DeviceSettingsChanged)
                     {
                         updateDevice(knownDevices, deviceContract.Channel);
                         return;
@@ -534,7 +535,7 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                                     {
                                         SensorEeprom eeprom = new SensorEeprom(s.Eeprom);
                                         (sensor as SwBriteZaMmmSensor).Eeprom = eeprom;
-                                        Log.Info($"Received Eeprom data {eeprom.ReadEepromField(SensorElectroChemicalEeprom.ZIP)} {eeprom.ReadEepromField(SensorElectroChemicalEeprom.PINTYPE)} {eeprom.ReadEepromField(SensorElectroChemicalEeprom.POLARISATION)} {eeprom.ReadEepromField(SensorElectroChemicalEeprom.ANUMBER)} ...");
+                                        Log.Info($"Received Eeprom data {eeprom.ReadEepromField(SensorElectroChemicalEeprom.eeprom_format_type)} {eeprom.ReadEepromField(SensorElectroChemicalEeprom.eeprom_preamp_setup)} {eeprom.ReadEepromField(SensorElectroChemicalEeprom.eeprom_field_preamp_setup)} {eeprom.ReadEepromField(SensorElectroChemicalEeprom.eeprom_field_temp_comp_aNumber1)} ...");
                                     }
                                 }
 
@@ -666,34 +667,33 @@ namespace Suite.Device.BriteZa.BriteZaDevice
 
         private void UpdateBriteZaConfiguration(BriteZaServiceClient.BriteZaServiceClient client, string device, string sensor, string setting, object value, int channel)
         {
-            // value must be an object[] of at least 15 entries in this order: chemical, optical,
-            // temperature and analog-in addresses, stox active, analog out, polarisation, A
-            // number, temperature compensation, solubility compensation, pressure offset,
-            // temperature offset, and the three analog-out calibration flags. The service call
-            // takes them in a different order.
+            // value must be an object[] of at least 15 entries in the order of the service call:
+            // stox active, stox on and off times, polarisation, pre-amp, analog out, temperature
+            // compensation, A number, offset, analog-out calibrated, analog-out offset and slope,
+            // analog-out temperature and pressure calibration, and solubility compensation.
             var deviceConfigurationValues = (object[])value;
-            int chemicalAddress = Convert.ToInt32(deviceConfigurationValues[0]);
-            int opticalAddress = Convert.ToInt32(deviceConfigurationValues[1]);
-            int temperatureAddress = Convert.ToInt32(deviceConfigurationValues[2]);
-            int analogInAddress = Convert.ToInt32(deviceConfigurationValues[3]);
-            bool stox_active = Convert.ToBoolean(deviceConfigurationValues[4]);
+            bool stox_active = Convert.ToBoolean(deviceConfigurationValues[0]);
+            int stox_on = Convert.ToInt32(deviceConfigurationValues[1]);
+            int stox_off = Convert.ToInt32(deviceConfigurationValues[2]);
+            int polarisation = Convert.ToInt32(deviceConfigurationValues[3]);
+            int preamp = Convert.ToInt32(deviceConfigurationValues[4]);
             bool use_analog_out = Convert.ToBoolean(deviceConfigurationValues[5]);
-            int polarisation = Convert.ToInt32(deviceConfigurationValues[6]);
+            bool use_temp_comp = Convert.ToBoolean(deviceConfigurationValues[6]);
             float anumber = Convert.ToSingle(deviceConfigurationValues[7]);
-            bool use_temp_comp = Convert.ToBoolean(deviceConfigurationValues[8]);
-            bool use_sol_comp = Convert.ToBoolean(deviceConfigurationValues[9]);
-            double absolute_pressure_offset = Convert.ToDouble(deviceConfigurationValues[10]);
-            double temp_offset = Convert.ToDouble(deviceConfigurationValues[11]);
-            bool use_analog_out_cal_pressure = Convert.ToBoolean(deviceConfigurationValues[12]);
-            bool use_analog_out_cal_temp = Convert.ToBoolean(deviceConfigurationValues[13]);
-             bool use_analog_out_new_offset = Convert.ToBoolean(deviceConfigurationValues[14]);
+            int offset = Convert.ToInt32(deviceConfigurationValues[8]);
+            bool use_analog_out_calibrated = Convert.ToBoolean(deviceConfigurationValues[9]);
+            double analog_out_offset = Convert.ToDouble(deviceConfigurationValues[10]);
+            double analog_out_slope = Convert.ToDouble(deviceConfigurationValues[11]);
+            bool use_analog_out_cal_temp = Convert.ToBoolean(deviceConfigurationValues[12]);
+            bool use_analog_out_cal_pressure = Convert.ToBoolean(deviceConfigurationValues[13]);
+            bool use_sol_comp = Convert.ToBoolean(deviceConfigurationValues[14]);
             // Conversion errors above are thrown before this try and reach the caller's catch,
             // which aborts the shared client.
             try
             {
                 client.SetBriteZaConfiguration(device, sensor, channel,
-                    stox_active, temperatureAddress, analogInAddress, chemicalAddress, opticalAddress, use_analog_out, use_temp_comp,
-                    anumber, polarisation, use_sol_comp, absolute_pressure_offset, temp_offset, use_analog_out_cal_pressure, use_analog_out_cal_temp, use_analog_out_new_offset);
+                    stox_active, stox_on, stox_off, polarisation, preamp, use_analog_out, use_temp_comp,
+                    anumber, offset, use_analog_out_calibrated, analog_out_offset, analog_out_slope, use_analog_out_cal_temp, use_analog_out_cal_pressure, use_sol_comp);
             }
             catch (Exception ex)
             {
@@ -1208,7 +1208,7 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                                 {
                                     SensorEeprom eeprom = new SensorEeprom(deviceSensor.EepromOptical);
                                     (refreshedSensor as SwBriteZaMmmSensor).SetEepromOptical(eeprom);
-                                    Log.Info($"Received Eeprom data {eeprom.ReadEepromFieldOptical(SensorOpticalEeprom.ZIP)} {eeprom.ReadEepromFieldOptical(SensorOpticalEeprom.SN)} {eeprom.ReadEepromFieldOptical(SensorOpticalEeprom.KSV)} {eeprom.ReadEepromFieldOptical(SensorOpticalEeprom.PHASEOFFSET)} ...");
+                                    Log.Info($"Received Eeprom data {eeprom.ReadEepromFieldOptical(SensorOpticalEeprom.reg5_format_type)} {eeprom.ReadEepromFieldOptical(SensorOpticalEeprom.reg5_serial_no)} {eeprom.ReadEepromFieldOptical(SensorOpticalEeprom.reg5_temp_comp_KSV_T)} {eeprom.ReadEepromFieldOptical(SensorOpticalEeprom.reg5_field_calibration_phi0)} ...");
                                 }
                                 refreshedSensor.RawUnit = SensorUnit.saturation;
                             }
@@ -1251,7 +1251,7 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                             {
                                 SensorEeprom eeprom = new SensorEeprom(deviceSensor.Eeprom);
                                 (refreshedSensor as SwBriteZaMmmSensor).Eeprom = eeprom;
-                                Log.Info($"Received Eeprom data {eeprom.ReadEepromField(SensorElectroChemicalEeprom.ZIP)} {eeprom.ReadEepromField(SensorElectroChemicalEeprom.PINTYPE)} {eeprom.ReadEepromField(SensorElectroChemicalEeprom.POLARISATION)} {eeprom.ReadEepromField(SensorElectroChemicalEeprom.ANUMBER)} ...");
+                                Log.Info($"Received Eeprom data {eeprom.ReadEepromField(SensorElectroChemicalEeprom.eeprom_format_type)} {eeprom.ReadEepromField(SensorElectroChemicalEeprom.eeprom_preamp_setup)} {eeprom.ReadEepromField(SensorElectroChemicalEeprom.eeprom_field_preamp_setup)} {eeprom.ReadEepromField(SensorElectroChemicalEeprom.eeprom_field_temp_comp_aNumber1)} ...");
 
                             }
 

@@ -100,7 +100,6 @@ namespace Suite.Device.BriteZa.WindowsService {
         }
 
         private void DisplayPressure() {
-            Debugger.Launch();
             string pressureFilePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\Cyveto\\SensorTrace Suite\\\\" + pressureFile;
             if (!File.Exists(pressureFilePath)) {
                 File.Create(pressureFilePath).Close();
@@ -172,6 +171,7 @@ namespace Suite.Device.BriteZa.WindowsService {
             // Close the ServiceHost.
             if (serviceHost != null) {
                 (serviceHost.SingletonInstance as BriteZaDuplexService).Shutdown();
+                serviceHost.Close();
                 serviceHost = null;
             }
         }

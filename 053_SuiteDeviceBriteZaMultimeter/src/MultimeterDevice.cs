@@ -651,7 +651,7 @@ namespace Suite.Device.BriteZa.Multimeter
             set
             {
                 britezaDeviceType = value;
-                Name = britezaDeviceType.ToString().Replace('_', '-').Replace("__", "/");
+                Name = britezaDeviceType.ToString().Replace("__", "/").Replace('_', '-');
             }
         }
 
@@ -1191,10 +1191,10 @@ namespace Suite.Device.BriteZa.Multimeter
             // exception stops the sequence, and registers already written keep their new values.
             try
             {
-                command = commandBuilder.GetOptoWriteCommand(17, cal.Dphi0);
+                command = commandBuilder.GetOptoWriteCommand(17, cal.Dphi0 * 1000);
                 ExecuteCommand(serialPort, timeout, command);
 
-                command = commandBuilder.GetOptoWriteCommand(18, cal.Dphi100);
+                command = commandBuilder.GetOptoWriteCommand(18, cal.Dphi100 * 1000);
                 ExecuteCommand(serialPort, timeout, command);
 
                 command = commandBuilder.GetOptoWriteCommand(19, (int)cal.TemperatureLow);
@@ -1243,7 +1243,7 @@ namespace Suite.Device.BriteZa.Multimeter
                 command = commandBuilder.GetOptoWriteCommand(17, ((TwoPointCalibration)cal).Dphi0 * 1000);
                 ExecuteCommand(serialPort, timeout, command);
 
-                command = commandBuilder.GetOptoWriteCommand(18, ((TwoPointCalibration)cal).Dphi100);
+                command = commandBuilder.GetOptoWriteCommand(18, ((TwoPointCalibration)cal).Dphi100 * 1000);
                 ExecuteCommand(serialPort, timeout, command);
 
                 command = commandBuilder.GetOptoWriteCommand(19, (int)((TwoPointCalibration)cal).TemperatureLow);
@@ -1602,6 +1602,7 @@ namespace Suite.Device.BriteZa.Multimeter
 
                             ((MultimeterSensor)Sensors.First(s => s.ChannelNumber == 2)).SensorValueExchange(sensorData);
                             ((MultimeterSensor)Sensors.First(s => s.ChannelNumber == 2)).SensorSampleValuesExchange(retObject.adc2);
+                            ((MultimeterSensor)Sensors.First(s => s.ChannelNumber == 2)).AddToSamplesBuffer(retObject.adc2, newTimestamp);
 
                             if (sretObject != null && sretObject.stoxzero2.HasValue)
                             {
@@ -1621,6 +1622,7 @@ namespace Suite.Device.BriteZa.Multimeter
 
                             ((MultimeterSensor)Sensors.First(s => s.ChannelNumber == 3)).SensorValueExchange(sensorData);
                             ((MultimeterSensor)Sensors.First(s => s.ChannelNumber == 3)).SensorSampleValuesExchange(retObject.adc3);
+                            ((MultimeterSensor)Sensors.First(s => s.ChannelNumber == 3)).AddToSamplesBuffer(retObject.adc3, newTimestamp);
 
                             if (sretObject != null && sretObject.stoxzero3.HasValue)
                             {
@@ -1640,6 +1642,7 @@ namespace Suite.Device.BriteZa.Multimeter
 
                             ((MultimeterSensor)Sensors.First(s => s.ChannelNumber == 4)).SensorValueExchange(sensorData);
                             ((MultimeterSensor)Sensors.First(s => s.ChannelNumber == 4)).SensorSampleValuesExchange(retObject.adc4);
+                            ((MultimeterSensor)Sensors.First(s => s.ChannelNumber == 4)).AddToSamplesBuffer(retObject.adc4, newTimestamp);
 
                             if (sretObject != null && sretObject.stoxzero4.HasValue)
                             {
@@ -1649,7 +1652,7 @@ namespace Suite.Device.BriteZa.Multimeter
                             }
                         }
 
-                        if (retObject.phi != Single.NaN)
+                        if (!double.IsNaN(retObject.phi))
                         {
                             sensorData = new SensorData();
                             sensorData.Time = newTimestamp;
@@ -1714,7 +1717,7 @@ namespace Suite.Device.BriteZa.Multimeter
                             }
                         }
 
-                        if (retObject.pres != Single.NaN)
+                        if (!double.IsNaN(retObject.pres))
                         {
                             if (Sensors.Any(s => s.ChannelNumber == 7))
                             {

@@ -2,11 +2,8 @@ using log4net;
 using Suite.Device.Enums;
 using Suite.Device.Interfaces;
 using Suite.Device.Sensors;
-using Suite.Device.BriteZa.AnalogIn;
 using Suite.Device.BriteZa.Multimeter.Driver;
-using Suite.Device.BriteZa.Multimeter.Helpers.Stox;
-using Suite.Device.BriteZa.Multimeter.Sensors;
-using Suite.Device.BriteZa.Multimeter.UIHandlers;
+using static Suite.Device.BriteZa.Multimeter.Helpers.Stox;
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
@@ -433,9 +430,19 @@ namespace Suite.Device.BriteZa.Multimeter
 
             Log.Debug("EnumerateDevices - step 3");
 
-            ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query);
+            ManagementObjectCollection objects;
+            try
+            {
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher(scope, query);
 
-            ManagementObjectCollection objects = searcher.Get();
+                objects = searcher.Get();
+            }
+            catch (NotImplementedException)
+            {
+                // No WMI on this platform (Mono): the USB serial ports stand for the plug-and-play
+                // devices the query looks for, and the device query tells an amplifier apart.
+                return SerialPorts.GetScannablePortNames().Where(p => p.Contains("ttyUSB") || p.Contains("ttyACM")).ToList();
+            }
 
             Log.Debug("EnumerateDevices - step 4");
             string serialPort = "";

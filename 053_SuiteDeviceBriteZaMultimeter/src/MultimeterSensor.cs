@@ -6,12 +6,11 @@ using System.Text;
 using System.Threading;
 using log4net;
 using Newtonsoft.Json;
-using Suite.Device.DataInterface;
 using Suite.Device.Enums;
 using Suite.Device.Sensors;
 using Suite.Device.BriteZa.Multimeter.Driver;
 using Suite.Device.BriteZa.Multimeter.Helpers;
-using Suite.Device.BriteZa.Multimeter.Helpers.Stox;
+using static Suite.Device.BriteZa.Multimeter.Helpers.Stox;
 using Suite.Foundation;
 using Suite.Utilities;
 using Suite.Utilities.Helpers;
@@ -41,7 +40,7 @@ namespace Suite.Device.BriteZa.Multimeter
         }
         public SensorEeprom Eeprom = null;
         public SensorEeprom EepromOptical = null;
-        private StoxSettings stox = null;
+        private StoxSettings stox;
         private BriteZaSensorType briteZaSensorType = BriteZaSensorType.NONE;
 
         public AnalogInSettings AnalogInChannelSettings { get; set; }

@@ -13,7 +13,7 @@ namespace Suite.Device.BriteZa.BriteZaServiceClient
     /// </summary>
     public class BriteZaServiceClient : DuplexClientBase<IBriteZaDuplexService>, IBriteZaDuplexService
     {
-        public BriteZaServiceClient(InstanceContext callbackInstance, WSDualHttpBinding binding, EndpointAddress endpointAddress) : base(callbackInstance, binding, endpointAddress)
+        public BriteZaServiceClient(InstanceContext callbackInstance, System.ServiceModel.Channels.Binding binding, EndpointAddress endpointAddress) : base(callbackInstance, binding, endpointAddress)
         {
 
         }

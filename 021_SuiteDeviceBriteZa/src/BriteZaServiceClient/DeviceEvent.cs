@@ -19,5 +19,7 @@ namespace Suite.Device.BriteZa.BriteZaServiceClient
 
         // Detecting new device.
         DeviceAdded,
+
+        eepromRead,
     }
 }
