@@ -24,6 +24,16 @@ namespace Suite.Device.BriteZa.BriteZaDevice
     /// </summary>
     public class BriteZaMmm : IDAQDevice
     {
+        /// <summary>
+        /// Where an optode channel's calibration takes the air pressure from: the amplifier's
+        /// pressure channel or a value entered by hand.
+        /// </summary>
+        public enum PressureMode
+        {
+            Manual,
+            Auto
+        }
+
         public CalibrationEventHandler calibrationDelegate;
         public MultimeterDevice.BriteZaEepromEventHandler EepromDelegate;
 

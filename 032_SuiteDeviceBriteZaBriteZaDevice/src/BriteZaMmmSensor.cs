@@ -21,6 +21,7 @@ namespace Suite.Device.BriteZa.BriteZaDevice
         public bool IsActive { get; set; }
         public int channelType { get; set; }
         public int SensorFittingId { get; set; }
+        public int SensorSizeId { get; set; }
 
         public bool CanStox { get; set; }
         public bool StoxIsActive { get; set; }
@@ -51,6 +52,15 @@ namespace Suite.Device.BriteZa.BriteZaDevice
         public void setSensorType(SensorType sensorType)
         {
             Type = sensorType;
+        }
+
+        /// <summary>
+        /// The value of a reading computed in software at the temperature; a channel without an
+        /// optode keeps the reading.
+        /// </summary>
+        public virtual double SWcalibratedValue(double dphi, double temperature)
+        {
+            return dphi;
         }
     }
 }

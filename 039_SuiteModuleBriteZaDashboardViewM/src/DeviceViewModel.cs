@@ -38,6 +38,7 @@ using System.Security.Cryptography;
 using Suite.Utilities.Helpers;
 using Suite.Device.Enums.SensorProperties;
 using Suite.Foundation;
+using Suite.Utilities.ViewModel;
 
 namespace Suite.Module.BriteZa.Dashboard.ViewModels
 {
@@ -84,6 +85,19 @@ namespace Suite.Module.BriteZa.Dashboard.ViewModels
         public ICommand SelectCommand { get; set; }
         ISensor selectedIsensor;
         public bool DisplayPressureChannel = false;
+
+        /// <summary>
+        /// The dashboard of the application's amplifiers: it shows the channel settings of the
+        /// sensor its view selects and follows the changes other views make to them.
+        /// </summary>
+        public DeviceViewModel(IAppInfrastructure appInfrastructure)
+        {
+            _appInfrastructure = appInfrastructure;
+            propertiesHelper = new SensorPropertiesHelper();
+            SelectCommand = new RelayCommand(channelTag => SetSelectedDevice((string)channelTag));
+            CheckForPressureDisplay();
+            RegisterEventsMessages();
+        }
 
         public void RegisterEventsMessages()
         {
@@ -1174,7 +1188,7 @@ namespace Suite.Module.BriteZa.Dashboard.ViewModels
         {
             ResetConnectionTimer();
             List<BritezaDeviceObj> _devices = e.devices;
-            long _ts = e.Timestamp;
+            DateTime _ts = e.Timestamp;
 
             IsConnectedToService = true;
 
@@ -1231,8 +1245,8 @@ namespace Suite.Module.BriteZa.Dashboard.ViewModels
                 DeviceContract devCon = _dContract;
                 if (devCon != null)
                 {
-                    List<uint> addedDevices = devCon.AddedDevices;
-                    List<uint> removedDevices = devCon.RemovedDevices;
+                    List<BritezaDeviceObj> addedDevices = devCon.AddedDevices;
+                    List<BritezaDeviceObj> removedDevices = devCon.RemovedDevices;
                     List<BritezaDeviceObj> devicesUAM = devCon.Devices;
 
                     SetDeviceObjects(devicesUAM);                    

@@ -1,6 +1,7 @@
 // Stands in for Telerik UI for WPF: RadGridView as a plain WPF DataGrid with the grid events the code handles.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -48,6 +49,25 @@ namespace Telerik.Windows.Controls
         }
 
         public bool ShowGroupPanel { get; set; }
+
+        public new event EventHandler<GridViewSortingEventArgs> Sorting;
+
+        protected override void OnSorting(DataGridSortingEventArgs eventArgs)
+        {
+            var direction = eventArgs.Column.SortDirection;
+            var args = new GridViewSortingEventArgs
+            {
+                Column = eventArgs.Column,
+                DataControl = this,
+                OldSortingState = direction == null ? SortingState.None : direction == ListSortDirection.Ascending ? SortingState.Ascending : SortingState.Descending
+            };
+            Sorting?.Invoke(this, args);
+            eventArgs.Handled = args.Cancel;
+            if (!args.Cancel)
+            {
+                base.OnSorting(eventArgs);
+            }
+        }
 
         public new IList<object> SelectedItems => base.SelectedItems.Cast<object>().ToList();
 

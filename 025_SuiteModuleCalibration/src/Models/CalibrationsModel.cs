@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using Suite.Device.Enums.SensorProperties;
 using Suite.Device;
+using Suite.Device.BriteZa.BriteZaDevice;
+using Suite.Device.Enums;
 using Suite.Device.Interfaces;
 using Suite.Foundation;
 using Suite.Infrastructure;
@@ -79,11 +81,17 @@ namespace Suite.Module.Calibration.Models
                                     default:
                                         SensorCalibrations.Add(new SensorNCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
                                         break;
-#if !PENDING_DRIVERS
                                     case CalibrationType.BriteZaMultimeter:
-                                        SensorCalibrations.Add(new SensorBriteZaCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
+                                    // A nitrate sensor's type is that of its nitrate calibration
+                                    // once one is applied.
+                                    case CalibrationType.Uinterference:
+                                    case CalibrationType.MultiPoint:
+                                    case CalibrationType.NitrateNewMultiPoint:
+                                        if ((sensor as SwBriteZaMmmSensor)?.BriteZaCommonSensorType == BriteZaCommonSettingSensorType.NO3)
+                                            SensorCalibrations.Add(new SensorBriteZaNitrateCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
+                                        else
+                                            SensorCalibrations.Add(new SensorBriteZaCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
                                         break;
-#endif
 
                                 }
                             }

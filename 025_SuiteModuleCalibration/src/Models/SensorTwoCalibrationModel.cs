@@ -4,9 +4,7 @@ using Suite.Device.Enums;
 using Suite.Device.Firesting;
 using Suite.Device.FieldMultimeter;
 using Suite.Device.Interfaces;
-#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.BriteZaDevice;
-#endif
 using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Interfaces;
@@ -199,7 +197,6 @@ namespace Suite.Module.Calibration.Models
         /// Same sequence as CalibrateFirestingHigh, for BriteZaMmm devices. Here the manual pressure
         /// mode and value come from the sensor's own calibration facet, not from the device.
         /// </summary>
-#if !PENDING_DRIVERS
         public void CalibrateFirestingHighBriteZa(int humidity, OptodeTemperatureViewModel temperatureMode, int firestingSensorCode, int salinity)
         {
             try
@@ -256,7 +253,6 @@ namespace Suite.Module.Calibration.Models
                 throw;
             }
         }
-#endif
 
 
         /// <summary>
@@ -371,7 +367,6 @@ namespace Suite.Module.Calibration.Models
                     calibrate = (d, t) => firestingSensor.SWcalibratedValue(d, t);
                 }
             }
-#if !PENDING_DRIVERS
             else if (Sensor.GetType() == typeof(SwBriteZaMmmSensor))
             {
                 BriteZaMmmSensor britezaSensor = Sensor as SwBriteZaMmmSensor;
@@ -380,7 +375,6 @@ namespace Suite.Module.Calibration.Models
                     calibrate = (d, t) => britezaSensor.SWcalibratedValue(d, t);
                 }
             }
-#endif
             else
             {
                 FirestingSensor firestingSensor = Sensor as FirestingSensor;
@@ -654,7 +648,6 @@ namespace Suite.Module.Calibration.Models
                         comp_KSV_T = (long) (parameters.kt * 100000.0)
                     };
                 }
-#if !PENDING_DRIVERS
                 else if (Sensor.GetType() == typeof(SwBriteZaMmmSensor))
                 {
                     Parameters parameters = ((SwBriteZaMmmSensor.CalibrationFacet)cf).Compensator.GetParameters();
@@ -687,7 +680,6 @@ namespace Suite.Module.Calibration.Models
                         comp_KSV_T = (long)(parameters.kt * 100000.0)
                     };
                 }
-#endif
                 else
                 {
                     SelectedCalibration = new TwoPointCalibration

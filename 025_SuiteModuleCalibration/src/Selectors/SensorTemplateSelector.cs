@@ -2,9 +2,7 @@ using Suite.Module.Calibration.ViewModels;
 using System.Windows;
 using System.Windows.Controls;
 using Suite.Device.Enums;
-#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.BriteZaDevice;
-#endif
 using Suite.Foundation;
 
 namespace Suite.Module.Calibration.Selectors
@@ -69,7 +67,6 @@ namespace Suite.Module.Calibration.Selectors
 
                     // Matches the exact type only, so a class derived from SwBriteZaMmmSensor falls
                     // through to the temperature template.
-#if !PENDING_DRIVERS
                     if (viewModel.Sensor.GetType() == typeof(SwBriteZaMmmSensor))
                     {
                         // A BriteZa sensor whose temperature type is known still ends up with the
@@ -79,9 +76,7 @@ namespace Suite.Module.Calibration.Selectors
                             return this.BriteZaSensorTemplate;
                         }
                     }
-                    else
-#endif
-                    if (viewModel.GetType() == typeof(SensorNCalibrationViewModel))
+                    else if (viewModel.GetType() == typeof(SensorNCalibrationViewModel))
                     {
                         // Only these two device types get the primary template; other devices fall
                         // through to the temperature template.

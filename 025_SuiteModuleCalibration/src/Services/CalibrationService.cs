@@ -75,9 +75,9 @@ namespace Suite.Module.Calibration.Services
         void SaveExpressionCalibration(ISensor sensor, ExpressionCalibrationS calibration);
         void SaveExpressionCalibrationToCommonDatabase(ISensor sensor, AppDaqDevice device, ExpressionCalibrationS calibration);
         void SaveNitrateCalibrationToCommonDatabase(ISensor sensor, AppDaqDevice device, BriteZaCalibration calibration,
-            List<CalibrationPoint> calibrationData);
+            List<NitrateCalibrationPoint> calibrationData);
         void AddCalibrationBriteZaNitrate(long experimentId, long sensorId, BriteZaCalibration calibration,
-            List<CalibrationPoint> calibrationData, NitrateCalibrationType model);
+            List<NitrateCalibrationPoint> calibrationData, NitrateCalibrationType model);
     }
 
     /// <summary>
@@ -104,10 +104,10 @@ namespace Suite.Module.Calibration.Services
             AddCalibrationRow(experimentId, sensorId, calibration, calibrationData);
         }
 
-        public void AddCalibrationBriteZaNitrate(long experimentId, long sensorId, BriteZaCalibration calibration, List<CalibrationPoint> calibrationData, NitrateCalibrationType model)
+        public void AddCalibrationBriteZaNitrate(long experimentId, long sensorId, BriteZaCalibration calibration, List<NitrateCalibrationPoint> calibrationData, NitrateCalibrationType model)
         {
             calibration.Calibration_type = (int)model;
-            AddCalibrationBriteZa(experimentId, sensorId, calibration, calibrationData);
+            AddCalibrationRow(experimentId, sensorId, calibration, calibrationData);
         }
 
         public void AddLightCalibration(long experimentId, long sensorId, NPointCalibration calibration, List<CalibrationPoint> calibrationPoints)
@@ -191,9 +191,9 @@ namespace Suite.Module.Calibration.Services
             SaveCommonCalibration(sensor, device, calibration, calibrationData);
         }
 
-        public void SaveNitrateCalibrationToCommonDatabase(ISensor sensor, AppDaqDevice device, BriteZaCalibration calibration, List<CalibrationPoint> calibrationData)
+        public void SaveNitrateCalibrationToCommonDatabase(ISensor sensor, AppDaqDevice device, BriteZaCalibration calibration, List<NitrateCalibrationPoint> calibrationData)
         {
-            SaveBriteZaCalibrationToCommonDatabase(sensor, device, calibration, calibrationData);
+            SaveCommonCalibration(sensor, device, calibration, calibrationData);
         }
 
         /// <summary>
@@ -433,7 +433,7 @@ namespace Suite.Module.Calibration.Services
         /// The common database's calibration of the sensor with this line (or this BriteZa
         /// calibration) is written again; another one is added with its points.
         /// </summary>
-        private static void SaveCommonCalibration(ISensor sensor, AppDaqDevice device, NPointCalibration calibration, List<CalibrationPoint> points)
+        private static void SaveCommonCalibration(ISensor sensor, AppDaqDevice device, NPointCalibration calibration, IEnumerable<CalibrationPoint> points)
         {
             using (var db = new CommonDBEntities(SuiteConnection.CommonDbConnectionString))
             {
@@ -448,7 +448,7 @@ namespace Suite.Module.Calibration.Services
                 db.SaveChanges();
                 var storedId = stored.Id;
                 db.CommonCalibrationDatas.RemoveRange(db.CommonCalibrationDatas.Where(p => p.CalibrationId == storedId));
-                foreach (var point in points ?? new List<CalibrationPoint>())
+                foreach (var point in points ?? Enumerable.Empty<CalibrationPoint>())
                 {
                     db.CommonCalibrationDatas.Add(new CommonCalibrationData { CalibrationId = storedId, Time = UnixTimeConverter.ToDBTime(point.Time), Concentration = point.Concentration, Signal = point.Signal });
                 }

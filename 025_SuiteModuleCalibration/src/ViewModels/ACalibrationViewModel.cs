@@ -15,10 +15,8 @@ using Suite.Device.Enums.SensorProperties;
 using Suite.Device.Firesting;
 using Suite.Device.Interfaces;
 using Suite.Device.MiniDataLogger;
-#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.Multimeter;
 using Suite.Device.BriteZa.BriteZaDevice;
-#endif
 using Suite.Foundation;
 using Suite.Foundation.Converters;
 using Suite.Infrastructure;
@@ -91,9 +89,7 @@ namespace Suite.Module.Calibration.ViewModels
             _appInfrastructure = appInfrastructure;
             sensorPropertiesHelper = new SensorPropertiesHelper();
            _appInfrastructure.Messenger.Register<MsgCloseFinishedPane>(this, SelectFolderHandler);
-#if !PENDING_DRIVERS
            _appInfrastructure.Messenger.Register<MsgSelectedBriteZaSensorSettingsChanged>(this, BriteZaSensorSettingsChanged);
-#endif
 
 
 
@@ -123,7 +119,6 @@ namespace Suite.Module.Calibration.ViewModels
                     ((FirestingDeviceV2)device.Device).eepromDelegate += this.onEepromChanged;
                     ((FirestingDeviceV2)device.Device).eepromDelegate += this.displayCalibrationWarning;
                 }
-#if !PENDING_DRIVERS
                 else if (device.Device.GetType() == typeof(BriteZaMmm))
                 {
                     if ((device.Device as BriteZaMmm).EepromDelegate == null)
@@ -138,7 +133,6 @@ namespace Suite.Module.Calibration.ViewModels
                     }
 
                 }
-#endif
             }
         }
         /// <summary>
@@ -177,7 +171,6 @@ namespace Suite.Module.Calibration.ViewModels
             }
         }
 
-#if !PENDING_DRIVERS
         private void displayCalibrationWarningBriteZa(int serial,
             int channel,
             MultimeterDevice.EepromEvent _event,
@@ -191,7 +184,7 @@ namespace Suite.Module.Calibration.ViewModels
             try
             {
                 string newVal = serial.ToString() + deviceSerial + _event.ToString();
-                MultimeterDevice tmp = (MultimeterDevice)this.Device;
+                BriteZaMmm tmp = (BriteZaMmm)this.Device;
 
                 if (SensorType != "Temperature" && deviceSerial == tmp.SerialNumber)
                 {
@@ -210,7 +203,6 @@ namespace Suite.Module.Calibration.ViewModels
                 Log.Error(e);
             }
         }
-#endif
         /// <summary>
         /// Firesting EEPROM handler. It acts only for this view model's channel and device, and
         /// never for temperature sensors. An empty channel means the device-level optode, reported
@@ -254,7 +246,6 @@ namespace Suite.Module.Calibration.ViewModels
         /// BriteZa EEPROM handler. Because only one view model subscribes per device, events for
         /// other channels arrive here too and are handled through the device's Sensors list.
         /// </summary>
-#if !PENDING_DRIVERS
         private void onBriteZaEepromChanged(string serial,
             int channel,
             MultimeterDevice.EepromEvent _event,
@@ -277,7 +268,7 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 return;
             }
-            MultimeterDevice tmp = (MultimeterDevice)this.Device;
+            BriteZaMmm tmp = (BriteZaMmm)this.Device;
             // Removing channel 0 clears this list whatever channel this view model shows.
             if (channel == 0 && _event == MultimeterDevice.EepromEvent.Disconnected)
             {
@@ -351,7 +342,11 @@ namespace Suite.Module.Calibration.ViewModels
                 // First() throws if the device has no sensor on the event's channel.
                 ISensor sensor = (tmp as BriteZaMmm).Sensors.First(d => d.ChannelNumber == channel);
                 Log.Debug("OndeviceChanged ACalibrationViewModel 2 - channel: " + sensor.ChannelNumber.ToString());
+#if !PENDING_020
                 MsgDeviceChanged fromUni = new MsgDeviceChanged(deviceSerial, channel, serial, _event);
+#else
+                MsgDeviceChanged fromUni = new MsgDeviceChanged { deviceSerial = deviceSerial, channel = channel, eeprom = serial };
+#endif
                 if ((sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.electrochemical)
                 {
                     fromUni.Polarisation = (int)(sensor as SwBriteZaMmmSensor).Polarisation;
@@ -434,7 +429,6 @@ namespace Suite.Module.Calibration.ViewModels
             }
             Log.Debug("OnDeviceChanged: END");
         }
-#endif
 
         /// <summary>
         /// Boxes the int and unboxes it as T. This succeeds only when T is an enum whose underlying
@@ -475,7 +469,6 @@ namespace Suite.Module.Calibration.ViewModels
                     {
                         if (device.Device.CanPushCalibrations)
                         {
-#if !PENDING_DRIVERS
                             if (device.Device.GetType() == typeof(BriteZaMmm))
                             {
                                 if (SelectedCalibration == null)
@@ -515,7 +508,6 @@ namespace Suite.Module.Calibration.ViewModels
                                 }
                             }
                             else
-#endif
                             {
 
                                 device.Device.UpdateChannelSettings(1);
@@ -535,7 +527,7 @@ namespace Suite.Module.Calibration.ViewModels
         /// through AddToCalibrations. On BriteZa the entry is swapped only when
         /// AreCalibrationsIdentical reports a difference from the listed one.
         /// </summary>
-        private void RefreshFieldCalibration()
+        protected void RefreshFieldCalibration()
         {
             ICalibrationDataViewModel cal = null;
             foreach (var dev in _appInfrastructure.DeviceManager.ExperimentDaqDevices)
@@ -547,7 +539,6 @@ namespace Suite.Module.Calibration.ViewModels
                         cal = RetrieveCalibration(CalibrationRetrievalType.FieldCalibration);
                         AddToCalibrations(cal);
                     }
-#if !PENDING_DRIVERS
                     else if (dev.Device.GetType() == typeof(BriteZaMmm))
                     {
                         foreach (ISensor sensor in dev.Sensors)
@@ -571,7 +562,6 @@ namespace Suite.Module.Calibration.ViewModels
                             }
                         }
                     }
-#endif
                 }
             }
         }
@@ -687,9 +677,7 @@ namespace Suite.Module.Calibration.ViewModels
 
                     if (this.Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                     {
-#if !PENDING_DRIVERS
                         if (device.Device.GetType() != typeof(BriteZaMmm))
-#endif
                         {
                             FirestingCalibration fireCal = _appInfrastructure.CalibrationsHelper.GetLastFirestingCalibration((device.Device as FirestingDeviceV2).EepromSerialNumber, this.Sensor);
 
@@ -754,7 +742,6 @@ namespace Suite.Module.Calibration.ViewModels
                                 this._model.SaveCalibration(cal);
                             }
                         }
-#if !PENDING_DRIVERS
                         else
                         {
                             ServiceAgent.FirestingCalibration latestUniCalib =
@@ -816,7 +803,6 @@ namespace Suite.Module.Calibration.ViewModels
                                 this._model.SaveCalibration(cal);
                             }
                         }
-#endif
                     }
                 }
             }
@@ -825,7 +811,6 @@ namespace Suite.Module.Calibration.ViewModels
         /// Handles only Dissolution0 sensors. It returns with nothing added when the database has
         /// no calibration for this device serial and sensor.
         /// </summary>
-#if !PENDING_DRIVERS
         private void GetLastLocalBriteZaCalibration()
         {
             foreach (var device in _appInfrastructure.DeviceManager.ExperimentDaqDevices)
@@ -858,7 +843,6 @@ namespace Suite.Module.Calibration.ViewModels
                 }
             }
         }
-#endif
         /// <summary>
         /// Adds and saves only when no listed calibration matches on serial, creation time, slope,
         /// intercept, pressure and temperature. The casts assume every entry in the list is a
@@ -912,7 +896,6 @@ namespace Suite.Module.Calibration.ViewModels
                     }
                 }
             }
-#if !PENDING_DRIVERS
             else if (this.Device.GetType() == typeof(BriteZaMmm))
             {
                 if (_appInfrastructure.AppMode != AppMode.Loaded)
@@ -978,7 +961,6 @@ namespace Suite.Module.Calibration.ViewModels
                     }
                 }
             }
-#endif
         }
 
         /// <summary>
@@ -996,7 +978,6 @@ namespace Suite.Module.Calibration.ViewModels
                     GetLastLocalCalibration();
                 });
             }
-#if !PENDING_DRIVERS
             else if (this.Device.GetType() == typeof(BriteZaMmm))
             {
                 RetrieveCalibrations();
@@ -1031,7 +1012,6 @@ namespace Suite.Module.Calibration.ViewModels
                     });
                 }
             }
-#endif
             else
             {
                 // For other device types the stored LastCalibration is numbered one past the last
@@ -1071,7 +1051,6 @@ namespace Suite.Module.Calibration.ViewModels
         /// Broadcasts the channel settings as a wasChanged device event. Polarisation, gain and
         /// A-number are filled in only when the calibration is a plain BriteZaCalibration.
         /// </summary>
-#if !PENDING_DRIVERS
         private void UpdateBriteZa(ICalibrationDataViewModel calibration)
         {
             var dev = this.Device;
@@ -1094,7 +1073,11 @@ namespace Suite.Module.Calibration.ViewModels
             }
 
             Log.Debug("OndeviceChanged ACalibrationViewModel 3 - channel: " + sensor.ChannelNumber.ToString());
+#if !PENDING_020
             MsgDeviceChanged tmp = new MsgDeviceChanged(devSerial, sensorSerial, _event);
+#else
+            MsgDeviceChanged tmp = new MsgDeviceChanged { deviceSerial = devSerial, eeprom = sensorSerial };
+#endif
             tmp.channel = sensor.ChannelNumber;
             if (cal.GetType() == typeof(BriteZaCalibration))
             {
@@ -1115,7 +1098,6 @@ namespace Suite.Module.Calibration.ViewModels
 
             _appInfrastructure.Messenger.Send(tmp);
         }
-#endif
 
         /// <summary>
         /// BriteZa settings are broadcast only for models that are neither two-point nor N-point.
@@ -1123,13 +1105,11 @@ namespace Suite.Module.Calibration.ViewModels
         /// </summary>
         private void OnRetrieveCalibrationConfirmClosed(object sender, WindowClosedEventArgs e, ConfirmCalibrationSelectionEventArgs confirmArgs, ICalibrationDataViewModel calibration)
         {
-#if !PENDING_DRIVERS
             if ((_model is SensorTwoCalibrationModel) == false
                 && (_model is SensorNCalibrationModel) == false)
             {
                 UpdateBriteZa(calibration);
             }
-#endif
 
             SelectedCalibration = calibration;
             ApplyOldCalibration();
@@ -1187,7 +1167,6 @@ namespace Suite.Module.Calibration.ViewModels
                         calib.RequestSelectionOfThisCalibration += new ConfirmCalibrationSelectionHandler(OnRequestSelectionOfThisCalibration);
                     }
                 }
-#if !PENDING_DRIVERS
                 else if (device.Device.GetType() == typeof(BriteZaMmm))
                 {
                     // BriteZa calibrations come from this view model's sensor and not from the
@@ -1217,7 +1196,6 @@ namespace Suite.Module.Calibration.ViewModels
                         calib.RequestSelectionOfThisCalibration += new ConfirmCalibrationSelectionHandler(OnRequestSelectionOfThisCalibration);
                     }
                 }
-#endif
             }
             return calib;
         }
@@ -1226,7 +1204,6 @@ namespace Suite.Module.Calibration.ViewModels
         /// Chooses the view model type from the sensor's calibration type. Firesting gives a
         /// two-point entry and Dissolution0 gives a BriteZa entry. Any other type returns null.
         /// </summary>
-#if !PENDING_DRIVERS
         public ICalibrationDataViewModel RetrieveBriteZaCalibration(CalibrationRetrievalType cal_type, ISensor sensor)
         {
             ICalibration cal = null;
@@ -1290,7 +1267,6 @@ namespace Suite.Module.Calibration.ViewModels
             }
             return calib;
         }
-#endif
         /// <summary>
         /// Wraps an existing calibration as a BriteZa list entry. Only FieldCalibration is
         /// supported: with any other type calib stays null and setting Comment throws.
@@ -1394,7 +1370,6 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     return (this._model.Device as FirestingDeviceV2).EEPromIsConnected;
                 }
-#if !PENDING_DRIVERS
                 else if (this._model.Device.GetType() == typeof(BriteZaMmm))
                 {
                     // BriteZa channels can push only when the channel is active and its common
@@ -1403,7 +1378,6 @@ namespace Suite.Module.Calibration.ViewModels
                         ((this.Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.not_present) && 
                         (this.Sensor as SwBriteZaMmmSensor).IsActive;
                 }
-#endif
                 return false;
 
             }
@@ -1455,7 +1429,6 @@ namespace Suite.Module.Calibration.ViewModels
                         return (this.Device as FirestingDeviceV2).EEPromIsConnected;
                     }
                 }
-#if !PENDING_DRIVERS
                 else if (this.Device.GetType() == typeof(BriteZaMmm))
                 {
                     if ((_model.Sensor as BriteZaMmmSensor).IsActive)
@@ -1501,7 +1474,6 @@ namespace Suite.Module.Calibration.ViewModels
                         return false;
                     }
                 }
-#endif
                 return _model.IsCalibrated;
             }
         }
@@ -1621,7 +1593,6 @@ namespace Suite.Module.Calibration.ViewModels
         /// thread, and then writes the full configuration to the device. Failures are logged and
         /// not rethrown.
         /// </summary>
-#if !PENDING_DRIVERS
         private void BriteZaSensorSettingsChanged(MsgSelectedBriteZaSensorSettingsChanged obj)
         {
             if (this.Sensor.GetType() != typeof(SwBriteZaMmmSensor))
@@ -1706,6 +1677,5 @@ namespace Suite.Module.Calibration.ViewModels
                 }
              }
         }
-#endif
     }
 }

@@ -50,7 +50,6 @@ namespace Suite.Module.Calibration.ViewModels
                             calibrationViewModel = new SensorExpressionCalibrationViewModel(_appInfrastructure, 
                                 (SensorExpressionCalibrationModel)sensorCalibration);
                         break;
-#if !PENDING_DRIVERS
                         case CalibrationType.Two_BriteZa:
                             // Two_BriteZa sensors can hold either model kind, so the exact runtime
                             // type decides. A subclass of SensorTwoCalibrationModel would fall to
@@ -67,7 +66,6 @@ namespace Suite.Module.Calibration.ViewModels
                             }
 
                         break;
-#endif
                         case CalibrationType.Manual:
                         case CalibrationType.N_BriteZa:
                         // The types that CalibrationsModel.Create gives the N-point model.
@@ -75,29 +73,32 @@ namespace Suite.Module.Calibration.ViewModels
                             calibrationViewModel = new SensorNCalibrationViewModel(_appInfrastructure, 
                                 (SensorNCalibrationModel)sensorCalibration);
                         break;
-#if !PENDING_DRIVERS
                         case CalibrationType.BriteZaMultimeter:
+                        case CalibrationType.Uinterference:
+                        case CalibrationType.MultiPoint:
+                        case CalibrationType.NitrateNewMultiPoint:
+                            // CalibrationsModel.Create gives a nitrate sensor the nitrate model.
+                            if (sensorCalibration is SensorBriteZaNitrateCalibrationModel nitrateCalibration)
+                            {
+                                calibrationViewModel = new SensorBriteZaNitrateCalibrationViewModel(_appInfrastructure, nitrateCalibration);
+                                break;
+                            }
                             calibrationViewModel = new SensorBriteZaCalibrationViewModel(_appInfrastructure, 
                                 (SensorBriteZaCalibrationModel)sensorCalibration);
                         break;
-#endif
                         case CalibrationType.TwoPoint:
                             // A Two sensor may carry an N-point model. Only an exact
                             // SensorNCalibrationModel goes to the N view model.
-#if !PENDING_DRIVERS
                             if (sensorCalibration.GetType() == typeof(SensorNCalibrationModel))
-#endif
                             {
                                 calibrationViewModel = new SensorNCalibrationViewModel(_appInfrastructure,
                                     (SensorNCalibrationModel)sensorCalibration);
                             }
-#if !PENDING_DRIVERS
                             else
                             {
                                 calibrationViewModel = new SensorTwoCalibrationViewModel(_appInfrastructure,
                                     (SensorTwoCalibrationModel)sensorCalibration);
                             }
-#endif
 
                         break;
                     }

@@ -1,7 +1,5 @@
 using Suite.Device.Interfaces;
-#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.BriteZaDevice;
-#endif
 using Suite.Infrastructure;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.ViewModels;

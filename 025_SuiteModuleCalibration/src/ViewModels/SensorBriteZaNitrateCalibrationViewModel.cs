@@ -424,12 +424,14 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     // The bitwise | evaluates both comparisons; the result equals || here. An
                     // EEPROM read or a calibration write reloads the field calibration.
+#if !PENDING_020
                     if (message.eepromEventBriteZa == Suite.Device.BriteZa.Multimeter.MultimeterDevice.EepromEvent.Connected
                         | message.eepromEventBriteZa ==
                         Suite.Device.BriteZa.Multimeter.MultimeterDevice.EepromEvent.Changed)
                     {
                         RefreshFieldCalibration();
                     }
+#endif
                 }
 
                 base.OnPropertyChanged(() => IsCalibrated);
@@ -1108,7 +1110,7 @@ namespace Suite.Module.Calibration.ViewModels
             }
         }
 
-        public override void UpdateCalibrationData(ICalibration calibration)
+        public void UpdateCalibrationData(ICalibration calibration)
         {
             _model.UpdateCalibrationComment(calibration, new List<CalibrationPoint>(CalibrationPoints));
         }

@@ -852,13 +852,11 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 _salinity = (int)value;
                 OnPropertyChanged(() => Salinity);
-#if !PENDING_DRIVERS
                 if (Device.GetType() == typeof(Suite.Device.BriteZa.BriteZaDevice.BriteZaMmm))
                 {
                     if (((Suite.Device.BriteZa.BriteZaDevice.SwBriteZaMmmSensor)Sensor).BriteZaCommonSensorType != BriteZaCommonSettingSensorType.temperature)//temp press
                         ((Sensor)((Suite.Device.BriteZa.BriteZaDevice.SwBriteZaMmmSensor)Sensor)).Salinity = _salinity;
                 }
-#endif
                 
             }
         }

@@ -16,9 +16,7 @@ using Suite.Device;
 using Suite.Device.Enums;
 using Suite.Device.FieldMultimeter;
 using Suite.Device.Firesting;
-#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.BriteZaDevice;
-#endif
 using System.Collections.ObjectModel;
 using System.Linq;
 using Suite.Module.Calibration.ViewModels.DataViewModels;

@@ -34,20 +34,16 @@ namespace Suite.Module.Calibration.Views
 			{
 				// Exact type comparison, so subclasses of these row types fall through to
 				// EditComment.
-#if !PENDING_DRIVERS
 				if (e.NewData.GetType() == typeof(BriteZaCalibrationDataViewModel))
 				{
 					EditBriteZaComment(e.NewData);
 					return;
 				}
-#endif
-#if !PENDING_DRIVERS
 				if (e.NewData.GetType() == typeof(BriteZaTwoPointCalibrationDataViewModel))
 				{
 					EditBriteZaComment(e.NewData);
 					return;
 				}
-#endif
 				EditComment(e.NewData);
 			}
 			else
@@ -60,7 +56,6 @@ namespace Suite.Module.Calibration.Views
 		/// The row edit can finish after the grid's DataContext was cleared, so the view model
 		/// stored on that change is used instead.
 		/// </summary>
-#if !PENDING_DRIVERS
 		private void EditBriteZaComment(object newData)
 		{
 			// Throws InvalidCastException if the DataContext is a different view model type.
@@ -87,7 +82,6 @@ namespace Suite.Module.Calibration.Views
 				vm.UpdateCalibrationData(data.Calibration);
 			}
 		}
-#endif
 
 		/// <summary>
 		/// Same fallback as EditBriteZaComment, for the N-sensor view model.
@@ -131,12 +125,10 @@ namespace Suite.Module.Calibration.Views
 				{
 					this.previousViewModel = (SensorNCalibrationViewModel)e.OldValue;
 				}
-#if !PENDING_DRIVERS
 				if ((e.NewValue == null) && (e.OldValue.GetType() == typeof(SensorBriteZaCalibrationViewModel)))
 				{
 					this.previousViewModel = (SensorBriteZaCalibrationViewModel)e.OldValue;
 				}
-#endif
 			}
 		}
 	}

@@ -28,7 +28,6 @@ namespace Suite.Module.Calibration.Views
                 if (e.NewData != null)
                 {                    
                     // GetType() equality matches the exact type only, not derived types.
-#if !PENDING_DRIVERS
                     if (e.NewData.GetType() == typeof(BriteZaCalibrationDataViewModel))
                     {
                         EditBriteZaComment( e.NewData );
@@ -38,7 +37,6 @@ namespace Suite.Module.Calibration.Views
                         EditBriteZaComment( e.NewData );
                     }
                     else
-#endif
                     {
                         EditComment( e.NewData );
                     }
@@ -62,7 +60,6 @@ namespace Suite.Module.Calibration.Views
         /// Pushes the edited row's calibration to the BriteZa view model, falling back to the last
         /// view model seen before DataContext was cleared.
         /// </summary>
-#if !PENDING_DRIVERS
         private void EditBriteZaComment(object newData)
         {
             // A DataContext of another type makes this cast throw before the try block, so the
@@ -97,7 +94,6 @@ namespace Suite.Module.Calibration.Views
                 Log.Error(ex);
             }
         }
-#endif
 
         /// <summary>
         /// Same flow as EditBriteZaComment, for SensorNCalibrationViewModel.
@@ -155,12 +151,10 @@ namespace Suite.Module.Calibration.Views
                         previousViewModel = (SensorNCalibrationViewModel)e.OldValue;
                     }
 
-#if !PENDING_DRIVERS
                     if (e.NewValue == null && e.OldValue.GetType() == typeof(SensorBriteZaCalibrationViewModel))
                     {
                         previousViewModel = (SensorBriteZaCalibrationViewModel)e.OldValue;
                     }
-#endif
                 }
             }
             catch (System.Exception ex)

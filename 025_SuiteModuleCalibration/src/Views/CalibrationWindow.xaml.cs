@@ -1,9 +1,7 @@
 using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
-#if !PENDING_DRIVERS
 using Suite.Module.BriteZa.Dashboard.Views;
-#endif
 
 namespace Suite.Module.Calibration.Views
 {

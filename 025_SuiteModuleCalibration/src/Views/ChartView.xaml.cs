@@ -90,30 +90,24 @@ namespace Suite.Module.Calibration.Views
         private void DeletePointClick(object sender, RoutedEventArgs e)
         {
             SensorNCalibrationViewModel control = null;
-#if !PENDING_DRIVERS
             SensorBriteZaCalibrationViewModel uniCtrl = null;
-#endif
             if (this.DataContext.GetType() == typeof(SensorNCalibrationViewModel))
             {
                 control = (SensorNCalibrationViewModel)this.DataContext;
             }
-#if !PENDING_DRIVERS
             else
             {
                 uniCtrl = (SensorBriteZaCalibrationViewModel)this.DataContext;
             }
-#endif
 
             if (this.DataContext.GetType() == typeof(SensorNCalibrationViewModel))
 	        {
 	            control.DeletePoint();
 	        }
-#if !PENDING_DRIVERS
 	        else
             {
                 uniCtrl.DeletePoint();
             }
-#endif
             
 
             // Hides the point's annotation after deleting; this assumes the timer and annotation
@@ -133,12 +127,10 @@ namespace Suite.Module.Calibration.Views
             {
                 control.PointToDelete = point;
             }
-#if !PENDING_DRIVERS
-            else
+            else if (DataContext is SensorBriteZaCalibrationViewModel uniCtrl)
             {
-                ((SensorBriteZaCalibrationViewModel)DataContext).PointToDelete = point;
+                uniCtrl.PointToDelete = point;
             }
-#endif
         }
 
         /// <summary>

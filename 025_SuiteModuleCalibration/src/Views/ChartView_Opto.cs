@@ -67,9 +67,7 @@ namespace Suite.Module.Calibration.Views {
         /// is hidden.
         /// </summary>
         private void DeletePointClick(object sender, System.Windows.RoutedEventArgs e) {
-#if !PENDING_DRIVERS
             Suite.Module.Calibration.ViewModels.SensorTwoCalibrationViewModel viewModel = (Suite.Module.Calibration.ViewModels.SensorTwoCalibrationViewModel)this.DataContext;
-#endif
             
             _closeAnnotationTimer.Stop();
             annotation.Content = null;
