@@ -74,6 +74,19 @@ namespace Suite.Device.Serial.Tests
             return (BriteZaMmm)Enumerator.FindDevices().Single();
         }
 
+        public SwBriteZaMmmSensor Channel(int channel)
+        {
+            return (SwBriteZaMmmSensor)Device().Sensors.First(s => s.ChannelNumber == channel);
+        }
+
+        /// <summary>
+        /// The 32 words of the channel's sensor EEPROM in the stand-in.
+        /// </summary>
+        public long[] Eeprom(int channel)
+        {
+            return Amplifier.Ask("eeprom " + channel).Split(' ').Select(long.Parse).ToArray();
+        }
+
         /// <summary>
         /// A client channel of Mono's NetTcp takes a minute to close, so the enumerator's is aborted.
         /// </summary>
@@ -98,7 +111,7 @@ namespace Suite.Device.Serial.Tests
 
         private SwBriteZaMmmSensor Channel(int channel)
         {
-            return (SwBriteZaMmmSensor)fixture.Device().Sensors.First(s => s.ChannelNumber == channel);
+            return fixture.Channel(channel);
         }
 
         [Fact]
@@ -166,7 +179,7 @@ namespace Suite.Device.Serial.Tests
 
         private long[] Eeprom(int channel)
         {
-            return fixture.Amplifier.Ask("eeprom " + channel).Split(' ').Select(long.Parse).ToArray();
+            return fixture.Eeprom(channel);
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Suite.Device.Interfaces;
 using Suite.Device.Sensors;
@@ -11,42 +10,15 @@ using Suite.Infrastructure.Services;
 using Suite.Infrastructure.Tests;
 using Suite.Module.Calibration.Models;
 using Suite.ServiceAgent;
-using Xunit;
-
-// The tests share the program's one infrastructure and its current experiment, so they run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Suite.Module.Calibration.Tests
 {
     /// <summary>
     /// A new experiment whose devices and sensors are stored as the instruments module stores them,
     /// and the calibration module's models built for them as the calibration view builds them.
-    /// The machine's common database is the one the program keeps: installed from its first
-    /// template when there is none, and brought to the current version as the program does at start.
     /// </summary>
     public abstract class CalibrationExperiment : ExperimentFile
     {
-        static CalibrationExperiment()
-        {
-            if (!File.Exists(SuiteConnection.CommonDbPath))
-            {
-                Directory.CreateDirectory(Path.GetDirectoryName(SuiteConnection.CommonDbPath));
-                try
-                {
-                    File.Copy(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "CommonDB.s3db"), SuiteConnection.CommonDbPath);
-                }
-                catch (IOException)
-                {
-                    // Installed by another test run in the meantime.
-                }
-            }
-            var updater = new DatabaseUpdater(SuiteConnection.CommonDbPath);
-            if (updater.NeedUpdate)
-            {
-                updater.Run();
-            }
-        }
-
         protected CalibrationExperiment()
         {
             App.CalibrationsHelper = new CalibrationsHelper(App.ExperimentSettings, App, new InfrastructureService());

@@ -9,13 +9,14 @@ using Suite.Module.Calibration.Models;
 using Suite.Module.Calibration.ViewModels;
 using Xunit;
 
-namespace Suite.Module.Calibration.Tests
+namespace Suite.Device.Serial.Tests
 {
     /// <summary>
     /// The Opto-F1 of the Firesting client library's stand-in, whose optode reads the stand-in's
     /// simulated sample.
     /// </summary>
-    public class TwoPointCalibrationTests : CalibrationExperiment
+    [Collection("Serial")]
+    public class TwoPointCalibrationTests : CalibrationDatabases
     {
         [Fact]
         public void HighThenLowCalibrateTheOptodeAndTheCalibrationIsKeptWithTheOptode()

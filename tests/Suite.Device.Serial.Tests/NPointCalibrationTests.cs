@@ -6,9 +6,10 @@ using Suite.Device.Sensors;
 using Suite.Module.Calibration.Models;
 using Xunit;
 
-namespace Suite.Module.Calibration.Tests
+namespace Suite.Device.Serial.Tests
 {
-    public class NPointCalibrationTests : CalibrationExperiment
+    [Collection("Serial")]
+    public class NPointCalibrationTests : CalibrationDatabases
     {
         [Fact]
         public void PointsGiveTheLineThatCalibratesTheSensorAndBothDatabasesKeepIt()

@@ -6,9 +6,10 @@ using Suite.Foundation;
 using Suite.Module.Calibration.Models;
 using Xunit;
 
-namespace Suite.Module.Calibration.Tests
+namespace Suite.Device.Serial.Tests
 {
-    public class ExpressionCalibrationTests : CalibrationExperiment
+    [Collection("Serial")]
+    public class ExpressionCalibrationTests : CalibrationDatabases
     {
         [Fact]
         public void AValidExpressionCalibratesTheSensorAndIsKeptAnInvalidOneIsRefused()

@@ -10,9 +10,10 @@ using Suite.Module.Calibration.Helpers;
 using Suite.Module.Calibration.Models;
 using Xunit;
 
-namespace Suite.Module.Calibration.Tests
+namespace Suite.Device.Serial.Tests
 {
-    public class CalibrationImportTests : CalibrationExperiment
+    [Collection("Serial")]
+    public class CalibrationImportTests : CalibrationDatabases
     {
         [Fact]
         public void TheCalibrationsOfTheSameSensorComeFromAnotherExperimentFile()
