@@ -254,9 +254,13 @@ namespace Suite.Module.Calibration.Models
 
                 public long SaveNewCalibration()
         {
-            // CalculateLatestRate returns null when the fit fails, so calc must be valid before
-            // this copy runs.
+            // CalculateLatestRate returns null when the fit fails; then nothing is saved.
             BriteZaCalibration calc = CalculateLatestRate();
+            if (calc == null)
+            {
+                Log.Warn("Failed to add new calibration.");
+                return 0;
+            }
             // The fit is copied into a new object that also records the sensor settings in force
             // at calibration time (gain, polarisation, A-number, salinity, temperature and
             // pressure), with humidity always recorded as 100.
