@@ -49,7 +49,7 @@ namespace Suite.Module.Calibration.Services
 
                         using (var sel = new SQLiteCommand(@"
 SELECT Id, SensorSignal, Time
-FROM   LoggerDatas
+FROM   LoggerData
 WHERE  SensorId = @sid;", conn, tx))
                         {
                             sel.Parameters.AddWithValue("@sid", sensorId);
@@ -81,9 +81,9 @@ WHERE  SensorId = @sid;", conn, tx))
                     // Every selected row was staged under its own Id, so each subquery finds a
                     // match here.
                     using (var upd = new SQLiteCommand(@"
-UPDATE LoggerDatas
+UPDATE LoggerData
 SET
-  CalibratedSensorSignal = (SELECT Value FROM tmp_vals WHERE tmp_vals.Id = LoggerDatas.Id),
+  CalibratedSensorSignal = (SELECT Value FROM tmp_vals WHERE tmp_vals.Id = LoggerData.Id),
   calibrationId          = @calId
 WHERE SensorId = @sid;", conn, tx))
                     {
