@@ -148,11 +148,14 @@ namespace Suite.Device.Plugins
         /// <summary>
         /// A null device or sensor on either side acts as a wildcard. Example: a registration with
         /// Device null matches every device of the same type, while two non-null devices must be
-        /// the same reference. MotorDevice is not compared.
+        /// the same reference. MotorDevice must be the same reference on both sides, so a motor's
+        /// plugin is found for that motor only and never for a context without a motor.
         /// </summary>
         private static bool EqualRegistration(ActivationContext value1, ActivationContext value2)
         {
             if (value1.Type != value2.Type) return false;
+
+            if (value1.MotorDevice != value2.MotorDevice) return false;
 
             if (   value1.Device != null && value2.Device != null 
                 && (value1.Device != value2.Device)) return false;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO.Ports;
 using System.Reflection;
 using System.Text;
@@ -7,7 +8,7 @@ using System.Windows.Threading;
 using log4net;
 using Suite.Device.Interfaces;
 using Suite.Device.Motor.Events;
-using Suite.Device.Motor.Events.EventHandlers;
+using static Suite.Device.Motor.Events.EventHandlers;
 using Suite.Device.Motor.Interface;
 
 namespace Suite.Device.MotorPI
@@ -530,7 +531,7 @@ namespace Suite.Device.MotorPI
                                 int lengthToEnd = pos.Length - (lengthStart + 1);
                                 // The reply value is multiplied by 1000 and truncated. For
                                 // example, "1=12.3456" gives 12345.6, which becomes 12345.
-                                var realPosSteps = double.Parse(pos.Substring(lengthStart + 1, lengthToEnd)) * 1000;
+                                var realPosSteps = double.Parse(pos.Substring(lengthStart + 1, lengthToEnd), CultureInfo.InvariantCulture) * 1000;
 
                                 posSteps = (int)realPosSteps;
                                 if (realPosSteps > posSteps)
@@ -551,7 +552,7 @@ namespace Suite.Device.MotorPI
                             // to 12. A second failure goes to the outer catch.
                             if (lengthStart > 0)
                             {
-                                posSteps = (int)double.Parse(pos.Substring(lengthStart + 1, lengthToEnd));
+                                posSteps = (int)double.Parse(pos.Substring(lengthStart + 1, lengthToEnd), CultureInfo.InvariantCulture);
                          
                             }
                         }

@@ -6,7 +6,6 @@ using System;
 using System.Windows.Threading;
 using Telerik.Windows.Controls;
 using System.Windows.Media;
-using Suite.Device.Events.EventArgs;
 using Suite.Device.Interfaces;
 
 namespace Suite.Device.MotorPI

@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using log4net;
 using Suite.Device.Enums;
+using static System.FormattableString;
 
 namespace Suite.Device.MotorPI
 {
@@ -212,9 +213,9 @@ namespace Suite.Device.MotorPI
 
         public static string DefineVelocity(double velocity)
         {
-            // The double is formatted with the current culture. Under a locale that uses a comma
-            // decimal separator, 1.5 becomes "1,5".
-            return $"{"VEL"} {id} {velocity}{StringTerminator}";
+            // The double is formatted with the invariant culture, so 1.5 is sent as "1.5" under
+            // every locale.
+            return Invariant($"{"VEL"} {id} {velocity}{StringTerminator}");
         }
         public static string GetVelocity()
         {
@@ -223,11 +224,11 @@ namespace Suite.Device.MotorPI
 
         public static string DefineAcceleration(double acceleration)
         {
-            return $"{"ACC"} {id} {acceleration}{StringTerminator}";
+            return Invariant($"{"ACC"} {id} {acceleration}{StringTerminator}");
         }
         public static string DefineDeceleration(double acceleration)
         {
-            return $"{"DEC"} {id} {acceleration}{StringTerminator}";
+            return Invariant($"{"DEC"} {id} {acceleration}{StringTerminator}");
         }
 
         public static string GetAcceleration()
@@ -411,9 +412,9 @@ namespace Suite.Device.MotorPI
         /// <returns></returns>
         public static string MoveRelative(double length)
         {
-            // Formatted with the current culture, and the command ends with a space before the
+            // Formatted with the invariant culture, and the command ends with a space before the
             // terminator. For example, 0.5 gives "MVR 1 0.5 \n".
-            return $"MVR {id} {length} {StringTerminator}";
+            return Invariant($"MVR {id} {length} {StringTerminator}");
         }
 
         /// <summary>
@@ -423,7 +424,7 @@ namespace Suite.Device.MotorPI
         /// <returns></returns>
         public static string MoveAbsolute(double length)
         {
-            return $"{"MOV"} {id} {length}{StringTerminator}";
+            return Invariant($"{"MOV"} {id} {length}{StringTerminator}");
         }
 
         /// <summary>

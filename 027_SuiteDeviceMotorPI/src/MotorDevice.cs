@@ -1,8 +1,7 @@
 using log4net;
 using Suite.Device.Enums;
-using Suite.Device.Events.EventArgs;
 using Suite.Device.Motor.Enums;
-using Suite.Device.Motor.Events.EventHandlers;
+using static Suite.Device.Motor.Events.EventHandlers;
 using Suite.Device.Motor.Interface;
 using Suite.Utilities;
 using System;
@@ -424,7 +423,7 @@ namespace Suite.Device.MotorPI
                 var equallyIndex = result.IndexOf('=');
                 if (equallyIndex > 0)
                 {
-                    velocityFromDevice =(int)( double.Parse(result.Substring(equallyIndex+1, 6)) * 1000);
+                    velocityFromDevice =(int)( double.Parse(result.Substring(equallyIndex+1, 6), CultureInfo.InvariantCulture) * 1000);
                 }
             }
             return velocityFromDevice;
@@ -469,7 +468,7 @@ namespace Suite.Device.MotorPI
                 int distanceFromEqunals = result.Length - result.IndexOf("=") - 1;
 
                 string valRxString = result.Substring(iposEquals, distanceFromEqunals);
-                VelocityMaximum = (int)((Convert.ToDouble(valRxString) * 1000));
+                VelocityMaximum = (int)((Convert.ToDouble(valRxString, CultureInfo.InvariantCulture) * 1000));
                 string description = DeviceDescription + " (" + PortName + ") Max.velocity: " + VelocityMaximum.ToString(); Log.Info(description);
 
             }
@@ -486,7 +485,7 @@ namespace Suite.Device.MotorPI
                 int distanceFromEqunals = result.Length - result.IndexOf("=") - 1;
 
                 string valRxString = result.Substring(iposEquals, distanceFromEqunals);
-                AccelerationMaximum = (int)(Convert.ToDouble(valRxString) * 1000);
+                AccelerationMaximum = (int)(Convert.ToDouble(valRxString, CultureInfo.InvariantCulture) * 1000);
                 string description = DeviceDescription + " (" + PortName + ") Max.acceleration: " + AccelerationMaximum.ToString(); Log.Info(description);
 
             }
@@ -503,7 +502,7 @@ namespace Suite.Device.MotorPI
                 var distanceFromEqunals = result.Length - result.IndexOf("=") - 1;
 
                 var valRxString = result.Substring(iposEquals, distanceFromEqunals);
-                DecelerationMaximum = (int)(Convert.ToDouble(valRxString)*1000);
+                DecelerationMaximum = (int)(Convert.ToDouble(valRxString, CultureInfo.InvariantCulture)*1000);
             }
         }
 
@@ -563,7 +562,7 @@ namespace Suite.Device.MotorPI
                 result = result.Trim();
                 if (equallyIndex > 0)
                 {
-                    acceleratoinFromDevice = (int)(double.Parse(result.Substring(equallyIndex + 1, 6)) * 1000);
+                    acceleratoinFromDevice = (int)(double.Parse(result.Substring(equallyIndex + 1, 6), CultureInfo.InvariantCulture) * 1000);
                 }
             }
             return acceleratoinFromDevice;
@@ -743,7 +742,7 @@ namespace Suite.Device.MotorPI
 
                 if (length < -100) length = -100;
                 if (length > 100) length = 100;
-                string response = MotorCommand.MoveRelative(length);
+                string response = MotorCommand.MoveRelative(length / 1000d);
                 _communicator.ExecuteCommand(response, DEFAULT_INIT_COMMAND_TIMOUT);
             }
         }

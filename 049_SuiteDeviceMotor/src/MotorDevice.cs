@@ -20,6 +20,8 @@ namespace Suite.Device.Motor
         private const int NO_TIMEOUT = -1;
         private const int DEFAULT_ACCELERATION = 1000;
         private const int DEFAULT_VELOCITY = 1000;
+        private const int MINIMUM_ACCELERATION = 200;
+        private const int MINIMUM_VELOCITY = 200;
 
         public long Id { get; set; }
 
@@ -537,11 +539,11 @@ namespace Suite.Device.Motor
         }
 
         /// <summary>
-        /// Both minimums return 200; for example, AccelerationTooltip reads "Range 200 - 100000
-        /// Default 1000".
+        /// Both minimums are 200, as for the manual motor; for example, AccelerationTooltip reads
+        /// "Range 200 - 100000 Default 1000".
         /// </summary>
-        public int AccelerationMinimum { get { return DEFAULT_INIT_COMMAND_TIMOUT; } }
-        public int VelocityMinimum { get { return DEFAULT_INIT_COMMAND_TIMOUT; } }
+        public int AccelerationMinimum { get { return MINIMUM_ACCELERATION; } }
+        public int VelocityMinimum { get { return MINIMUM_VELOCITY; } }
 
         public string VelocityText { get { return "Velocity"; } }
         public string AccelerationText { get { return "Acceleration"; } }

@@ -334,10 +334,9 @@ namespace Suite.Device.QuavaRix
                     Log.Error("UniMOTCON-1 reported error code: " + tellStatus);
                 }
 
-                // The reported value is scaled by 1000 and offset by 0.5 before rounding. For
-                // example, 1.2344 gives 1234.4 + 0.5 = 1234.9, which rounds to 1235. Any positive
-                // fraction therefore rounds up.
-                position = (int)Math.Round((pck.get_position[1] * 1000) + 0.5, 0); // Neue Position dem Delegaten übergeben
+                // The reported value in mm is scaled by 1000 to µm and rounded to the nearest µm.
+                // For example, 1.2344 gives 1234.4, which rounds to 1234.
+                position = (int)Math.Round(pck.get_position[1] * 1000, 0); // Neue Position dem Delegaten übergeben
                 int moveStatus = pck.move_status[1];
                 int mot_status = pck.tell_status[2];
 

@@ -1,9 +1,10 @@
 using System;
 using System.IO.Ports;
 using Suite.Device.Enums;
+using Suite.Device.Interfaces;
 using Suite.Device.Motor.Interface;
 using Suite.Device.Plugins;
-using Suite.Utilities.Motors;
+using ActivationContext = Suite.Device.Plugins.ActivationContext;
 using System.Linq;
 using System.Media;
 using System.Windows;
@@ -53,7 +54,7 @@ namespace Suite.Device.QuavaRix
         private void Init()
         {
             int responseCode = 0;
-            ChannelSetting.Plugin manualLabChannelSettingsPlugin = new ChannelSetting.Plugin();
+            Plugins.ChannelSetting.Plugin manualLabChannelSettingsPlugin = new Plugins.ChannelSetting.Plugin();
 
             ActivationContext ctx = new ActivationContext
             {

@@ -3,7 +3,6 @@ using System.Reflection;
 using log4net;
 using Suite.Device.Enums;
 using Suite.Device.QuavaRix.Driver;
-using Suite.Device.Motor.FileReading;
 
 namespace Suite.Device.QuavaRix
 {

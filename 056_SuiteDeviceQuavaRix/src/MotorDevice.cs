@@ -7,20 +7,15 @@ using System.Threading;
 using System.Windows.Media;
 using log4net;
 using Suite.Device.Enums;
-using Suite.Device.Enums.Exceptions;
 using Suite.Device.Interfaces;
-using Suite.Device.Motor.Entities;
 using Suite.Device.Motor.Enums;
-using Suite.Device.Motor.ChannelSetting;
 using Suite.Device.Motor.Events;
-using Suite.Device.Motor.Events.EventHandlers;
-using Suite.Device.Motor.FileReading;
+using static Suite.Device.Motor.Events.EventHandlers;
 using Suite.Device.Motor.Interface;
-using Suite.Device.Motor.Motor.Extensions;
 using Suite.Device.QuavaRix.Driver;
 using Suite.Device.QuavaRix.Plugins.ChannelSetting;
 using Suite.Device.Plugins;
-using Suite.Device.Process.Interface;
+using ActivationContext = Suite.Device.Plugins.ActivationContext;
 using Suite.Utilities;
 using System.Linq;
 
@@ -214,11 +209,11 @@ namespace Suite.Device.QuavaRix
             var activationCtx = new ActivationContext()
             {
                 MotorDevice = this,
-                Type = PluginType.DeviceEditor
+                Type = PluginType.ChannelEditor
             };
 
             // The settings plugin is registered only when the manager has no registrations for
-            // this context, so several devices do not register it twice.
+            // this context, which holds this device, so each device registers it once.
             if (ManagerHolder.Instance.GetRegistrations(activationCtx).Count() == 0)
             {
                 ManagerHolder.Instance.RegisterPlugin(activationCtx, settingsPlugin, out uniqueId);
@@ -713,15 +708,15 @@ namespace Suite.Device.QuavaRix
                 int moveDirctn;
                 if (relativeWorldDistance < this.Position)
                 {
-                    moveDirctn = (int)MoveDirection.Negative;
+                    moveDirctn = (int)Direction.Negative;
 
                 }
                 else
                 {
-                    moveDirctn = (int)MoveDirection.Positive;
+                    moveDirctn = (int)Direction.Positive;
                 }
 
-                if (moveDirctn == (int)MoveDirection.Negative)
+                if (moveDirctn == (int)Direction.Negative)
                     objectDistance = objectDistance * (-1);
 
                 string cmd = MotorCommand.MoveRelative(objectDistance, Channel);

@@ -1,6 +1,5 @@
 using log4net;
 using Suite.Device.Enums;
-using Suite.Device.Factories;
 using Suite.Device.Interfaces;
 using Suite.Device.QuavaRix.Driver;
 using System;
@@ -43,6 +42,7 @@ namespace Suite.Device.QuavaRix
             DummyMotor = dummy;
 
             Exceptions = new List<string>();
+            deviceUtils = new DeviceUtils();
         }
 
         #endregion public constructors
@@ -51,6 +51,23 @@ namespace Suite.Device.QuavaRix
 
         public List<string> Exceptions { get; set; }
         #endregion
+
+        /// <summary>
+        /// Probes every qualified port and gathers the motor devices of each controller found.
+        /// </summary>
+        public IEnumerable<ICOMDevice> FindDevices()
+        {
+            var devices = new List<ICOMDevice>();
+            foreach (var port in GetQualifiedPorts())
+            {
+                var portDevices = EnumeratePort(port);
+                if (portDevices != null)
+                {
+                    devices.AddRange(portDevices);
+                }
+            }
+            return devices;
+        }
 
         #region private methods
 

@@ -1,5 +1,4 @@
 using Suite.Device.QuavaRix.Driver;
-using Suite.Device.QuavaRix.Plugins.BaseSetting;
 using System;
 using System.IO.Ports;
 using System.Runtime.CompilerServices;

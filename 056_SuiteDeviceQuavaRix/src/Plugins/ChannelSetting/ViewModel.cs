@@ -101,7 +101,7 @@ namespace Suite.Device.QuavaRix.Plugins.ChannelSetting
         private void Set()
         {
             device.SetLedColor(SelectedColor);
-            NotifyPropertyChanged("SelectedLedColor");
+            NotifyPropertyChanged("SelectedColor");
         }
 
         private void Close()
