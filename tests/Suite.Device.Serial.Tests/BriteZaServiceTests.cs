@@ -50,9 +50,15 @@ namespace Suite.Device.Serial.Tests
             return client;
         }
 
-        private static NetTcpBinding Binding()
+        /// <summary>
+        /// NetTcp's transport and encoding without its transaction-flow element, whose channel factory under
+        /// Mono leaves a completed TransactionScope on the thread that opened it (SQLite then fails there).
+        /// </summary>
+        private static System.ServiceModel.Channels.Binding Binding()
         {
-            return new NetTcpBinding(SecurityMode.None);
+            return new System.ServiceModel.Channels.CustomBinding(
+                new System.ServiceModel.Channels.BinaryMessageEncodingBindingElement(),
+                new System.ServiceModel.Channels.TcpTransportBindingElement());
         }
 
         public static FieldInfo Field(BriteZaDeviceEnumerator enumerator, string name)
