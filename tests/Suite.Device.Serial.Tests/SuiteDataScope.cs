@@ -21,6 +21,12 @@ namespace Suite.Device.Serial.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(files[0]));
             foreach (var file in files)
             {
+                // A backup that a run ended before restoring is the file's own: it comes back first.
+                if (File.Exists(file + ".testbackup"))
+                {
+                    File.Delete(file);
+                    File.Move(file + ".testbackup", file);
+                }
                 if (File.Exists(file))
                     File.Move(file, file + ".testbackup");
             }

@@ -1,9 +1,7 @@
 using Suite.Device;
 using Suite.Device.Firesting;
 using Suite.Device.Interfaces;
-#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.Multimeter;
-#endif
 using Suite.Infrastructure.Enums;
 using System;
 using System.Collections.Generic;
@@ -177,13 +175,11 @@ namespace Suite.Infrastructure.Messages
         /// </summary>
         public FirestingDeviceV2.EepromEvent eepromEvent { get; set; }
 
-#if !PENDING_DRIVERS
         /// <summary>
         /// Separate from eepromEvent because each device class declares its own EepromEvent type;
         /// which of the two is meaningful depends on the constructor used.
         /// </summary>
         public MultimeterDevice.EepromEvent eepromEventBriteZa { get; set; }
-#endif
 
         public int Polarisation;
         public int PreAmp;
@@ -217,7 +213,6 @@ namespace Suite.Infrastructure.Messages
         {
         }
 
-#if !PENDING_DRIVERS
         /// <summary>
         /// This overload identifies the device by serial and leaves channel at 0, and it fills only
         /// the event for the multimeter device.
@@ -228,7 +223,6 @@ namespace Suite.Infrastructure.Messages
             eeprom = _eepromserial;
             eepromEventBriteZa = _event;
         }
-#endif
 
         /// <summary>
         /// This overload fills only the event for the Firesting device; deviceSerial stays null and
@@ -241,7 +235,6 @@ namespace Suite.Infrastructure.Messages
             eepromEvent = _event;
         }
 
-#if !PENDING_DRIVERS
         /// <summary>
         /// Same as the serial-only overload, with the channel added.
         /// </summary>
@@ -252,7 +245,6 @@ namespace Suite.Infrastructure.Messages
             eeprom = _eepromserial;
             eepromEventBriteZa = _event;
         }
-#endif
     }
 
     /// <summary>

@@ -8,9 +8,7 @@ using Suite.Device.Enums;
 using Suite.Device.Firesting;
 using Suite.Device.Interfaces;
 using Suite.Device.Motor.Interface;
-#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.BriteZaDevice;
-#endif
 using Suite.Foundation;
 using Suite.Foundation.Converters;
 using Suite.ServiceAgent;
@@ -602,13 +600,9 @@ namespace Suite.Infrastructure.Services
             {
                 // The cast assumes a BriteZaMmmSensor; another sensor type gives a null reference.
                 // A missing serial becomes "-1", which is expected to match no calibration.
-#if !PENDING_DRIVERS
                 string sensorSerial = (currentSensor as BriteZaMmmSensor).SensorSerial == null
                                           ? "-1"
                                           : (currentSensor as BriteZaMmmSensor).SensorSerial.ToString();
-#else
-                string sensorSerial = "-1";
-#endif
                 var importedCalibrations =
                     commonDb.CommonCalibrations.Where(
                         c =>
