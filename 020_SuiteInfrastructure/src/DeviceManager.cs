@@ -586,22 +586,16 @@ namespace Suite.Infrastructure
             _motorDevices = new List<IMotorDevice>();
 
             var searchDevices = new List<IDeviceEnumerator>();
-#if !PENDING_DRIVERS
             searchDevices.Add(new Device.QuavaRix.MotorDeviceEnumerator());
-#endif
             searchDevices.Add(new Device.FieldMotor.FieldMotorDeviceEnumerator(_mainDispatcher, _service.LoadFieldDevices(), fieldMotorTimeout));
             searchDevices.Add(new Device.Motor.MotorDeviceEnumerator());
-#if !PENDING_DRIVERS
             searchDevices.Add(new Device.MotorPI.PIMotorDeviceEnumerator());
-#endif
 
             var args = Environment.GetCommandLineArgs();
             if (args.Length >= 4 && args[3] == "debug")
             {
                 searchDevices.Add(new Device.UL.DummyULDevice.DummyDeviceEnumerator());
-#if !PENDING_DRIVERS
                 searchDevices.Add(new Device.QuavaRix.MotorDeviceEnumerator(true));
-#endif
             }
 
             var totalTime = 0l;
