@@ -10,13 +10,10 @@ using Ninject;
 using Suite.Device;
 using Suite.Device.Detail;
 using Suite.Device.Enums;
-using Suite.Device.Models;
 using Suite.Foundation;
 using Suite.Infrastructure.Events;
 using Suite.Infrastructure.Helpers;
-using Suite.Infrastructure.Logging;
 using Suite.Infrastructure.Messages;
-using Suite.Tools.TemperatureCompensationHelper;
 
 using log4net;
 
@@ -29,8 +26,8 @@ using Suite.Infrastructure.Services;
 using Telerik.Windows.Controls;
 
 using Suite.Infrastructure.Enums;
-using Suite.Infrastructure.Events.EventHandlers;
-using Suite.Infrastructure.Events.InfrastructureEvents;
+using static Suite.Infrastructure.Events.EventHandlers;
+using static Suite.Infrastructure.Events.InfrastructureEvents;
 
 using Suite.Infrastructure.Interfaces;
 
@@ -85,6 +82,7 @@ namespace Suite.Infrastructure
             MotorDevices = new List<IMotorDevice>();
             DevicesEnumerator = new DevicesEnumerator(service);
             MotorsHelper = new MotorsHelper(service);
+            _service = service;
             // The dispatcher is captured here, so DeviceManager must be constructed on the UI
             // thread for the issue dialogs to reach it.
             _mainDispatcher = Dispatcher.CurrentDispatcher;
@@ -198,18 +196,24 @@ namespace Suite.Infrastructure
             // instantiated.
             var sessionDeviceNames = sessionxml.Elements("session").Elements("devices").Elements("device").Select(dev => dev.Element("name").Value).ToList();
             
-            if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("multimeter")))
+            if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("microcyrana")))
                 searchDevices.Add(new Device.Multimeter.MultimeterDeviceEnumerator());
 
             if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("opto-f")))
                 searchDevices.Add(new Device.Firesting.FirestingDeviceV2Enumerator());
+
+            if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("microoptode")))
+                searchDevices.Add(new Device.Firesting.FirestingDeviceEnumerator());
+
+            if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("field multimeter")))
+                searchDevices.Add(new Device.FieldMultimeter.FieldMultimeterDeviceEnumerator(_service.LoadFieldDevices(), _mainDispatcher, FIRST_FIELD_MULTIMETER_SCAN_TIMEOUT));
             
             // Names that contain both "briteza" and "opto-f" are left to the Firesting V2
             // enumerator above, so they do not also start a BriteZa search.
             if (sessionDeviceNames.Any(n => n.ToLower().Contains("briteza") && !n.ToLower().Contains("opto-f")))
                 searchDevices.Add(new BriteZaDeviceEnumerator(true));
 
-            if (sessionDeviceNames.Any(n => n.ToLower().Contains("mdl")))
+            if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("belvavio-mini")))
                 searchDevices.Add(new Device.MiniDataLogger.Enumerator());
 
 
@@ -356,6 +360,7 @@ namespace Suite.Infrastructure
         public bool IsScanning { get; set; }
         public IDevicesEnumerator DevicesEnumerator { get; }
         private readonly Dispatcher _mainDispatcher;
+        private readonly IInfrastructureService _service;
         private const string SCAN_ERROR_DESCRIPTION = "One or more issues occurred during the device scanning:\n\n";
         private const int FIRST_FIELD_MULTIMETER_SCAN_TIMEOUT = 500;
         private IEnumerable<IDAQDevice> _instDaqDevices;

@@ -1,7 +1,7 @@
 // Stands in for WPF's PresentationCore where Mono has none (the tests only, which copy it beside them): the
 // colour and brush types that the motor devices (a channel's LED) and Suite.Utilities' Helper name, and the
-// image type of the SequenceTool's statement view models (as property contexts), so that the classes using
-// them load. Nothing draws.
+// image type of the SequenceTool's statement view models (as property contexts) and of the application
+// icon, so that the classes using them load. Nothing draws.
 namespace System.Windows.Media
 {
     public abstract class ImageSource

@@ -674,9 +674,9 @@ namespace Suite.Infrastructure.Services
 
             // Duplicate ids reduce to their newest entry; the last surviving calibration is
             // returned, or null if none matched.
-            IEnumerable<BriteZaCalibration> calib = calibrations.GroupBy(n => n.Id)
+            IEnumerable<BriteZaCalibration> newest = calibrations.GroupBy(n => n.Id)
                 .Select(g => ((IEnumerable<BriteZaCalibration>)g).OrderByDescending(t => t.TimeCreated).FirstOrDefault());
-            IList<BriteZaCalibration> calibrationsDistinct = calib as IList<BriteZaCalibration> ?? calib.ToList();
+            IList<BriteZaCalibration> calibrationsDistinct = newest as IList<BriteZaCalibration> ?? newest.ToList();
             w.Stop();
             Console.WriteLine(w.ElapsedMilliseconds);
 
@@ -772,9 +772,9 @@ namespace Suite.Infrastructure.Services
                 }
             }
 
-            IEnumerable<NPointCalibration> calib = calibrations.GroupBy(n => n.Id)
+            IEnumerable<NPointCalibration> newest = calibrations.GroupBy(n => n.Id)
                 .Select(g => g.OrderByDescending(t => t.TimeCreated).FirstOrDefault());
-            IList<NPointCalibration> calibrationsDistinct = calib as IList<NPointCalibration> ?? calib.ToList();
+            IList<NPointCalibration> calibrationsDistinct = newest as IList<NPointCalibration> ?? newest.ToList();
             w.Stop();
             Console.WriteLine(w.ElapsedMilliseconds);
             return calibrationsDistinct.Any() ? calibrationsDistinct.ToList().LastOrDefault() : null;
