@@ -33,9 +33,7 @@ using Suite.Infrastructure.Interfaces;
 
 using Suite.Device.Interfaces;
 using Suite.Device.Motor;
-#if !PENDING_DRIVERS
 using Suite.Device.BriteZa.BriteZaDevice;
-#endif
 namespace Suite.Infrastructure
 {
     class DeviceManager : IDeviceManager
@@ -210,12 +208,10 @@ namespace Suite.Infrastructure
             if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("field multimeter")))
                 searchDevices.Add(new Device.FieldMultimeter.FieldMultimeterDeviceEnumerator(_service.LoadFieldDevices(), _mainDispatcher, FIRST_FIELD_MULTIMETER_SCAN_TIMEOUT));
             
-#if !PENDING_DRIVERS
             // Names that contain both "briteza" and "opto-f" are left to the Firesting V2
             // enumerator above, so they do not also start a BriteZa search.
             if (sessionDeviceNames.Any(n => n.ToLower().Contains("briteza") && !n.ToLower().Contains("opto-f")))
                 searchDevices.Add(new BriteZaDeviceEnumerator(true));
-#endif
 
             if (sessionDeviceNames.Any(n => n.ToLower().StartsWith("belvavio-mini")))
                 searchDevices.Add(new Device.MiniDataLogger.Enumerator());
@@ -373,9 +369,7 @@ namespace Suite.Infrastructure
     public class DevicesEnumerator : IDevicesEnumerator
     {
         private static readonly ILog Log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
-#if !PENDING_DRIVERS
         private BriteZaDeviceEnumerator briteZaEnumerator;
-#endif
         public string Exceptions { get; set; }
         public bool HasExceptions { get; set; }
 
@@ -421,9 +415,7 @@ namespace Suite.Infrastructure
                 new Device.UL.UlDeviceEnumerator(),
                 new Device.Firesting.FirestingDeviceEnumerator(),
                 new Device.FieldMultimeter.FieldMultimeterDeviceEnumerator(_service.LoadFieldDevices(), _mainDispatcher, fieldMultimeterTimeout),
-#if !PENDING_DRIVERS
                 new BriteZaDeviceEnumerator(true),
-#endif
                 new Device.Firesting.FirestingDeviceV2Enumerator(),
                 new Device.MiniDataLogger.Enumerator()
             };
@@ -568,12 +560,10 @@ namespace Suite.Infrastructure
         {
             // A separate enumerator is created for each firmware check and disconnected once the
             // check is done.
-#if !PENDING_DRIVERS
             briteZaEnumerator = new BriteZaDeviceEnumerator();
             briteZaEnumerator?.DoBriteZaCheck(msg.BriteZaFirmwareVersion);
             briteZaEnumerator.Disconnect();
             briteZaEnumerator = null;
-#endif
         }
 
         public IEnumerable<IMotorDevice> ScanMotorDevices(int fieldMotorTimeout)
@@ -596,22 +586,16 @@ namespace Suite.Infrastructure
             _motorDevices = new List<IMotorDevice>();
 
             var searchDevices = new List<IDeviceEnumerator>();
-#if !PENDING_DRIVERS
             searchDevices.Add(new Device.QuavaRix.MotorDeviceEnumerator());
-#endif
             searchDevices.Add(new Device.FieldMotor.FieldMotorDeviceEnumerator(_mainDispatcher, _service.LoadFieldDevices(), fieldMotorTimeout));
             searchDevices.Add(new Device.Motor.MotorDeviceEnumerator());
-#if !PENDING_DRIVERS
             searchDevices.Add(new Device.MotorPI.PIMotorDeviceEnumerator());
-#endif
 
             var args = Environment.GetCommandLineArgs();
             if (args.Length >= 4 && args[3] == "debug")
             {
                 searchDevices.Add(new Device.UL.DummyULDevice.DummyDeviceEnumerator());
-#if !PENDING_DRIVERS
                 searchDevices.Add(new Device.QuavaRix.MotorDeviceEnumerator(true));
-#endif
             }
 
             var totalTime = 0l;

@@ -29,23 +29,32 @@ namespace Suite.Device.Serial.Tests
         private static readonly string SessionFilePath = Path.Combine(Path.GetDirectoryName(SuiteConnection.CommonDbPath), "session.xml");
 
         private readonly SuiteDataScope _suiteData = new SuiteDataScope(SuiteConnection.CommonDbPath, LicenseFileHandler.LicenseFilePath, SessionFilePath);
-        private readonly SerialStandIn _fieldDevice;
-        private readonly SerialStandIn _logger = new SerialStandIn("MiniDataLogger/logger.py");
-        private readonly AppInfrastructure _app;
+        private SerialStandIn _fieldDevice;
+        private SerialStandIn _logger;
+        private AppInfrastructure _app;
 
         public DeviceScanTests()
         {
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CommonDB.s3db"), SuiteConnection.CommonDbPath);
-            using (var connection = new SQLiteConnection("Data Source=" + SuiteConnection.CommonDbPath))
+            try
             {
-                connection.Open();
-                var command = new SQLiteCommand("INSERT INTO FieldDevice (Ip) VALUES (@ip)", connection);
-                command.Parameters.AddWithValue("@ip", FieldDeviceAddress);
-                command.ExecuteNonQuery();
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CommonDB.s3db"), SuiteConnection.CommonDbPath);
+                using (var connection = new SQLiteConnection("Data Source=" + SuiteConnection.CommonDbPath))
+                {
+                    connection.Open();
+                    var command = new SQLiteCommand("INSERT INTO FieldDevice (Ip) VALUES (@ip)", connection);
+                    command.Parameters.AddWithValue("@ip", FieldDeviceAddress);
+                    command.ExecuteNonQuery();
+                }
+                _fieldDevice = new SerialStandIn("FieldDevice/fielddevice.py", FieldDeviceAddress);
+                _logger = new SerialStandIn("MiniDataLogger/logger.py");
+                _app = (AppInfrastructure)ProgramAssemblies.Resolver.Get<IAppInfrastructure>();
+                _app.ExperimentSettings = new ExperimentSettings { Type = ExperimentType.Logger };
             }
-            _fieldDevice = new SerialStandIn("FieldDevice/fielddevice.py", FieldDeviceAddress);
-            _app = (AppInfrastructure)ProgramAssemblies.Resolver.Get<IAppInfrastructure>();
-            _app.ExperimentSettings = new ExperimentSettings { Type = ExperimentType.Logger };
+            catch (Exception)
+            {
+                Dispose();
+                throw;
+            }
         }
 
         [Fact]
@@ -126,9 +135,9 @@ namespace Suite.Device.Serial.Tests
 
         public void Dispose()
         {
-            _app.DeviceManager.DisconnectDevices();
-            _fieldDevice.Dispose();
-            _logger.Dispose();
+            _app?.DeviceManager.DisconnectDevices();
+            _fieldDevice?.Dispose();
+            _logger?.Dispose();
             SQLiteConnection.ClearAllPools();
             _suiteData.Dispose();
         }
