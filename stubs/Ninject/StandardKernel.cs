@@ -29,18 +29,15 @@ namespace Ninject
             Load(new[] { assembly });
         }
 
-        // Every public, non-abstract module with a parameterless constructor is loaded.
+        // Every public, non-abstract module with a parameterless constructor is loaded. Types that
+        // can't be loaded (their base lives in an assembly this runtime lacks) are passed over.
         public void Load(IEnumerable<Assembly> assemblies)
         {
-            Load(assemblies.SelectMany(ExportedTypes)
-                .Where(t => typeof(INinjectModule).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface
-                            && t.GetConstructor(Type.EmptyTypes) != null)
+            Load(assemblies.SelectMany(ExportedTypes).Where(IsModule)
                 .Select(t => (INinjectModule)Activator.CreateInstance(t))
                 .ToArray());
         }
 
-        // The public types that can be loaded: under Mono, which has no WPF, an assembly's WPF types
-        // cannot, and its modules are found among the others.
         private static IEnumerable<Type> ExportedTypes(Assembly assembly)
         {
             try
@@ -49,7 +46,20 @@ namespace Ninject
             }
             catch (ReflectionTypeLoadException e)
             {
-                return e.Types.Where(t => t != null && t.IsVisible);
+                return e.Types.Where(t => t != null && t.IsPublic);
+            }
+        }
+
+        private static bool IsModule(Type type)
+        {
+            try
+            {
+                return typeof(INinjectModule).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface
+                    && type.GetConstructor(Type.EmptyTypes) != null;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
             }
         }
 
