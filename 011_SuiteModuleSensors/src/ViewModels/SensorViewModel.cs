@@ -6,6 +6,7 @@ using Suite.Infrastructure;
 using Suite.Infrastructure.Events;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.ViewModels;
+using Suite.Utilities.ViewModel;
 
 namespace Suite.Module.Sensors.ViewModels
 {

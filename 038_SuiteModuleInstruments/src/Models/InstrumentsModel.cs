@@ -8,7 +8,6 @@ using Suite.Device.Firesting;
 using Suite.Device.FieldMultimeter;
 using Suite.Device.Interfaces;
 using Suite.Device.Multimeter;
-using Suite.Device.BriteZa.BriteZaDevice;
 using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Events;
@@ -62,7 +61,7 @@ namespace Suite.Module.Instruments.Models
             Log.Info("Devices changed");
             // Each change replaces the whole list, so IsConnected choices made on the old list are
             // not carried over.
-            Instruments = CreateInstruments(eventArgs.Devices);
+            Instruments = CreateInstruments(eventArgs.Devices?.Cast<IDAQDevice>());
             if (InstrumentsChanged != null)
                 InstrumentsChanged(this, null);
         }
@@ -267,9 +266,11 @@ namespace Suite.Module.Instruments.Models
                                 isConnected = false;
                             }
                         }
+#if !PENDING_DRIVERS
                         else if (daqDevice is Suite.Device.MiniDataLogger.Device)
                         {
                         }
+#endif
                         else if (IsBriteZaType(daqDevice))
                         {
                             // BriteZa channels start checked only when a sensor type is set.

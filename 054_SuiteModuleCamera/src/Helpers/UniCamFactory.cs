@@ -14,7 +14,7 @@ namespace Suite.Module.Camera.Helpers
         /// </summary>
         public static IUniCam Create(IDetectedCamera detectedCamera)
         {
-            if (detectedCamera.CameraType == CameraType.uEye)
+            if (detectedCamera.CameraType == CameraType.uEyeCamera)
             {
                 return new Models.uEyeUniCam(detectedCamera);
             }

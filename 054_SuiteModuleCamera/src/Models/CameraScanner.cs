@@ -21,7 +21,7 @@ namespace Suite.Module.Camera.Models
         private static readonly log4net.ILog Log =
             log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
 
-        private Device device;
+        private peak.core.Device device;
         private NodeMap nodeMapRemoteDevice;
 
         private IEnumerable<IDetectedCamera> UEyeCameraScan()

@@ -21,7 +21,7 @@ namespace Suite.Module.Camera.Models
         private Thread acquisitionThread;
         private bool isActive;
         private bool isOpen;
-        private uEye.Camera _uEyeCamera;
+        private uEye.Camera _uEyeCamera = new uEye.Camera();
         private double _red;
         private double _green;
         private double _blue;
@@ -156,8 +156,8 @@ namespace Suite.Module.Camera.Models
         }
 
         /// <summary>
-        /// These device events go to the uEye camera field, which this class never assigns, so
-        /// subscribing to them throws.
+        /// These device events go to the uEye camera object this class holds, which is never
+        /// opened, so they are accepted and never raised.
         /// </summary>
         public event System.EventHandler EventDevicePluggedIn
         {
@@ -885,8 +885,8 @@ namespace Suite.Module.Camera.Models
             }
 
             // This is raised even when conversion failed, so subscribers can see a frame
-            // notification with LatestFrame unchanged. It throws if nobody has subscribed.
-            _eventFrame(this, new System.EventArgs());
+            // notification with LatestFrame unchanged.
+            _eventFrame?.Invoke(this, new System.EventArgs());
         }
 
         public bool IsActive()

@@ -4,6 +4,7 @@ using System.Windows.Input;
 using log4net;
 using Suite.Module.Camera.Services;
 using Suite.Infrastructure.ViewModels;
+using Suite.Utilities.ViewModel;
 using Ninject;
 using Telerik.Windows.Controls;
 using Suite.Module.Camera.Views;
