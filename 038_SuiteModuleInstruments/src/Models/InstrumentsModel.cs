@@ -266,11 +266,9 @@ namespace Suite.Module.Instruments.Models
                                 isConnected = false;
                             }
                         }
-#if !PENDING_DRIVERS
                         else if (daqDevice is Suite.Device.MiniDataLogger.Device)
                         {
                         }
-#endif
                         else if (IsBriteZaType(daqDevice))
                         {
                             // BriteZa channels start checked only when a sensor type is set.

@@ -147,22 +147,27 @@ namespace Suite.Module.Camera.Models
 
             if (hasError)
             {
-                // Invoke runs the alert on the UI thread and waits for the delegate to return; the
-                // owner is null when no window is active.
-                Application.Current.Dispatcher.Invoke(() =>
-                {
-                    RadWindow.Alert(new DialogParameters
-                    {
-                        Content =
-                            "SensorTrace Suite was unable to initialize any connected cameras. \n\nIf the application was just installed you may\r\n need to restart the computer to ensure the camera drivers are loaded correctly.",
-                        Header = "SensorTrace Suite error",
-                        Owner = Application.Current.Windows.OfType<System.Windows.Window>()
-                            .SingleOrDefault(x => x.IsActive)
-                    });
-                });
+                AlertInitializationFailed();
             }
 
             return axioCamDetectedCameras;
+        }
+
+        private static void AlertInitializationFailed()
+        {
+            // Invoke runs the alert on the UI thread and waits for the delegate to return; the
+            // owner is null when no window is active.
+            Application.Current.Dispatcher.Invoke(() =>
+            {
+                RadWindow.Alert(new DialogParameters
+                {
+                    Content =
+                        "SensorTrace Suite was unable to initialize any connected cameras. \n\nIf the application was just installed you may\r\n need to restart the computer to ensure the camera drivers are loaded correctly.",
+                    Header = "SensorTrace Suite error",
+                    Owner = Application.Current.Windows.OfType<System.Windows.Window>()
+                        .SingleOrDefault(x => x.IsActive)
+                });
+            });
         }
 
         public IEnumerable<IDetectedCamera> Scan()
