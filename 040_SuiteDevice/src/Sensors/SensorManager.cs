@@ -39,7 +39,7 @@ namespace Suite.Device.Sensors
                         }
                         return assemblyTypes;
                     })
-                    .Where(p => type.IsAssignableFrom(p) && !p.IsInterface && !p.IsAbstract);
+                    .Where(p => IsSensorType(type, p));
 
             Registrar registrar = new Registrar();
 
@@ -48,6 +48,22 @@ namespace Suite.Device.Sensors
                 var methodInfo = subtype.GetMethod("RegisterType", BindingFlags.Static | BindingFlags.NonPublic);
                 // Types without a static non-public RegisterType are skipped silently.
                 methodInfo?.Invoke(null, new object[] { registrar });
+            }
+        }
+
+        /// <summary>
+        /// A type that this runtime cannot set up (its base or a field type lives in an assembly it
+        /// lacks) is passed over like the types of an assembly that fails to load.
+        /// </summary>
+        private static bool IsSensorType(Type sensorType, Type type)
+        {
+            try
+            {
+                return sensorType.IsAssignableFrom(type) && !type.IsInterface && !type.IsAbstract;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
             }
         }
 
