@@ -5,7 +5,7 @@ using Suite.Device.Interfaces;
 using Suite.Device.Motor;
 using Suite.Device.Motor.Enums;
 using Suite.Device.Motor.Events;
-using Suite.Device.Motor.Events.EventHandlers;
+using static Suite.Device.Motor.Events.EventHandlers;
 using Suite.Device.Motor.Interface;
 
 namespace Suite.Module.Motors.Models

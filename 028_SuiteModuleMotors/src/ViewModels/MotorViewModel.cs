@@ -17,6 +17,7 @@ using log4net;
 
 using Suite.Device.MotorPI;
 using Suite.Device.Plugins;
+using ActivationContext = Suite.Device.Plugins.ActivationContext;
 
 namespace Suite.Module.Motors.ViewModels
 {
@@ -53,6 +54,11 @@ namespace Suite.Module.Motors.ViewModels
         public string Name
         {
             get { return _model.Name; }
+        }
+
+        public MotorModel Model
+        {
+            get { return _model; }
         }
 
         public string Axis

@@ -187,6 +187,8 @@ namespace Suite.Module.Motors.ViewModels
             var led = sender as MotorViewModel;
             if (led == null) return;
 
+            led.Model.MotorDevice.SetLedColor(led.SelectedLedColor);
+
             foreach (var channel in Motors)
             {
                 if (led == channel) continue;
