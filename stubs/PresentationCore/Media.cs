@@ -1,6 +1,6 @@
 // Stands in for WPF's PresentationCore where Mono has none (the tests): the brush types that the motor
-// device interface and Suite.Utilities' Helper name, and the image type of the application icon and of
-// the SequenceTool's statement view models (as property contexts), so that the classes using them load.
+// device interface and Suite.Utilities' Helper name, and the image type of the SequenceTool's statement
+// view models (as property contexts) and of the application icon, so that the classes using them load.
 // Nothing draws.
 namespace System.Windows.Media
 {
