@@ -1,11 +1,29 @@
-// Stands in for WPF's PresentationCore where Mono has none (the tests): the brush types that the motor
-// device interface and Suite.Utilities' Helper name, and the image type of the SequenceTool's statement
-// view models (as property contexts) and of the application icon, so that the classes using them load.
-// Nothing draws.
+// Stands in for WPF's PresentationCore where Mono has none (the tests only, which copy it beside them): the
+// colour and brush types that the motor devices (a channel's LED) and Suite.Utilities' Helper name, and the
+// image type of the SequenceTool's statement view models (as property contexts) and of the application
+// icon, so that the classes using them load. Nothing draws.
 namespace System.Windows.Media
 {
     public abstract class ImageSource
     {
+    }
+
+    public struct Color
+    {
+        public byte A { get; set; }
+        public byte R { get; set; }
+        public byte G { get; set; }
+        public byte B { get; set; }
+
+        public static Color FromRgb(byte r, byte g, byte b)
+        {
+            return new Color { A = 255, R = r, G = g, B = b };
+        }
+
+        public override string ToString()
+        {
+            return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", A, R, G, B);
+        }
     }
 
     public abstract class Brush
@@ -14,6 +32,16 @@ namespace System.Windows.Media
 
     public sealed class SolidColorBrush : Brush
     {
+        public SolidColorBrush()
+        {
+        }
+
+        public SolidColorBrush(Color color)
+        {
+            Color = color;
+        }
+
+        public Color Color { get; set; }
     }
 
     /// <summary>The brushes Helper's sensor colours take.</summary>
