@@ -11,6 +11,7 @@ using Suite.Device.Enums;
 using Suite.Device.Motor.Events;
 using Suite.Device.Motor.Interface;
 using Suite.Infrastructure.ViewModels;
+using Suite.Utilities.ViewModel;
 using Suite.Module.Motors.Models;
 using TelvaLio.Services;
 using log4net;

@@ -11,6 +11,8 @@ using Suite.Device.Plugins;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.ViewModels;
+using Suite.Utilities.ViewModel;
+using License = Suite.Foundation.License;
 using Suite.Module.Motors.Models;
 
 namespace Suite.Module.Motors.ViewModels
