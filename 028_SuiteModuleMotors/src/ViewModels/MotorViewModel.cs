@@ -11,12 +11,14 @@ using Suite.Device.Enums;
 using Suite.Device.Motor.Events;
 using Suite.Device.Motor.Interface;
 using Suite.Infrastructure.ViewModels;
+using Suite.Utilities.ViewModel;
 using Suite.Module.Motors.Models;
 using TelvaLio.Services;
 using log4net;
 
 using Suite.Device.MotorPI;
 using Suite.Device.Plugins;
+using ActivationContext = Suite.Device.Plugins.ActivationContext;
 
 namespace Suite.Module.Motors.ViewModels
 {
@@ -53,6 +55,11 @@ namespace Suite.Module.Motors.ViewModels
         public string Name
         {
             get { return _model.Name; }
+        }
+
+        public MotorModel Model
+        {
+            get { return _model; }
         }
 
         public string Axis
