@@ -56,6 +56,7 @@ namespace Suite.Application.Common {
 			Window activeWindow = System.Windows.Application.Current.Windows.OfType<Window>().SingleOrDefault( x => x.IsActive );
 
 			radWindow.Owner = activeWindow;
+			radWindow.Show();
 		}
 
 
@@ -165,8 +166,8 @@ namespace Suite.Application.Common {
 				throw new ArgumentNullException( nameof( layout ) );
 			}
 
+			// The layout before this one is kept as the default.
 			_defaultLayout = GetLayout();
-			layout = _defaultLayout;
 
 			Log.Info( "Loading layout." );
 

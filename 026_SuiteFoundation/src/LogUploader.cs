@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.IO;
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
@@ -33,8 +34,8 @@ namespace Suite.Foundation
         {
             var dateTime = DateTime.Now;
 
-            var sourceDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonApplicationData) + @"\Cyveto\SensorTrace Suite\Logs";
-            var destinationDirectory = ApplicationConstants.UploadFolderPath + "\\logs_" + $"{dateTime:yyyy-MM-dd_hh-mm-ss-ff}";
+            var sourceDirectory = Path.GetDirectoryName(ApplicationConstants.EventLogFilePath);
+            var destinationDirectory = Path.Combine(ApplicationConstants.UploadFolderPath, "logs_" + $"{dateTime:yyyy-MM-dd_HH-mm-ss-ff}");
 
             HardwareHelpers.DirectoryCopy(sourceDirectory, destinationDirectory, false);
         }
@@ -60,11 +61,11 @@ namespace Suite.Foundation
                     CopyInstallationLogs();
 
                     //Zip the folder containing the files we want to send.
-                    zipFile = Path.GetTempPath() + "SensorTraceSuite\\uploadFiles_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".zip";
+                    zipFile = Path.Combine(Path.GetTempPath(), "SensorTraceSuite", "uploadFiles_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".zip");
                     ZipHelper.ZipFolder(ApplicationConstants.UploadFolderPath, zipFile);
 
 
-                    if (HttpRequester.UploadFile("http://license.cyveto.com/upload.php?hwid=" + InternalHardwareId() + HardwareHelpers.GetHardwareId() + "&Version=" + HardwareHelpers.GetVersionNumber(true) + "&Reason=" + reason + "&License="+ LicenseSerialHash(), zipFile))
+                    if (HttpRequester.UploadFile(UploadUrl + "?hwid=" + InternalHardwareId() + HardwareHelpers.GetHardwareId() + "&Version=" + HardwareHelpers.GetVersionNumber(true) + "&Reason=" + reason + "&License="+ LicenseSerialHash(), zipFile))
                     {
                         Log.Info("Files uploaded");
                         Array.ForEach(Directory.GetFiles(ApplicationConstants.UploadFolderPath), File.Delete);
@@ -94,6 +95,11 @@ namespace Suite.Foundation
         }
 
         public static LogUploader InstanceLogUploader { get; } = new LogUploader();
+
+        /// <summary>
+        ///     The upload address: the "LogUploadUrl" appSettings entry of the program's configuration, else the server's.
+        /// </summary>
+        private static string UploadUrl => ConfigurationManager.AppSettings["LogUploadUrl"] ?? "http://license.cyveto.com/upload.php";
 
         private string LicenseSerialHash()
         {

@@ -183,9 +183,8 @@ namespace Suite.Application
             }
 
             var filename = "";
-            // A file is taken only with exactly three arguments; with four or more, an empty
-            // experiment starts instead.
-            if (args.Length == 3 && !string.IsNullOrEmpty(args[2]))
+            // The file is the third argument; a fourth (the device scan's "debug") leaves it in place.
+            if (args.Length >= 3 && !string.IsNullOrEmpty(args[2]))
             {
                 filename = args[2];
             }

@@ -242,7 +242,8 @@ namespace Suite.Utilities
                 }
 
                 //URL of the server that we post our data
-                var httpWReq = (HttpWebRequest)WebRequest.Create("http://license.vendor.example/license.php");
+                // The "UpdateCheckUrl" appSettings entry of the program's configuration, else the server's
+                var httpWReq = (HttpWebRequest)WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["UpdateCheckUrl"] ?? "http://license.vendor.example/license.php");
 
                 string sensorTraceSerialString;
 

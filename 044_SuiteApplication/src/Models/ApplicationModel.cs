@@ -116,24 +116,24 @@ namespace Suite.Application.Models
             {
                 registerLicenseWindow.Close();
             };
-            // Each confirmation re-enters StartApplication with only the experiment, so isLoad and
-            // isTempFile fall back to false on that retry.
+            // Each confirmation re-enters StartApplication with the same experiment, loaded and
+            // temporary as it was asked for.
             registerLicenseViewModel.LicenseConfirmedValidProfile += (c, d) =>
             {
                 registerLicenseWindow.Close();
-                StartApplication(experiment);
+                StartApplication(experiment, isLoad, isTempFile);
             };
             registerLicenseViewModel.LicenseConfirmedValidRate += (c, d) =>
             {
                 registerLicenseWindow.Close();
-                StartApplication(experiment);
+                StartApplication(experiment, isLoad, isTempFile);
             };
             // The Field licence gates no experiment type above, so confirming it re-runs the
             // checks and can open the registration window again.
             registerLicenseViewModel.LicenseConfirmedValidField += (c, d) =>
             {
                 registerLicenseWindow.Close();
-                StartApplication(experiment);
+                StartApplication(experiment, isLoad, isTempFile);
             };
 
             // The splash screen is closed before the window is shown so the modal dialog is not
@@ -210,7 +210,7 @@ namespace Suite.Application.Models
             // This runs when the background update check ends and forwards the firmware version it
             // found, which may be null, to listeners through the messenger.
             appInfrastructure.BriteZaFirmwareVersion = suiteUpdater.BriteZaFirmwareVersion;
-            Version appFirmwareVersion = suiteUpdater.BriteZaFirmwareVersion;
+            System.Version appFirmwareVersion = suiteUpdater.BriteZaFirmwareVersion;
 
             appInfrastructure.Messenger.Send(new MsgFirmwareVersionCheckReady(appFirmwareVersion));
         }
