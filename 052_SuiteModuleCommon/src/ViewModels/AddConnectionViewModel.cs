@@ -8,6 +8,7 @@ using Suite.Infrastructure.ViewModels;
 using Suite.Module.Common.Models;
 using Suite.Module.Common.Views;
 using Suite.Utilities;
+using Suite.Utilities.ViewModel;
 using Telerik.Windows.Controls;
 
 namespace Suite.Module.Common.ViewModels

@@ -3,6 +3,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Input;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.ViewModels;
+using Suite.Utilities.ViewModel;
 using Suite.Module.Common.Models;
 
 namespace Suite.Module.Common.ViewModels

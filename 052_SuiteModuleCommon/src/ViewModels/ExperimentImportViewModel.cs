@@ -19,9 +19,11 @@ using Suite.Device.FieldMultimeter;
 using Suite.Module.Common.Events;
 using Suite.Module.Common.Views;
 using Suite.Utilities;
+using Suite.Utilities.ViewModel;
 using Telerik.Windows.Controls;
 using WPFFolderBrowser;
 using Path = System.IO.Path;
+using ViewModelBase = Suite.Infrastructure.ViewModels.ViewModelBase;
 
     namespace Suite.Module.Common.ViewModels
 {

@@ -18,6 +18,7 @@ using Suite.Module.Instruments.Views;
 using Suite.Module.Instruments.ViewModels;
 using Suite.Module.Motors.ViewModels;
 using Suite.Utilities;
+using Suite.Utilities.ViewModel;
 using Telerik.Windows.Controls;
 using Suite.Infrastructure.Services;
 using Suite.Module.Motors.Views;

@@ -31,6 +31,7 @@ using Suite.Module.Camera.ViewModels;
 using Suite.Module.Camera.Views;
 using Suite.Module.Common.Views;
 using Suite.Utilities;
+using Suite.Utilities.ViewModel;
 using Suite.ServiceAgent;
 using Suite.ApplicationContext;
 using Telerik.Windows.Controls;

@@ -1,6 +1,7 @@
 using Suite.Foundation;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.ViewModels;
+using Suite.Utilities.ViewModel;
 using System;
 using System.Linq;
 using System.Linq.Expressions;

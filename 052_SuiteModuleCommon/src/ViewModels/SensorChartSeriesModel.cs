@@ -38,6 +38,23 @@ namespace Suite.Module.Common.ViewModels
         private readonly object _monitor = new object();
         private System.Windows.Media.Brush _color;
         private ISensor _sensor;
+        /// <summary>
+        /// A sensor's entry with empty raw and calibrated series; capacity is the point count the
+        /// chart keeps, chartInterval the shown minutes (-1 for all).
+        /// </summary>
+        public SensorChartSeriesModel(ISensor sensor, Brush color, int chartInterval, int capacity)
+        {
+            appInfrastructure = DependencyResolver.Instance.Get<IAppInfrastructure>();
+            Sensor = sensor;
+            SensorName = sensor?.Name;
+            Color = color;
+            ChartInterval = chartInterval;
+            Capacity = capacity;
+            ChartData = new XyDataSeries<DateTime, double>();
+            ChartDataCalibrated = new XyDataSeries<DateTime, double>();
+            IsVisible = true;
+        }
+
         public ISciChartSurface MainChartSurface { get; set; }
         public ISciChartSurface Chart { get; set; }
         public double LastSensorValue { get; set; }
