@@ -32,6 +32,7 @@ using Suite.ServiceAgent;
 using Suite.Utilities;
 using Suite.Utilities.Helpers;
 using Telerik.Windows.Controls;
+using Suite.Utilities.ViewModel;
 
 namespace Suite.Module.Calibration.ViewModels
 {
@@ -183,7 +184,7 @@ namespace Suite.Module.Calibration.ViewModels
             try
             {
                 string newVal = serial.ToString() + deviceSerial + _event.ToString();
-                MultimeterDevice tmp = (MultimeterDevice)this.Device;
+                BriteZaMmm tmp = (BriteZaMmm)this.Device;
 
                 if (SensorType != "Temperature" && deviceSerial == tmp.SerialNumber)
                 {
@@ -267,7 +268,7 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 return;
             }
-            MultimeterDevice tmp = (MultimeterDevice)this.Device;
+            BriteZaMmm tmp = (BriteZaMmm)this.Device;
             // Removing channel 0 clears this list whatever channel this view model shows.
             if (channel == 0 && _event == MultimeterDevice.EepromEvent.Disconnected)
             {
@@ -341,7 +342,11 @@ namespace Suite.Module.Calibration.ViewModels
                 // First() throws if the device has no sensor on the event's channel.
                 ISensor sensor = (tmp as BriteZaMmm).Sensors.First(d => d.ChannelNumber == channel);
                 Log.Debug("OndeviceChanged ACalibrationViewModel 2 - channel: " + sensor.ChannelNumber.ToString());
+#if !PENDING_020
                 MsgDeviceChanged fromUni = new MsgDeviceChanged(deviceSerial, channel, serial, _event);
+#else
+                MsgDeviceChanged fromUni = new MsgDeviceChanged { deviceSerial = deviceSerial, channel = channel, eeprom = serial };
+#endif
                 if ((sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.electrochemical)
                 {
                     fromUni.Polarisation = (int)(sensor as SwBriteZaMmmSensor).Polarisation;
@@ -522,7 +527,7 @@ namespace Suite.Module.Calibration.ViewModels
         /// through AddToCalibrations. On BriteZa the entry is swapped only when
         /// AreCalibrationsIdentical reports a difference from the listed one.
         /// </summary>
-        private void RefreshFieldCalibration()
+        protected void RefreshFieldCalibration()
         {
             ICalibrationDataViewModel cal = null;
             foreach (var dev in _appInfrastructure.DeviceManager.ExperimentDaqDevices)
@@ -670,7 +675,7 @@ namespace Suite.Module.Calibration.ViewModels
                 if (device.Device.Id == this.Device.Id)
                 {
 
-                    if (this.Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                    if (this.Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                     {
                         if (device.Device.GetType() != typeof(BriteZaMmm))
                         {
@@ -1068,7 +1073,11 @@ namespace Suite.Module.Calibration.ViewModels
             }
 
             Log.Debug("OndeviceChanged ACalibrationViewModel 3 - channel: " + sensor.ChannelNumber.ToString());
+#if !PENDING_020
             MsgDeviceChanged tmp = new MsgDeviceChanged(devSerial, sensorSerial, _event);
+#else
+            MsgDeviceChanged tmp = new MsgDeviceChanged { deviceSerial = devSerial, eeprom = sensorSerial };
+#endif
             tmp.channel = sensor.ChannelNumber;
             if (cal.GetType() == typeof(BriteZaCalibration))
             {
@@ -1218,7 +1227,7 @@ namespace Suite.Module.Calibration.ViewModels
                                 cal = (sensor as SwBriteZaMmmSensor).FieldCalibration;
                             }
                         }
-                        else if (sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                        else if (sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                         {
                             if (cal_type == CalibrationRetrievalType.FactoryCalibration)
                             {
@@ -1240,7 +1249,7 @@ namespace Suite.Module.Calibration.ViewModels
                             "Factory calibration (eeprom)" : 
                             "User calibration (eeprom)";
 
-                        if (sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                        if (sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                         {
                             ((TwoPointCalibration)(cal as ICalibration)).FiberType = "0";
                             calib = new BriteZaTwoPointCalibrationDataViewModel((BriteZaTwoPointCalibration)cal, Calibrations.Count + 1);
@@ -1448,7 +1457,7 @@ namespace Suite.Module.Calibration.ViewModels
                         // counts as calibrated without any further check.
                         return true;
                     }
-                    else if (Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                    else if (Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                     {
                         return true;
                     }

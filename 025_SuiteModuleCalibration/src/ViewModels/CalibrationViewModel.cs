@@ -68,10 +68,21 @@ namespace Suite.Module.Calibration.ViewModels
                         break;
                         case CalibrationType.Manual:
                         case CalibrationType.N_BriteZa:
+                        // The types that CalibrationsModel.Create gives the N-point model.
+                        default:
                             calibrationViewModel = new SensorNCalibrationViewModel(_appInfrastructure, 
                                 (SensorNCalibrationModel)sensorCalibration);
                         break;
                         case CalibrationType.BriteZaMultimeter:
+                        case CalibrationType.Uinterference:
+                        case CalibrationType.MultiPoint:
+                        case CalibrationType.NitrateNewMultiPoint:
+                            // CalibrationsModel.Create gives a nitrate sensor the nitrate model.
+                            if (sensorCalibration is SensorBriteZaNitrateCalibrationModel nitrateCalibration)
+                            {
+                                calibrationViewModel = new SensorBriteZaNitrateCalibrationViewModel(_appInfrastructure, nitrateCalibration);
+                                break;
+                            }
                             calibrationViewModel = new SensorBriteZaCalibrationViewModel(_appInfrastructure, 
                                 (SensorBriteZaCalibrationModel)sensorCalibration);
                         break;
@@ -90,9 +101,6 @@ namespace Suite.Module.Calibration.ViewModels
                             }
 
                         break;
-                        default:
-                            // An unhandled calibration type stops the whole list from being built.
-                            throw new System.ArgumentOutOfRangeException();
                     }
 
                     SensorCalibrations.Add(calibrationViewModel);

@@ -26,6 +26,7 @@ using Suite.ServiceAgent;
 using Suite.Utilities;
 using System.Reflection;
 using log4net;
+using Suite.Utilities.ViewModel;
 
 #endregion
 

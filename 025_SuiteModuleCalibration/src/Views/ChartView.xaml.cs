@@ -48,7 +48,7 @@ namespace Suite.Module.Calibration.Views
 	    /// </summary>
 	    private void On_MouseLeave(object sender, MouseEventArgs e)
 	    {
-            ((((this.chart.Behaviors[0]) as Telerik.Windows.Controls.ChartView.ChartPanAndZoomBehavior).DragMode = Telerik.Windows.Controls.ChartView.ChartDragMode.Zoom));
+            ((this.chart.Behaviors[0]) as Telerik.Windows.Controls.ChartView.ChartPanAndZoomBehavior).DragMode = Telerik.Windows.Controls.ChartView.ChartDragMode.Zoom;
 	        this._isPanning = false;
         }
 
@@ -64,7 +64,7 @@ namespace Suite.Module.Calibration.Views
             // Left Shift plus the mouse over the chart switches dragging from zoom to pan.
             if (Keyboard.IsKeyDown(Key.LeftShift) && this._isPanning)
             {
-                ((((this.chart.Behaviors[0]) as Telerik.Windows.Controls.ChartView.ChartPanAndZoomBehavior).DragMode = Telerik.Windows.Controls.ChartView.ChartDragMode.Pan));
+                ((this.chart.Behaviors[0]) as Telerik.Windows.Controls.ChartView.ChartPanAndZoomBehavior).DragMode = Telerik.Windows.Controls.ChartView.ChartDragMode.Pan;
             }
         }
 
@@ -73,7 +73,7 @@ namespace Suite.Module.Calibration.Views
             // Zoom is restored only once Left Shift is no longer down.
             if (!Keyboard.IsKeyDown(Key.LeftShift))
             {
-                ((((this.chart.Behaviors[0]) as Telerik.Windows.Controls.ChartView.ChartPanAndZoomBehavior).DragMode = Telerik.Windows.Controls.ChartView.ChartDragMode.Zoom));
+                ((this.chart.Behaviors[0]) as Telerik.Windows.Controls.ChartView.ChartPanAndZoomBehavior).DragMode = Telerik.Windows.Controls.ChartView.ChartDragMode.Zoom;
             }
         }
 
@@ -114,6 +114,23 @@ namespace Suite.Module.Calibration.Views
             // already exist.
             _closeAnnotationTimer.Stop();
             this.annotation.Content = null;
+        }
+
+        /// <summary>
+        /// A click on a point marks it for deletion and shows its delete button.
+        /// </summary>
+        private void Ellipse_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            var point = PointAnnotation.Show(sender, chart, (DataTemplate)Resources["DeletePointTemplate"], ref annotation, ref _closeAnnotationTimer,
+                Annotation_OnMouseEnter, Annotation_OnMouseLeave, OnDataCollectDataCollectTimer);
+            if (DataContext is SensorNCalibrationViewModel control)
+            {
+                control.PointToDelete = point;
+            }
+            else if (DataContext is SensorBriteZaCalibrationViewModel uniCtrl)
+            {
+                uniCtrl.PointToDelete = point;
+            }
         }
 
         /// <summary>

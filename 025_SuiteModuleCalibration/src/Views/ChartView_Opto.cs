@@ -74,6 +74,14 @@ namespace Suite.Module.Calibration.Views {
         }
         
         /// <summary>
+        /// A click on a point shows its delete button.
+        /// </summary>
+        private void Ellipse_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e) {
+            PointAnnotation.Show(sender, this.chart, (System.Windows.DataTemplate)this.Resources["AnnotationTemplate"], ref this.annotation, ref this._closeAnnotationTimer,
+                this.Annotation_OnMouseEnter, this.Annotation_OnMouseLeave, this.OnDataCollectDataCollectTimer);
+        }
+
+        /// <summary>
         /// Resets the chart to scale 1 and no pan offset.
         /// </summary>
         private void chart_MouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e) {
