@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using log4net;
-using Suite.Module.Profiling.Model;
 using Suite.ServiceAgent;
-using Suite.ServiceAgent.Model;
 
 namespace Suite.Application.Profiling.Sevice
 {

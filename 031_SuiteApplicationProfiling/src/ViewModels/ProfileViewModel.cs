@@ -1,11 +1,11 @@
 using System.Linq;
 using GalaSoft.MvvmLight.Messaging;
 using Suite.Infrastructure.ViewModels;
+using ViewModelBase = Suite.Infrastructure.ViewModels.ViewModelBase;
 using System.Windows;
 using Suite.Infrastructure.Messages;
 using Suite.Application.Profiling.Sevice;
 using GalaSoft.MvvmLight;
-using Suite.Utilities.WPF;
 using Suite.Infrastructure.Interfaces;
 using Suite.Module.Common.ViewModels;
 using Telerik.Windows.Controls;

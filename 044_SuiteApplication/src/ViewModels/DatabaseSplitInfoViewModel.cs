@@ -5,6 +5,7 @@ namespace Suite.Application.ViewModels
     using System.Windows.Input;
     using Suite.Foundation;
     using Suite.Infrastructure.ViewModels;
+    using Suite.Utilities.ViewModel;
 
     /// <summary>
     /// CloseApplication starts true and is cleared only by OK, so closing the dialog any other way
