@@ -342,11 +342,7 @@ namespace Suite.Module.Calibration.ViewModels
                 // First() throws if the device has no sensor on the event's channel.
                 ISensor sensor = (tmp as BriteZaMmm).Sensors.First(d => d.ChannelNumber == channel);
                 Log.Debug("OndeviceChanged ACalibrationViewModel 2 - channel: " + sensor.ChannelNumber.ToString());
-#if !PENDING_020
                 MsgDeviceChanged fromUni = new MsgDeviceChanged(deviceSerial, channel, serial, _event);
-#else
-                MsgDeviceChanged fromUni = new MsgDeviceChanged { deviceSerial = deviceSerial, channel = channel, eeprom = serial };
-#endif
                 if ((sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.electrochemical)
                 {
                     fromUni.Polarisation = (int)(sensor as SwBriteZaMmmSensor).Polarisation;
@@ -1073,11 +1069,7 @@ namespace Suite.Module.Calibration.ViewModels
             }
 
             Log.Debug("OndeviceChanged ACalibrationViewModel 3 - channel: " + sensor.ChannelNumber.ToString());
-#if !PENDING_020
             MsgDeviceChanged tmp = new MsgDeviceChanged(devSerial, sensorSerial, _event);
-#else
-            MsgDeviceChanged tmp = new MsgDeviceChanged { deviceSerial = devSerial, eeprom = sensorSerial };
-#endif
             tmp.channel = sensor.ChannelNumber;
             if (cal.GetType() == typeof(BriteZaCalibration))
             {

@@ -424,14 +424,12 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     // The bitwise | evaluates both comparisons; the result equals || here. An
                     // EEPROM read or a calibration write reloads the field calibration.
-#if !PENDING_020
                     if (message.eepromEventBriteZa == Suite.Device.BriteZa.Multimeter.MultimeterDevice.EepromEvent.Connected
                         | message.eepromEventBriteZa ==
                         Suite.Device.BriteZa.Multimeter.MultimeterDevice.EepromEvent.Changed)
                     {
                         RefreshFieldCalibration();
                     }
-#endif
                 }
 
                 base.OnPropertyChanged(() => IsCalibrated);
