@@ -53,6 +53,8 @@ namespace Suite.Application
             PrepareUi();
 
             InitializeComponent();
+            // The owner SafeDialog falls back to while no other window is active.
+            MainWindowHolder.Value = this;
 
             DbSplit();
 

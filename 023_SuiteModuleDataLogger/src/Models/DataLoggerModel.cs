@@ -23,7 +23,6 @@ using Suite.Module.Export.Views;
 using Suite.Utilities;
 using Telerik.Windows.Controls;
 using System.Windows;
-using Suite.Module.Common.Helpers;
 
 
 namespace Suite.Module.DataLogger.Models

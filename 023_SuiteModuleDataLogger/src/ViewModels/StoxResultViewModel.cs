@@ -4,8 +4,6 @@ using Suite.Infrastructure;
 using Suite.Infrastructure.Interfaces;
 using Suite.Module.DataLogger.Interfaces;
 using Suite.Module.DataLogger.Models;
-using Suite.Module.Common.Features.Models;
-using Suite.Module.Common.Interfaces;
 using Suite.Module.Common.Models;
 using Suite.Module.Export.Views;
 using System;

@@ -72,9 +72,8 @@ namespace Suite.Module.Common.ViewModels
                     // Recalculation appears anywhere in the text.
                     if (Regex.IsMatch(Description, @"\bRecalculation\b"))
                     {
-                        // Only one digit is allowed before the dot, so "Recalculation 1.25 - " is
-                        // removed but "Recalculation 12.5 - " is not.
-                        searchPattern = "^Recalculation \\d\\.\\d+ - ";
+                        // Any number of digits may stand before the dot, as in "Recalculation 12.5 - ".
+                        searchPattern = "^Recalculation \\d+\\.\\d+ - ";
                     }
                     else
                     {

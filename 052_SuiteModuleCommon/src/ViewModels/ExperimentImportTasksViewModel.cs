@@ -177,7 +177,7 @@ namespace Suite.Module.Common.ViewModels
             {
                 foreach (var task in tasks_)
                 {
-                    task.ExecuteTaskAction();
+                    task.Cancel();
                 }
 
                 // The dialog stays open until the timer sees every task complete; HandleCompletion

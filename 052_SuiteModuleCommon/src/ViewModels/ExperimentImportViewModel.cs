@@ -40,6 +40,7 @@ using ViewModelBase = Suite.Infrastructure.ViewModels.ViewModelBase;
         private bool _isBusy;
         private readonly IDeviceManager _deviceManager;
         private string _suiteExperimentFolderPath;
+        private ExperimentType _experimentType;
 
         /// <summary>
         /// Constructor
@@ -56,9 +57,6 @@ using ViewModelBase = Suite.Infrastructure.ViewModels.ViewModelBase;
             DeleteCommand = new RelayCommand(param => DeleteClick(), param => CanDelete());
             CloseCommand = new RelayCommand(param => CloseClick());
             ImportExperiments = new ObservableCollection<IDeviceImportExperiment>();
-            // The first scan starts here, so ExperimentType still holds its default value unless a
-            // derived constructor or initializer has already set it.
-            ScanForImportExperiments();
         }
 
         public event EventHandler CloseWindow;
@@ -72,7 +70,18 @@ using ViewModelBase = Suite.Infrastructure.ViewModels.ViewModelBase;
         public ICommand RetrieveFromFileCommand { get; set; }
 
         public RadGridView Table { get; set; }
-        public ExperimentType ExperimentType { get; set; }
+        /// <summary>
+        /// Setting the experiment type scans the devices for experiments of that type.
+        /// </summary>
+        public ExperimentType ExperimentType
+        {
+            get { return _experimentType; }
+            set
+            {
+                _experimentType = value;
+                ScanForImportExperiments();
+            }
+        }
 
         public ObservableCollection<IDeviceImportExperiment> ImportExperiments
         {

@@ -9,7 +9,6 @@ using Suite.Device;
 using Suite.Device.Enums;
 using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
-using Suite.Infrastructure.GUI;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.Messages;
 using Suite.Infrastructure.ViewModels;
@@ -24,6 +23,7 @@ using Suite.Infrastructure.Services;
 using Suite.Module.Motors.Views;
 using Suite.Module.Common.Views;
 using Suite.Module.Camera.Views;
+using MainView = Suite.Module.Instruments.Views.MainView;
 
 namespace Suite.Module.Common.ViewModels
 {
@@ -152,6 +152,24 @@ namespace Suite.Module.Common.ViewModels
             Stopwatch stopWatch = new Stopwatch();
             stopWatch.Start();
             var experimentType = _appInfrastructure.ExperimentSettings.Type;
+            // Each of the X, Y and Z axes may have at most one motor. The check runs before the
+            // semaphore is taken and the database is created, so a rejected setup holds nothing
+            // and leaves no experiment file behind.
+            if (_appInfrastructure.DeviceManager.MotorDevices.Count(i => i.Axis == MotorAxis.X) > 1
+                || _appInfrastructure.DeviceManager.MotorDevices.Count(i => i.Axis == MotorAxis.Y) > 1
+                || _appInfrastructure.DeviceManager.MotorDevices.Count(i => i.Axis == MotorAxis.Z) > 1)
+            {
+                RadWindow.Alert(new DialogParameters()
+                {
+                    Content = "It is not possible to have more than one motor pr axis.",
+                    Header = "Motors",
+                    Owner = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive)
+                });
+                return;
+            }
+            stopWatch.Stop();
+            Console.WriteLine(stopWatch.ElapsedMilliseconds);
+            stopWatch.Restart();
             // Only one running session may hold the semaphore. If it is already taken, an
             // AutomaticDetectSystem experiment goes on without taking it again, while every other
             // type stops here with an alert.
@@ -171,23 +189,6 @@ namespace Suite.Module.Common.ViewModels
             Console.WriteLine(stopWatch.ElapsedMilliseconds);
             stopWatch.Restart();
 
-            // Each of the X, Y and Z axes may have at most one motor. The check runs before the
-            // database is created, so a rejected setup leaves no experiment file behind.
-            if (_appInfrastructure.DeviceManager.MotorDevices.Count(i => i.Axis == MotorAxis.X) > 1
-                || _appInfrastructure.DeviceManager.MotorDevices.Count(i => i.Axis == MotorAxis.Y) > 1
-                || _appInfrastructure.DeviceManager.MotorDevices.Count(i => i.Axis == MotorAxis.Z) > 1)
-            {
-                RadWindow.Alert(new DialogParameters()
-                {
-                    Content = "It is not possible to have more than one motor pr axis.",
-                    Header = "Motors",
-                    Owner = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive)
-                });
-                return;
-            }
-            stopWatch.Stop();
-            Console.WriteLine(stopWatch.ElapsedMilliseconds);
-            stopWatch.Restart();
             _appInfrastructure.CreateExperimentDatabase(sfdDialog.FileName);
             stopWatch.Stop();
             Console.WriteLine(stopWatch.ElapsedMilliseconds);

@@ -339,7 +339,7 @@ namespace Suite.Module.Common.ViewModels
             var dialog = new SaveFileDialog
             {
                 InitialDirectory = ApplicationConstants.DocumentsDatabaseFolder,
-                Filter = fileFilterName + "|" + ExperimentHelper.GetExtension(fileFilterName)
+                Filter = fileFilterName + "|*" + ExperimentHelper.GetExtension(fileFilterName)
             };
 
             // A cancelled dialog leaves path null, so nothing is copied or switched.
@@ -350,9 +350,8 @@ namespace Suite.Module.Common.ViewModels
 
             if (path != null)
             {
-                // File.Copy is called without the overwrite flag, so it throws if the destination
-                // file already exists.
-                File.Copy(fromPath, path);
+                // The dialog has already confirmed replacing an existing file.
+                File.Copy(fromPath, path, true);
                 // The connection string changes before CurrentDbPath, and the title update runs
                 // last so it reads the new path.
                 SuiteConnection.ConnectionString = SuiteConnection.CreateExpConnectionString(path);
@@ -427,8 +426,8 @@ namespace Suite.Module.Common.ViewModels
         private bool CanImportFromDevice()
         {
             return _appInfrastructure.AppMode == AppMode.New
-                && _appInfrastructure.ExperimentSettings.Type == ExperimentType.Logger
-                || _appInfrastructure.ExperimentSettings.Type == ExperimentType.Profiling;
+                && (_appInfrastructure.ExperimentSettings.Type == ExperimentType.Logger
+                || _appInfrastructure.ExperimentSettings.Type == ExperimentType.Profiling);
         }
 
         /// <summary>
@@ -936,9 +935,10 @@ namespace Suite.Module.Common.ViewModels
             if (eventArg.DialogResult == true)
             {
                 // The new process is passed the current experiment type as its argument so it
-                // starts in the same mode. Environment.Exit then ends this process at once,
-                // without the normal WPF shutdown path.
+                // starts in the same mode. This process gives back its lock file and semaphore,
+                // then Environment.Exit ends it at once, without the normal WPF shutdown path.
                 Process.Start(Assembly.GetEntryAssembly().Location, _appInfrastructure.ExperimentSettings.Type.ToString());
+                _appInfrastructure.CloseApplication();
                 Environment.Exit(0);
             }
         }
@@ -952,7 +952,10 @@ namespace Suite.Module.Common.ViewModels
             // In Instrument mode this process exits once the experiment opens, so only the opened
             // experiment remains running. In other modes the current process keeps running.
             if (_appInfrastructure.AppMode == AppMode.New && canOpenExperiment)
+            {
+                _appInfrastructure.CloseApplication();
                 Environment.Exit(0);
+            }
         }
 
         private bool CanOpenExperiment()

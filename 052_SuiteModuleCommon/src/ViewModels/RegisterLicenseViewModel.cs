@@ -93,7 +93,7 @@ namespace Suite.Module.Common.ViewModels
                 if (days > 0)
                     TrialDaysLeft = "Days left of this trial: " + days;
 
-                LicenseConfirmedValid?.Invoke(this, null);
+                RaiseLicenseConfirmedValid();
             }
             else if (TrialHandler.IsTrialRegistered() && TrialHandler.IsTrialStillValid())
             {
@@ -121,7 +121,7 @@ namespace Suite.Module.Common.ViewModels
                     Owner = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive)
                 });
 
-                LicenseConfirmedValid?.Invoke(this, null);
+                RaiseLicenseConfirmedValid();
             }
             else
             {
@@ -161,8 +161,24 @@ namespace Suite.Module.Common.ViewModels
                     Owner = Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive)
                 });
 
-                LicenseConfirmedValid?.Invoke(this, null);
+                RaiseLicenseConfirmedValid();
             }
+        }
+
+        /// <summary>
+        /// Tells the owner that the licence state changed, and, when a product is licensed now, the
+        /// first licensed of Profile, Rate and Field, so that one confirmation starts one product.
+        /// </summary>
+        private void RaiseLicenseConfirmedValid()
+        {
+            LicenseConfirmedValid?.Invoke(this, null);
+
+            if (License.CheckForLicensedProductProfile)
+                LicenseConfirmedValidProfile?.Invoke(this, null);
+            else if (License.CheckForLicensedProductRate)
+                LicenseConfirmedValidRate?.Invoke(this, null);
+            else if (License.CheckForLicensedProductField)
+                LicenseConfirmedValidField?.Invoke(this, null);
         }
 
         private void CloseClick()
@@ -241,5 +257,8 @@ namespace Suite.Module.Common.ViewModels
         //Events
         public event EventHandler CloseWindow;
         public event EventHandler LicenseConfirmedValid;
+        public event EventHandler LicenseConfirmedValidProfile;
+        public event EventHandler LicenseConfirmedValidRate;
+        public event EventHandler LicenseConfirmedValidField;
     }
 }

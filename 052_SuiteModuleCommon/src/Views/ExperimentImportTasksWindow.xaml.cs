@@ -16,8 +16,12 @@ namespace Suite.Module.Common.Views
 
         void ScrollToEnd(System.Windows.Controls.DataGrid grid)
         {
-            // Only reads the row count; the grid's scroll position is left as it is.
+            // Brings the newest message into view.
             var items = grid.Items.Count;
+            if (items > 0)
+            {
+                grid.ScrollIntoView(grid.Items[items - 1]);
+            }
         }
     }
 }
