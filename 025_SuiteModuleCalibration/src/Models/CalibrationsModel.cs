@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using Suite.Device.Enums.SensorProperties;
 using Suite.Device;
+using Suite.Device.BriteZa.BriteZaDevice;
+using Suite.Device.Enums;
 using Suite.Device.Interfaces;
 using Suite.Foundation;
 using Suite.Infrastructure;
@@ -73,15 +75,23 @@ namespace Suite.Module.Calibration.Models
                                     // model.
                                     case CalibrationType.TriPoint:
                                     case CalibrationType.FourPoint:
+                                    // Every other type (Linear, the default of a sensor, Manual,
+                                    // None, ...) is calibrated with a line too, as CreateView
+                                    // gives it the N-point view model.
+                                    default:
                                         SensorCalibrations.Add(new SensorNCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
                                         break;
                                     case CalibrationType.BriteZaMultimeter:
-                                        SensorCalibrations.Add(new SensorBriteZaCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
+                                    // A nitrate sensor's type is that of its nitrate calibration
+                                    // once one is applied.
+                                    case CalibrationType.Uinterference:
+                                    case CalibrationType.MultiPoint:
+                                    case CalibrationType.NitrateNewMultiPoint:
+                                        if ((sensor as SwBriteZaMmmSensor)?.BriteZaCommonSensorType == BriteZaCommonSettingSensorType.NO3)
+                                            SensorCalibrations.Add(new SensorBriteZaNitrateCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
+                                        else
+                                            SensorCalibrations.Add(new SensorBriteZaCalibrationModel(_service, _appInfrastructure, sensor, daqDevice.Device, sensor.ChannelNumber));
                                         break;
-                                    default:
-                                        // An unknown calibration type aborts the whole build; the
-                                        // catch below logs it and the event is not raised.
-                                        throw new ArgumentOutOfRangeException();
 
                                 }
                             }

@@ -17,14 +17,14 @@ using Suite.Infrastructure.Helpers;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.ViewModels;
 using Suite.Module.Calibration.Events;
-using Suite.Module.Calibration.Events.EventHandlers;
+using static Suite.Module.Calibration.Events.EventHandlers;
 using Suite.Module.Calibration.Helpers;
 using Suite.Module.Calibration.Models;
 using Suite.Module.Calibration.ViewModels.DataViewModels;
 using Suite.Module.Calibration.Views;
-using Suite.Module.BriteZa.Dashboard.ExtendedViewModels;
 using Suite.Utilities.Helpers;
 using Telerik.Windows.Controls;
+using Suite.Utilities.ViewModel;
 using Math = System.Math;
 namespace Suite.Module.Calibration.ViewModels
 {

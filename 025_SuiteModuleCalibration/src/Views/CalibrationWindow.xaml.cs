@@ -1,7 +1,6 @@
 using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
-using Suite.Module.BriteZa.Configuration;
 using Suite.Module.BriteZa.Dashboard.Views;
 
 namespace Suite.Module.Calibration.Views
