@@ -16,7 +16,9 @@ namespace Suite.Module.Comments
     {
         public override void Load()
         {
-            Bind<ICommentsModel>().To<CommentsModel>();
+            // One model for the whole program: it is the receiver of MsgAddComment, resolved once at
+            // start, so comments are stored whether or not the Comments pane is open, and only once.
+            Bind<ICommentsModel>().To<CommentsModel>().InSingletonScope();
             Bind<ICommentsService>().To<CommentsService>();
         }
     }

@@ -4,7 +4,6 @@ using DocumentFormat.OpenXml.Spreadsheet;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
@@ -253,7 +252,7 @@ namespace Suite.Module.Export.Models
 
 		private int GetStringWidth(string s)
 		{
-			var font = new Font("Calibri", 11);
+			var font = new System.Drawing.Font("Calibri", 11);
 
 			// This converts pixels to character units at 7 pixels per character, truncating. A
 			// 75-pixel header gives width 10.

@@ -10,6 +10,7 @@ using Suite.Infrastructure.ViewModels;
 using Suite.Module.Export.Models;
 using Suite.Utilities.BusyDialog;
 using Suite.Utilities.SelfClosingDialog;
+using Suite.Utilities.ViewModel;
 using WPFFolderBrowser;
 
 

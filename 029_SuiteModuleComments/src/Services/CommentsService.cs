@@ -66,7 +66,7 @@ namespace Suite.Module.Comments.Services
                 var item = new ServiceAgent.Comment
                 {
                     ExperimentId = experimentId,
-                    TimeUpdated = dateTime.ToDBTime(),
+                    TimeUpdated = UnixTimeConverter.ToDBTime(dateTime),
                     CommentType = commentType.ToString(),
                     Text = comment,
                     DescriptionLinkId = descriptionLinkId
