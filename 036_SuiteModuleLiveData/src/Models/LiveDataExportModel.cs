@@ -34,7 +34,7 @@ namespace Suite.Module.LiveData.Models {
             // Delcare the fields for each series
             foreach (var model in _models) {
                 // Column order must match the per-record value order below.
-                sink.DeclareField(model.Sensor.Name + " (mv)", ExportedFieldType.Numeric);
+                sink.DeclareField(model.Sensor.Name + " (mv)", ExportedFieldType.Decimal);
             }
             // The first series supplies the time column for every row, so an empty collection
             // fails here and all series are read at its indices.

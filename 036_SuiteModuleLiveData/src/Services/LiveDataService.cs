@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Suite.Foundation.Models;
 using Suite.Infrastructure;
 using Suite.Module.Common.Models;
 using Suite.ServiceAgent;
-using Suite.ServiceAgent.Models;
 using ExperimentDB = Suite.ServiceAgent.ExperimentDB;
 
 namespace Suite.Module.LiveData.Services

@@ -10,6 +10,7 @@ using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.ViewModels;
+using Suite.Utilities.ViewModel;
 using Suite.Module.Common.ViewModels;
 using SciChart.Charting.Model.ChartData;
 using SciChart.Charting.Model.DataSeries;
@@ -29,7 +30,7 @@ using Suite.Module.Common.Models;
 
 namespace Suite.Module.LiveData.ViewModels
 {
-    public class ChartViewModel : ViewModelBase
+    public class ChartViewModel : Suite.Infrastructure.ViewModels.ViewModelBase
     {
         private ObservableCollection<SensorChartSeriesModel> _data;
         private SensorChartSeriesModel _commentsData;
@@ -513,6 +514,8 @@ namespace Suite.Module.LiveData.ViewModels
         /// </summary>
         private void OnUpdateLabelTimer(object sender, EventArgs e)
         {
+            // Data is null until CreateSeries.
+            if (Data == null) return;
             foreach (var item in Data)
             {
                 var sensorValue = item.Sensor.GetLastValue(0.1, 1);

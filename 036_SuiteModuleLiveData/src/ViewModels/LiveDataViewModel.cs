@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Threading;
 using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
@@ -7,8 +8,6 @@ using Suite.Infrastructure.ViewModels;
 using Suite.Module.LiveData.Models;
 using log4net;
 using System.Reflection;
-using Suite.Foundation.Models;
-using Suite.ServiceAgent.Models;
 using Suite.Module.Common.Models;
 using Suite.Device.Interfaces;
 using Suite.ServiceAgent;
@@ -18,7 +17,7 @@ using System.Windows;
 
 namespace Suite.Module.LiveData.ViewModels
 {
-    public class LiveDataViewModel : ViewModelBase
+    public class LiveDataViewModel : Suite.Infrastructure.ViewModels.ViewModelBase
     {
         private static readonly ILog Log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
         private readonly DispatcherTimer _updateUiTimer;
@@ -100,7 +99,7 @@ namespace Suite.Module.LiveData.ViewModels
 
         private void ModelOnCreateSeriesChanged(object sender, EventArgs eventArgs)
         {
-            ChartData.CreateSeries(_model.Sensors);
+            ChartData.CreateSeries(_model.Sensors?.ToList());
         }
 
         /// <summary>
