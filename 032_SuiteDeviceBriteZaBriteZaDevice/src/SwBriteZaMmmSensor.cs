@@ -64,6 +64,14 @@ namespace Suite.Device.BriteZa.BriteZaDevice
         public void Wakeup(double seconds)
         {
             InSleepMode = false;
+            ChangeSampling(seconds);
+        }
+
+        /// <summary>
+        /// Measures the optode every given number of seconds.
+        /// </summary>
+        public void ChangeSampling(double seconds)
+        {
             settingDelegate?.Invoke(DeviceSerial, SensorSerial, "setoptoperiod", (int)Math.Max(1, Math.Round(seconds)), ChannelNumber);
         }
 

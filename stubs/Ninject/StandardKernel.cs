@@ -106,18 +106,19 @@ namespace Ninject
         }
 
         // The [Inject] constructor if there is one, else the one with the most parameters that can
-        // all be resolved.
+        // all be resolved; a parameter with a default value and no binding takes its default.
         private object Create(Type type)
         {
             var constructors = type.GetConstructors();
             var constructor = constructors.FirstOrDefault(c => c.IsDefined(typeof(InjectAttribute), false))
-                ?? constructors.Where(c => c.GetParameters().All(p => _bindings.ContainsKey(p.ParameterType) || IsSelfBindable(p.ParameterType)))
+                ?? constructors.Where(c => c.GetParameters().All(p => _bindings.ContainsKey(p.ParameterType) || IsSelfBindable(p.ParameterType) || p.HasDefaultValue))
                     .OrderByDescending(c => c.GetParameters().Length)
                     .FirstOrDefault();
             if (constructor == null)
                 throw new InvalidOperationException("No constructor of " + type + " can be resolved.");
 
-            var arguments = constructor.GetParameters().Select(p => Get(p.ParameterType)).ToArray();
+            var arguments = constructor.GetParameters()
+                .Select(p => !_bindings.ContainsKey(p.ParameterType) && !IsSelfBindable(p.ParameterType) && p.HasDefaultValue ? p.DefaultValue : Get(p.ParameterType)).ToArray();
             try
             {
                 return constructor.Invoke(arguments);

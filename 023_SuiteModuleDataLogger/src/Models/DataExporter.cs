@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Suite.Device.Interfaces;
-using Suite.Module.DataLogger.ViewModels.Export;
 using Suite.Module.Export.Models;
 using Suite.ServiceAgent;
 using Suite.Infrastructure.Helpers;
@@ -27,14 +26,14 @@ namespace Suite.Module.DataLogger.Models
             sink.BeginSectionGroup(string.Format("Data ({0})", device));
 
             sink.DeclareField("Time (YYYY-MM-DD hh:mm:ss)", ExportedFieldType.String);
-            sink.DeclareField("Time (ms)", ExportedFieldType.Int);
-            sink.DeclareField("Time since start (s)", ExportedFieldType.Float);
+            sink.DeclareField("Time (ms)", ExportedFieldType.Integer);
+            sink.DeclareField("Time since start (s)", ExportedFieldType.Decimal);
 
             // The header and each record must add the same optional column, or the values would
             // shift under the wrong labels.
             if(_isProductLicenced)
             {
-                sink.DeclareField("MotorPosition (um)", ExportedFieldType.Float);
+                sink.DeclareField("MotorPosition (um)", ExportedFieldType.Decimal);
             }
 
             foreach (ISensor sensor in source.Sensors)
@@ -43,9 +42,9 @@ namespace Suite.Module.DataLogger.Models
                 string calibratedLabel = ConvertSuperAndSubScript.Convert(string.Concat(sensor.Name, " (", SensorsHelper.GetSensorUnits(sensor), ")"));
                 string calibrationIdLabel = ConvertSuperAndSubScript.Convert(string.Concat("Cal. ID, ", sensor.Name));
 
-                sink.DeclareField(rawLabel, ExportedFieldType.Float);
-                sink.DeclareField(calibratedLabel, ExportedFieldType.Float);
-                sink.DeclareField(calibrationIdLabel, ExportedFieldType.Int);
+                sink.DeclareField(rawLabel, ExportedFieldType.Decimal);
+                sink.DeclareField(calibratedLabel, ExportedFieldType.Decimal);
+                sink.DeclareField(calibrationIdLabel, ExportedFieldType.Integer);
             }
 
             sink.BeginSection();

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Timers;
 using Suite.Device;
-using Suite.Device.Devices.RemoteBoxDevice;
 using Suite.Device.Enums;
 using Suite.Device.Firesting;
 using Suite.Device.Interfaces;
@@ -15,7 +14,6 @@ using log4net.Appender;
 using Suite.Foundation.Converters;
 using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
-using Suite.Infrastructure.Extensions;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.Messages;
 using Suite.Module.DataLogger.Services;
@@ -23,7 +21,6 @@ using Suite.Module.Export.Views;
 using Suite.Utilities;
 using Telerik.Windows.Controls;
 using System.Windows;
-using Suite.Module.Common.Helpers;
 
 
 namespace Suite.Module.DataLogger.Models

@@ -4,7 +4,6 @@ using Suite.Device.Interfaces;
 using Suite.Device.Sensors;
 using Suite.Foundation.Converters;
 using Suite.Infrastructure.Interfaces;
-using Suite.Module.DataLogger.Controls;
 using Suite.Module.DataLogger.Services;
 using Suite.Module.Export.Models;
 using System.Windows.Controls;

@@ -4,16 +4,13 @@ using System.Linq;
 using System.Reflection;
 using log4net;
 using Suite.Device.Firesting;
-using Suite.Device.Firesting.Interfaces;
 using Suite.Device.Interfaces;
 using Suite.Infrastructure.Interfaces;
 using Suite.Module.DataLogger.Services;
-using Suite.Module.DataLogger.ViewModels.Export;
 using Suite.Module.Export.Models;
 using Suite.ServiceAgent;
 using Suite.Infrastructure.Helpers;
 using Suite.Module.Common.Converters;
-using Suite.Device.BriteZa.Interfaces;
 using Suite.Foundation;
 
 namespace Suite.Module.DataLogger.Models

@@ -42,14 +42,14 @@ namespace Suite.Module.DataLogger.Models
 			sink.BeginSectionGroup("Stox Analysis " + _id);
 
 			sink.DeclareField("Time (YYYY-MM-DD hh:mm:ss)", ExportedFieldType.DateTime);
-			sink.DeclareField("Time since start (s)", ExportedFieldType.Numeric);
-			sink.DeclareField("Mean of Zero (mv)", ExportedFieldType.Numeric);
-			sink.DeclareField("Standard Deviation of Zero*", ExportedFieldType.Numeric);
-			sink.DeclareField("Mean of Measurement (mv)", ExportedFieldType.Numeric);
-			sink.DeclareField("Standard Deviation of Measurement*", ExportedFieldType.Numeric);
-			sink.DeclareField("Delta Mean (mv)", ExportedFieldType.Numeric);
-			sink.DeclareField("Delta Standard Deviation", ExportedFieldType.Numeric);
-			sink.DeclareField("*Standard Deviation is calculated as a population", ExportedFieldType.Text);
+			sink.DeclareField("Time since start (s)", ExportedFieldType.Decimal);
+			sink.DeclareField("Mean of Zero (mv)", ExportedFieldType.Decimal);
+			sink.DeclareField("Standard Deviation of Zero*", ExportedFieldType.Decimal);
+			sink.DeclareField("Mean of Measurement (mv)", ExportedFieldType.Decimal);
+			sink.DeclareField("Standard Deviation of Measurement*", ExportedFieldType.Decimal);
+			sink.DeclareField("Delta Mean (mv)", ExportedFieldType.Decimal);
+			sink.DeclareField("Delta Standard Deviation", ExportedFieldType.Decimal);
+			sink.DeclareField("*Standard Deviation is calculated as a population", ExportedFieldType.String);
 
 			sink.BeginSection();
 			// Elapsed times count from the first measurement's Stop. An empty measurement list
@@ -84,9 +84,9 @@ namespace Suite.Module.DataLogger.Models
 			sink.BeginSectionGroup($"Stox data ({name})");
 
 			sink.DeclareField("Time (YYYY-MM-DD hh:mm:ss)", ExportedFieldType.DateTime);
-			sink.DeclareField("Time since start (s)", ExportedFieldType.Numeric);
-			sink.DeclareField(CombinedChannelStringRaw, ExportedFieldType.Numeric);
-			sink.DeclareField(ReferenceChannelStringRaw, ExportedFieldType.Numeric);
+			sink.DeclareField("Time since start (s)", ExportedFieldType.Decimal);
+			sink.DeclareField(CombinedChannelStringRaw, ExportedFieldType.Decimal);
+			sink.DeclareField(ReferenceChannelStringRaw, ExportedFieldType.Decimal);
 
 
 			sink.BeginSection();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.Entity.Core;
 using System.Linq;
 using Suite.Device.Firesting;
-using Suite.Device.Firesting.Enums;
 using Suite.Device.Interfaces;
 using Suite.Device.BriteZa;
 using Suite.Infrastructure;
@@ -13,8 +12,6 @@ using Suite.Foundation.Converters;
 using Suite.Infrastructure.Interfaces;
 using Suite.ServiceAgent;
 using Suite.Utilities;
-using Cyveto.Science.Core.Enumeration;
-using EventType = Suite.Device.Firesting.EventType;
 using System.Data.SQLite;
 using System.Text;
 using System.Data;
@@ -241,6 +238,15 @@ namespace Suite.Module.DataLogger.Services
                 // disposed on return.
                 return LoadAllLoggerDataLegacy(loggerId, sensorId, lower, ref dbResource, export, windowLength, startTime);
             }
+        }
+
+        /// <summary>
+        /// One part of a sensor's readings in the logger for the export of its device: the rows
+        /// after the id lower, as LoadAllLoggerData reads them for an export.
+        /// </summary>
+        public IEnumerable<LoggerData> LoadLoggerDataForDevice(long deviceId, long loggerId, long sensorId, long lower, ref IDisposable dbResource)
+        {
+            return LoadAllLoggerData(loggerId, sensorId, DateTime.Now, -1, lower, ref dbResource, true);
         }
 
         /// <summary>

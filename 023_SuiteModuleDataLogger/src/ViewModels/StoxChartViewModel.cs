@@ -555,7 +555,7 @@ namespace Suite.Module.DataLogger.ViewModels
           /// Y is applied only when a chart is attached. X is applied unconditionally, so Chart
           /// must be set first.
           /// </summary>
-          public void Focus(DateTime start, DateTime end, double bottom, double top)
+          public void Focus(DateTime start, DateTime end, double top, double bottom)
           {
                DateTime? nullable = new DateTime?(start);
                DateTime? nullable2 = new DateTime?(end);

@@ -4,8 +4,6 @@ using Suite.Infrastructure;
 using Suite.Infrastructure.Interfaces;
 using Suite.Module.DataLogger.Interfaces;
 using Suite.Module.DataLogger.Models;
-using Suite.Module.Common.Features.Models;
-using Suite.Module.Common.Interfaces;
 using Suite.Module.Common.Models;
 using Suite.Module.Export.Views;
 using System;
@@ -157,6 +155,13 @@ namespace Suite.Module.DataLogger.ViewModels
             // Goes through the setter so a property change is raised. A null model is accepted
             // here, but Data and Calculate will then fail.
             Result = model;
+            ClearCommand = new RelayCommand(() =>
+            {
+                Clear();
+                ClearDataChanged?.Invoke(this, null);
+            });
+            ExportCommand = new RelayCommand(() => ExportDataChanged?.Invoke(this, null));
+            ChangeBinaryIntervalCommand = new RelayCommand(() => BinaryIntervalChanged?.Invoke(this, null));
         }     
 
         /// <summary>

@@ -38,11 +38,11 @@ namespace Suite.Module.LiveData.ViewModels
         /// <summary>
         /// Starts at MaxValue so that any real point is earlier than it.
         /// </summary>
-        private DateTime? FirstDate { get; set; } = DateTime.MaxValue;
+        protected DateTime? FirstDate { get; set; } = DateTime.MaxValue;
         /// <summary>
         /// Starts at DateTime.MinValue so that any real point is later than it.
         /// </summary>
-        private DateTime? LastDate { get; set; } = default(DateTime);
+        protected DateTime? LastDate { get; set; } = default(DateTime);
         private double _chartMaximumY;
         private double _chartMinimumY;
         private bool _showCalibratedData;
@@ -541,7 +541,7 @@ namespace Suite.Module.LiveData.ViewModels
                 foreach (var s in sensors)
                 {
                     var color = Suite.Utilities.Helper.GetSensorColor(count);
-                    var cv = new SensorChartSeriesModel(s, color, ChartInterval, ONE_DAYS_DATA_AT1_HZ);
+                    var cv = new SensorChartSeriesModel(s, color, ChartInterval, Capacity(s));
                     cv.VisibilityChanged += delegate
                     {
                         if (IsZoomed) return;
@@ -556,6 +556,14 @@ namespace Suite.Module.LiveData.ViewModels
                 CreateSeriesChanged?.Invoke(this, null);
             }
         }
+        /// <summary>
+        /// Points a sensor's series keeps: one day at 1 Hz.
+        /// </summary>
+        protected virtual int Capacity(ISensor sensor)
+        {
+            return ONE_DAYS_DATA_AT1_HZ;
+        }
+
         public event EventHandler ZoomedInChanged;
         /// <summary>
         /// A full zoom pauses the live feed so incoming data does not shift the zoomed X range. A
@@ -676,7 +684,7 @@ namespace Suite.Module.LiveData.ViewModels
             });
         }
 
-        private void DoClear()
+        protected void DoClear()
         {
             if (Data != null)
             {
@@ -692,7 +700,7 @@ namespace Suite.Module.LiveData.ViewModels
             FirstDate = DateTime.MaxValue;
         }
 
-        public void Export()
+        public virtual void Export()
         {
             ExportHelper.ShowExportDialog(new LiveDataExportModel(_data, _appInfrastructure));
         }
