@@ -15,20 +15,20 @@ namespace Suite.Module.SlopeExperiment.Models
             SlopeCalculation source = _source.CalculationHelper;
             sink.BeginSectionGroup("Slope calculation");
 
-            sink.DeclareField("TimeCreated(YYYY-MM-DD hh:mm:ss)", ExportedFieldType.Timestamp);
-            sink.DeclareField("Depth (µm)", ExportedFieldType.Numeric);
-            sink.DeclareField("Slope Intercept", ExportedFieldType.Numeric);
-            sink.DeclareField("Slope RSquare", ExportedFieldType.Numeric);
-            sink.DeclareField("Slope(cal./ms)", ExportedFieldType.Numeric);
-            sink.DeclareField("Slope Start", ExportedFieldType.Numeric);
-            sink.DeclareField("Slope End", ExportedFieldType.Numeric);
-            sink.DeclareField("Slope Std. Dev", ExportedFieldType.Numeric);
-            sink.DeclareField("SteadyState(cal./ms)", ExportedFieldType.Numeric);
-            sink.DeclareField("SteadyState Start", ExportedFieldType.Numeric);
-            sink.DeclareField("SteadyState End", ExportedFieldType.Numeric);
-            sink.DeclareField("SteadyState RSquare", ExportedFieldType.Numeric);
-            sink.DeclareField("SteadyState Slope", ExportedFieldType.Numeric);
-            sink.DeclareField("SteadyState Std. Dev", ExportedFieldType.Numeric);
+            sink.DeclareField("TimeCreated(YYYY-MM-DD hh:mm:ss)", ExportedFieldType.DateTime);
+            sink.DeclareField("Depth (µm)", ExportedFieldType.Decimal);
+            sink.DeclareField("Slope Intercept", ExportedFieldType.Decimal);
+            sink.DeclareField("Slope RSquare", ExportedFieldType.Decimal);
+            sink.DeclareField("Slope(cal./ms)", ExportedFieldType.Decimal);
+            sink.DeclareField("Slope Start", ExportedFieldType.Decimal);
+            sink.DeclareField("Slope End", ExportedFieldType.Decimal);
+            sink.DeclareField("Slope Std. Dev", ExportedFieldType.Decimal);
+            sink.DeclareField("SteadyState(cal./ms)", ExportedFieldType.Decimal);
+            sink.DeclareField("SteadyState Start", ExportedFieldType.Decimal);
+            sink.DeclareField("SteadyState End", ExportedFieldType.Decimal);
+            sink.DeclareField("SteadyState RSquare", ExportedFieldType.Decimal);
+            sink.DeclareField("SteadyState Slope", ExportedFieldType.Decimal);
+            sink.DeclareField("SteadyState Std. Dev", ExportedFieldType.Decimal);
 
             sink.BeginSection();
             sink.BeginRecord();

@@ -21,8 +21,8 @@ namespace Suite.Module.SlopeExperiment.Models
             {
                 var rawSensor = ConvertSuperAndSubScript.Convert("Raw, " + sensor.Name + " (" + sensor.RawUnit + ")");
                 var calSensor = ConvertSuperAndSubScript.Convert(sensor.Name + " (" + SensorsHelper.GetSensorUnits(sensor) + ")");
-                sink.DeclareField(rawSensor, ExportedFieldType.Indexer);
-                sink.DeclareField(calSensor, ExportedFieldType.Indexer);
+                sink.DeclareField(rawSensor, ExportedFieldType.Decimal);
+                sink.DeclareField(calSensor, ExportedFieldType.Decimal);
             }
             sink.BeginSection();
             var recordCount = 0;

@@ -33,7 +33,8 @@ namespace Suite.Module.SlopeExperiment.Models
             var calculationExport = new CalculationExporter();
             calculationExport.Export(calculationMode, sink);
 
-            var devices = _service.GetSlopeDevices(_slope.Id);
+            // The devices and the data belong to the slope, not to the calculation.
+            var devices = _service.GetSlopeDevices(_slope.SlopeId);
             var displayName = 0;
             foreach (var device in devices)
             {
@@ -69,7 +70,7 @@ namespace Suite.Module.SlopeExperiment.Models
                         if (enumerator.DeviceId == lastDeviceId[0]) { continue; }
                         lastDeviceId[0] = (int)enumerator.DeviceId;
                     }
-                    source = new ExportItemSource(_service, deviceId, _slope.Id, AppInfrastructure);
+                    source = new ExportItemSource(_service, deviceId, _slope.SlopeId, AppInfrastructure);
                 }
                 catch (Exception ex)
                 {

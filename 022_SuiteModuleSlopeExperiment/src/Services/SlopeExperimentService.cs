@@ -322,9 +322,9 @@ namespace Suite.Module.SlopeExperiment.Services
         /// <summary>
         /// Only the main sensor's devices are returned, not the light sensor's.
         /// </summary>
-        public IList<Device> GetSlopeDevices(long slopeId)
+        public IList<ServiceAgent.Device> GetSlopeDevices(long slopeId)
         {
-            IList<Device> result = new List<Device>();
+            IList<ServiceAgent.Device> result = new List<ServiceAgent.Device>();
             using (ExperimentDB database = new ExperimentDB(SuiteConnection.ConnectionString))
             {
                 IEnumerable<long> deviceIds = database.Sensors.Join(database.Slopes, (Sensor s) => s.Id, (Slope rm) => rm.SensorId, (s, rm) => new
@@ -335,7 +335,7 @@ namespace Suite.Module.SlopeExperiment.Services
 
                 foreach (long deviceId in deviceIds)
                 {
-                    Device device = database.Devices.Where((Device d) => d.Id == deviceId).FirstOrDefault();
+                    ServiceAgent.Device device = database.Devices.Where((ServiceAgent.Device d) => d.Id == deviceId).FirstOrDefault();
                     if (device == null)
                     {
                         //log the issue
@@ -370,6 +370,88 @@ namespace Suite.Module.SlopeExperiment.Services
             {
                 // On failure, null is returned. dbResource may still hold a context if the failure
                 // came after it was assigned.
+                Log.Warn(ex.Message, ex);
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// The calculations of a sensor's slopes in an experiment, in the order they were stored.
+        /// </summary>
+        public IList<Models.SlopeOverviewModel> GetOverviewData(long experimentId, long sensorId)
+        {
+            using (ExperimentDB database = new ExperimentDB(SuiteConnection.ConnectionString))
+            {
+                return (from sc in database.SlopeCalculations
+                        join sl in database.Slopes on sc.SlopeId equals sl.Id
+                        where sl.ExperimentId == experimentId && sl.SensorId == sensorId
+                        orderby sc.Id
+                        select new Models.SlopeOverviewModel { SlopeId = sl.Id, CalculationId = sc.Id, Comment = sc.Comment }).ToList();
+            }
+        }
+
+        /// <summary>
+        /// Each calculation's steady state (X) at its slope's Z depth (Y).
+        /// </summary>
+        public IList<Models.Point> GetSteadyStates(long experimentId, long sensorId)
+        {
+            return GetOverviewPoints(experimentId, sensorId, sc => sc.SteadyState);
+        }
+
+        /// <summary>
+        /// Each calculation's slope (X) at its slope's Z depth (Y).
+        /// </summary>
+        public IList<Models.Point> GetSlopes(long experimentId, long sensorId)
+        {
+            return GetOverviewPoints(experimentId, sensorId, sc => sc.Slope);
+        }
+
+        private IList<Models.Point> GetOverviewPoints(long experimentId, long sensorId, Func<SlopeCalculation, double> value)
+        {
+            return GetOverviewData(experimentId, sensorId).Select(o => new Models.Point
+            {
+                RowId = o.SlopeId,
+                Id = o.CalculationId,
+                X = value(LoadCalculations(o.CalculationId)),
+                Y = LoadMotorZDepth(o.SlopeId)
+            }).ToList();
+        }
+
+        /// <summary>
+        /// The Z motor's position among the motor positions stored with the slope (0 when none).
+        /// </summary>
+        public int LoadMotorZDepth(long slopeId)
+        {
+            using (ExperimentDB database = new ExperimentDB(SuiteConnection.ConnectionString))
+            {
+                string zAxis = Device.Enums.MotorAxis.Z.ToString();
+                long? position = (from sl in database.Slopes
+                                  join mp in database.MotorPositions on sl.MotorPositionId equals mp.LinkId
+                                  join m in database.Motors on mp.MotorId equals m.Id
+                                  where sl.Id == slopeId && m.Axis == zAxis
+                                  select mp.Position).FirstOrDefault();
+                return (int)(position ?? 0);
+            }
+        }
+
+        /// <summary>
+        /// Like LoadDataForSlope, for every slope of the sensor on that device.
+        /// </summary>
+        public IQueryable<SlopeData> LoadDataForDevice(long deviceId, long sensorId, int lower, ref IDisposable dbResource)
+        {
+            try
+            {
+                ExperimentDB database = new ExperimentDB(SuiteConnection.ConnectionString);
+                dbResource = database;
+                return (from ld in database.SlopeDatas
+                        join sl in database.Slopes on ld.SlopeId equals sl.Id
+                        join s in database.Sensors on sl.SensorId equals s.Id
+                        where s.Id == sensorId && s.DeviceId == deviceId && ld.Id > lower
+                        orderby ld.Time
+                        select ld).Take(100000);
+            }
+            catch (Exception ex)
+            {
                 Log.Warn(ex.Message, ex);
             }
             return null;

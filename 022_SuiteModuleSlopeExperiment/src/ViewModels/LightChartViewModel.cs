@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 
 namespace Suite.Module.SlopeExperiment.ViewModels {
   /// <summary>
-  /// Holds the light chart series, with a Y range fitted to the SensorSignal of its points.
+  /// Holds the light chart series, with a Y range fitted to the LightSignal of its points.
   /// </summary>
   public class LightChartViewModel : ViewModelBase {
     // Properties
@@ -54,11 +54,11 @@ namespace Suite.Module.SlopeExperiment.ViewModels {
       var index = 0;
       foreach(var data in Data) {
         if(index == 0) {
-          min = max = data.SensorSignal;
+          min = max = data.LightSignal;
           index++;
         }
 
-        double value = data.SensorSignal;
+        double value = data.LightSignal;
 
         if(value < min)
           min = value;

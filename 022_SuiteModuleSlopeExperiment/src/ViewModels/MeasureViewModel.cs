@@ -1,3 +1,4 @@
+using Suite.Utilities.ViewModel;
 using System;
 using System.Globalization;
 using System.Linq;
@@ -33,16 +34,15 @@ namespace Suite.Module.SlopeExperiment.ViewModels
             .ToString(CultureInfo.InvariantCulture);
         
         /// <summary>
-        /// Parses the already rounded text, so the number matches what is shown. double.Parse uses
-        /// the current culture, so on a locale with a comma decimal separator the dot is not read
-        /// as a decimal point.
+        /// Parses the already rounded text, so the number matches what is shown, in the invariant
+        /// culture the text is written in.
         /// </summary>
-        public double SlopeNumber => double.Parse(Slope);
+        public double SlopeNumber => double.Parse(Slope, CultureInfo.InvariantCulture);
 
         public string SteadyState => Math.Round(_model.Calculation.SteadyState, 3)
             .ToString(CultureInfo.InvariantCulture);
         
-        public double SteadyStateNumber => double.Parse(SteadyState);
+        public double SteadyStateNumber => double.Parse(SteadyState, CultureInfo.InvariantCulture);
 
         public string R2 => Math.Round(_model.Calculation.RSquare, 3)
             .ToString(CultureInfo.InvariantCulture);

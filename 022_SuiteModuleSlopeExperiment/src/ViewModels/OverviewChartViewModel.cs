@@ -1,5 +1,4 @@
 using Suite.Infrastructure.ViewModels;
-using Suite.Module.Common.Functions;
 using Suite.Module.SlopeExperiment.Models;
 using System;
 using System.Collections.Generic;
