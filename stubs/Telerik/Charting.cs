@@ -6,6 +6,8 @@ namespace Telerik.Charting
     public abstract class DataPoint
     {
         public object DataItem { get; set; }
+
+        public object Label { get; set; }
     }
 
     public class CategoricalDataPoint : DataPoint

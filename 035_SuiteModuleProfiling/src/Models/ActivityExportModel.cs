@@ -15,11 +15,11 @@ namespace Suite.Module.Profiling.Models
         public void Export(ActivityModel source, IExportWriter sink)
         {
             sink.BeginSectionGroup("Settings");
-            sink.DeclareField("Start depth (um)", ExportedFieldType.Number);
-            sink.DeclareField("End depth (um)", ExportedFieldType.Number);
-            sink.DeclareField("Max zones", ExportedFieldType.Number);
-            sink.DeclareField("Min zone width (um)", ExportedFieldType.Number);
-            sink.DeclareField("Boundary condition", ExportedFieldType.Text);
+            sink.DeclareField("Start depth (um)", ExportedFieldType.Decimal);
+            sink.DeclareField("End depth (um)", ExportedFieldType.Decimal);
+            sink.DeclareField("Max zones", ExportedFieldType.Decimal);
+            sink.DeclareField("Min zone width (um)", ExportedFieldType.Decimal);
+            sink.DeclareField("Boundary condition", ExportedFieldType.String);
 
             sink.BeginSection();
             sink.BeginRecord();
@@ -43,8 +43,8 @@ namespace Suite.Module.Profiling.Models
             // Concentration is written before depth, matching the order in which the fields were
             // declared.
             sink.BeginSectionGroup("Observed Profile:");
-            sink.DeclareField("Obs - Concentration (µM)", ExportedFieldType.Number);
-            sink.DeclareField("Obs - Depth (µm)", ExportedFieldType.Number);
+            sink.DeclareField("Obs - Concentration (µM)", ExportedFieldType.Decimal);
+            sink.DeclareField("Obs - Depth (µm)", ExportedFieldType.Decimal);
 
             sink.BeginSection();
 
@@ -71,8 +71,8 @@ namespace Suite.Module.Profiling.Models
         public void Export(List<MeasureData> source, int zoneNr, IExportWriter sink)
         {
             sink.BeginSectionGroup(string.Format("Simulated profile, {0}", zoneNr));
-            sink.DeclareField("Sim - Concentration (uM)", ExportedFieldType.Number);
-            sink.DeclareField("Sim - Depth (um)", ExportedFieldType.Number);
+            sink.DeclareField("Sim - Concentration (uM)", ExportedFieldType.Decimal);
+            sink.DeclareField("Sim - Depth (um)", ExportedFieldType.Decimal);
 
             sink.BeginSection();
 
@@ -99,9 +99,9 @@ namespace Suite.Module.Profiling.Models
         public void Export(IEnumerable<AreaData> source, int zoneNr, IExportWriter sink)
         {
             sink.BeginSectionGroup(string.Format("Zones, {0}", zoneNr));
-            sink.DeclareField("Start", ExportedFieldType.Number);
-            sink.DeclareField("End", ExportedFieldType.Number);
-            sink.DeclareField("Activity (nmol cm-3 s-1)", ExportedFieldType.Number);
+            sink.DeclareField("Start", ExportedFieldType.Decimal);
+            sink.DeclareField("End", ExportedFieldType.Decimal);
+            sink.DeclareField("Activity (nmol cm-3 s-1)", ExportedFieldType.Decimal);
 
             sink.BeginSection();
 
@@ -129,14 +129,14 @@ namespace Suite.Module.Profiling.Models
         public void Export(ActivityModel source, ObservableCollection<Statistic> statistics, IExportWriter sink)
         {
             sink.BeginSectionGroup("Statistics");
-            sink.DeclareField("Zone", ExportedFieldType.Number);
-            sink.DeclareField("SSE", ExportedFieldType.Number);
-            sink.DeclareField("P-Value", ExportedFieldType.Number);
-            sink.DeclareField("Top Concentration (umol/L)", ExportedFieldType.Number);
-            sink.DeclareField("Bottom Concentration (umol/L)", ExportedFieldType.Number);
-            sink.DeclareField("Top Flux (nmol cm-2 s-1)", ExportedFieldType.Number);
-            sink.DeclareField("Bottom Flux (nmol cm-2 s-1)", ExportedFieldType.Number);
-            sink.DeclareField("Integrated pod (nmol cm-2 s-1)", ExportedFieldType.Number);
+            sink.DeclareField("Zone", ExportedFieldType.Decimal);
+            sink.DeclareField("SSE", ExportedFieldType.Decimal);
+            sink.DeclareField("P-Value", ExportedFieldType.Decimal);
+            sink.DeclareField("Top Concentration (umol/L)", ExportedFieldType.Decimal);
+            sink.DeclareField("Bottom Concentration (umol/L)", ExportedFieldType.Decimal);
+            sink.DeclareField("Top Flux (nmol cm-2 s-1)", ExportedFieldType.Decimal);
+            sink.DeclareField("Bottom Flux (nmol cm-2 s-1)", ExportedFieldType.Decimal);
+            sink.DeclareField("Integrated pod (nmol cm-2 s-1)", ExportedFieldType.Decimal);
 
             sink.BeginSection();
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Suite.Foundation.Data.Contexts;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.Enums;
 using Suite.Module.Export.Models;

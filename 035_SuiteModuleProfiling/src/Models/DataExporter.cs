@@ -127,7 +127,7 @@ namespace Suite.Module.Profiling.Models
 
         protected override void ExportData(IExportWriter sink)
         {
-            foreach (ProfileExperiment profile in _service.GetProfilesFromAllExperiments())
+            foreach (ServiceAgent.ProfileExperiment profile in _service.GetProfilesFromAllExperiments())
             {
                 var exporter = new DataExporter();
                 // When CreateSource returns null, Export will throw as soon as it reads Sensors.

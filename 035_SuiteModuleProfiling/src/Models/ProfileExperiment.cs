@@ -41,9 +41,25 @@ namespace Suite.Module.Profiling.Models
          _appInfrastructure.Messenger.Register<MsgLoadProfileAnalyseSettings>(this, AnalysisSettingsLoaded);
       }
 
+      /// <summary>
+      /// The coordinator of the module's screens, made when the module is opened: the view models
+      /// are joined in the order their links need.
+      /// </summary>
+      public ProfileExperiment(IAppInfrastructure appInfrastructure, MotorSettingsViewModel motorSettingsViewModel,
+         ProfilingViewModel profilingViewModel, VisualizeViewModel visualizeViewModel, ActivityViewModel activityViewModel)
+         : this(appInfrastructure)
+      {
+         SetMotorSettings(motorSettingsViewModel);
+         SetProfiling(profilingViewModel);
+         SetVisualize(visualizeViewModel);
+         SetActivity(activityViewModel);
+      }
+
       #endregion
 
       #region Public Methods
+
+      public ProfilingViewModel Profiling => _profilingViewModel;
 
       public void SetMotorSettings(MotorSettingsViewModel motorSettingsViewModel)
       {

@@ -41,6 +41,9 @@ namespace Suite.Module.Profiling.Models
             count = steps - ((x_pos - motorSettings.StartY) / motorSettings.StepSizeY * numberOfSteps_x + (y_pos - motorSettings.StartX) / motorSettings.StepSizeX);
          else if (motorSettings.MoveXMotor)
             count = (motorSettings.EndX - y_pos) / motorSettings.StepSizeX + 1;
+         // Scanning Y alone counts the Y positions left, as the X branch does for X.
+         else if (motorSettings.MoveYMotor)
+            count = (motorSettings.EndY - x_pos) / motorSettings.StepSizeY + 1;
          else
             remainingCycles++;
          

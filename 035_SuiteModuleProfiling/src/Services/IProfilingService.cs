@@ -55,7 +55,7 @@ namespace Suite.Module.Profiling.Services
         /// </summary>
         IQueryable<ProfileMeasurementData> LoadDataForProfile(long profileExperimentId, out IDisposable dbResource);
         IList<Sensor> GetProfileSensors(long profileId);
-        IList<ProfileExperiment> GetProfilesFromAllExperiments();
+        IList<ServiceAgent.ProfileExperiment> GetProfilesFromAllExperiments();
         #endregion
     }
 }

@@ -337,7 +337,7 @@ namespace Suite.Module.Profiling.Services
             //Create profileExperiment in DB
             using (var dbContext = new ExperimentDB(Infrastructure.SuiteConnection.ConnectionString))
             {
-                var profileExperiment = new ProfileExperiment
+                var profileExperiment = new ServiceAgent.ProfileExperiment
                 {
                     ExperimentId = experimentId,
                     TimeCreated = UnixTimeConverter.ToDBTime(DateTime.Now),
@@ -390,10 +390,10 @@ namespace Suite.Module.Profiling.Services
                                 Standard_deviation = (float)profileData.StandardDeviation,
                                 SensorId = sensorChartSeries.Sensor.Id
                             };
-                            // The Time string is parsed with the current culture, while the
-                            // loaders format with InvariantCulture. A value such as "N/A" throws,
-                            // and the whole batch is then dropped in the catch.
-                            var date = Convert.ToDateTime(profileData.Time);
+                            // The Time string is written in the invariant culture, and read so. A
+                            // value such as "N/A" throws, and the whole batch is then dropped in
+                            // the catch.
+                            var date = Convert.ToDateTime(profileData.Time, CultureInfo.InvariantCulture);
                             profileMeasurementData.Timestamp = UnixTimeConverter.ToDBTime(date);
                             // Any double property that is NaN rejects the point, which is logged
                             // and skipped instead of being saved.
@@ -626,9 +626,24 @@ namespace Suite.Module.Profiling.Services
             return null;
         }
 
-        public IList<ProfileExperiment> GetProfilesFromAllExperiments()
+        /// <summary>
+        /// The sensors measured in the profiles of a profile experiment, in the order of their ids.
+        /// </summary>
+        public IList<ServiceAgent.Sensor> GetProfileSensors(long profileId)
         {
-            IList<ProfileExperiment> allExperiments;
+            using (var dbContext = new ExperimentDB(Infrastructure.SuiteConnection.ConnectionString))
+            {
+                var sensorIds = (from pmd in dbContext.ProfileMeasurementDatas
+                                 join profile in dbContext.Profiles on pmd.ProfileId equals profile.Id
+                                 where profile.ProfileExperimentId == profileId
+                                 select pmd.SensorId).Distinct().ToList();
+                return dbContext.Sensors.Where(s => sensorIds.Contains(s.Id)).OrderBy(s => s.Id).ToList();
+            }
+        }
+
+        public IList<ServiceAgent.ProfileExperiment> GetProfilesFromAllExperiments()
+        {
+            IList<ServiceAgent.ProfileExperiment> allExperiments;
             using (var dbContext = new ExperimentDB(Infrastructure.SuiteConnection.ConnectionString)) {
                 // This loads every profile experiment with no filter.
                 allExperiments = dbContext.ProfileExperiments.Select(s => s).ToList();   

@@ -1,3 +1,4 @@
+using Suite.Utilities.ViewModel;
 using System;
 using System.Windows.Input;
 using Suite.Infrastructure.ViewModels;

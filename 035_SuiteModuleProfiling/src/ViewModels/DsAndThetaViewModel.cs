@@ -1,3 +1,4 @@
+using Suite.Utilities.ViewModel;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
@@ -16,7 +17,7 @@ namespace Suite.Module.Profiling.ViewModels
     /// Backs the zone table dialog: picks one of three equations and fills each zone's coefficient
     /// from porosity and Concentration.
     /// </summary>
-    public class DsAndThetaViewModel : ViewModelBase
+    public class DsAndThetaViewModel : Infrastructure.ViewModels.ViewModelBase
     {
 
         public DsAndThetaViewModel(IAppInfrastructure appInfrastructure)

@@ -1,3 +1,4 @@
+using Suite.Utilities.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

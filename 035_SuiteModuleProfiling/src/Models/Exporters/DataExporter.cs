@@ -15,7 +15,7 @@ namespace Suite.Module.Profiling.Models.Exporters
     /// </summary>
     public class DataExporter : IProfileExporter<IExportItemSource<DataExportItem>>
     {
-        public void Export(ProfileExperiment profile, IExportItemSource<DataExportItem> source, IExportWriter sink)
+        public void Export(ServiceAgent.ProfileExperiment profile, IExportItemSource<DataExportItem> source, IExportWriter sink)
         {
             // With no sensors nothing is written, which also keeps the division by the sensor
             // count below from dividing by zero.
@@ -25,10 +25,10 @@ namespace Suite.Module.Profiling.Models.Exporters
             }
 
             sink.BeginSectionGroup("Data (" + profile.Name + ")");
-            sink.DeclareField("Profile name", ExportedFieldType.Text);
-            sink.DeclareField("Depth (um)", ExportedFieldType.Number);
-            sink.DeclareField("X (um)", ExportedFieldType.Number);
-            sink.DeclareField("Y (um)", ExportedFieldType.Number);
+            sink.DeclareField("Profile name", ExportedFieldType.String);
+            sink.DeclareField("Depth (um)", ExportedFieldType.Decimal);
+            sink.DeclareField("X (um)", ExportedFieldType.Decimal);
+            sink.DeclareField("Y (um)", ExportedFieldType.Decimal);
             sink.DeclareField("Time (YYYY-MM-DD hh:mm:ss)", ExportedFieldType.DateTime);
             sink.DeclareField("Time (ms)", ExportedFieldType.Integer);
 
@@ -39,9 +39,9 @@ namespace Suite.Module.Profiling.Models.Exporters
                 // Unlike the other two headers, the sensor name comes after the unit in this one.
                 string stdDevHeader = "Std. dev, " + @" (" + SensorsHelper.GetSensorUnits(sensor) + ")" + sensor.Name;
 
-                sink.DeclareField(ConvertSuperAndSubScript.Convert(rawColumnHeader), ExportedFieldType.Number);
-                sink.DeclareField(ConvertSuperAndSubScript.Convert(calibratedColumnHeader), ExportedFieldType.Number);
-                sink.DeclareField(ConvertSuperAndSubScript.Convert(stdDevHeader), ExportedFieldType.Number);
+                sink.DeclareField(ConvertSuperAndSubScript.Convert(rawColumnHeader), ExportedFieldType.Decimal);
+                sink.DeclareField(ConvertSuperAndSubScript.Convert(calibratedColumnHeader), ExportedFieldType.Decimal);
+                sink.DeclareField(ConvertSuperAndSubScript.Convert(stdDevHeader), ExportedFieldType.Decimal);
             }
 
             sink.BeginSection();
