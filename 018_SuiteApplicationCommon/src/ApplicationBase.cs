@@ -5,8 +5,10 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows;
+using Suite.Infrastructure;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.Messages;
+using Suite.Module.Comments.Models;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.Docking;
 
@@ -28,7 +30,9 @@ namespace Suite.Application.Common {
 			// Closing a pane clears the DataContext of its content, so the view lets go of its
 			// view model.
 			_docking.Close += OnDockingPaneClosed;
-
+			// The comments model is the one receiver of MsgAddComment: made here at start, so comments
+			// are stored whether or not the Comments pane is open.
+			DependencyResolver.Instance.Get<ICommentsModel>();
 		}
 
 		public RadPaneGroup HostPaneGroup { get; set; }

@@ -1,0 +1,36 @@
+using System;
+using System.Linq;
+using Suite.Infrastructure.Enums;
+using Suite.Infrastructure.Messages;
+using Suite.Infrastructure.Tests;
+using Suite.Module.Comments.Models;
+using Suite.Module.Comments.ViewModels;
+using Xunit;
+
+namespace Suite.Module.Data.Tests
+{
+    public class CommentsTests : ExperimentFile
+    {
+        [Fact]
+        public void CommentSentByAModuleIsStoredOnceAndListedInThePane()
+        {
+            // As the application's start makes the comments model, and then the Comments pane's
+            // view model is given its model (Mono lacks the Dispatcher.Invoke(Action) with which the
+            // pane's view model adds its rows).
+            ProgramAssemblies.Resolver.Get<ICommentsModel>();
+            var paneModel = ProgramAssemblies.Resolver.Get<ICommentsModel>();
+            var time = new DateTime(2026, 5, 4, 10, 30, 15);
+
+            // As the logger sends it when it starts.
+            App.Messenger.Send(new MsgAddComment(time, "Started logging", CommentType.Logger, -1));
+
+            var stored = new Suite.Module.Comments.Services.CommentsService().GetAllComments(App.ExperimentSettings.ExperimentId);
+            Assert.Equal("Started logging", stored.Single().Text);
+            Assert.Equal("Logger", stored.Single().CommentType);
+            // The rows of the pane.
+            var row = new CommentViewModel(paneModel.GetAllComments().Single());
+            Assert.Equal("Started logging", row.Text);
+            Assert.Equal(time, row.TimeUpdated);
+        }
+    }
+}
