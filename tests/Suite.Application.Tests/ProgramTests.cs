@@ -6,18 +6,22 @@ using Suite.Application.Profiling.ViewModels;
 using Suite.Application.Rate.Services;
 using Suite.Application.Rate.ViewModels;
 using Suite.Application.Service;
+using Suite.Foundation;
+using Suite.Foundation.Tests;
 using Suite.Infrastructure;
+using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.Tests;
+using Suite.ServiceAgent;
 using Xunit;
 
 namespace Suite.Application.Tests
 {
     /// <summary>
-    /// The program's start: the resolver with every module and application assembly, and what it builds for the
-    /// applications of the experiment types (their windows and the licence window are WPF, which Mono lacks).
+    /// The program's start: the resolver with every module and application assembly, and the licence gate of
+    /// ApplicationModel, which starts an experiment type's application or asks for a licence.
     /// </summary>
-    public class ProgramTests
+    public class ProgramTests : IDisposable
     {
         private static readonly string[] ResolverAssemblies =
         {
@@ -33,6 +37,9 @@ namespace Suite.Application.Tests
         private static readonly System.Reflection.Assembly Program = typeof(Suite.Application.Models.ApplicationModel).Assembly;
 
         private readonly AppInfrastructure _app = (AppInfrastructure)ProgramAssemblies.Resolver.Get<IAppInfrastructure>();
+        private readonly LicenseFileScope _licence = new LicenseFileScope();
+
+        public void Dispose() => _licence.Dispose();
 
         [Fact]
         public void ResolverLoadsEveryAssemblyAndBuildsTheApplicationsModelsAndServices()
@@ -47,6 +54,36 @@ namespace Suite.Application.Tests
             Assert.Equal(_app.AppMode, resolver.Get<RateViewModel>().AppMode);
             Assert.Equal(_app.AppMode, resolver.Get<ProfileViewModel>().AppMode);
             Assert.NotNull(resolver.Get<ProfilingService>());
+        }
+
+        /// <summary>
+        /// The start goes as far as the application's window, which Mono cannot make; what it set up by then shows
+        /// which way the gate went.
+        /// </summary>
+        private ExperimentType? Started(string type)
+        {
+            _app.ExperimentSettings = new ExperimentSettings { Type = ExperimentType.None };
+            var model = ProgramAssemblies.Resolver.Get<ApplicationModel>();
+            Assert.NotNull(Record.Exception(() => model.StartApplication(new Experiment { ExpType = type, Description = " " }, false, true)));
+            return _app.ExperimentSettings.Type == ExperimentType.None ? (ExperimentType?)null : _app.ExperimentSettings.Type;
+        }
+
+        [Fact]
+        public void WithoutLicenceOnlyTheLoggerStartsAndATrialStartsEveryType()
+        {
+            Assert.Equal(ExperimentType.Logger, Started("Logger"));
+            Assert.Null(Started("Photo"));
+            Assert.Null(Started("Profiling"));
+            Assert.Null(Started("Rate"));
+            Assert.Null(Started("Stox"));
+
+            TrialHandler.RegisterTrial();
+
+            Assert.Equal(ExperimentType.Photo, Started("Photo"));
+            Assert.Equal(ExperimentType.Profiling, Started("Profiling"));
+            Assert.Equal(ExperimentType.Rate, Started("Rate"));
+            Assert.True(_app.IsTempFile);
+            Assert.Null(Started("Stox"));
         }
     }
 }
