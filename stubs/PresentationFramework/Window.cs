@@ -1,31 +1,50 @@
 // Stands in for WPF's PresentationFramework, which Mono lacks, in the test runs only (the serial tests copy it
 // beside them): the window type that a driver's plug-in holds as a field and that the device manager's
 // scan-issue dialog names (its owner is the active window), the application and window start-up
-// location that the modules' dialogs name, and the window members of the application's licence window,
-// so that Mono can load them. Nothing is shown.
+// location that the modules' dialogs name, the window members of the application's licence window, and
+// the progress dialog of Suite.Utilities (Controls.cs), so that Mono can load them. Nothing is shown.
 using System.Collections.Generic;
 
 namespace System.Windows
 {
-    public class FrameworkElement
+    /// <summary>
+    /// ShowDialog raises Loaded and returns when the window is closed (from any thread).
+    /// </summary>
+    public class Window : System.Windows.Controls.ContentControl
     {
-        public object DataContext { get; set; }
-    }
+        private readonly Threading.ManualResetEvent _closed = new Threading.ManualResetEvent(false);
 
-    public class Window : FrameworkElement
-    {
         public bool IsActive { get; set; }
 
         public Window Owner { get; set; }
 
+        public string Title { get; set; }
+
+        public WindowStartupLocation WindowStartupLocation { get; set; }
+
+        public ResizeMode ResizeMode { get; set; }
+
+        public SizeToContent SizeToContent { get; set; }
+
         public bool? ShowDialog()
         {
+            RaiseLoaded();
+            _closed.WaitOne();
             return null;
         }
 
         public void Close()
         {
+            _closed.Set();
         }
+    }
+
+    public enum ResizeMode
+    {
+        NoResize,
+        CanMinimize,
+        CanResize,
+        CanResizeWithGrip
     }
 
     public enum WindowStartupLocation

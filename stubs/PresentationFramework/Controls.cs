@@ -1,0 +1,108 @@
+// Stands in for WPF's PresentationFramework in the test runs only: the elements and controls that the progress
+// dialog of Suite.Utilities builds, declared where WPF declares the members it calls. Nothing is drawn.
+using System.Collections.Generic;
+
+namespace System.Windows
+{
+    public struct Thickness
+    {
+        public Thickness(double uniformLength)
+            : this(uniformLength, uniformLength, uniformLength, uniformLength)
+        {
+        }
+
+        public Thickness(double left, double top, double right, double bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
+
+        public double Left { get; set; }
+        public double Top { get; set; }
+        public double Right { get; set; }
+        public double Bottom { get; set; }
+    }
+
+    public enum HorizontalAlignment
+    {
+        Left,
+        Center,
+        Right,
+        Stretch
+    }
+
+    public class FrameworkElement : UIElement
+    {
+        public object DataContext { get; set; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+        public Thickness Margin { get; set; }
+        public HorizontalAlignment HorizontalAlignment { get; set; }
+
+        public event RoutedEventHandler Loaded;
+
+        protected void RaiseLoaded()
+        {
+            Loaded?.Invoke(this, new RoutedEventArgs());
+        }
+    }
+}
+
+namespace System.Windows.Controls
+{
+    public class Control : FrameworkElement
+    {
+    }
+
+    public class ContentControl : Control
+    {
+        public object Content { get; set; }
+    }
+
+    public class TextBlock : FrameworkElement
+    {
+        public string Text { get; set; }
+    }
+
+    public class UIElementCollection : List<UIElement>
+    {
+        public new int Add(UIElement element)
+        {
+            base.Add(element);
+            return Count - 1;
+        }
+    }
+
+    public abstract class Panel : FrameworkElement
+    {
+        public UIElementCollection Children { get; } = new UIElementCollection();
+    }
+
+    public class StackPanel : Panel
+    {
+    }
+
+    public class ProgressBar : Primitives.RangeBase
+    {
+        public bool IsIndeterminate { get; set; }
+    }
+
+    public class Button : Primitives.ButtonBase
+    {
+    }
+}
+
+namespace System.Windows.Controls.Primitives
+{
+    public abstract class RangeBase : Control
+    {
+        public double Value { get; set; }
+    }
+
+    public abstract class ButtonBase : ContentControl
+    {
+        public event RoutedEventHandler Click;
+    }
+}
