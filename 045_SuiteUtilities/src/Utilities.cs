@@ -360,12 +360,21 @@ namespace Suite.Utilities
                             isComplete = true;
                             result = !args.Cancelled && args.Error == null;
                         }
+
+                        // A failed download leaves the sensor properties as they were.
+                        if (!result && File.Exists(path))
+                        {
+                            File.Copy(path, SensorPropertiesFilePath, true);
+                            _log.Warn("Sensors file xml not downloaded, the previous one is kept.", args.Error);
+                        }
+                        else if (result)
+                        {
+                            _log.Info("Sensors file xml updated, download finished.");
+                        }
                     };
 
                 sensorPropertiesWebClient.DownloadFileAsync(new Uri(url), _file.FullName);
                     // Calling DownloadFileAsync prevents WebException to be thrown.
-                
-                _log.Info("Sensors file xml updated, download finished.");
 
             }
             catch (WebException e)

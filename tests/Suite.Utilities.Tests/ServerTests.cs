@@ -67,5 +67,51 @@ namespace Suite.Utilities.Tests
                 Assert.Contains("hid=" + HardwareHelpers.GetHardwareId(), Encoding.ASCII.GetString(request.Value));
             }
         }
+
+        [Fact]
+        public void SensorPropertiesThatFailToDownloadAreKept()
+        {
+            var file = SuiteUpdater.SensorPropertiesFilePath;
+            var backup = file + ".testbackup";
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            if (File.Exists(file))
+                File.Move(file, backup);
+            const string properties = "<sensors><version>1</version></sensors>";
+            File.WriteAllText(file, properties);
+            // A newer version of the sensor properties at an address where nothing answers.
+            var answer = "<suite><version>1.0.0</version><url>http://127.0.0.22:8722/suiteinstall.exe</url>" +
+                         "<briteza_firmware_version>3.2.1</briteza_firmware_version><sensor_properties_version>99</sensor_properties_version>" +
+                         "<sensor_properties_file_url>http://127.0.0.22:8723/sensor.xml</sensor_properties_file_url></suite>";
+            try
+            {
+                using (new LoopbackServer(answer))
+                {
+                    var updater = new SuiteUpdater();
+                    var done = new ManualResetEvent(false);
+                    updater.bgw.RunWorkerCompleted += (sender, e) => done.Set();
+
+                    updater.CheckForNewerVersion();
+
+                    Assert.True(done.WaitOne(TimeSpan.FromSeconds(30)));
+                    // The download ends after the check; the file is being written until then.
+                    Func<string> content = () =>
+                    {
+                        try { return File.ReadAllText(file); }
+                        catch (IOException) { return null; }
+                    };
+                    var waited = System.Diagnostics.Stopwatch.StartNew();
+                    while (content() != properties && waited.Elapsed < TimeSpan.FromSeconds(10))
+                        Thread.Sleep(100);
+                    Assert.Equal(properties, content());
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+                File.Delete(file + ".old.xml");
+                if (File.Exists(backup))
+                    File.Move(backup, file);
+            }
+        }
     }
 }
