@@ -60,8 +60,11 @@ namespace Suite.Application.Common {
 			LoadModules( AppInfrastructure.AppMode );
 			LoadLayout();
 
+			// The application's window is the dialogs' fallback owner, and takes the place of the
+			// start's splash screen.
 			MainWindowHolder.Value = this;
 			System.Windows.Application.Current.MainWindow = this;
+			SafeDialog.EnsureSplashClosed();
 			Show();
 		}
 
