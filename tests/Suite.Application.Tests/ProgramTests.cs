@@ -39,7 +39,12 @@ namespace Suite.Application.Tests
         private readonly AppInfrastructure _app = (AppInfrastructure)ProgramAssemblies.Resolver.Get<IAppInfrastructure>();
         private readonly LicenseFileScope _licence = new LicenseFileScope();
 
-        public void Dispose() => _licence.Dispose();
+        public void Dispose()
+        {
+            // A start registers this process as a running suite.
+            EventLogManager.RemoveCurrentProcessId();
+            _licence.Dispose();
+        }
 
         [Fact]
         public void ResolverLoadsEveryAssemblyAndBuildsTheApplicationsModelsAndServices()
