@@ -31,10 +31,12 @@ namespace Suite.Device.Serial.Tests
         private readonly SuiteDataScope _suiteData = new SuiteDataScope(SuiteConnection.CommonDbPath, LicenseFileHandler.LicenseFilePath, SessionFilePath);
         private SerialStandIn _fieldDevice;
         private SerialStandIn _logger;
+        private SerialStandIn _motorController;
         private AppInfrastructure _app;
 
         public DeviceScanTests()
         {
+            MonoSerialEvents.Install();
             try
             {
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CommonDB.s3db"), SuiteConnection.CommonDbPath);
@@ -47,6 +49,7 @@ namespace Suite.Device.Serial.Tests
                 }
                 _fieldDevice = new SerialStandIn("FieldDevice/fielddevice.py", FieldDeviceAddress);
                 _logger = new SerialStandIn("MiniDataLogger/logger.py");
+                _motorController = new SerialStandIn("MotorControllers/mc232.py", "0");
                 _app = (AppInfrastructure)ProgramAssemblies.Resolver.Get<IAppInfrastructure>();
                 _app.ExperimentSettings = new ExperimentSettings { Type = ExperimentType.Logger };
             }
@@ -70,7 +73,7 @@ namespace Suite.Device.Serial.Tests
                 "BELVAVIO-Mini 4711", "Field MultiMeter 1410", "MicroCYRANA4 S/N 10402", "MicroCYRANA6 S/N 10601", "MicroOptode Meter",
                 "Opto-F1 BriteZa (005678)", "Opto-F4 BriteZa (001234)", "Opto-F4 BriteZa (001234)", "Opto-F4 BriteZa (001234)", "Opto-F4 BriteZa (001234)"
             }, names);
-            Assert.Equal(new[] { "Motor 1", "Motor 2" }, scanned.Motors.Select(m => m.ConnectionPort).OrderBy(p => p));
+            Assert.Equal(new[] { _motorController.Port, "Motor 1", "Motor 2" }, scanned.Motors.Select(m => m.ConnectionPort).OrderBy(p => p));
             // Sensors are numbered across the devices of one scan.
             var numbers = scanned.Daqs.SelectMany(d => ((IDevice)d).Sensors).Select(s => s.Number).ToList();
             Assert.Equal(Enumerable.Range(1, numbers.Count).Select(n => (long)n), numbers);
@@ -98,7 +101,7 @@ namespace Suite.Device.Serial.Tests
 
             TrialHandler.RegisterTrial();
 
-            Assert.Equal(new[] { "Motor 1", "Motor 2" }, Published(_app.DeviceManager, manager => manager.ScanMotors()).Motors.Select(m => m.ConnectionPort).OrderBy(p => p));
+            Assert.Equal(new[] { _motorController.Port, "Motor 1", "Motor 2" }, Published(_app.DeviceManager, manager => manager.ScanMotors()).Motors.Select(m => m.ConnectionPort).OrderBy(p => p));
         }
 
         private sealed class Devices
@@ -138,6 +141,7 @@ namespace Suite.Device.Serial.Tests
             _app?.DeviceManager.DisconnectDevices();
             _fieldDevice?.Dispose();
             _logger?.Dispose();
+            _motorController?.Dispose();
             SQLiteConnection.ClearAllPools();
             _suiteData.Dispose();
         }
