@@ -1,4 +1,3 @@
-using Infrastructure.Helpers;
 using log4net;
 using Suite.Device;
 using Suite.Device.Enums;
@@ -12,7 +11,6 @@ using Suite.Infrastructure.Interfaces;
 using Suite.Module.Calibration.Services;
 using Suite.Module.Calibration.ViewModels;
 using Suite.Utilities;
-using Suite.Utilities.Modals;
 using Suite.Utilities.Progressdialog;
 using System;
 using System.Collections.Generic;
@@ -47,7 +45,7 @@ namespace Suite.Module.Calibration.Models
 
 
         public int SelectedFirestingSensorCode { get; set; }
-        public TwoPointCalibration SelectedCalibration { get; set; }
+        public new TwoPointCalibration SelectedCalibration { get => base.SelectedCalibration as TwoPointCalibration; set => base.SelectedCalibration = value; }
 
         private readonly IAppInfrastructure _appInfrastructure;
 
@@ -105,13 +103,13 @@ namespace Suite.Module.Calibration.Models
         public FirestingCalibrationStatus FirestingCalibrationStatus { get; set; }
 
         /// <summary>
-        /// Only sensors of type FirestingOxygen can accept a code; every other type reports false
+        /// Only two-point (optode) sensors can accept a code; every other type reports false
         /// without asking the facet.
         /// </summary>
         public bool IsSensorCodeValid(int sensorCode)
         {
             var isValid = false;
-            if (Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+            if (Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
             {
                 var cf = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
                 System.Diagnostics.Trace.Assert(cf != null);
@@ -122,16 +120,15 @@ namespace Suite.Module.Calibration.Models
         }
 
         /// <summary>
-        /// First of the two calibration steps. In manual temperature mode the facet's own
-        /// temperature is rounded to whole degrees and scaled by 1000, e.g. 21.6 becomes 22000.
-        /// Otherwise the calibrated last reading of the chosen temperature sensor is scaled, e.g.
-        /// 21.6 becomes 21600, and that sensor is attached to the facet.
+        /// First of the two calibration steps. The temperature, in manual mode the facet's own and
+        /// otherwise the calibrated last reading of the chosen temperature sensor, which is then
+        /// attached to the facet, is scaled to thousandths of a degree, e.g. 21.6 becomes 21600.
         /// </summary>
         public void CalibrateFirestingHigh(int humidity, OptodeTemperatureViewModel temperatureMode, int firestingSensorCode, int salinity)
         {
             try
             {
-                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                 {
                     var cf = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
                     System.Diagnostics.Trace.Assert(cf != null);
@@ -142,7 +139,7 @@ namespace Suite.Module.Calibration.Models
                     cf.OtherTemperatureSensor = null;
                     if (temperatureMode.CalibrationType == OptodeTemperatureViewModel.CalibrationTypes.Manual)
                     {
-                        cf.CalibrationTemperatureHi = Convert.ToInt32(cf.Temperature) * 1000;
+                        cf.CalibrationTemperatureHi = (int)(cf.Temperature * 1000);
                         cf.Salinity = salinity * 1000;
                     }
                     else if (temperatureMode.CalibrationType != OptodeTemperatureViewModel.CalibrationTypes.Manual)
@@ -204,7 +201,7 @@ namespace Suite.Module.Calibration.Models
         {
             try
             {
-                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                 {
                     var cf = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
                     System.Diagnostics.Trace.Assert(cf != null);
@@ -213,7 +210,7 @@ namespace Suite.Module.Calibration.Models
                     cf.OtherTemperatureSensor = null;
                     if (temperatureMode.CalibrationType == OptodeTemperatureViewModel.CalibrationTypes.Manual)
                     {
-                        cf.CalibrationTemperatureHi = Convert.ToInt32(cf.Temperature) * 1000;
+                        cf.CalibrationTemperatureHi = (int)(cf.Temperature * 1000);
                         cf.Salinity = salinity * 1000;
                     }
                     else if (temperatureMode.CalibrationType != OptodeTemperatureViewModel.CalibrationTypes.Manual)
@@ -267,7 +264,7 @@ namespace Suite.Module.Calibration.Models
         {
             try
             {
-                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                 {
                     var cf = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
 
@@ -275,13 +272,13 @@ namespace Suite.Module.Calibration.Models
                     cf.OtherTemperatureSensor = null;
                     if (temperatureMode.CalibrationType == OptodeTemperatureViewModel.CalibrationTypes.Manual)
                     {
-                        cf.CalibrationTemperatureLo = Convert.ToInt32(cf.Temperature) * 1000;
-                        cf.Salinity = salinity * 1000;
+                        cf.CalibrationTemperatureLo = (int)(cf.Temperature * 1000);
+                        cf.Salinity = salinity;
                     }
                     else if (temperatureMode.CalibrationType != OptodeTemperatureViewModel.CalibrationTypes.Manual)
                     {
                         cf.CalibrationTemperatureLo = ((int)(_appInfrastructure.CalibrationsHelper.GetCalibratedValue(temperatureMode.Sensor, temperatureMode.Sensor.GetLastValue(1, 1)) * 1000));
-                        cf.Salinity = salinity * 1000;
+                        cf.Salinity = salinity;
                         cf.OtherTemperatureSensor = temperatureMode.Sensor;
 
                     }
@@ -307,7 +304,7 @@ namespace Suite.Module.Calibration.Models
         {
             try
             {
-                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                if (Device != null && Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                 {
                     var cf = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
 
@@ -315,13 +312,13 @@ namespace Suite.Module.Calibration.Models
                     cf.OtherTemperatureSensor = null;
                     if (temperatureMode.CalibrationType == OptodeTemperatureViewModel.CalibrationTypes.Manual)
                     {
-                        cf.CalibrationTemperatureLo = Convert.ToInt32(cf.Temperature) * 1000;
-                        cf.Salinity = salinity * 1000;
+                        cf.CalibrationTemperatureLo = (int)(cf.Temperature * 1000);
+                        cf.Salinity = salinity;
                     }
                     else if (temperatureMode.CalibrationType != OptodeTemperatureViewModel.CalibrationTypes.Manual)
                     {
                         cf.CalibrationTemperatureLo = ((int)(_appInfrastructure.CalibrationsHelper.GetCalibratedValue(temperatureMode.Sensor, temperatureMode.Sensor.GetLastValue(1, 1)) * 1000));
-                        cf.Salinity = salinity * 1000;
+                        cf.Salinity = salinity;
                         cf.OtherTemperatureSensor = temperatureMode.Sensor;
 
                     }
@@ -517,6 +514,10 @@ namespace Suite.Module.Calibration.Models
                 {
                     calibrate = (d, t) => fomSensor.SWcalibratedValue(d, t);
                 }
+                else if (Sensor is FirestingSensorV2 firestingSensorV2)
+                {
+                    calibrate = (d, t) => firestingSensorV2.SWcalibratedValue(d, t);
+                }
                 else
                 {
                     FirestingSensor firestingSensor = Sensor as FirestingSensor;
@@ -609,7 +610,7 @@ namespace Suite.Module.Calibration.Models
         private void ApplyNewFirestingCalibration()
         {
             Sensor.IsCalibrated = true;
-            if (Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+            if (Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
             {
                 var cf = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
 
@@ -637,7 +638,7 @@ namespace Suite.Module.Calibration.Models
                         Period = 0,
                         Pressure = _calibrationPressure,
                         RefDuration = 0,
-                        Salinity = cf.Salinity,
+                        Salinity = cf.Salinity * 1000,
                         TempPeriod = 0,
                         Unit = SensorUnit.mmHg,
                         Factor_f = (long) (parameters.f * 1000),
@@ -669,7 +670,7 @@ namespace Suite.Module.Calibration.Models
                         Period = 0,
                         Pressure = _calibrationPressure,
                         RefDuration = 0,
-                        Salinity = cf.Salinity,
+                        Salinity = cf.Salinity * 1000,
                         TempPeriod = 0,
                         Unit = SensorUnit.mmHg,
                         Factor_f = (long)(parameters.f * 1000),
@@ -700,7 +701,7 @@ namespace Suite.Module.Calibration.Models
                         Period = 0,
                         Pressure = _calibrationPressure,
                         RefDuration = 0,
-                        Salinity = cf.Salinity,
+                        Salinity = cf.Salinity * 1000,
                         TempPeriod = 0,
                         Unit = SensorUnit.mmHg
                     };
@@ -721,11 +722,8 @@ namespace Suite.Module.Calibration.Models
 
             _appInfrastructure.CalibrationsHelper.SetSelectedCalibration(Sensor, SelectedCalibration);
 
-            // The message is sent through the dispatcher of the calling thread.
-            Dispatcher.CurrentDispatcher.Invoke(() =>
-            {
-                _appInfrastructure.Messenger.Send(new MsgCalibrationChanged());
-            });
+            // Sent on the calling thread, which the current dispatcher's Invoke runs it on.
+            _appInfrastructure.Messenger.Send(new MsgCalibrationChanged());
         }
 
         /// <summary>

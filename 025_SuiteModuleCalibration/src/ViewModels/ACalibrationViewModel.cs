@@ -32,6 +32,7 @@ using Suite.ServiceAgent;
 using Suite.Utilities;
 using Suite.Utilities.Helpers;
 using Telerik.Windows.Controls;
+using Suite.Utilities.ViewModel;
 
 namespace Suite.Module.Calibration.ViewModels
 {
@@ -183,7 +184,7 @@ namespace Suite.Module.Calibration.ViewModels
             try
             {
                 string newVal = serial.ToString() + deviceSerial + _event.ToString();
-                MultimeterDevice tmp = (MultimeterDevice)this.Device;
+                BriteZaMmm tmp = (BriteZaMmm)this.Device;
 
                 if (SensorType != "Temperature" && deviceSerial == tmp.SerialNumber)
                 {
@@ -267,7 +268,7 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 return;
             }
-            MultimeterDevice tmp = (MultimeterDevice)this.Device;
+            BriteZaMmm tmp = (BriteZaMmm)this.Device;
             // Removing channel 0 clears this list whatever channel this view model shows.
             if (channel == 0 && _event == MultimeterDevice.EepromEvent.Disconnected)
             {
@@ -522,7 +523,7 @@ namespace Suite.Module.Calibration.ViewModels
         /// through AddToCalibrations. On BriteZa the entry is swapped only when
         /// AreCalibrationsIdentical reports a difference from the listed one.
         /// </summary>
-        private void RefreshFieldCalibration()
+        protected void RefreshFieldCalibration()
         {
             ICalibrationDataViewModel cal = null;
             foreach (var dev in _appInfrastructure.DeviceManager.ExperimentDaqDevices)
@@ -670,7 +671,7 @@ namespace Suite.Module.Calibration.ViewModels
                 if (device.Device.Id == this.Device.Id)
                 {
 
-                    if (this.Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                    if (this.Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                     {
                         if (device.Device.GetType() != typeof(BriteZaMmm))
                         {
@@ -1218,7 +1219,7 @@ namespace Suite.Module.Calibration.ViewModels
                                 cal = (sensor as SwBriteZaMmmSensor).FieldCalibration;
                             }
                         }
-                        else if (sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                        else if (sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                         {
                             if (cal_type == CalibrationRetrievalType.FactoryCalibration)
                             {
@@ -1240,7 +1241,7 @@ namespace Suite.Module.Calibration.ViewModels
                             "Factory calibration (eeprom)" : 
                             "User calibration (eeprom)";
 
-                        if (sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                        if (sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                         {
                             ((TwoPointCalibration)(cal as ICalibration)).FiberType = "0";
                             calib = new BriteZaTwoPointCalibrationDataViewModel((BriteZaTwoPointCalibration)cal, Calibrations.Count + 1);
@@ -1448,7 +1449,7 @@ namespace Suite.Module.Calibration.ViewModels
                         // counts as calibrated without any further check.
                         return true;
                     }
-                    else if (Sensor.CalibrationType == Foundation.CalibrationType.FirestingOxygen)
+                    else if (Sensor.CalibrationType == Foundation.CalibrationType.TwoPoint)
                     {
                         return true;
                     }

@@ -33,6 +33,7 @@ using Suite.Module.BriteZa.Dashboard.Views;
 using Suite.Utilities;
 using Suite.Utilities.Helpers;
 using Telerik.Windows.Controls;
+using Suite.Utilities.ViewModel;
 
 namespace Suite.Module.Calibration.ViewModels
 {
@@ -1107,7 +1108,7 @@ namespace Suite.Module.Calibration.ViewModels
             }
         }
 
-        public override void UpdateCalibrationData(ICalibration calibration)
+        public void UpdateCalibrationData(ICalibration calibration)
         {
             _model.UpdateCalibrationComment(calibration, new List<CalibrationPoint>(CalibrationPoints));
         }
