@@ -115,7 +115,7 @@ namespace Suite.Module.Profiling.Models
       void AnalysisSettingsLoaded(MsgLoadProfileAnalyseSettings message)
       {
          // Requires SetActivityPane to be called before this message arrives.
-         _activityPane.IsActive = true;
+         ((RadPane)_activityPane).IsActive = true;
       }
 
       public void SetActivityPane(RadPane activityPane)
@@ -132,7 +132,8 @@ namespace Suite.Module.Profiling.Models
       VisualizeViewModel _visualizeViewModel;
       ActivityViewModel _activityViewModel;
       readonly IAppInfrastructure _appInfrastructure;
-      RadPane _activityPane;
+      // Held as its WPF base, so that the coordinator loads where the docking controls don't.
+      System.Windows.Threading.DispatcherObject _activityPane;
 
       #endregion
    }
