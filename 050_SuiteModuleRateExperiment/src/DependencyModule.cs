@@ -20,6 +20,12 @@ namespace Suite.Module.RateExperiment
             Bind<IChamberModel>().To<ChamberModel>();
             Bind<IRatesBetweenModel>().To<RatesBetweenModel>();
             Bind<IRatesWithinModel>().To<RatesWithinModel>();
+
+            // coordinator, made by the first comparison view opened, with its view models
+            Bind<IRateExperiment>().To<Models.RateExperiment>().InSingletonScope();
+            Bind<RatesWithinViewModel>().To<RatesWithinViewModel>().InSingletonScope();
+            Bind<RatesBetweenViewModel>().To<RatesBetweenViewModel>().InSingletonScope();
+            Bind<RateVSConcentrationViewModel>().To<RateVSConcentrationViewModel>().InSingletonScope();
         }
     }
 }

@@ -21,6 +21,7 @@ namespace SciChart.Charting.Model.DataSeries
         IList<TX> XValues { get; }
         IList<TY> YValues { get; }
         IRange YRange { get; }
+        void Append(TX x, TY y);
         void Append(IEnumerable<TX> x, IEnumerable<TY> y);
         void RemoveRange(int startIndex, int count);
         IRange GetWindowedYRange(IRange xRange);

@@ -111,6 +111,8 @@ namespace Suite.Module.RateExperiment.Models
             CalculateStDev();
             CalculateAvgConc();
             Calculate95Confidence(this._stDev);
+            // The interval is given in the rate's unit (nmol/h), as the tables and exports say.
+            this._confidence = this._confidence * chamberVolume * 1000 * 3600;
             CalculateMidTimeValue();
         }
 
@@ -134,7 +136,7 @@ namespace Suite.Module.RateExperiment.Models
                     }
                 }
 
-                this._r2 = Science.LinearRegression(timePoints.ToArray(), concPoints.ToArray(), 0, timePoints.Count, out this._intercept, out this._slope);
+                Science.LinearRegression(timePoints.ToArray(), concPoints.ToArray(), 0, timePoints.Count, out this._r2, out this._intercept, out this._slope);
             }
         }
 
@@ -186,8 +188,7 @@ namespace Suite.Module.RateExperiment.Models
                 xValues.AddRange(Points.Where(point => point.ValueY2.HasValue).Select(point => point.Category.Subtract(startTime).TotalMilliseconds / 1000));
                 yValues.AddRange(Points.Where(point => point.ValueY2.HasValue).Select(point => point.ValueY2.Value));
 
-                this.Confidence = Science.Calculate95Confidence(xValues.ToArray(), yValues.ToArray(), this._slope, this._intercept);
-                this.Confidence = System.Math.Round(this.Confidence, 4);
+                this.Confidence = Science.Calculate95Confidence(xValues.ToArray(), yValues.ToArray(), this._intercept, this._slope);
             }
         }
 

@@ -10,7 +10,7 @@ using Suite.Infrastructure.Interfaces;
 using Suite.Infrastructure.Messages;
 using Suite.Module.Export.Views;
 using Suite.Module.ExperimentSettings.Models;
-using Suite.Module.RateExperiment.Events.EventHandlers;
+using static Suite.Module.RateExperiment.Events.EventHandlers;
 using Suite.Module.RateExperiment.Services;
 using Suite.Module.RateExperiment.ViewModels;
 using Suite.Utilities;
@@ -82,7 +82,7 @@ namespace Suite.Module.RateExperiment.Models
                 _saveDataTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(5000.0) };
                 _saveDataTimer.Tick += OnSaveDataTimer;
             }
-            _sensorList = _appInfrastructure.DeviceManager.ExperimentSensors;
+            _sensorList = _appInfrastructure.DeviceManager.ExperimentSensors.ToList();
             // One measurement counter per experiment sensor, indexed like _sensorList.
             _sensors = new int[_sensorList.Count];
         }

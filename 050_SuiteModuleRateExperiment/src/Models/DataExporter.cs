@@ -18,9 +18,9 @@ namespace Suite.Module.RateExperiment.Models
         {
             sink.BeginSectionGroup("Data Chamber: " + chamber);
 
-            sink.DeclareField("Time (YYYY-MM-DD hh:mm:ss)", ExportedFieldType.Timestamp);
+            sink.DeclareField("Time (YYYY-MM-DD hh:mm:ss)", ExportedFieldType.DateTime);
             sink.DeclareField("Time (ms)", ExportedFieldType.String);
-            sink.DeclareField("Time since start (s)", ExportedFieldType.Number);
+            sink.DeclareField("Time since start (s)", ExportedFieldType.Decimal);
             sink.DeclareField("Measurement", ExportedFieldType.String);
 
             // Copies the sensors into a list so that the index k below lines up with
@@ -31,11 +31,11 @@ namespace Suite.Module.RateExperiment.Models
                 var rawN = ConvertSuperAndSubScript.Convert("Raw, " + sensor.Name + " (" + sensor.RawUnit + ")");
                 sensors.Add(sensor);
                 var calibratedN = ConvertSuperAndSubScript.Convert(sensor.Name + " (" + SensorsHelper.GetSensorUnits(sensor) + ")");
-                sink.DeclareField(rawN, ExportedFieldType.Number);
-                sink.DeclareField(calibratedN, ExportedFieldType.Number);
+                sink.DeclareField(rawN, ExportedFieldType.Decimal);
+                sink.DeclareField(calibratedN, ExportedFieldType.Decimal);
             }
 
-            sink.DeclareField("Temperature", ExportedFieldType.Number);
+            sink.DeclareField("Temperature", ExportedFieldType.Decimal);
 
             sink.BeginSection();
             // Time since start is measured from the first record exported, not from the start of

@@ -76,7 +76,7 @@ namespace Suite.Module.RateExperiment.Models
             partBuffer.Clear();
 
             System.IDisposable disposable = null;
-            var measurementData = _service.LoadDataForChamber(_chamberId, _lastId, out disposable);
+            var measurementData = _service.LoadDataForChamber(_chamberId, _lastId, ref disposable);
             // Returns with an empty buffer, which ends the exporter's loop.
             if (!measurementData.Any()) return;
 

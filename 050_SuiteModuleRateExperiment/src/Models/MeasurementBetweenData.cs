@@ -45,9 +45,10 @@ namespace Suite.Module.RateExperiment.Models
         /// </summary>
         public void Update(int beforeAfterPointsCount)
         {
-            // Points is never cleared, so calling Update again adds the same points once more.
             if ((this.M1 != null) && (this.M2 != null))
             {
+                // Each update fits the points it takes now, not those of an earlier update.
+                this.Points = new List<ChartObject>();
                 this.Label = $"M{this.M1.MeasurementNumber}-M{this.M2.MeasurementNumber}";
 
                 int potentialM1Samples = beforeAfterPointsCount;

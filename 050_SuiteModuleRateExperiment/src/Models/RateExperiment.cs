@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Suite.Infrastructure;
+using Enums = Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Interfaces;
 using Suite.Module.ExperimentSettings.Models;
 using Suite.Module.RateExperiment.Services;
@@ -35,6 +37,40 @@ namespace Suite.Module.RateExperiment.Models
         /// events after close; Chambers is null afterwards, so CreateChamber must not be called
         /// again.
         /// </summary>
+        /// <summary>
+        /// The coordinator made when the module is opened: a chamber (view and view model) for
+        /// each chamber of the experiment's configuration, loaded when the experiment is, and the
+        /// three comparison view models it refreshes whenever a chamber has been measured.
+        /// </summary>
+        public RateExperiment(IAppInfrastructure appInfrastructure, IRateExperimentService service, RatesWithinViewModel ratesWithin,
+            RatesBetweenViewModel ratesBetween, RateVSConcentrationViewModel rateVSConcentration)
+            : this(appInfrastructure, service)
+        {
+            ExperimentConfiguration = appInfrastructure.ExperimentConfiguration;
+            ChamberConfigurations = ((RateExperimentConfiguration)ExperimentConfiguration).Chambers.ToList();
+            foreach (var chamber in ChamberConfigurations)
+            {
+                ChamberViews.Add(CreateChamber());
+                Chambers[Chambers.Count - 1].Chamber = chamber;
+                if (_appInfrastructure.AppMode == Enums.AppMode.Loaded)
+                    Chambers[Chambers.Count - 1].Load();
+            }
+            SetRatesWithin(ratesWithin);
+            SetRatesBetween(ratesBetween);
+            SetRateVSConcentration(rateVSConcentration);
+        }
+
+        /// <summary>
+        /// The chambers' views, in the order of the configuration, for the experiment pane.
+        /// </summary>
+        public IList<ChamberView> ChamberViews { get; } = new List<ChamberView>();
+
+        public RatesWithinViewModel RatesWithin => _ratesWithin;
+
+        public RatesBetweenViewModel RatesBetween => _ratesBetween;
+
+        public RateVSConcentrationViewModel RateVSConcentration => _rateVSConcentration;
+
         private void AppInfrastructureOnCloseExperiment(object sender, EventArgs eventArgs)
         {
             _appInfrastructure.CloseExperiment -= AppInfrastructureOnCloseExperiment;

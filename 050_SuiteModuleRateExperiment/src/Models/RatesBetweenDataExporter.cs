@@ -14,12 +14,12 @@ namespace Suite.Module.RateExperiment.Models
             sink.BeginSectionGroup("Rates between");
             sink.DeclareField("Chamber", ExportedFieldType.String);
             sink.DeclareField("Interval", ExportedFieldType.String);
-            sink.DeclareField("Rate (nmol/h)", ExportedFieldType.Number);
-            sink.DeclareField("Slope (uM/s)", ExportedFieldType.Number);
-            sink.DeclareField("95% C.L (nmol/h)", ExportedFieldType.Number);
+            sink.DeclareField("Rate (nmol/h)", ExportedFieldType.Decimal);
+            sink.DeclareField("Slope (uM/s)", ExportedFieldType.Decimal);
+            sink.DeclareField("95% C.L (nmol/h)", ExportedFieldType.Decimal);
             sink.DeclareField("Start (YYYY-MM-DD hh:mm:ss)", ExportedFieldType.DateTime);
             sink.DeclareField("End (YYYY-MM-DD hh:mm:ss)", ExportedFieldType.DateTime);
-            sink.DeclareField("Mid-Time Conc. (nmol/L)", ExportedFieldType.Number);
+            sink.DeclareField("Mid-Time Conc. (nmol/L)", ExportedFieldType.Decimal);
 
             sink.BeginSection();
 

@@ -15,12 +15,12 @@ namespace Suite.Module.RateExperiment.Models
             // Field order here must match the AddField order in each record.
             sink.DeclareField("Chamber", ExportedFieldType.String);
             sink.DeclareField("Interval", ExportedFieldType.String);
-            sink.DeclareField("Rate (nmol/h)", ExportedFieldType.Number); 
-            sink.DeclareField("Slope (uM/s)", ExportedFieldType.Number);
-            sink.DeclareField("95% C.L (nmol/h)", ExportedFieldType.Number); 
+            sink.DeclareField("Rate (nmol/h)", ExportedFieldType.Decimal); 
+            sink.DeclareField("Slope (uM/s)", ExportedFieldType.Decimal);
+            sink.DeclareField("95% C.L (nmol/h)", ExportedFieldType.Decimal); 
             sink.DeclareField("Start (YYYY-MM-DD hh:mm:ss)", ExportedFieldType.DateTime);
             sink.DeclareField("End (YYYY-MM-DD hh:mm:ss)", ExportedFieldType.DateTime); 
-            sink.DeclareField("Avg.Conc (nmol/L)", ExportedFieldType.Number);
+            sink.DeclareField("Avg.Conc (nmol/L)", ExportedFieldType.Decimal);
             sink.BeginSection();  
 
             // One list is reused for every part; FetchPart has to refill it, or a non-empty part

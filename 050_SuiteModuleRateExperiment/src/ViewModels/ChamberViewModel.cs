@@ -1,3 +1,4 @@
+using Suite.Utilities.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +31,7 @@ using ISensor = Suite.Device.Interfaces.ISensor;
 
 namespace Suite.Module.RateExperiment.ViewModels
 {
-    public class ChamberViewModel : ViewModelBase
+    public class ChamberViewModel : Infrastructure.ViewModels.ViewModelBase
     {
 
         private      double                                             frequencyBefore;

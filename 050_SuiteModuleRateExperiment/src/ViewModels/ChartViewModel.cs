@@ -1,6 +1,7 @@
 namespace Suite.Module.RateExperiment.ViewModels
 {
     using System;
+    using Suite.Utilities.ViewModel;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.ComponentModel;

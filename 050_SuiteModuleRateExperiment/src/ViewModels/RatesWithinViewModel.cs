@@ -1,3 +1,4 @@
+using Suite.Utilities.ViewModel;
 using System;
 using System.Data;
 using System.Reflection;
@@ -69,9 +70,10 @@ namespace Suite.Module.RateExperiment.ViewModels
 
         public IEnumerable<ISensor> Sensors
         {
-            // Only rate sensors are offered; the query is re-run on each read, so the list follows
-            // the device manager's current sensors.
-            get { return _appInfrastructure.DeviceManager.ExperimentSensors.Where(s => s.Unit == SensorUnit.Rate); }
+            // The concentration sensors are offered, whose measurements the model keeps, as the
+            // rates-between view does; the query is re-run on each read, so the list follows the
+            // device manager's current sensors.
+            get { return _appInfrastructure.DeviceManager.ExperimentSensors.Where(s => s.Unit == SensorUnit.umolL); }
         }
 
         /// <summary>
