@@ -193,9 +193,8 @@ namespace Suite.Module.Profiling.ViewModels
             {
                 _diffusionZones = value;
 
-                // Each set adds or removes just one row, whatever the size of the jump; e.g. 1 to
-                // 4 adds a single row.
-                if (_diffusionZones > _previousDiffusionZones)
+                // Rows are added or removed until there is one per zone; e.g. 1 to 4 adds three.
+                while (TableData.Count < _diffusionZones)
                 {
                     var data = new DsAndThetaTableData
                     {
@@ -213,7 +212,7 @@ namespace Suite.Module.Profiling.ViewModels
                     // Only the new row is calculated; this runs even when ManualDs is true.
                     RefreshDiffusionCalculation(data);
                 }
-                else if (TableData.Count >= 1 && _diffusionZones < _previousDiffusionZones)
+                while (TableData.Count >= 1 && TableData.Count > _diffusionZones)
                 {
                     TableData.RemoveAt(TableData.Count - 1);
                     OnPropertyChanged(() => DiffusionZones);

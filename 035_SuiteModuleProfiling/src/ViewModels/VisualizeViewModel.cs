@@ -75,8 +75,8 @@ namespace Suite.Module.Profiling.ViewModels
          DataSeries = Model.LoadAllProfileMeasurementData(AppInfrastructure.ExperimentSettings.ExperimentId);
 
          // Depths come back unadjusted from each load, so the zero-depth shift is reapplied here
-         // on every refresh. The key is profile id followed by sensor id, e.g. profile 12 on
-         // sensor 3 gives "123".
+         // on every refresh. The key is profile id and sensor id with a separator between, e.g.
+         // profile 12 on sensor 3 gives "12|3".
          if (UsingZeroDepth)
          {
             foreach (SensorChartSeries series in DataSeries)
@@ -85,7 +85,7 @@ namespace Suite.Module.Profiling.ViewModels
                {
                   foreach (ProfileData data in profile.Data)
                   {
-                     if (DepthAdjustedProfiles.Contains(profile.Id + series.Sensor.Id.ToString(CultureInfo.InvariantCulture)))
+                     if (DepthAdjustedProfiles.Contains(profile.Id + "|" + series.Sensor.Id.ToString(CultureInfo.InvariantCulture)))
                      {
                         data.MotorDepth = data.MotorDepth - ZeroDepthAdjustmentAmount;
                      }

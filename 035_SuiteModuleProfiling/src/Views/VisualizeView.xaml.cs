@@ -333,10 +333,9 @@ namespace Suite.Module.Profiling.Views
                         {
                             if (profile.IsChecked)
                             {
-                                // The key joins profile Id and sensor Id with no separator, so
-                                // profile 1 on sensor 23 and profile 12 on sensor 3 both give
-                                // "123".
-                                _viewModel.DepthAdjustedProfiles.Add(profile.Id.ToString() + sensor.Sensor.Id.ToString(CultureInfo.InvariantCulture));
+                                // The key joins profile Id and sensor Id with a separator, so that
+                                // profile 1 on sensor 23 and profile 12 on sensor 3 differ.
+                                _viewModel.DepthAdjustedProfiles.Add(profile.Id + "|" + sensor.Sensor.Id.ToString(CultureInfo.InvariantCulture));
                             }
                             foreach (var dataPoint in profile.Data)
                             {
