@@ -57,10 +57,10 @@ namespace Suite.Device.Serial.Tests
 
                         // Stored with the experiment when it starts, and made again when it is opened.
                         model.Save();
-                        var stored = model.Motors.Select(m => m.Id + " " + m.Axis).ToList();
+                        var stored = model.Motors.Select(m => m.Id + " " + m.Axis + " " + m.MotorDevice.GetType().Name).ToList();
                         App.AppMode = AppMode.Loaded;
                         model.Load();
-                        Assert.Equal(stored, model.Motors.Select(m => m.Id + " " + m.Axis));
+                        Assert.Equal(stored, model.Motors.Select(m => m.Id + " " + m.Axis + " " + m.MotorDevice.GetType().Name));
                     }
                     finally
                     {
