@@ -19,9 +19,11 @@ using Suite.Device.FieldMultimeter;
 using Suite.Module.Common.Events;
 using Suite.Module.Common.Views;
 using Suite.Utilities;
+using Suite.Utilities.ViewModel;
 using Telerik.Windows.Controls;
 using WPFFolderBrowser;
 using Path = System.IO.Path;
+using ViewModelBase = Suite.Infrastructure.ViewModels.ViewModelBase;
 
     namespace Suite.Module.Common.ViewModels
 {
@@ -38,6 +40,7 @@ using Path = System.IO.Path;
         private bool _isBusy;
         private readonly IDeviceManager _deviceManager;
         private string _suiteExperimentFolderPath;
+        private ExperimentType _experimentType;
 
         /// <summary>
         /// Constructor
@@ -54,9 +57,6 @@ using Path = System.IO.Path;
             DeleteCommand = new RelayCommand(param => DeleteClick(), param => CanDelete());
             CloseCommand = new RelayCommand(param => CloseClick());
             ImportExperiments = new ObservableCollection<IDeviceImportExperiment>();
-            // The first scan starts here, so ExperimentType still holds its default value unless a
-            // derived constructor or initializer has already set it.
-            ScanForImportExperiments();
         }
 
         public event EventHandler CloseWindow;
@@ -70,7 +70,18 @@ using Path = System.IO.Path;
         public ICommand RetrieveFromFileCommand { get; set; }
 
         public RadGridView Table { get; set; }
-        public ExperimentType ExperimentType { get; set; }
+        /// <summary>
+        /// Setting the experiment type scans the devices for experiments of that type.
+        /// </summary>
+        public ExperimentType ExperimentType
+        {
+            get { return _experimentType; }
+            set
+            {
+                _experimentType = value;
+                ScanForImportExperiments();
+            }
+        }
 
         public ObservableCollection<IDeviceImportExperiment> ImportExperiments
         {
