@@ -43,9 +43,11 @@ namespace System.Windows
 
         public event RoutedEventHandler Loaded;
 
-        protected void RaiseLoaded()
+        /// <summary>Raises Loaded; false when nothing handles it.</summary>
+        protected bool RaiseLoaded()
         {
             Loaded?.Invoke(this, new RoutedEventArgs());
+            return Loaded != null;
         }
     }
 }

@@ -8,7 +8,8 @@ using System.Collections.Generic;
 namespace System.Windows
 {
     /// <summary>
-    /// ShowDialog raises Loaded and returns when the window is closed (from any thread).
+    /// ShowDialog raises Loaded and, when a Loaded handler has started work, returns once the window is closed
+    /// (from any thread); a dialog that nothing would close returns at once, unanswered.
     /// </summary>
     public class Window : System.Windows.Controls.ContentControl
     {
@@ -28,8 +29,8 @@ namespace System.Windows
 
         public bool? ShowDialog()
         {
-            RaiseLoaded();
-            _closed.WaitOne();
+            if (RaiseLoaded())
+                _closed.WaitOne();
             return null;
         }
 
