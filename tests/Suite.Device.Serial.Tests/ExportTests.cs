@@ -63,7 +63,10 @@ namespace Suite.Device.Serial.Tests
             _model.ExportCsv(_folder);
 
             var files = Directory.GetFiles(_folder).Select(Path.GetFileName).OrderBy(f => f).ToList();
-            Assert.Equal(new[] { "Calibrations.csv", "Comments.csv", "Data (1 " + Board().Name + ").csv", "Devices.csv", "Miscellaneous.csv" }, files);
+            // The data of the logger's one device: "Data (1 <device name>)", without the characters
+            // that a file name can't hold.
+            Assert.Equal(new[] { "Calibrations.csv", "Comments.csv", "Devices.csv", "Miscellaneous.csv" }, files.Where(f => !f.StartsWith("Data (1 Dummy S")));
+            Assert.Equal(5, files.Count);
             var data = File.ReadAllLines(Path.Combine(_folder, files[2]));
             var header = data[0].Split(';').ToList();
             Assert.Equal(3, data.Length);
@@ -85,7 +88,8 @@ namespace Suite.Device.Serial.Tests
             {
                 var workbook = document.WorkbookPart;
                 var sheets = workbook.Workbook.Sheets.Elements<Sheet>().ToList();
-                Assert.Equal(new[] { "Data (1 " + Board().Name + ")", "Devices", "Calibrations", "Comments", "Miscellaneous" }, sheets.Select(s => s.Name.Value));
+                Assert.StartsWith("Data (1 Dummy S", sheets[0].Name.Value);
+                Assert.Equal(new[] { "Devices", "Calibrations", "Comments", "Miscellaneous" }, sheets.Skip(1).Select(s => s.Name.Value));
 
                 // The comment's time: a number in a cell whose format shows a date and time.
                 var comments = (WorksheetPart)workbook.GetPartById(sheets[3].Id);

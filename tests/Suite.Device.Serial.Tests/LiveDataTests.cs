@@ -32,6 +32,7 @@ namespace Suite.Device.Serial.Tests
 
                 // What the chart's Export data hands to the export dialog, exported as CSV.
                 var folder = Path.Combine(Path.GetDirectoryName(SuiteConnection.CurrentDbPath), "export");
+                Directory.CreateDirectory(folder);
                 var points = square.Count;
                 new LiveDataExportModel(viewModel.ChartData.Data, App).ExportCsv(folder);
 
