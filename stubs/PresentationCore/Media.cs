@@ -1,7 +1,8 @@
 // Stands in for WPF's PresentationCore where Mono has none (the tests only, which copy it beside them): the
 // colour and brush types that the motor devices (a channel's LED) and Suite.Utilities' Helper name, and the
 // image type of the SequenceTool's statement view models (as property contexts) and of the application
-// icon, so that the classes using them load. Nothing draws.
+// icon, and the visibility that the chart series and the STOX results keep, so that the classes using them
+// load. Nothing draws.
 namespace System.Windows.Media
 {
     public abstract class ImageSource
@@ -57,5 +58,16 @@ namespace System.Windows.Media
         public static SolidColorBrush Teal { get; } = new SolidColorBrush();
         public static SolidColorBrush Olive { get; } = new SolidColorBrush();
         public static SolidColorBrush Navy { get; } = new SolidColorBrush();
+    }
+}
+
+namespace System.Windows
+{
+    /// <summary>The visibility that the chart series and the STOX result view models keep.</summary>
+    public enum Visibility
+    {
+        Visible,
+        Hidden,
+        Collapsed
     }
 }
