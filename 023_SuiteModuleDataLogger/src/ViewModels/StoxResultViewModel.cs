@@ -155,6 +155,13 @@ namespace Suite.Module.DataLogger.ViewModels
             // Goes through the setter so a property change is raised. A null model is accepted
             // here, but Data and Calculate will then fail.
             Result = model;
+            ClearCommand = new RelayCommand(() =>
+            {
+                Clear();
+                ClearDataChanged?.Invoke(this, null);
+            });
+            ExportCommand = new RelayCommand(() => ExportDataChanged?.Invoke(this, null));
+            ChangeBinaryIntervalCommand = new RelayCommand(() => BinaryIntervalChanged?.Invoke(this, null));
         }     
 
         /// <summary>
