@@ -16,6 +16,7 @@ namespace Suite.Device.Serial.Tests
         [Fact]
         public void LiveDataOfTheSimulatedBoardReachesTheChartAndIsExportedAsCsv()
         {
+            var mode = App.AppMode;
             App.AppMode = AppMode.Started;
             var board = Board();
             board.StartIOBackground();
@@ -47,6 +48,7 @@ namespace Suite.Device.Serial.Tests
                 // As the application closes the experiment's modules.
                 App.CloseModules();
                 board.StopIOBackground();
+                App.AppMode = mode;
             }
         }
     }

@@ -22,6 +22,7 @@ namespace Suite.Module.Data.Tests
         [Fact]
         public void RecordingOfAStandInDeviceIsStoredInTheExperimentFile()
         {
+            var mode = App.AppMode;
             App.AppMode = AppMode.Started;
             // As the application makes it for the experiment.
             App.CalibrationsHelper = new CalibrationsHelper(App.ExperimentSettings, App, new InfrastructureService());
@@ -68,6 +69,7 @@ namespace Suite.Module.Data.Tests
                 board.StopIOBackground();
                 App.Messenger.Unregister(model);
                 App.Messenger.Unregister(sensorsPane);
+                App.AppMode = mode;
             }
         }
     }

@@ -15,6 +15,7 @@ namespace Suite.Module.Data.Tests
         [Fact]
         public void RateSetUpWithTwoChambersStartsTheExperimentWithItsConfiguration()
         {
+            var mode = App.AppMode;
             App.AppMode = AppMode.New;
             App.ExperimentSettings.Type = ExperimentType.Rate;
             // As the rate set-up's view model gets its model and the instruments pane's view model.
@@ -43,6 +44,7 @@ namespace Suite.Module.Data.Tests
             finally
             {
                 App.Messenger.Unregister(receiver);
+                App.AppMode = mode;
             }
         }
     }
