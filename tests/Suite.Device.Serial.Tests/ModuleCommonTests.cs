@@ -80,6 +80,8 @@ namespace Suite.Device.Serial.Tests
             {
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CommonDB.s3db"), SuiteConnection.CommonDbPath);
                 ProgramAssemblies.Resolver.Get<IAddConnectionModel>().SaveDevice(FieldDeviceAddress);
+                // The import tasks' rows take their issues through the dispatcher of the window's thread.
+                MonoDispatcher.Install();
                 using (var fieldDevice = new SerialStandIn("FieldDevice/fielddevice.py", FieldDeviceAddress))
                 using (var logger = new SerialStandIn("MiniDataLogger/logger.py"))
                 {
@@ -95,18 +97,20 @@ namespace Suite.Device.Serial.Tests
                         var viewModel = (ExperimentImportViewModel)ProgramAssemblies.Resolver.Get(typeof(ExperimentImportViewModel));
                         viewModel.ExperimentType = ExperimentType.Logger;
                         Assert.True(SpinWait.SpinUntil(() => !viewModel.IsBusy, 120000));
-                        Assert.Equal(new[] { "BELVAVIO-Mini 4711|Deployment 1", "BELVAVIO-Mini 4711|Deployment 2 (with MUX)", "Field MultiMeter 1410|Logger run 1/2" },
+                        // The logger lists its logger deployments; the field device lists all it keeps.
+                        Assert.Equal(new[] { "BELVAVIO-Mini 4711|Deployment 1", "BELVAVIO-Mini 4711|Deployment 2 (with MUX)", "Field MultiMeter 1410|EC run", "Field MultiMeter 1410|Logger run 1/2", "Field MultiMeter 1410|Profile run" },
                                      viewModel.ImportExperiments.Select(e => e.DeviceName + "|" + e.Name).OrderBy(n => n));
 
                         var imported = Import(viewModel.ImportExperiments.Single(e => e.Name == "Logger run 1/2"));
-                        Assert.True(SpinWait.SpinUntil(() => { imported.Update(); return imported.IsCompleted; }, 60000));
+                        Assert.True(DispatcherPump.Until(() => { imported.Update(); return imported.IsCompleted; }, 60000));
                         Assert.Equal("Success", imported.Status);
                         Assert.Equal("Show in folder", imported.TaskActionTitle);
+                        Assert.Contains(imported.Issues, issue => issue.Model.Message == "Import successfully completed");
 
                         var cancelled = Import(viewModel.ImportExperiments.Single(e => e.Name == "Deployment 2 (with MUX)"));
                         Assert.Equal("Cancel", cancelled.TaskActionTitle);
                         cancelled.TaskActionCommand.Execute(null);
-                        Assert.True(SpinWait.SpinUntil(() => { cancelled.Update(); return cancelled.IsCompleted; }, 60000));
+                        Assert.True(DispatcherPump.Until(() => { cancelled.Update(); return cancelled.IsCompleted; }, 60000));
                         Assert.Equal("Cancelled", cancelled.Status);
                         Assert.False(cancelled.TaskActionCommand.CanExecute(null));
                     }
