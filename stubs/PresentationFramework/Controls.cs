@@ -1,6 +1,19 @@
-// Stands in for WPF's PresentationFramework in the test runs only: the elements and controls that the progress
-// dialog of Suite.Utilities builds, declared where WPF declares the members it calls. Nothing is drawn.
+// Stands in for WPF's PresentationFramework in the test runs only: the value converter interface that the
+// converters of the infrastructure implement (Entity Framework reads every type of an assembly whose types a
+// query names), the data grid under the grid that the import from devices keeps, and the elements and controls
+// that the progress dialog of Suite.Utilities builds, declared where WPF declares the members it calls, so that
+// Mono can load them. Nothing is drawn.
 using System.Collections.Generic;
+
+namespace System.Windows.Data
+{
+    public interface IValueConverter
+    {
+        object Convert(object value, Type targetType, object parameter, Globalization.CultureInfo culture);
+
+        object ConvertBack(object value, Type targetType, object parameter, Globalization.CultureInfo culture);
+    }
+}
 
 namespace System.Windows
 {
@@ -54,6 +67,10 @@ namespace System.Windows
 
 namespace System.Windows.Controls
 {
+    public class DataGrid
+    {
+    }
+
     public class Control : FrameworkElement
     {
     }
