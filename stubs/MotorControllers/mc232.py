@@ -52,7 +52,8 @@ def inspect(line):
 
 
 def reply_to(request):
-    board, _, cmd = request.decode("ascii", "replace").lstrip("\x01").partition(" ")
+    # A command starts at its \x01: bytes another driver's probe left before it are not part of it.
+    board, _, cmd = request.decode("ascii", "replace").rpartition("\x01")[2].partition(" ")
     reply = answer(board, cmd.strip())
     return None if reply is None else (reply + "\r\n\x03").encode("ascii")
 

@@ -148,6 +148,10 @@ namespace MotorTool.Models
                 foreach (var motor in _motorsHelper?.Motors)
                 {
                     motor.StartPositionStream();
+                    // Detached first, so that a second start does not raise every event twice.
+                    motor.MotionStarted -= MotorDeviceOnMotionStarted;
+                    motor.MotionStopped -= MotorDeviceOnMotionStopped;
+                    motor.PositionChanged -= MotorDevicePositionChanged;
                     motor.MotionStarted += MotorDeviceOnMotionStarted;
                     motor.MotionStopped += MotorDeviceOnMotionStopped;
                     motor.PositionChanged += MotorDevicePositionChanged;
