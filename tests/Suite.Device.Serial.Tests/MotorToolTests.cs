@@ -89,7 +89,7 @@ namespace Suite.Device.Serial.Tests
             control.AbortCommand.Execute(null);
             var abortedAt = int.Parse(_controller.Ask("position 1"));
             Assert.InRange(abortedAt, 200, 9000);
-            Assert.True(DispatcherPump.Until(() => control.Position * 2 == abortedAt, 5000), $"At {control.Position} after the abort at {abortedAt / 2}");
+            Assert.True(DispatcherPump.Until(() => control.Position == abortedAt / 2, 5000), $"At {control.Position} after the abort at {abortedAt / 2}");
             Assert.Equal(abortedAt.ToString(), _controller.Ask("position 1"));
         }
 
