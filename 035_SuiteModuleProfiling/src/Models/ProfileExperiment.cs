@@ -41,9 +41,25 @@ namespace Suite.Module.Profiling.Models
          _appInfrastructure.Messenger.Register<MsgLoadProfileAnalyseSettings>(this, AnalysisSettingsLoaded);
       }
 
+      /// <summary>
+      /// The coordinator of the module's screens, made when the module is opened: the view models
+      /// are joined in the order their links need.
+      /// </summary>
+      public ProfileExperiment(IAppInfrastructure appInfrastructure, MotorSettingsViewModel motorSettingsViewModel,
+         ProfilingViewModel profilingViewModel, VisualizeViewModel visualizeViewModel, ActivityViewModel activityViewModel)
+         : this(appInfrastructure)
+      {
+         SetMotorSettings(motorSettingsViewModel);
+         SetProfiling(profilingViewModel);
+         SetVisualize(visualizeViewModel);
+         SetActivity(activityViewModel);
+      }
+
       #endregion
 
       #region Public Methods
+
+      public ProfilingViewModel Profiling => _profilingViewModel;
 
       public void SetMotorSettings(MotorSettingsViewModel motorSettingsViewModel)
       {
@@ -99,7 +115,7 @@ namespace Suite.Module.Profiling.Models
       void AnalysisSettingsLoaded(MsgLoadProfileAnalyseSettings message)
       {
          // Requires SetActivityPane to be called before this message arrives.
-         _activityPane.IsActive = true;
+         ((RadPane)_activityPane).IsActive = true;
       }
 
       public void SetActivityPane(RadPane activityPane)
@@ -116,7 +132,8 @@ namespace Suite.Module.Profiling.Models
       VisualizeViewModel _visualizeViewModel;
       ActivityViewModel _activityViewModel;
       readonly IAppInfrastructure _appInfrastructure;
-      RadPane _activityPane;
+      // Held as its WPF base, so that the coordinator loads where the docking controls don't.
+      System.Windows.Threading.DispatcherObject _activityPane;
 
       #endregion
    }
