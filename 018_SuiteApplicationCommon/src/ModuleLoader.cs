@@ -14,9 +14,7 @@ using Suite.Module.Motors.Views;
 using Suite.Module.ProjectExplorer.Views;
 using Suite.Module.Sensors.Views;
 using Suite.Module.Profiling.Views;
-#if !PENDING_050
 using Suite.Module.RateExperiment.Views;
-#endif
 using Suite.Module.SlopeExperiment.Views;
 
 namespace Suite.Application.Common {
@@ -189,7 +187,6 @@ namespace Suite.Application.Common {
 				case ModuleType.ActivityView:
 					content = DependencyResolver.Instance.Get<ActivityView>( _context );
 					break;
-#if !PENDING_050
 				case ModuleType.RateExperiment:
 					content = DependencyResolver.Instance.Get<ChamberView>( _context );
 					break;
@@ -203,7 +200,6 @@ namespace Suite.Application.Common {
 				case ModuleType.RateVSConcentration:
 					content = DependencyResolver.Instance.Get<RateVSConcentration>( _context );
 					break;
-#endif
 				case ModuleType.Analyzer:
 					content = DependencyResolver.Instance.Get<StoxAnalyzeView>( _context );
 					break;
