@@ -1,8 +1,9 @@
 // Stands in for WPF's PresentationFramework in the test runs only: the value converter interface that the
 // converters of the infrastructure implement (Entity Framework reads every type of an assembly whose types a
-// query names), the data grid under the grid that the import from devices keeps, and the elements and controls
-// that the progress dialog of Suite.Utilities builds, declared where WPF declares the members it calls, so that
-// Mono can load them. Nothing is drawn.
+// query names), the data grid under the grid that the import from devices keeps, the user control and text box
+// under the views that MotorTool's locator registers, the label of the motor channel plug-in's window, and the
+// elements and controls that the progress dialog of Suite.Utilities builds, declared where WPF declares the members
+// it calls, so that Mono can load them. Nothing is drawn.
 using System.Collections.Generic;
 
 namespace System.Windows.Data
@@ -80,6 +81,23 @@ namespace System.Windows.Controls
         public object Content { get; set; }
     }
 
+    public class UserControl : ContentControl
+    {
+    }
+
+    public class Label : ContentControl
+    {
+    }
+
+    public class TextChangedEventArgs : RoutedEventArgs
+    {
+    }
+
+    public class TextBox : Primitives.TextBoxBase
+    {
+        public string Text { get; set; }
+    }
+
     public class TextBlock : FrameworkElement
     {
         public string Text { get; set; }
@@ -115,6 +133,13 @@ namespace System.Windows.Controls
 
 namespace System.Windows.Controls.Primitives
 {
+    public abstract class TextBoxBase : Control
+    {
+        protected virtual void OnTextChanged(TextChangedEventArgs e)
+        {
+        }
+    }
+
     public abstract class RangeBase : Control
     {
         public double Value { get; set; }
