@@ -43,10 +43,22 @@ namespace Suite.Device.Serial.Tests
             return host;
         }
 
-        public static BriteZaServiceClient Client(BriteZaDuplexCallback callback)
+        /// <summary>
+        /// Mono's NetTcp service now and then resets a connection that opens while another client's session
+        /// ends, so a reset open is tried once more.
+        /// </summary>
+        public static BriteZaServiceClient Client(BriteZaDuplexCallback callback, bool retry = true)
         {
             var client = new BriteZaServiceClient(new InstanceContext(callback), Binding(), new EndpointAddress(Address));
-            client.Open();
+            try
+            {
+                client.Open();
+            }
+            catch (System.IO.IOException) when (retry)
+            {
+                client.Abort();
+                return Client(callback, false);
+            }
             return client;
         }
 
