@@ -28,12 +28,15 @@ namespace Suite.Device.Serial.Tests
                     .Where(d => d.ConnectionPort == standIn.Port).ToList();
                 try
                 {
+                    // The motor scan goes on with the MC 232 controllers' scan, which tries every port.
+                    new Suite.Device.Motor.MotorDeviceEnumerator().FindDevices();
                     Assert.Equal(new[] { (1, MotorAxis.X), (2, MotorAxis.Z) }, devices.Select(d => (d.Channel, d.Axis)).ToArray());
                     var motor = devices[0];
 
                     motor.StartPositionStream();
                     motor.MoveAbsolute(125, false);
                     Assert.True(DispatcherPump.Until(() => motor.Position == 125 && standIn.Ask("moving 1") == "False", 5000));
+                    Assert.Equal("0.125000", standIn.Ask("position 1"));
 
                     // Each motor's channel plug-in is the one the motors module lists for that motor (PluginType.ChannelEditor).
                     var registrations = devices.Select(d => ManagerHolder.Instance.GetRegistrations(
