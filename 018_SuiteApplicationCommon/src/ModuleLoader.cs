@@ -1,4 +1,7 @@
 using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using Suite.Application.Common.Enums;
 using Suite.Device.Enums;
 using Suite.Infrastructure;
@@ -187,8 +190,13 @@ namespace Suite.Application.Common {
 				case ModuleType.ActivityView:
 					content = DependencyResolver.Instance.Get<ActivityView>( _context );
 					break;
+				// The coordinator's chamber views, in the order of the configuration, each in an equal
+				// cell; the coordinator is a singleton, so a second open shows the same chambers.
 				case ModuleType.RateExperiment:
-					content = DependencyResolver.Instance.Get<ChamberView>( _context );
+					content = new ItemsControl {
+						ItemsPanel = new ItemsPanelTemplate( new FrameworkElementFactory( typeof( UniformGrid ) ) ),
+						ItemsSource = DependencyResolver.Instance.Get<Suite.Module.RateExperiment.Models.IRateExperiment>( _context ).ChamberViews
+					};
 					break;
 				case ModuleType.RatesWithin:
 					content = DependencyResolver.Instance.Get<RatesWithinView>( _context );

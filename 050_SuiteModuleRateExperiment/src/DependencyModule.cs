@@ -8,8 +8,8 @@ namespace Suite.Module.RateExperiment
     public class DependencyModule : NinjectModule
     {
         /// <summary>
-        /// No scope is set, so Ninject's default transient scope gives a new instance on every
-        /// resolve.
+        /// The services and models take Ninject's default transient scope, a new instance on every
+        /// resolve; the coordinator and its comparison view models are singletons.
         /// </summary>
         public override void Load()
         {
@@ -21,7 +21,7 @@ namespace Suite.Module.RateExperiment
             Bind<IRatesBetweenModel>().To<RatesBetweenModel>();
             Bind<IRatesWithinModel>().To<RatesWithinModel>();
 
-            // coordinator, made by the first comparison view opened, with its view models
+            // coordinator, made by the experiment pane or the first comparison view opened, with its view models
             Bind<IRateExperiment>().To<Models.RateExperiment>().InSingletonScope();
             Bind<RatesWithinViewModel>().To<RatesWithinViewModel>().InSingletonScope();
             Bind<RatesBetweenViewModel>().To<RatesBetweenViewModel>().InSingletonScope();

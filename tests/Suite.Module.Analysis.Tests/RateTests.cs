@@ -5,11 +5,14 @@ using Suite.Device.Enums;
 using Suite.Device.Interfaces;
 using Suite.Device.UL;
 using Suite.Infrastructure;
+using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Tests;
 using Suite.Module.ExperimentSettings.Models;
 using Suite.Module.Instruments.Services;
 using Suite.Module.RateExperiment.Models;
 using Suite.Module.RateExperiment.Services;
+using Suite.Module.RateExperiment.ViewModels;
+using Telerik.Windows.Data;
 using Xunit;
 
 namespace Suite.Module.Analysis.Tests
@@ -56,8 +59,9 @@ namespace Suite.Module.Analysis.Tests
             App.DeviceManager.ExperimentDaqDevices = devices;
             new InstrumentsService().SaveDevices(App.ExperimentSettings.ExperimentId, devices);
             var service = new RateExperimentService();
-            // 1 ml and 2 ml, as the rate set-up stores them.
-            var chambers = new[] { new ChamberSettings(1) { Name = "Chamber 1", Volume = 1000 }, new ChamberSettings(2) { Name = "Chamber 2", Volume = 2000 } };
+            // 1 ml and 2 ml, as the rate set-up stores them; a name is typed for the first only.
+            var chambers = new[] { new ChamberSettings(1) { Name = "Oxic", Volume = 1000 }, new ChamberSettings(2) { Volume = 2000 } };
+            App.ExperimentConfiguration = new RateExperimentConfiguration(App) { Chambers = new RadObservableCollection<ChamberSettings>(chambers) };
             var slopes = new[] { new[] { -0.010, -0.012 }, new[] { -0.020, -0.018 } };
             for (var c = 0; c < 2; c++)
             {
@@ -71,8 +75,20 @@ namespace Suite.Module.Analysis.Tests
                 }
             }
 
-            // As the chambers load them when the experiment is opened.
-            var loaded = chambers.Select(chamber => service.Load(chamber, App.DeviceManager.ExperimentSensors, App.CalibrationsHelper)).ToList();
+            // As the experiment pane's coordinator makes a chamber for each chamber of the set-up, in
+            // its order, when the experiment is opened: the ChamberView it resolves (which Mono can't
+            // create) gets its view model through its locator, the coordinator gives it its chamber,
+            // and its Load has the chamber's model load the measurements before drawing them.
+            App.AppMode = AppMode.Loaded;
+            var chamberViewModels = ((RateExperimentConfiguration)App.ExperimentConfiguration).Chambers.Select(chamber =>
+            {
+                var chamberViewModel = (ChamberViewModel)ProgramAssemblies.Resolver.Get(typeof(ChamberViewModel));
+                chamberViewModel.Chamber = chamber;
+                chamberViewModel.Model.Load();
+                return chamberViewModel;
+            }).ToList();
+            Assert.Equal(new[] { "Oxic", "Chamber 2" }, chamberViewModels.Select(chamber => chamber.ChamberName));
+            var loaded = chamberViewModels.Select(chamber => chamber.Measurements).ToList();
 
             var wrapper = new MeasurementsWrapper();
             for (var c = 0; c < 2; c++)
@@ -103,6 +119,12 @@ namespace Suite.Module.Analysis.Tests
                 Assert.Equal(byHand.Item1, between.Rate);
                 Assert.Equal(byHand.Item2, between.Confidence);
             }
+
+            // Rate against concentration, refreshed from the chambers as the coordinator does.
+            var rateVsConcentration = (RateVSConcentrationViewModel)ProgramAssemblies.Resolver.Get(typeof(RateVSConcentrationViewModel));
+            rateVsConcentration.Refresh(chamberViewModels, loaded.SelectMany(measurements => measurements).ToList(), wrapper.Measurements);
+            Assert.Equal(new[] { "Oxic", "Oxic", "Chamber 2", "Chamber 2" }, rateVsConcentration.RateWithinVSConcentrationCollection.Select(point => point.ChamberName));
+            Assert.Equal(new[] { "Oxic", "Chamber 2" }, rateVsConcentration.RateBetweenVSConcentrationCollection.Select(point => point.ChamberName));
         }
     }
 }

@@ -33,7 +33,6 @@ namespace Suite.Module.RateExperiment.Models
         private readonly RateExperimentConfiguration _configuration;
         private readonly DispatcherTimer _dataCollectTimer;
         private readonly DispatcherTimer _saveDataTimer;
-        private string _chamberName;
         /// <summary>
         /// Ring buffer of MAX_BUFFER_LENGTH samples; _bufferWritePos is the next slot and
         /// _lastSavedIndex marks where the last save stopped.
@@ -143,11 +142,11 @@ namespace Suite.Module.RateExperiment.Models
         {
             get
             {
-                return string.IsNullOrEmpty(_chamberName) ? "Chamber " + ChamberNumber.ToString() : _chamberName;
+                return string.IsNullOrEmpty(Chamber.Name) ? "Chamber " + ChamberNumber.ToString() : Chamber.Name;
             }
             set
             {
-                _chamberName = value;
+                Chamber.Name = value;
             }
         }
 

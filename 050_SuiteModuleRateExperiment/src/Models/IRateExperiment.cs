@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Suite.Infrastructure.Interfaces;
 using Suite.Module.RateExperiment.ViewModels;
+using Suite.Module.RateExperiment.Views;
 
 namespace Suite.Module.RateExperiment.Models
 {
@@ -12,5 +13,7 @@ namespace Suite.Module.RateExperiment.Models
 		IExperimentConfiguration ExperimentConfiguration { get; set; }
 
 		IList<ChamberViewModel> Chambers { get; set; }
+
+		IList<ChamberView> ChamberViews { get; }
 	}
 }

@@ -33,11 +33,6 @@ namespace Suite.Module.RateExperiment.Models
         }
 
         /// <summary>
-        /// Detaches from the infrastructure and every chamber so this experiment no longer receives
-        /// events after close; Chambers is null afterwards, so CreateChamber must not be called
-        /// again.
-        /// </summary>
-        /// <summary>
         /// The coordinator made when the module is opened: a chamber (view and view model) for
         /// each chamber of the experiment's configuration, loaded when the experiment is, and the
         /// three comparison view models it refreshes whenever a chamber has been measured.
@@ -71,6 +66,11 @@ namespace Suite.Module.RateExperiment.Models
 
         public RateVSConcentrationViewModel RateVSConcentration => _rateVSConcentration;
 
+        /// <summary>
+        /// Detaches from the infrastructure and every chamber so this experiment no longer receives
+        /// events after close; Chambers is null afterwards, so CreateChamber must not be called
+        /// again.
+        /// </summary>
         private void AppInfrastructureOnCloseExperiment(object sender, EventArgs eventArgs)
         {
             _appInfrastructure.CloseExperiment -= AppInfrastructureOnCloseExperiment;

@@ -41,6 +41,7 @@ namespace Suite.Module.RateExperiment.ViewModels
         {
             private bool _isVisible;
             public string ChamberName { get; set; }
+            public decimal ChamberNumber { get; set; }
             public Brush Color { get; set; }
 
             public bool IsVisible
@@ -83,6 +84,7 @@ namespace Suite.Module.RateExperiment.ViewModels
                     // not trigger a redraw per chamber.
                     chamberInformation.IsVisible = true;
                     chamberInformation.ChamberName = chamber.ChamberName;
+                    chamberInformation.ChamberNumber = chamber.ChamberNumber;
                     // Colours are assigned by position starting at 1, so a chamber keeps the same
                     // colour for the life of this view model.
                     chamberInformation.Color  = Helper.GetSensorColor(count);
@@ -114,12 +116,9 @@ namespace Suite.Module.RateExperiment.ViewModels
                 // there is no null check.
                 foreach (var ratesWithin in RatesWithin)
                 {
-                    // Matching relies on chamber names having the form "Chamber " plus the number;
-                    // a chamber named any other way never gets points.
-                    var chamberName = "Chamber " + ratesWithin.ChamberNumber;
                     foreach (var chamberInformation in ChamberCollection)
                     {
-                        if (chamberInformation.IsVisible &&  chamberInformation.ChamberName == chamberName)
+                        if (chamberInformation.IsVisible &&  chamberInformation.ChamberNumber == ratesWithin.ChamberNumber)
                         {
                             var rateVsConcentration = new RateVSConcentration();
                             rateVsConcentration.ChamberName = chamberInformation.ChamberName;
@@ -133,10 +132,9 @@ namespace Suite.Module.RateExperiment.ViewModels
             
                 foreach (var ratesBetween in RatesBetween)
                 {
-                    var chamberName = "Chamber " + ratesBetween.Chamber.Number;
                     foreach (var chamberInformation in ChamberCollection)
                     {
-                        if (chamberInformation.IsVisible && chamberName == chamberInformation.ChamberName)
+                        if (chamberInformation.IsVisible && ratesBetween.Chamber.Number == chamberInformation.ChamberNumber)
                         {
                             var rateVsConcentration = new RateVSConcentration();
                             rateVsConcentration.ChamberName = chamberInformation.ChamberName;
