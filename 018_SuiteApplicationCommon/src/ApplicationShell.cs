@@ -80,11 +80,11 @@ namespace Suite.Application.Common {
 
 		/// <summary>
 		/// Adds a pane for each module of the mode, named by its DockingPaneType and headed by the
-		/// words of that name ("liveDataPane" is "Live data"); the set-up pane comes first in a new
-		/// experiment only. A module without content gets none.
+		/// words of that name ("liveDataPane" is "Live data"); the set-up pane comes first, read-only in
+		/// an opened experiment, whose settings it loads. A module without content gets none.
 		/// </summary>
 		public void LoadModules( AppMode appMode ) {
-			var panes = appMode == AppMode.New ? new[] { SetUpPane }.Concat( ExperimentPanes ) : ExperimentPanes;
+			var panes = new[] { SetUpPane }.Concat( ExperimentPanes );
 			foreach ( var pane in panes ) {
 				object content = _moduleLoader.GetContent( pane.Value );
 				if ( content != null ) {

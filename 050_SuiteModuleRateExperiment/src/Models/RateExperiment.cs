@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using Suite.Infrastructure;
 using Enums = Suite.Infrastructure.Enums;
@@ -42,14 +43,8 @@ namespace Suite.Module.RateExperiment.Models
             : this(appInfrastructure, service)
         {
             ExperimentConfiguration = appInfrastructure.ExperimentConfiguration;
-            ChamberConfigurations = ((RateExperimentConfiguration)ExperimentConfiguration).Chambers.ToList();
-            foreach (var chamber in ChamberConfigurations)
-            {
-                ChamberViews.Add(CreateChamber());
-                Chambers[Chambers.Count - 1].Chamber = chamber;
-                if (_appInfrastructure.AppMode == Enums.AppMode.Loaded)
-                    Chambers[Chambers.Count - 1].Load();
-            }
+            CreateChambers();
+            _appInfrastructure.ExperimentStarted += AppInfrastructureOnExperimentStarted;
             SetRatesWithin(ratesWithin);
             SetRatesBetween(ratesBetween);
             SetRateVSConcentration(rateVSConcentration);
@@ -58,7 +53,34 @@ namespace Suite.Module.RateExperiment.Models
         /// <summary>
         /// The chambers' views, in the order of the configuration, for the experiment pane.
         /// </summary>
-        public IList<ChamberView> ChamberViews { get; } = new List<ChamberView>();
+        public IList<ChamberView> ChamberViews { get; } = new ObservableCollection<ChamberView>();
+
+        private void CreateChambers()
+        {
+            ChamberConfigurations = ((RateExperimentConfiguration)ExperimentConfiguration).Chambers.ToList();
+            foreach (var chamber in ChamberConfigurations)
+            {
+                ChamberViews.Add(CreateChamber());
+                Chambers[Chambers.Count - 1].Chamber = chamber;
+                if (_appInfrastructure.AppMode == Enums.AppMode.Loaded)
+                    Chambers[Chambers.Count - 1].Load();
+            }
+        }
+
+        /// <summary>
+        /// A new experiment's chambers are made again when it starts, from the set-up as it was typed,
+        /// since a chamber samples only when it is made in a started experiment.
+        /// </summary>
+        private void AppInfrastructureOnExperimentStarted(object sender, EventArgs eventArgs)
+        {
+            foreach (var chamber in Chambers)
+            {
+                chamber.ChamberMeasured -= ChamberOnChamberMeasured;
+            }
+            Chambers.Clear();
+            ChamberViews.Clear();
+            CreateChambers();
+        }
 
         public RatesWithinViewModel RatesWithin => _ratesWithin;
 
@@ -74,6 +96,7 @@ namespace Suite.Module.RateExperiment.Models
         private void AppInfrastructureOnCloseExperiment(object sender, EventArgs eventArgs)
         {
             _appInfrastructure.CloseExperiment -= AppInfrastructureOnCloseExperiment;
+            _appInfrastructure.ExperimentStarted -= AppInfrastructureOnExperimentStarted;
             foreach (var chamber in Chambers)
             {
                 chamber.ChamberMeasured -= ChamberOnChamberMeasured;
