@@ -425,7 +425,7 @@ class LpiConnection(PririNixConnection):
         19: lambda c, a: pack_int(TARGET.active_id),
         20: set_active,
         21: lambda c, a: pack_int(TARGET.step_id(a.int())),
-        22: lambda c, a: pack_int(next((i for i, s in TARGET.sequences.items() if s['name'] == a.string()), -1)),
+        22: lambda c, a: pack_int(next((i for name in [a.string()] for i, s in TARGET.sequences.items() if s['name'] == name), -1)),
         23: delete_sequence,
         24: get_data(lambda: TARGET.sequences),
         25: get_data(lambda: TARGET.runs),
