@@ -1,8 +1,8 @@
 // Stands in for WPF's PresentationCore where Mono has none (the tests only, which copy it beside them): the
-// colour and brush types that the motor devices (a channel's LED) and Suite.Utilities' Helper name, and the
-// image type of the SequenceTool's statement view models (as property contexts) and of the application
-// icon, and the visibility that the chart series and the STOX results keep, so that the classes using them
-// load. Nothing draws.
+// colour and brush types that the motor devices (a channel's LED), Suite.Utilities' Helper and the
+// SequenceTool's call statement style name, and the image types of the SequenceTool's statement view models
+// (as property contexts) and statement icons and of the application icon, and the visibility that the chart
+// series and the STOX results keep, so that the classes using them load. Nothing draws.
 namespace System.Windows.Media
 {
     public abstract class ImageSource
@@ -45,7 +45,7 @@ namespace System.Windows.Media
         public Color Color { get; set; }
     }
 
-    /// <summary>The brushes Helper's sensor colours take.</summary>
+    /// <summary>The brushes Helper's sensor colours and the SequenceTool's call statement style take.</summary>
     public static class Brushes
     {
         public static SolidColorBrush Blue { get; } = new SolidColorBrush();
@@ -58,6 +58,19 @@ namespace System.Windows.Media
         public static SolidColorBrush Teal { get; } = new SolidColorBrush();
         public static SolidColorBrush Olive { get; } = new SolidColorBrush();
         public static SolidColorBrush Navy { get; } = new SolidColorBrush();
+        public static SolidColorBrush SteelBlue { get; } = new SolidColorBrush();
+        public static SolidColorBrush AliceBlue { get; } = new SolidColorBrush();
+    }
+}
+
+namespace System.Windows.Media.Imaging
+{
+    /// <summary>A statement icon, named by its pack: URI; nothing is decoded.</summary>
+    public class BitmapImage : ImageSource
+    {
+        public BitmapImage(Uri uriSource)
+        {
+        }
     }
 }
 

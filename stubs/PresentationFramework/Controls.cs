@@ -1,9 +1,10 @@
 // Stands in for WPF's PresentationFramework in the test runs only: the value converter interface that the
 // converters of the infrastructure implement (Entity Framework reads every type of an assembly whose types a
 // query names), the data grid under the grid that the import from devices keeps, the user control and text box
-// under the views that MotorTool's locator registers, the label of the motor channel plug-in's window, and the
-// elements and controls that the progress dialog of Suite.Utilities builds, declared where WPF declares the members
-// it calls, so that Mono can load them. Nothing is drawn.
+// under the views that MotorTool's locator registers and the SequenceTool's statement views, the style of its call
+// statements, the label of the motor channel plug-in's window, and the elements and controls that the progress
+// dialog of Suite.Utilities builds, declared where WPF declares the members it calls, so that Mono can load them.
+// Nothing is drawn.
 using System.Collections.Generic;
 
 namespace System.Windows.Data
@@ -54,6 +55,7 @@ namespace System.Windows
         public double Height { get; set; }
         public Thickness Margin { get; set; }
         public HorizontalAlignment HorizontalAlignment { get; set; }
+        public Style Style { get; set; }
 
         public event RoutedEventHandler Loaded;
 
@@ -62,6 +64,30 @@ namespace System.Windows
         {
             Loaded?.Invoke(this, new RoutedEventArgs());
             return Loaded != null;
+        }
+    }
+
+    public class Style
+    {
+        public Style(Type targetType)
+        {
+        }
+
+        public SetterBaseCollection Setters { get; } = new SetterBaseCollection();
+    }
+
+    public abstract class SetterBase
+    {
+    }
+
+    public class SetterBaseCollection : Collections.ObjectModel.Collection<SetterBase>
+    {
+    }
+
+    public class Setter : SetterBase
+    {
+        public Setter(DependencyProperty property, object value)
+        {
         }
     }
 }
@@ -74,6 +100,9 @@ namespace System.Windows.Controls
 
     public class Control : FrameworkElement
     {
+        public static readonly DependencyProperty BorderBrushProperty = DependencyProperty.Register("BorderBrush", typeof(Media.Brush), typeof(Control));
+        public static readonly DependencyProperty BorderThicknessProperty = DependencyProperty.Register("BorderThickness", typeof(Thickness), typeof(Control));
+        public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Register("Background", typeof(Media.Brush), typeof(Control));
     }
 
     public class ContentControl : Control

@@ -1,8 +1,9 @@
 // Stands in for WPF's PresentationFramework, which Mono lacks, in the test runs only (the serial tests copy it
 // beside them): the window type that a driver's plug-in holds as a field and that the device manager's
 // scan-issue dialog names (its owner is the active window), the application and window start-up
-// location that the modules' dialogs name, the window members of the application's licence window, and
-// the progress dialog of Suite.Utilities (Controls.cs), so that Mono can load them. Nothing is shown.
+// location that the modules' dialogs name, the window members of the application's licence window, the
+// application's resources and view loading that the SequenceTool's statements take, and the progress dialog
+// of Suite.Utilities (Controls.cs), so that Mono can load them. Nothing is shown.
 using System.Collections.Generic;
 
 namespace System.Windows
@@ -13,7 +14,7 @@ namespace System.Windows
     /// </summary>
     public class Window : System.Windows.Controls.ContentControl
     {
-        private readonly Threading.ManualResetEvent _closed = new Threading.ManualResetEvent(false);
+        private readonly System.Threading.ManualResetEvent _closed = new System.Threading.ManualResetEvent(false);
 
         public bool IsActive { get; set; }
 
@@ -59,11 +60,35 @@ namespace System.Windows
     {
     }
 
-    /// <summary>No application runs in the tests: Current is null.</summary>
+    /// <summary>
+    /// Current is the application made last (the SequenceTool's tests make its AppBase; elsewhere none runs and it
+    /// is null). As in WPF, the first use of the type registers the pack: scheme of resource URIs.
+    /// </summary>
     public class Application
     {
+        static Application()
+        {
+            IO.Packaging.PackUriHelper.Create(new Uri("application://"));
+        }
+
+        public Application()
+        {
+            Current = this;
+        }
+
         public static Application Current { get; private set; }
 
         public WindowCollection Windows { get; } = new WindowCollection();
+
+        public ResourceDictionary Resources { get; } = new ResourceDictionary();
+
+        /// <summary>The view's content is not built: nothing is drawn.</summary>
+        public static void LoadComponent(object component, Uri resourceLocator)
+        {
+        }
+    }
+
+    public class ResourceDictionary : Collections.Hashtable
+    {
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using SequenceTool;
 using SequenceTool.Models;
+using SequenceTool.Statements;
 using Xunit;
 
 namespace BELVAVIOProgrammingToolEngine.Tests
@@ -18,14 +19,33 @@ namespace BELVAVIOProgrammingToolEngine.Tests
         [Fact]
         public void NewProjectIsSavedUnderAPathAndLoadsBack()
         {
-            var model = Ui.FreshModel();
+            IMainModel model;
+            // The target's tool set, which the project keeps, holds the method of the tool call.
+            using (new TargetStandIn())
+            {
+                model = TargetTests.Connected();
+                Ui.Run(() => model.Disconnect());
+            }
             var path = TempPath("new");
+            string script = null;
             Ui.Run(() =>
             {
-                model.NewProject();
                 model.SetProjectTargetAddress("127.0.0.9");
                 Assert.True(model.Project.IsNew);
                 Assert.Throws<InvalidOperationException>(() => model.Save());
+                // An assignment, then a loop whose body is a tool call, as the toolbox makes them.
+                var main = model.Project.Sequences.Single();
+                var factories = new StatementFactory[] { new SequenceTool.Statements.Assignment.Factory(), new SequenceTool.Statements.For.Factory(), new SequenceTool.Statements.ToolCall.Factory("Pump", "Rate") };
+                var statements = factories.Select(f => f.CreateStatement(model.Project)).ToArray();
+                ((SequenceTool.Statements.Assignment.Model)statements[0].Model).Symbol = "n";
+                for (int i = 0; i < statements.Length; i++)
+                {
+                    statements[i].Cell = new Cell(0, i);
+                    main.AddStatement(statements[i]);
+                }
+                main.AddConnection(new StatementToStatementConnection(statements[0], statements[0].ViewModel.Done, statements[1], statements[1].ViewModel.Pins.OfType<InPin>().Single()));
+                main.AddConnection(new StatementToStatementConnection(statements[1], statements[1].ViewModel.Pins.OfType<OutPin>().Single(p => p.Name == "LOOP"), statements[2], statements[2].ViewModel.Pins.OfType<InPin>().Single()));
+                script = model.Check().Value.Script;
                 model.Save(path);
                 model.CloseProject();
                 model.Load(path);
@@ -34,6 +54,8 @@ namespace BELVAVIOProgrammingToolEngine.Tests
             Ui.Run(() =>
             {
                 Assert.Equal(new[] { "Main" }, model.Project.Sequences.Select(s => s.Name).ToArray());
+                Assert.Contains("CALL Pump.Rate(", script);
+                Assert.Equal(script, model.Check().Value.Script);
                 Assert.Equal("127.0.0.9", model.Project.TargetAddress);
                 Assert.Equal(new[] { path.Replace(".xstp", ""), "False", "False" },
                     new[] { Path.Combine(Path.GetDirectoryName(path), model.Project.Name), model.Project.IsNew.ToString(), model.Project.IsModified.ToString() });

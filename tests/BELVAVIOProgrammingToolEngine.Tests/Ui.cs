@@ -17,8 +17,9 @@ namespace BELVAVIOProgrammingToolEngine.Tests
     }
 
     /// <summary>
-    /// The UI thread of the tests: a dispatcher thread that makes GlobalsHost, so that the models
-    /// handle the target's callbacks on it as in the program; the tests call the models on it.
+    /// The UI thread of the tests: a dispatcher thread that makes the application and GlobalsHost, as
+    /// the program does, so that the models handle the target's callbacks on it as in the program and
+    /// the statements find the application's resources; the tests call the models on it.
     /// </summary>
     public static class Ui
     {
@@ -31,6 +32,7 @@ namespace BELVAVIOProgrammingToolEngine.Tests
             var thread = new Thread(() =>
             {
                 result = Dispatcher.CurrentDispatcher;
+                new AppBase();
                 var host = GlobalsHost.Instance;
                 ready.Set();
                 Dispatcher.Run();
