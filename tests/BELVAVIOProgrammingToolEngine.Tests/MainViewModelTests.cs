@@ -106,20 +106,24 @@ namespace BELVAVIOProgrammingToolEngine.Tests
                     Assert.Equal(new[] { "Main" }, vm.Documents.Select(d => d.Name).ToArray());
                     Assert.Equal("engine-tests-start", vm.ProjectName);
                     main = ((SequenceDocumentViewModel)vm.ActiveDocument).ViewModel;
-                    statements = new[] { Assign(model.Project, "i", 0, 0), Assign(model.Project, "j", 0, 1), Assign(model.Project, "k", 0, 2) };
-                    Assert.All(statements, s => Assert.True(main.AddStatement(s)));
-                    Connect(main, statements[0], statements[1]);
-                    Connect(main, statements[1], statements[2]);
-                    main.ActiveStatementChanged += () => reached.Add(main.ActiveStatement);
                     Assert.False(vm.RunOnTargetCommand.CanExecute(null));
 
-                    vm.CheckSequenceCommand.Execute(null);
                     vm.ConnectCommand.Execute(null);
                 });
                 Ui.WaitFor(() => vm.IsConnected, "the connection");
 
                 Ui.Run(() =>
                 {
+                    // The tool call, as the toolbox makes it from the tool set that the connection brought.
+                    var call = new SequenceTool.Statements.ToolCall.Factory("Pump", "Rate").CreateStatement(model.Project);
+                    call.Cell = new Cell(0, 1);
+                    statements = new[] { Assign(model.Project, "i", 0, 0), call, Assign(model.Project, "k", 0, 2) };
+                    Assert.All(statements, s => Assert.True(main.AddStatement(s)));
+                    Connect(main, statements[0], statements[1]);
+                    Connect(main, statements[1], statements[2]);
+                    main.ActiveStatementChanged += () => reached.Add(main.ActiveStatement);
+
+                    vm.CheckSequenceCommand.Execute(null);
                     vm.RunOnTargetCommand.Execute(null);
                     Assert.True(vm.IsFollowing);
                     Assert.Equal(SequenceActivity.FollowingRunning, main.Activity);
@@ -138,7 +142,7 @@ namespace BELVAVIOProgrammingToolEngine.Tests
                     vm.DisconnectCommand.Execute(null);
                     Assert.False(vm.IsConnected);
                 });
-                Assert.Equal(new[] { "ReportCheckSequenceNoErrors", "ReportConnecting " + TargetStandIn.Address }, dialogs.Calls);
+                Assert.Equal(new[] { "ReportConnecting " + TargetStandIn.Address, "ReportCheckSequenceNoErrors" }, dialogs.Calls);
             }
         }
 

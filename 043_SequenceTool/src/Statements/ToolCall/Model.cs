@@ -129,7 +129,11 @@ namespace SequenceTool.Statements.ToolCall
          {
             methodDescription = method.Description;
          }
-         UpdateStatement();
+         // Rebuilt only when its validity changes: a new statement has lost the step id of the last build.
+         if (IsValid != (Statement != null))
+         {
+            UpdateStatement();
+         }
       }
 
       private IMethodRecord FindMethod(string tool, string method)
