@@ -62,5 +62,11 @@ namespace Suite.Device.BriteZa.BriteZaDevice
         {
             return dphi;
         }
+
+        internal static void RegisterType(ISensorRegistrar registrar)
+        {
+            LoadTimeFactory factory = no => new BriteZaMmmSensor(no);
+            registrar.Register("BriteZaMmm", factory, typeof(BriteZaMmmSensor));
+        }
     }
 }

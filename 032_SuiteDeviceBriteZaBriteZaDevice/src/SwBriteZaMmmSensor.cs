@@ -2,6 +2,7 @@ using System;
 using Suite.Device.Enums;
 using Suite.Device.Interfaces;
 using Suite.Device.BriteZa.Multimeter;
+using Suite.Device.Sensors;
 using TelvaLio.OptodeSupport;
 
 namespace Suite.Device.BriteZa.BriteZaDevice
@@ -276,6 +277,12 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                 UseTemperatureCompensationSolubility
             };
             settingDelegate?.Invoke(DeviceSerial, SensorSerial, setting, configuration, ChannelNumber);
+        }
+
+        internal static void RegisterType(ISensorRegistrar registrar)
+        {
+            LoadTimeFactory factory = no => new SwBriteZaMmmSensor(BriteZaCommonSettingSensorType.not_present, no);
+            registrar.Register("SwBriteZaMmm", factory, typeof(SwBriteZaMmmSensor));
         }
     }
 }

@@ -1,8 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Suite.Device.BriteZa.BriteZaDevice;
 using Suite.Device.BriteZa.Multimeter;
+using Suite.Device.Enums;
+using Suite.Device.Interfaces;
 using Suite.Module.Calibration.Models;
 using Xunit;
 
@@ -10,7 +14,7 @@ namespace Suite.Device.Serial.Tests
 {
     /// <summary>
     /// An electrochemical channel of the UniAmp stand-in, reached through the BriteZa service
-    /// in-process as the BriteZa service tests reach it.
+    /// in-process as the BriteZa service tests reach it, and a nitrate sensor of an amplifier.
     /// </summary>
     [Collection("Serial")]
     public class BriteZaCalibrationTests : CalibrationDatabases, IClassFixture<BriteZaServiceFixture>
@@ -57,6 +61,34 @@ namespace Suite.Device.Serial.Tests
             BriteZaAmplifierTests.WaitFor(() => ((BriteZaCalibration)fixture.Channel(2).FieldCalibration).Slope_Intercept_setup == calibration.SlopeInterceptToEeprom());
             var field = (BriteZaCalibration)fixture.Channel(2).FieldCalibration;
             Assert.Equal(new[] { 80, 1 }, new[] { field.Polarisation, field.Gain });
+        }
+
+        [Fact]
+        public void ANitrateCalibrationIsReadBackWithTheExperimentAsTheBriteZaCalibrationItWasStoredAs()
+        {
+            var device = new BriteZaMmm { SerialNumber = Guid.NewGuid().ToString("N"), DisplayName = "fx-6" };
+            var sensor = new SwBriteZaMmmSensor(BriteZaCommonSettingSensorType.NO3, 1) { DeviceSerial = device.SerialNumber, SensorSerial = "3001", Name = "NO3", SampleFrequency = 1, PreAmp = 2 };
+            sensor.SetCalibrationType(SensorType.NO3);
+            sensor.NewLogCalibrationType = NitrateCalibrationType.LabCalibration;
+            device.Sensors = new List<ISensor> { sensor };
+            AddDevice(device, sensor);
+            var model = Model<SensorBriteZaNitrateCalibrationModel>(sensor);
+
+            var nitrate = new[] { 0.1, 0.5, 2, 10 };
+            foreach (var concentration in nitrate)
+            {
+                Signal(sensor, 250 - 55 * Math.Log10(concentration / 14006.7));
+                model.AddPoint(concentration);
+            }
+            model.AddCalibration(model.SaveNewCalibration());
+
+            var calibration = model.SelectedBriteZaCalibration;
+            var stored = Assert.IsType<BriteZaCalibration>(Reopened().GetSelectedCalibration(sensor));
+            Assert.Equal(new[] { calibration.Slope, calibration.Intercept }, new[] { stored.Slope, stored.Intercept });
+            Assert.Equal(nitrate, stored.Points.Select(p => p.Concentration));
+            Assert.Equal(SensorUnit.NitrogenmgPrl, stored.Unit);
+            Assert.Equal(2, stored.Gain);
+            Assert.Equal("3001", stored.SerialNumber);
         }
     }
 }

@@ -42,7 +42,7 @@ namespace Suite.Module.Calibration.Tests
                     var storedSensor = db.Sensors.Add(new Suite.ServiceAgent.Sensor
                     {
                         DeviceId = stored.Id, ChannelNr = sensor.ChannelNumber, DaqId = sensor.DaqId, Name = sensor.Name,
-                        Unit = sensor.Unit.ToString(), TypeId = sensor.GetType().Name
+                        Unit = sensor.Unit.ToString(), TypeId = SensorManager.Instance.FindTypeId(sensor.GetType())
                     });
                     db.SaveChanges();
                     sensor.Id = storedSensor.Id;
