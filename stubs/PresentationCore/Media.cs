@@ -1,11 +1,11 @@
 // Stands in for WPF's PresentationCore where Mono has none (the tests only, which copy it beside them): the
 // colour and brush types that the motor devices (a channel's LED) and Suite.Utilities' Helper name, and the
 // image type of the SequenceTool's statement view models (as property contexts) and of the application
-// icon, and the visibility that the chart series and the STOX results keep, so that the classes using them
-// load. Nothing draws.
+// icon (a Freezable, as in WPF; its bitmaps are in Imaging.cs), and the visibility that the chart series and
+// the STOX results keep, so that the classes using them load. Nothing draws.
 namespace System.Windows.Media
 {
-    public abstract class ImageSource
+    public abstract class ImageSource : Freezable
     {
     }
 

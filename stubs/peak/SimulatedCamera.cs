@@ -1,6 +1,7 @@
 // Stand-in for the IDS peak camera SDK for .NET: the simulated camera behind the device, with the
 // GenICam nodes the code uses (exposure in microseconds, per-channel gain, user set, acquisition
-// start/stop, payload size, parameter lock, user id) and the frames it draws from them.
+// start/stop, payload size, parameter lock, the six-digit user id an AxioCam carries) and the frames
+// it draws from them.
 using System;
 using System.Collections.Generic;
 using CameraSimulation;
@@ -32,7 +33,7 @@ namespace peak.core
                 ["AcquisitionStop"] = new CommandNode(() => Acquiring = false),
                 ["PayloadSize"] = new IntegerNode(() => Width * Height * 4, null),
                 ["TLParamsLocked"] = new IntegerNode(() => _parametersLocked, value => _parametersLocked = value),
-                ["DeviceUserID"] = new StringNode(string.Empty)
+                ["DeviceUserID"] = new StringNode("105001")
             });
         }
 

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using HarmonyLib;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Tests;
 using Suite.Module.Camera.Helpers;
@@ -19,22 +20,32 @@ namespace Suite.Module.Tests
         public void CapturedSnapshotIsStoredExportedWithItsScaleBarAndDeleted()
         {
             App.AppMode = AppMode.Started;
-            // The camera selector's scan, and the camera it opens.
-            var detected = ((ICameraScanner)ProgramAssemblies.Resolver.Get(typeof(ICameraScanner))).Scan().Single(camera => camera.IsAvailable);
-            var camera = UniCamFactory.Create(detected);
-            Bitmap frame;
-            try
+            // The AxioCam freezes each frame's bitmap: Mono's WindowsBase leaves Freeze unimplemented, and there
+            // freezing leaves the bitmap as it is.
+            if (Type.GetType("Mono.Runtime") != null)
+                new Harmony(typeof(CameraTests).FullName).Patch(typeof(System.Windows.Freezable).GetMethod("Freeze", Type.EmptyTypes),
+                    prefix: new HarmonyMethod(typeof(CameraTests), nameof(Unfrozen)));
+            // The camera selector's scan, the uEye camera and the AxioCam, and each camera it opens.
+            var detected = ((ICameraScanner)ProgramAssemblies.Resolver.Get(typeof(ICameraScanner))).Scan().Where(found => found.IsAvailable).ToList();
+            Assert.Equal(new[] { CameraType.uEyeCamera, CameraType.AxioCam105R2 }, detected.Select(found => found.CameraType).ToArray());
+            IUniCam camera = null;
+            Bitmap frame = null;
+            foreach (var found in detected)
             {
-                camera.StartCapture();
-                for (var i = 0; i < 100 && camera.LatestFrame == null; i++) Thread.Sleep(50);
-                camera.StopCapture();
-                frame = camera.LatestFrame;
+                camera = UniCamFactory.Create(found);
+                try
+                {
+                    camera.StartCapture();
+                    for (var i = 0; i < 100 && camera.LatestFrame == null; i++) Thread.Sleep(50);
+                    camera.StopCapture();
+                    frame = camera.LatestFrame;
+                }
+                finally
+                {
+                    camera.Exit();
+                }
+                Assert.NotNull(frame);
             }
-            finally
-            {
-                camera.Exit();
-            }
-            Assert.NotNull(frame);
 
             var images = (ICameraImageService)ProgramAssemblies.Resolver.Get(typeof(ICameraImageService));
             Assert.True(images.CanSaveToDb());
@@ -68,6 +79,11 @@ namespace Suite.Module.Tests
             var stored = images.GetAllImageInfos().ToList();
             Assert.True(images.DeleteImage(stored[0].Id));
             Assert.Equal(new[] { stored[1].Id }, images.GetAllImageInfos().Select(info => info.Id));
+        }
+
+        private static bool Unfrozen()
+        {
+            return false;
         }
     }
 }
