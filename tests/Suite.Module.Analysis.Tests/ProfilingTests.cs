@@ -28,6 +28,7 @@ namespace Suite.Module.Analysis.Tests
         private class DepthSensor : Suite.Device.Sensors.Sensor
         {
             public IMotorDevice Motor;
+            public readonly List<DateTime> Readings = new List<DateTime>();
 
             public DepthSensor() : base(0, 0)
             {
@@ -35,6 +36,7 @@ namespace Suite.Module.Analysis.Tests
 
             public override double GetLastValue(double maxPeriod = 1, double averagePeriod = 1)
             {
+                Readings.Add(DateTime.UtcNow);
                 return 250 - 0.1 * Motor.Position;
             }
         }
@@ -67,19 +69,20 @@ namespace Suite.Module.Analysis.Tests
             Assert.True(profiling.MotorSettings.MoveZMotor);
             Assert.True(profiling.MotorSettings.MoveXNone);
 
-            // 11 stops of 30 s wait and 30 s measuring and a second's delay (661 s); the Z motor
-            // from 0 to the safe position -1000 µm (100 s), from there to the end (200 s) and 11
-            // steps of 100 µm (110 s).
+            // 11 stops of two replicates, each of 30 s wait and 30 s measuring, and a second's
+            // delay (1321 s); the Z motor from 0 to the safe position -1000 µm (100 s), from there
+            // to the end (200 s) and 11 steps of 100 µm (110 s).
             profiling.Start = 0;
             profiling.End = 1000;
             profiling.StepSize = 100;
+            profiling.Replicates = 2;
             profiling.WaitBeforeMeasures = 30;
             profiling.MeasurePeriods = 30;
-            Assert.Equal("Duration ~ 17 minutes", profiling.ProfilingDuration);
+            Assert.Equal("Duration ~ 28 minutes", profiling.ProfilingDuration);
 
             profiling.End = 200;
             profiling.Safe = -100;
-            profiling.WaitBeforeMeasures = 0.2;
+            profiling.WaitBeforeMeasures = 0.5;
             profiling.MeasurePeriods = 0.2;
             profiling.DelayBetween = 0.1;
             profiling.SelectedSensors = new List<ISensor> { sensor };
@@ -92,8 +95,12 @@ namespace Suite.Module.Analysis.Tests
             var visualize = (VisualizeViewModel)ProgramAssemblies.Resolver.Get(typeof(VisualizeViewModel));
             var profile = visualize.DataSeries.Single().Profiles.Single();
             Assert.Equal("Profile 1", profile.ProfileName);
-            Assert.Equal(new long[] { 0, 100, 200 }, profile.Data.Select(d => d.MotorDepth));
-            Assert.Equal(new[] { 250.0, 240.0, 230.0 }, profile.Data.Select(d => Math.Round(d.XUnCalibrated, 3)));
+            Assert.Equal(new long[] { 0, 0, 100, 100, 200, 200 }, profile.Data.Select(d => d.MotorDepth));
+            Assert.Equal(new[] { 250.0, 250.0, 240.0, 240.0, 230.0, 230.0 }, profile.Data.Select(d => Math.Round(d.XUnCalibrated, 3)));
+            // A reading that comes the wait or more after the one before it follows a wait: one
+            // before each replicate at each of the three depths, as the estimate counts them.
+            var wait = TimeSpan.FromSeconds(profiling.WaitBeforeMeasures);
+            Assert.Equal(3 * 2, sensor.Readings.Where((time, i) => i == 0 || time - sensor.Readings[i - 1] >= wait).Count());
             var activity = (ActivityViewModel)ProgramAssemblies.Resolver.Get(typeof(ActivityViewModel));
             Assert.Equal("O2", activity.SelectedSensor);
             Assert.Equal("Profile 1", activity.SelectedProfile);

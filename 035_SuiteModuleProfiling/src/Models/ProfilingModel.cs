@@ -20,8 +20,8 @@ namespace Suite.Module.Profiling.Models
 {
     /// <summary>
     /// The profiling run: for each cycle and each X/Y grid position the Z motor goes from the
-    /// safe position through the depths Start..End by StepSize; at each depth, after the wait,
-    /// every selected sensor is measured Replicates times over the measure period. Each profile
+    /// safe position through the depths Start..End by StepSize; at each depth, Replicates times,
+    /// the run waits and then measures every selected sensor over the measure period. Each profile
     /// is stored when it is complete; between profiles the Z motor returns to safe and the run
     /// waits DelayBetween seconds. Pause holds the run at the next step, stop ends it there.
     /// </summary>
@@ -148,9 +148,9 @@ namespace Suite.Module.Profiling.Models
             {
                 SetStatus(string.Format(CultureInfo.InvariantCulture, "{0}, depth {1} µm", profile.Name, depth));
                 Move(z, depth, true);
-                Wait(WaitBeforeMeasures);
                 for (var replicate = 0; replicate < Replicates && !_stop; replicate++)
                 {
+                    Wait(WaitBeforeMeasures);
                     var readings = Read();
                     var time = DateTime.Now.ToString(CultureInfo.InvariantCulture);
                     for (var i = 0; i < DataSeries.Count; i++)
