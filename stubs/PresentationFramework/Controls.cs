@@ -2,8 +2,9 @@
 // converters of the infrastructure implement (Entity Framework reads every type of an assembly whose types a
 // query names), the data grid under the grid that the import from devices keeps, the user control and text box
 // under the views that MotorTool's locator registers and the SequenceTool's statement views, the style of its call
-// statements, the label of the motor channel plug-in's window, and the elements and controls that the progress
-// dialog of Suite.Utilities builds, declared where WPF declares the members it calls, so that Mono can load them.
+// statements, the label of the motor channel plug-in's window, the property metadata of the date picker that the
+// rate experiment's chamber view holds, and the elements and controls that the progress dialog of
+// Suite.Utilities builds, declared where WPF declares the members it calls, so that Mono can load them.
 // Nothing is drawn.
 using System.Collections.Generic;
 
@@ -19,6 +20,21 @@ namespace System.Windows.Data
 
 namespace System.Windows
 {
+    [Flags]
+    public enum FrameworkPropertyMetadataOptions
+    {
+        None = 0,
+        BindsTwoWayByDefault = 256
+    }
+
+    public class FrameworkPropertyMetadata : PropertyMetadata
+    {
+        public FrameworkPropertyMetadata(object defaultValue, FrameworkPropertyMetadataOptions flags, PropertyChangedCallback propertyChangedCallback)
+            : base(defaultValue, propertyChangedCallback)
+        {
+        }
+    }
+
     public struct Thickness
     {
         public Thickness(double uniformLength)

@@ -2,8 +2,9 @@
 // beside them): the window type that a driver's plug-in holds as a field and that the device manager's
 // scan-issue dialog names (its owner is the active window), the application and window start-up
 // location that the modules' dialogs name, the window members of the application's licence window, the
-// application's resources and view loading that the SequenceTool's statements take, and the progress dialog
-// of Suite.Utilities (Controls.cs), so that Mono can load them. Nothing is shown.
+// application's resources and view loading that the SequenceTool's statements and the rate experiment's
+// chamber views take, and the progress dialog of Suite.Utilities (Controls.cs), so that Mono can load them.
+// Nothing is shown.
 using System.Collections.Generic;
 
 namespace System.Windows
@@ -82,9 +83,13 @@ namespace System.Windows
 
         public ResourceDictionary Resources { get; } = new ResourceDictionary();
 
-        /// <summary>The view's content is not built: nothing is drawn.</summary>
+        /// <summary>
+        /// The view's markup is not read and nothing is drawn; a test may put in the domain's data, under
+        /// "LoadComponent", an Action&lt;object&gt; that makes of the view what its markup would.
+        /// </summary>
         public static void LoadComponent(object component, Uri resourceLocator)
         {
+            (AppDomain.CurrentDomain.GetData("LoadComponent") as Action<object>)?.Invoke(component);
         }
     }
 

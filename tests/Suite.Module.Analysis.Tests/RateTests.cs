@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Suite.Device.Enums;
 using Suite.Device.Interfaces;
 using Suite.Device.UL;
@@ -8,10 +9,13 @@ using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Tests;
 using Suite.Module.ExperimentSettings.Models;
+using Suite.Module.ExperimentSettings.Services;
 using Suite.Module.Instruments.Services;
 using Suite.Module.RateExperiment.Models;
 using Suite.Module.RateExperiment.Services;
 using Suite.Module.RateExperiment.ViewModels;
+using Suite.Module.RateExperiment.Views;
+using Telerik.Windows.Controls;
 using Telerik.Windows.Data;
 using Xunit;
 
@@ -52,35 +56,57 @@ namespace Suite.Module.Analysis.Tests
         }
 
         [Fact]
-        public void TwoChambers_GiveTheWithinAndBetweenRatesAndIntervalsWorkedByHand()
+        public void TwoChambersStartedAndMeasured_AreStoredAndGiveTheWithinAndBetweenRatesAndIntervalsWorkedByHand()
         {
             var sensor = new Suite.Device.Sensors.Sensor(0, 0) { Name = "O2", Type = SensorType.O2, Unit = SensorUnit.umolL, Number = 1 };
             var devices = new List<AppDaqDevice> { new AppDaqDevice { Device = new DummyULDevice(), Sensors = new List<ISensor> { sensor } } };
             App.DeviceManager.ExperimentDaqDevices = devices;
             new InstrumentsService().SaveDevices(App.ExperimentSettings.ExperimentId, devices);
             var service = new RateExperimentService();
-            // 1 ml and 2 ml, as the rate set-up stores them; a name is typed for the first only.
+            // The rate set-up of a new experiment: 1 ml and 2 ml, a name typed for the first only.
+            App.AppMode = AppMode.New;
             var chambers = new[] { new ChamberSettings(1) { Name = "Oxic", Volume = 1000 }, new ChamberSettings(2) { Volume = 2000 } };
             App.ExperimentConfiguration = new RateExperimentConfiguration(App) { Chambers = new RadObservableCollection<ChamberSettings>(chambers) };
             var slopes = new[] { new[] { -0.010, -0.012 }, new[] { -0.020, -0.018 } };
-            for (var c = 0; c < 2; c++)
+
+            // Mono reads no markup: what ChamberView.xaml makes of each chamber view the coordinator
+            // resolves, its two date pickers and the view model that its locator resolves.
+            AppDomain.CurrentDomain.SetData("LoadComponent", (Action<object>)(component =>
             {
-                service.CreateItem(App.ExperimentSettings.ExperimentId, chambers[c]);
-                for (var m = 0; m < 2; m++)
+                foreach (var name in new[] { "datePickerStart", "datePickerEnd" })
+                    typeof(ChamberView).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, new RadDateTimePicker());
+                ((ChamberView)component).DataContext = ProgramAssemblies.Resolver.Get(typeof(ChamberViewModel));
+            }));
+            try
+            {
+                // The experiment pane's coordinator, made when the module is opened, makes its chambers
+                // again when the experiment starts; then each chamber measures twice.
+                var started = ProgramAssemblies.Resolver.Get<IRateExperiment>();
+                App.AppMode = AppMode.Started;
+                App.StartExperiment();
+                for (var c = 0; c < 2; c++)
                 {
-                    // As a chamber's measurement is logged: its row, then its readings.
-                    var measurement = new MeasurementData { Chamber = chambers[c], Sensor = sensor, MeasurementNumber = m + 1, Start = Begin.AddMinutes(10 * c + 3 * m) };
-                    service.SaveMeasurement(measurement);
-                    service.SaveMeasurementData(measurement, Readings(measurement.Start, 250 - 10 * m, slopes[c][m]));
+                    for (var m = 0; m < 2; m++)
+                    {
+                        // As a chamber's measurement is logged: its row, then its readings.
+                        var measurement = new MeasurementData { Chamber = started.Chambers[c].Chamber, Sensor = sensor, MeasurementNumber = m + 1, Start = Begin.AddMinutes(10 * c + 3 * m) };
+                        service.SaveMeasurement(measurement);
+                        service.SaveMeasurementData(measurement, Readings(measurement.Start, 250 - 10 * m, slopes[c][m]));
+                    }
                 }
+                App.CloseModules();
+            }
+            finally
+            {
+                AppDomain.CurrentDomain.SetData("LoadComponent", null);
             }
 
-            // As the experiment pane's coordinator makes a chamber for each chamber of the set-up, in
-            // its order, when the experiment is opened: the ChamberView it resolves (which Mono can't
-            // create) gets its view model through its locator, the coordinator gives it its chamber,
-            // and its Load has the chamber's model load the measurements before drawing them.
+            // The file opened again: its set-up loads the stored chambers, and the coordinator makes a
+            // chamber for each, in its order, whose Load has the chamber's model load the measurements
+            // stored under the chamber's id before drawing them (which Mono can't).
             App.AppMode = AppMode.Loaded;
-            var chamberViewModels = ((RateExperimentConfiguration)App.ExperimentConfiguration).Chambers.Select(chamber =>
+            var stored = new ExperimentSettingsService().LoadExperimentConfiguration(App.ExperimentSettings.ExperimentId);
+            var chamberViewModels = stored.Select(chamber =>
             {
                 var chamberViewModel = (ChamberViewModel)ProgramAssemblies.Resolver.Get(typeof(ChamberViewModel));
                 chamberViewModel.Chamber = chamber;

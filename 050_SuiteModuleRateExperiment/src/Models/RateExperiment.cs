@@ -64,12 +64,15 @@ namespace Suite.Module.RateExperiment.Models
                 Chambers[Chambers.Count - 1].Chamber = chamber;
                 if (_appInfrastructure.AppMode == Enums.AppMode.Loaded)
                     Chambers[Chambers.Count - 1].Load();
+                else if (_appInfrastructure.AppMode == Enums.AppMode.Started)
+                    Chambers[Chambers.Count - 1].CreateChamber();
             }
         }
 
         /// <summary>
         /// A new experiment's chambers are made again when it starts, from the set-up as it was typed,
-        /// since a chamber samples only when it is made in a started experiment.
+        /// since a chamber samples only when it is made in a started experiment; each is stored then,
+        /// so its measurements carry its id.
         /// </summary>
         private void AppInfrastructureOnExperimentStarted(object sender, EventArgs eventArgs)
         {
