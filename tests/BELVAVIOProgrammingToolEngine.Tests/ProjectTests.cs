@@ -56,6 +56,7 @@ namespace BELVAVIOProgrammingToolEngine.Tests
                 Assert.Equal(new[] { "Main" }, model.Project.Sequences.Select(s => s.Name).ToArray());
                 Assert.Contains("CALL Pump.Rate(", script);
                 Assert.Equal(script, model.Check().Value.Script);
+                Assert.Equal("Pump.Rate", model.Project.Sequences.Single().AllStatements.Single(s => s.ViewModel.Name == "ToolCall").ViewModel.FriendlyName);
                 Assert.Equal("127.0.0.9", model.Project.TargetAddress);
                 Assert.Equal(new[] { path.Replace(".xstp", ""), "False", "False" },
                     new[] { Path.Combine(Path.GetDirectoryName(path), model.Project.Name), model.Project.IsNew.ToString(), model.Project.IsModified.ToString() });

@@ -35,7 +35,7 @@ namespace SequenceTool.Statements.CoreMethodCall
 
       private StatementNode InternalCreateStatement(Model model)
       {
-         return CreateNode(model, new ViewModel(model, Name, FriendlyName, Icon), new Control());
+         return CreateNode(model, new ViewModel(model, Name, model.MethodName, Icon), new Control());
       }
    }
 }

@@ -40,7 +40,7 @@ namespace SequenceTool.Statements.ToolCall
 
       private StatementNode InternalCreateStatement(Model model)
       {
-         return CreateNode(model, new ViewModel(model, Name, FriendlyName, Icon), new CoreMethodCall.Control());
+         return CreateNode(model, new ViewModel(model, Name, model.ToolName + "." + model.MethodName, Icon), new CoreMethodCall.Control());
       }
    }
 }
