@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Windows.Media;
 using Suite.Device.Enums;
 using Suite.Device.Motor.Enums;
@@ -7,8 +8,10 @@ using Suite.Device.Motor.Interface;
 namespace Suite.Module.Analysis.Tests
 {
     /// <summary>
-    /// A motor controller axis (stand-in device): a move goes to its target at once, with the
-    /// start and stop notices a controller gives; moving takes 100 ms per µm by its reckoning.
+    /// A motor controller axis (stand-in device): as the MC 232 driver, a move marks the axis
+    /// moving and a move while it is moving is refused; the next status poll, 50 ms on, finds the
+    /// axis at its target and clears that, with the start and stop notices a controller gives;
+    /// moving takes 100 ms per µm by its reckoning.
     /// </summary>
     public class MotorStandIn : IMotorDevice
     {
@@ -40,12 +43,21 @@ namespace Suite.Module.Analysis.Tests
         public event EventHandler PositionChanged;
         public event EventHandler MotorChannelLedColorChanged;
 
+        private volatile bool _moving;
+
         public void MoveAbsolute(int length, bool isAbortMotionEnabled)
         {
+            if (_moving)
+                return;
+            _moving = true;
             MotionStarted?.Invoke(this, EventArgs.Empty);
-            Position = length;
-            PositionChanged?.Invoke(this, EventArgs.Empty);
-            MotionStopped?.Invoke(this, EventArgs.Empty);
+            Task.Delay(50).ContinueWith(poll =>
+            {
+                Position = length;
+                _moving = false;
+                PositionChanged?.Invoke(this, EventArgs.Empty);
+                MotionStopped?.Invoke(this, EventArgs.Empty);
+            });
         }
 
         public void MoveAbsoluteWithAngle(int depth, int sensorAngle, bool isAbortMotionEnabled) => MoveAbsolute((int)(depth / Math.Cos(sensorAngle * Math.PI / 180)), isAbortMotionEnabled);

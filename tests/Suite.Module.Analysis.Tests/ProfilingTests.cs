@@ -106,6 +106,16 @@ namespace Suite.Module.Analysis.Tests
             Assert.Equal("Profile 1", activity.SelectedProfile);
             // Back at the safe position.
             Assert.Equal(-100, motor.Position);
+
+            // A second run starts with the Z motor already at the safe position: the motor still
+            // reaches the first depth before the first reading.
+            ended.Reset();
+            profiling.StartPauseCommand.Execute(null);
+
+            Assert.True(ended.Wait(TimeSpan.FromMinutes(1)));
+            var second = visualize.DataSeries.Single().Profiles.Single(p => p.ProfileName == "Profile 2");
+            Assert.Equal(new long[] { 0, 0, 100, 100, 200, 200 }, second.Data.Select(d => d.MotorDepth));
+            Assert.Equal(new[] { 250.0, 250.0, 240.0, 240.0, 230.0, 230.0 }, second.Data.Select(d => Math.Round(d.XUnCalibrated, 3)));
         }
 
         [Fact]

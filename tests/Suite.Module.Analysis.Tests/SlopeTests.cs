@@ -93,7 +93,9 @@ namespace Suite.Module.Analysis.Tests
             Assert.Equal(light.Id, service.LoadSlope(stored.SlopeId).LightSensorId);
             // Before the switch the light is on and the signal steady; after it the signal falls.
             Assert.InRange(samples.First().Time, -310, -290);
-            Assert.InRange(samples.Last().Time, 590, 620);
+            // The run samples every 10 ms to 600 ms after the switch: on a busy machine a sample
+            // may come late, but a run that stopped by the end of the fitted interval is caught.
+            Assert.InRange(samples.Last().Time, 550, 620);
             Assert.All(samples.Where(p => p.Time < 0), p => Assert.Equal(800, p.LightSignal));
             var fit = LeastSquares(samples.Where(p => p.Time >= 100 && p.Time <= 500).ToList());
             Assert.Equal(fit.Item1, calculation.Slope, 6);

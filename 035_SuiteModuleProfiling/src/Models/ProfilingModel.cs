@@ -212,13 +212,18 @@ namespace Suite.Module.Profiling.Models
         }
 
         /// <summary>
-        /// Moves a motor and waits until it has stopped at the target.
+        /// Moves a motor and waits until it has stopped at the target. A motor already there is
+        /// not moved: the MC 232 driver would stay moving until its next status poll and refuse
+        /// the move after this one.
         /// </summary>
         private void Move(MotorModel motor, int target, bool withAngle)
         {
             if (motor == null || _stop)
                 return;
             _running.Wait();
+            var expected = withAngle ? Utilities.MotorCalculator.CalculateDistanceUsingSensorAngle(target, SensorAngle) : target;
+            if (motor.Position == expected)
+                return;
             var stopped = new ManualResetEventSlim(false);
             EventHandler onStopped = (sender, e) => stopped.Set();
             motor.MotorDevice.MotionStopped += onStopped;
@@ -228,7 +233,6 @@ namespace Suite.Module.Profiling.Models
                     motor.GoToDepthWithAngle(target, SensorAngle, true);
                 else
                     motor.GoToDepth(target, true);
-                var expected = withAngle ? Utilities.MotorCalculator.CalculateDistanceUsingSensorAngle(target, SensorAngle) : target;
                 while (!_stop && motor.Position != expected && !stopped.Wait(50))
                 {
                 }
