@@ -3,11 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Suite.Application.Service;
 using Suite.Device.BriteZa.BriteZaDevice;
 using Suite.Device.BriteZa.Multimeter;
 using Suite.Device.Enums;
 using Suite.Device.Interfaces;
+using Suite.Infrastructure;
 using Suite.Module.Calibration.Models;
+using Suite.Module.Instruments.Services;
 using Xunit;
 
 namespace Suite.Device.Serial.Tests
@@ -69,9 +72,13 @@ namespace Suite.Device.Serial.Tests
             var device = new BriteZaMmm { SerialNumber = Guid.NewGuid().ToString("N"), DisplayName = "fx-6" };
             var sensor = new SwBriteZaMmmSensor(BriteZaCommonSettingSensorType.NO3, 1) { DeviceSerial = device.SerialNumber, SensorSerial = "3001", Name = "NO3", SampleFrequency = 1, PreAmp = 2 };
             sensor.SetCalibrationType(SensorType.NO3);
+            sensor.setSensorType(SensorType.NO3);
             sensor.NewLogCalibrationType = NitrateCalibrationType.LabCalibration;
             device.Sensors = new List<ISensor> { sensor };
-            AddDevice(device, sensor);
+            // Stored as the instruments module stores an experiment's devices.
+            var devices = new List<AppDaqDevice> { new AppDaqDevice { Device = device, Sensors = new List<ISensor> { sensor } } };
+            new InstrumentsService().SaveDevices(App.ExperimentSettings.ExperimentId, devices);
+            App.DeviceManager.ExperimentDaqDevices = devices;
             var model = Model<SensorBriteZaNitrateCalibrationModel>(sensor);
 
             var nitrate = new[] { 0.1, 0.5, 2, 10 };
@@ -89,6 +96,12 @@ namespace Suite.Device.Serial.Tests
             Assert.Equal(SensorUnit.NitrogenmgPrl, stored.Unit);
             Assert.Equal(2, stored.Gain);
             Assert.Equal("3001", stored.SerialNumber);
+
+            // The experiment opened again: its reloaded nitrate sensor gets the nitrate model, with the stored calibration selected.
+            App.DeviceManager.ExperimentDaqDevices = new ApplicationService().LoadDevices(App.ExperimentSettings.ExperimentId);
+            var reloaded = Assert.IsType<SensorBriteZaNitrateCalibrationModel>(Model<ASensorCalibrationModel>(App.DeviceManager.ExperimentDaqDevices.Single().Sensors.Single()));
+            Assert.Equal(new[] { stored.Id, stored.Id }, new[] { reloaded.SelectedCalibration.Id, reloaded.SelectedBriteZaCalibration.Id });
+            Assert.Equal(new[] { stored.Slope, stored.Intercept }, new[] { reloaded.SelectedBriteZaCalibration.Slope, reloaded.SelectedBriteZaCalibration.Intercept });
         }
     }
 }
