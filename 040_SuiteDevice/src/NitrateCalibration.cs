@@ -117,6 +117,7 @@ namespace Suite.Device
             this.Intercept = npoint_cal.Intercept;
             this.R2 = npoint_cal.R2;
             this.NitratePoints = npoint_cal.Points.Select(p => { return new NitrateCalibrationPoint(p); }).ToList();
+            this.Points = npoint_cal.Points;
             this.TimeCreated = npoint_cal.TimeCreated;
 
 

@@ -74,9 +74,11 @@ namespace Suite.Device.Serial.Tests
             sensor.SetCalibrationType(SensorType.NO3);
             sensor.setSensorType(SensorType.NO3);
             sensor.NewLogCalibrationType = NitrateCalibrationType.LabCalibration;
-            device.Sensors = new List<ISensor> { sensor };
+            var salinity = new SwBriteZaMmmSensor(BriteZaCommonSettingSensorType.SALINITY, 2) { DeviceSerial = device.SerialNumber, SensorSerial = "3002", Name = "Salinity", SampleFrequency = 1 };
+            salinity.setSensorType(SensorType.Salinity);
+            device.Sensors = new List<ISensor> { sensor, salinity };
             // Stored as the instruments module stores an experiment's devices.
-            var devices = new List<AppDaqDevice> { new AppDaqDevice { Device = device, Sensors = new List<ISensor> { sensor } } };
+            var devices = new List<AppDaqDevice> { new AppDaqDevice { Device = device, Sensors = new List<ISensor> { sensor, salinity } } };
             new InstrumentsService().SaveDevices(App.ExperimentSettings.ExperimentId, devices);
             App.DeviceManager.ExperimentDaqDevices = devices;
             var model = Model<SensorBriteZaNitrateCalibrationModel>(sensor);
@@ -97,11 +99,14 @@ namespace Suite.Device.Serial.Tests
             Assert.Equal(2, stored.Gain);
             Assert.Equal("3001", stored.SerialNumber);
 
-            // The experiment opened again: its reloaded nitrate sensor gets the nitrate model, with the stored calibration selected.
+            // The experiment opened again: its reloaded nitrate sensor gets the nitrate model, with the stored calibration and its points selected.
             App.DeviceManager.ExperimentDaqDevices = new ApplicationService().LoadDevices(App.ExperimentSettings.ExperimentId);
-            var reloaded = Assert.IsType<SensorBriteZaNitrateCalibrationModel>(Model<ASensorCalibrationModel>(App.DeviceManager.ExperimentDaqDevices.Single().Sensors.Single()));
+            var sensors = App.DeviceManager.ExperimentDaqDevices.Single().Sensors;
+            Assert.Equal(BriteZaCommonSettingSensorType.SALINITY, ((SwBriteZaMmmSensor)sensors.Single(s => s.Name == "Salinity")).BriteZaCommonSensorType);
+            var reloaded = Assert.IsType<SensorBriteZaNitrateCalibrationModel>(Model<ASensorCalibrationModel>(sensors.Single(s => s.Name == "NO3")));
             Assert.Equal(new[] { stored.Id, stored.Id }, new[] { reloaded.SelectedCalibration.Id, reloaded.SelectedBriteZaCalibration.Id });
             Assert.Equal(new[] { stored.Slope, stored.Intercept }, new[] { reloaded.SelectedBriteZaCalibration.Slope, reloaded.SelectedBriteZaCalibration.Intercept });
+            Assert.Equal(nitrate, reloaded.CalibrationPoints.Select(p => p.Concentration));
         }
     }
 }

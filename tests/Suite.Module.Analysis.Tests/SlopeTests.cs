@@ -92,7 +92,9 @@ namespace Suite.Module.Analysis.Tests
             var calculation = service.LoadCalculations(stored.CalculationId);
             Assert.Equal(light.Id, service.LoadSlope(stored.SlopeId).LightSensorId);
             // Before the switch the light is on and the signal steady; after it the signal falls.
-            Assert.InRange(samples.First().Time, -310, -290);
+            // The points are kept from 300 ms before the switch: a late sample may leave a gap
+            // after that, but a run that didn't sample from then is caught.
+            Assert.InRange(samples.First().Time, -300, -250);
             // The run samples every 10 ms to 600 ms after the switch: on a busy machine a sample
             // may come late, but a run that stopped by the end of the fitted interval is caught.
             Assert.InRange(samples.Last().Time, 550, 620);
