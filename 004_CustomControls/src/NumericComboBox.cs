@@ -203,10 +203,10 @@ namespace CustomControls
 					{
 						invalidChar = true;
 					}
-					else if (newText.IndexOf(c) == 0)
+					else if (newText.IndexOf(c) == 0 && charFromKeyEvent == '.')
 					{
-						// With the point at index 0, the caret is stepped back here and the later
-						// +1 brings it forward again.
+						// When the point has just been typed at index 0, the caret is stepped back
+						// here and the later +1 brings it forward again.
 						caretIndex--;
 					}
 					hasDecimalPoint = true;
