@@ -130,6 +130,12 @@ namespace Suite.Device.Multimeter
 				lock (stateMonitor) {
 					_isStreamingStarted = true;
 				}
+				if (_dataStreamTimer != null)
+				{
+					_dataStreamTimer.Elapsed -= DataStreamTimerElapsed;
+					_dataStreamTimer.Elapsed += DataStreamTimerElapsed;
+					_dataStreamTimer.Enabled = true;
+				}
 				result = true;
 			} 
 			else 
