@@ -138,6 +138,7 @@ namespace Suite.Device.MiniDataLogger
                 if (base64Holder != null) {
                     base64Holder.Dispose();
                 }
+                throw;
             }
             Trace.Assert(task != null);
             return task;
