@@ -132,8 +132,7 @@ namespace Suite.Device.MiniDataLogger
             // result itself.
             this.isSuccess_ = !isCompleted;
             doComplete = !isCompleted;
-            // Wakes threads blocked in Get(). The exception path and Fail/Cancel do not pulse, so
-            // a waiter there only wakes on the next pulse of monitor_.
+            // Wakes threads blocked in Get().
             Monitor.PulseAll(device_.monitor_);
           }
         }
@@ -144,6 +143,7 @@ namespace Suite.Device.MiniDataLogger
             doComplete = !this.IsCompleted;
             this.isSuccess_ = false;
             exception_ = X;
+            Monitor.PulseAll(device_.monitor_);
           }
         }
         if (doComplete)
@@ -158,6 +158,7 @@ namespace Suite.Device.MiniDataLogger
         {
           doComplete = !this.IsCompleted;
           isSuccess_ = false;
+          Monitor.PulseAll(device_.monitor_);
         }
         if (doComplete)
         {
@@ -193,6 +194,7 @@ namespace Suite.Device.MiniDataLogger
             isSuccess_ = false;
             doComplete = true;
             isCancelled_ = true;
+            Monitor.PulseAll(device_.monitor_);
           }
         }
         if (doComplete)
@@ -638,7 +640,8 @@ namespace Suite.Device.MiniDataLogger
     /// <summary>
     /// Downloads each DAQ's data for the deployment in turn. progressInfo is handed out before the
     /// task is queued so the caller can poll it at once. The overall result is the success of the
-    /// last DAQ only. A DAQ whose size cannot be read is skipped without changing success.
+    /// last DAQ, and false if any earlier DAQ failed. A DAQ whose size cannot be read is skipped
+    /// without changing success.
     /// </summary>
     public Task<bool> ReadDeploymentData(int id, int daqCount, Stream outStream, out IProgressInfo progressInfo, TaskCompletionHandler<bool> completionHandler)
     {
@@ -648,6 +651,7 @@ namespace Suite.Device.MiniDataLogger
       return EnqueueTask(completionHandler, delegate (TaskImpl<bool> task)
       {
         var success = false;
+        var failed = false;
 
         for (var daqIdx = 0; daqIdx < daqCount; ++daqIdx)
         {
@@ -703,6 +707,7 @@ namespace Suite.Device.MiniDataLogger
                   {
                     Log.Error(String.Format("Bailing out after receiving {0} consecutive invalid chunks",
                                             DEPLOYMENTDATA_CHUNK_RETRIES));
+                    chunk = null;
                     break;
                   }
                   chunk = null;
@@ -753,10 +758,11 @@ namespace Suite.Device.MiniDataLogger
           else
           {
             success = false;
+            failed = true;
           }
         }
 
-        return success;
+        return success && !failed;
       });
     }
 
@@ -1315,7 +1321,7 @@ namespace Suite.Device.MiniDataLogger
 
     /// <summary>
     /// Takes a task if there is one, otherwise runs a periodic poll. Abort is checked before
-    /// running the task, so a task taken during shutdown is never run, and it is not failed either.
+    /// running the task, so a task taken during shutdown is never run; it is failed instead.
     /// </summary>
     private void JobProc()
     {
@@ -1324,6 +1330,7 @@ namespace Suite.Device.MiniDataLogger
         var itask = DequeueTask();
         if (IsAborting())
         {
+          if (itask != null) itask.Fail();
           break;
         }
         if (itask != null)
@@ -1404,7 +1411,8 @@ namespace Suite.Device.MiniDataLogger
               sensorData.ChannelNumber = ch;
               var valStr = fields[i * fieldsPerSample + ch];
               double val = 0;
-              if (!double.TryParse(valStr, out val))
+              if (!double.TryParse(valStr, NumberStyles.Float | NumberStyles.AllowThousands,
+                                   CultureInfo.InvariantCulture, out val))
               {
                 Log.Debug($"Received invalid signal value: {valStr} for channel {ch}. Ignoring sample");
                 // A bad value stops this sample's remaining channels. Channels already added stay
