@@ -213,6 +213,14 @@ namespace Suite.Device.MiniDataLogger
                         }
                     }
                 }
+                catch (UnauthorizedAccessException)
+                {
+                    break;
+                }
+                catch (System.IO.IOException)
+                {
+                    break;
+                }
                 catch (TimeoutException)
                 {
                     // The dump waits about four seconds for its first byte. Once data has flowed,
