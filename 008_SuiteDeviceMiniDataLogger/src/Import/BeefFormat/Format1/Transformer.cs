@@ -246,6 +246,7 @@ namespace Suite.Device.MiniDataLogger.Import.BeefFormat.Format1
                     {
                         if (transformData_.CancellationToken.IsCancelling)
                         {
+                            retVal = false;
                             break;
                         }
 
@@ -280,8 +281,8 @@ namespace Suite.Device.MiniDataLogger.Import.BeefFormat.Format1
                     }
 
                     // Success depends on reaching the end of the block; breaking out on cancel
-                    // leaves retVal as set by earlier blocks.
-                    if (InputStream.Position == InputStream.Length)
+                    // clears retVal.
+                    if (InputStream.Position == InputStream.Length && !transformData_.CancellationToken.IsCancelling)
                     {
                         retVal = true;
                     }
