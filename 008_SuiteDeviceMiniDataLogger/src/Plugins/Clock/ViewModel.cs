@@ -154,8 +154,12 @@ namespace Suite.Device.MiniDataLogger.Plugins.Clock
 				isConnected = false;
 			}
 			// Change(-1, -1) stops further ticks. A tick that is already running can still finish.
-			updateTimer.Change(-1, -1);
-			updateTimer = null;
+			if (updateTimer != null)
+			{
+				updateTimer.Change(-1, -1);
+				updateTimer.Dispose();
+				updateTimer = null;
+			}
 		}
 
 		// Invoked every second - however can skip some ticks, if the previous async call did not complete yet
@@ -285,6 +289,7 @@ namespace Suite.Device.MiniDataLogger.Plugins.Clock
 
 		private void Close()
 		{
+			Disconnect();
 			DialogResult = true;
 			NotifyPropertyChanged("DialogResult");
 		}
