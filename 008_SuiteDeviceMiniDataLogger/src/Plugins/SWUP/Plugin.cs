@@ -29,7 +29,8 @@ namespace Suite.Device.MiniDataLogger.Plugins.SWUP
                 if(currentWindow != null)
                 {
                     Trace.Assert(currentWindowDispatcher != null);
-                    currentWindowDispatcher.BeginInvoke((Action)(() => { currentWindow.Close(); }));
+                    var windowToClose = currentWindow;
+                    currentWindowDispatcher.BeginInvoke((Action)(() => { windowToClose.Close(); }));
                 }
 
                 isReady = false;
