@@ -229,7 +229,7 @@ namespace Suite.Module.Export.Models
 					}
 					else
 					{
-						_writer.Write(val.ToString() + ";");
+						_writer.Write(EscapeCsv(val.ToString()) + ";");
 					}
 				}
 				else
@@ -241,6 +241,15 @@ namespace Suite.Module.Export.Models
 				_currentFieldIdx++;
 			}
 			_writer.WriteLine("");
+		}
+
+		private static string EscapeCsv(string text)
+		{
+			if (text.IndexOfAny(new[] { ';', '"', '\r', '\n' }) < 0)
+			{
+				return text;
+			}
+			return "\"" + text.Replace("\"", "\"\"") + "\"";
 		}
 
 		private struct FieldDef
