@@ -20,8 +20,7 @@ namespace Suite.Module.Sensors.ViewModels
         private readonly ISensorsModel _model;
         private ObservableCollection<SensorViewModel> _sensors = default;
         /// <summary>
-        /// These lists are never cleared, so a second Load appends the same sensors again and
-        /// duplicates the rows.
+        /// These lists are cleared and refilled on every Load.
         /// </summary>
         private IList<ISensor> _normal = new List<ISensor>();
         private IList<ISensor> _lights = new List<ISensor>();
@@ -52,6 +51,8 @@ namespace Suite.Module.Sensors.ViewModels
             if (_model.Sensors != null)
             {
                 Sensors.Clear();
+                _lights.Clear();
+                _normal.Clear();
 
                 foreach (var sensor in _model.Sensors)
                 {
