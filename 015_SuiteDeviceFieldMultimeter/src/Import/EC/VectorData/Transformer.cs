@@ -341,10 +341,11 @@ namespace Suite.Device.FieldMultimeter.Import.EC.VectorData
 
                         for (var i = 0; i < (difference - 1); ++i)
                         {
-                            // Temperature is not padded here, so channel 4 ends up with fewer
-                            // samples than the others after a gap.
+                            // Temperature is padded with the last system value, so channel 4
+                            // keeps as many samples as the others after a gap.
                             WriteVelocity(lastVelocity_);
                             WritePressure(lastPressure_);
+                            WriteLastSystemTemperature();
                         }
                     }
                 }
