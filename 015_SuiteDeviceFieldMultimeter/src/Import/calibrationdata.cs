@@ -158,10 +158,10 @@ namespace Suite.Device.FieldMultimeter.Import
         {
           try
           {
-            // double.Parse uses the current culture. Points keep file order, and a calibration may
+            // double.Parse uses the invariant culture. Points keep file order, and a calibration may
             // have none.
-            double x = double.Parse(pointNode.Attributes["x"].Value);
-            double y = double.Parse(pointNode.Attributes["y"].Value);
+            double x = double.Parse(pointNode.Attributes["x"].Value, CultureInfo.InvariantCulture);
+            double y = double.Parse(pointNode.Attributes["y"].Value, CultureInfo.InvariantCulture);
             points.Add(new CalibrationPoint(x, y));
           }
           catch (FormatException)
