@@ -693,7 +693,7 @@ namespace Suite.Device.FieldMultimeter.Plugins.Export
                             // signal column's reader has got, relative to the summed lengths of
                             // all sensors' blobs. The two units can differ, so the percentage is
                             // only approximate.
-                            if (measurementIdx % 10000 == 0)
+                            if (measurementIdx % 10000 == 0 && totalMeasurements > 0)
                             {
                                 // roughly progress for multiple EC channels export may in over 100% if each do have different data sizes
                                 int percentage = (int)(((measurementsSoFar + signalColumnData.Reader.Position) * 100) /
@@ -967,7 +967,7 @@ namespace Suite.Device.FieldMultimeter.Plugins.Export
                         output.WriteLine();
                         measurementIdx++;
 
-                        if (measurementIdx % 10000 == 0)
+                        if (measurementIdx % 10000 == 0 && totalMeasurements > 0)
                         {
                             // roughly progress for multiple EC channels export may in over 100% if each do have different data sizes
                             int percentage = (int)(((measurementsSoFar + signalColumnData.Reader.Position) * 100) /
