@@ -143,6 +143,7 @@ namespace Suite.Device.FieldMultimeter.Plugins.Export
         else
         {
           this.IsEof = true;
+          this.reader_.Close();
         }
       }
       else
@@ -179,6 +180,7 @@ namespace Suite.Device.FieldMultimeter.Plugins.Export
           this.Position = 0;
           this.IsEof = true;
           this.fieldOffset_ = -1;
+          this.reader_.Close();
         }
 
       }
@@ -207,6 +209,7 @@ namespace Suite.Device.FieldMultimeter.Plugins.Export
           this.Position = 0;
           this.IsEof = true;
           this.fieldOffset_ = -1;
+          this.reader_.Close();
         }
       }
     }
