@@ -95,11 +95,11 @@ namespace Suite.Infrastructure
             {
                 // Session file must be more than min size: CRLF, header and 2 devices, 1 with a Sensor.
                 if (new FileInfo(SessionFilePath).Length < 104) return;
-                // This load sits outside the try below, so a malformed file throws out of
-                // LoadSession and, through the constructor, out of DeviceManager creation.
-                sessionxml = XDocument.Load(SessionFilePath);
+                // The load sits inside the try below, so a malformed file is logged and no
+                // previous session is used.
                 try
                 {
+                    sessionxml = XDocument.Load(SessionFilePath);
                     if (sessionxml != null)
                     {
                         var devices = sessionxml.Descendants("device");
@@ -166,6 +166,7 @@ namespace Suite.Infrastructure
         {
             if (LoadPreviousDeviceSession)
             {
+                LoadPreviousDeviceSession = false;
                 var worker = new BackgroundWorker();
                 worker.DoWork += InstantiateSessionDevices;
                 worker.ProgressChanged += InstantiateWorker_ProgressChanged;
@@ -252,6 +253,11 @@ namespace Suite.Infrastructure
             // re-evaluate with the new value.
             IsScanning = false;
             CommandManager.InvalidateRequerySuggested();
+            if (runWorkerCompletedEventArgs.Error != null)
+            {
+                Log.Error($"Device scan failed: {runWorkerCompletedEventArgs.Error}");
+                return;
+            }
             AllDaqDevicesChanged?.Invoke(this, new DevicesChangedEventArgs { Devices = _instDaqDevices });
             MotorDevicesChanged?.Invoke(this, new DevicesChangedEventArgs { Devices = MotorsHelper.Motors });
 
