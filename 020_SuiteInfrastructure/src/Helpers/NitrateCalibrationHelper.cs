@@ -141,8 +141,8 @@ namespace Suite.Infrastructure.Helpers
             catch (Exception ex)
             {
                 Log.Error(ex);
-                // Callers must handle null. Model2FitResult(e0, s, cbg, points) does not handle it
-                // and would throw on fit.E0.
+                // Callers must handle null. Model2FitResult(e0, s, cbg, points) keeps its given
+                // values when it gets null.
                 return null;
             }
 
@@ -800,7 +800,7 @@ namespace Suite.Infrastructure.Helpers
 
             /// <summary>
             /// A value of exactly 0 for any parameter triggers a refit from the points. If that fit
-            /// fails, it returns null and this constructor throws.
+            /// fails, it returns null and the given values are kept.
             /// </summary>
             public Model2FitResult(double e0, double s, double cbg, List<Suite.Device.NitrateCalibrationPoint> nitratePoints)
             {
@@ -812,9 +812,12 @@ namespace Suite.Infrastructure.Helpers
                 if (E0 == 0 || S == 0 || Cbg == 0)
                 {
                     var fit = FitCalibration_Model2(NitratePoints);
-                    E0 = fit.E0;
-                    S = fit.S;
-                    Cbg = fit.Cbg;
+                    if (fit != null)
+                    {
+                        E0 = fit.E0;
+                        S = fit.S;
+                        Cbg = fit.Cbg;
+                    }
                 }
             }
         }
