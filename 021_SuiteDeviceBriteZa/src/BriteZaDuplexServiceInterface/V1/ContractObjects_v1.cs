@@ -94,6 +94,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceInterface.V1
         {
             AnalogOut = devSensorObj.AnalogOut;
             Channel = devSensorObj.sensorChannelNumber;
+            IsCalibrated = devSensorObj.IsCalibrated;
             Name = devSensorObj.Name;
             Gain = devSensorObj.Gain;
             SensorSerial = devSensorObj.sensorSerial;
