@@ -160,7 +160,10 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
             WebOperationContext context = WebOperationContext.Current;
             // Each comma-separated Accept segment is parsed. A malformed segment throws a
             // FormatException out of this method, not a 406.
-            bool IsAcceptable(string mediaType) => context.IncomingRequest.Accept.Split(',').Any(segment => System.Net.Http.Headers.MediaTypeHeaderValue.Parse(segment).MediaType == mediaType);
+            bool IsAcceptable(string mediaType) => string.IsNullOrWhiteSpace(context.IncomingRequest.Accept) || context.IncomingRequest.Accept.Split(',').Any(segment => {
+                string parsed = System.Net.Http.Headers.MediaTypeHeaderValue.Parse(segment).MediaType;
+                return parsed == mediaType || parsed == "*/*" || parsed == mediaType.Split('/')[0] + "/*";
+            });
 
             string requestedType = context.IncomingRequest.Accept;
 
