@@ -85,8 +85,8 @@ namespace Suite.Device.BriteZa.BriteZaServiceClient
         }
 
         /// <summary>
-        /// Exceptions are written to the console and swallowed, so a failed polarisation change is
-        /// invisible to the caller, unlike SetPreAmp which throws.
+        /// Exceptions are written to the console and then rethrown, so a failed polarisation change
+        /// reaches the caller, like SetPreAmp.
         /// </summary>
         public void SetPolarisation(string deviceSerial, string sensorSerial, int channel, int pol)
         {
@@ -97,6 +97,7 @@ namespace Suite.Device.BriteZa.BriteZaServiceClient
             catch(Exception e)
             {
                 Console.WriteLine(e.ToString());
+                throw;
             }
         }
 
@@ -124,8 +125,8 @@ namespace Suite.Device.BriteZa.BriteZaServiceClient
             int polarisation, int preamp, bool analogOut, bool tempCompensation, float aNumber, int offset, bool analogOutCalibrated, 
             double _analogOutOffset, double _analogOutSlope, bool analogOutTemperatureCal, bool analogOutPressureCal, bool tempCompensationSolubility)
         {
-            // Like SetPolarisation, any failure is only printed, and the caller cannot see whether
-            // the configuration was applied.
+            // Like SetPolarisation, any failure is printed and then rethrown, so the caller can see
+            // that the configuration was not applied.
             try
             {
 
@@ -135,6 +136,7 @@ namespace Suite.Device.BriteZa.BriteZaServiceClient
             catch (Exception e)
             {
                 Console.WriteLine(e.ToString());
+                throw;
             }
         }
 
