@@ -32,10 +32,12 @@ namespace Suite.Module.SlopeExperiment.Models
 
             sink.BeginSection();
             sink.BeginRecord();
-            // When TimeCreated is null, no timestamp is added, so each later value lands one
-            // declared column earlier.
+            // When TimeCreated is null, as for a calculation not saved yet, a null value (an empty
+            // cell) is added so each later value stays in its declared column.
             if (source.TimeCreated != null)
                 sink.AddField(UnixTimeConverter.FromDBTime((long) source.TimeCreated));
+            else
+                sink.AddField(null);
             // The depth comes from the helper rather than the calculation entity.
             sink.AddField(_source.MotorZDepth);
             sink.AddField(source.Intercept);
