@@ -37,13 +37,13 @@ namespace Suite.Module.SlopeExperiment.Models
         private IEnumerable<ISensor> FindSensors(long deviceId)
         {
             // A device id of 0 takes every experiment sensor. Otherwise the slope's sensors for
-            // this device are matched to experiment sensors by number, which can yield null
-            // entries.
+            // this device are matched to experiment sensors by number, and unmatched ones are
+            // left out.
             return deviceId == 0
                     ? _appInfrastructure.DeviceManager.ExperimentSensors
                     : _service.GetSlopeSensors(_slopeId).Where(s => s.DeviceId == _deviceId).Select(
                         sensor => _appInfrastructure.DeviceManager.ExperimentSensors.FirstOrDefault(
-                                s => s.Number == sensor.SensorNr)).ToList();
+                                s => s.Number == sensor.SensorNr)).Where(s => s != null).ToList();
         }
 
         private IAppInfrastructure AppInfrastructure { get { return _appInfrastructure; } }
@@ -60,7 +60,11 @@ namespace Suite.Module.SlopeExperiment.Models
                 var dbset = _service.LoadDataForSlope(_slopeId, _lastId, ref disposable);
                 // No rows left: stops early, leaving the buffer as filled so far, and an empty
                 // buffer ends the export.
-                if (!dbset.Any()) { break; }
+                if (!dbset.Any())
+                {
+                    if (disposable != null) { disposable.Dispose(); }
+                    break;
+                }
 
                 foreach (var data in dbset)
                 {
@@ -69,8 +73,8 @@ namespace Suite.Module.SlopeExperiment.Models
                     var time = data.Time;
                     double value;
                     double unValue;
-                    // Light sensors report through the light signal, all others, including
-                    // unmatched null sensors, through the sensor signal.
+                    // Light sensors report through the light signal, all others through the
+                    // sensor signal.
                     if (sensor != null && sensor.Type == Device.Enums.SensorType.Light)
                     {
                         unValue = data.LightSignal;
