@@ -31,8 +31,8 @@ namespace Suite.Module.SlopeExperiment.Services
         /// </summary>
         private readonly Hashtable _hashtable = new Hashtable();
         /// <summary>
-        /// Once set, the table is never rebuilt for the life of this instance, even if a later call
-        /// concerns a different experiment.
+        /// Once set, the table is rebuilt only for a sensor it does not hold, such as one of a
+        /// later experiment.
         /// </summary>
         private bool _isHAshTableInitialized = false;
 
@@ -152,7 +152,8 @@ namespace Suite.Module.SlopeExperiment.Services
         /// <summary>
         /// Builds the "Recalculation N.M" name for a clone. With "Slope 3", when sensor slot 3
         /// holds 2, the result is "Recalculation 3.3" and the slot becomes 3. "Recalculation 3.1"
-        /// also uses slot 3. On the first call the counters are seeded from the database.
+        /// also uses slot 3. On the first call, and for a sensor not seeded yet, the counters are
+        /// seeded from the database.
         /// </summary>
         private string GetCalculationName(SlopeCalculation measurement, AppMode appMode)
         {
@@ -170,7 +171,7 @@ namespace Suite.Module.SlopeExperiment.Services
                                  where cd.Id == measurement.SlopeId
                                  select cd.SensorId).FirstOrDefault();
 
-                if (!_isHAshTableInitialized)
+                if (!_isHAshTableInitialized || !_hashtable.ContainsKey(sensorId))
                 {
                     long experimentId = (from cd in database.Slopes
                                  where cd.Id == measurement.SlopeId
@@ -223,10 +224,12 @@ namespace Suite.Module.SlopeExperiment.Services
                                             reCalCounter = count;
                                 }
                                 int result;
-                                // The index must be below 100, or the assignment throws
-                                // IndexOutOfRangeException.
+                                // A number outside the counter array gets no counter.
                                 if (int.TryParse(measurementName, out result))
-                                    numArray[result] = reCalCounter;
+                                {
+                                    if (result >= 0 && result < numArray.Length)
+                                        numArray[result] = reCalCounter;
+                                }
                                 else
                                     flag = false;
                             }
@@ -238,20 +241,23 @@ namespace Suite.Module.SlopeExperiment.Services
 
                 if (flag)
                 {
-                    // Null when the sensor was not one of the sensors seen when the table was
-                    // seeded.
+                    // Null when the sensor is not among the experiment's sensors.
                     var array = _hashtable[sensorId] as int[];
                     // Any comment without "Slope" is treated as a recalculation name. Only the
                     // text before the first dot is used as the index, and it must be an integer
                     // under 100.
                     string input = measurement.Comment.Contains("Slope") ? rgxTrim.Replace(measurement.Comment, trim) : rgxTrimReCalc.Replace(measurement.Comment, trim);
-                    if (input != "")
+                    if (input != "" && array != null)
                     {
                         string[] strArray = input.Split('.');
-                        // Incrementing the shared counter makes repeated clones of the same
-                        // calculation receive successive suffixes.
-                        array[Convert.ToInt32(strArray[0])] = array[Convert.ToInt32(strArray[0])] + 1;
-                        return "Recalculation " + strArray[0] + "." + array[Convert.ToInt32(strArray[0])];
+                        int index;
+                        if (int.TryParse(strArray[0], out index) && index >= 0 && index < array.Length)
+                        {
+                            // Incrementing the shared counter makes repeated clones of the same
+                            // calculation receive successive suffixes.
+                            array[index] = array[index] + 1;
+                            return "Recalculation " + strArray[0] + "." + array[index];
+                        }
                     }
                 }
                 return "Couldnt name calculation";
