@@ -73,11 +73,11 @@ namespace Suite.Module.SlopeExperiment.ViewModels {
       min = Math.Floor(min - differenceToExtend);
       max = Math.Ceiling(max + differenceToExtend);
 
-      // A flat range is reset to a fixed -1..1 instead of being centred on the data, so a constant
-      // signal of 5 plots outside the axis.
+      // A flat range is widened by one on each side, centred on the data, so a constant
+      // signal of 5 plots inside the axis.
       if(min.Equals(max)) {
-        min = -1;
-        max = 1;
+        min = min - 1;
+        max = max + 1;
       }
 
       MinimumY = min;
