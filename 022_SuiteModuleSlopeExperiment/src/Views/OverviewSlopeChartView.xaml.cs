@@ -69,7 +69,7 @@ namespace Suite.Module.SlopeExperiment.Views
     }
 
     /// <summary>
-    /// Compare with the X toggle: from None this sets X, not Y, and from XY it leaves X. Both
+    /// Compare with the X toggle: from None this sets Y, and from XY it leaves X. Both
     /// handlers read StripLinesVisibility only, so major lines follow the strip state.
     /// </summary>
     private void miYStrip_Click(object sender, RadRoutedEventArgs e)
@@ -78,8 +78,8 @@ namespace Suite.Module.SlopeExperiment.Views
       {
         case GridLineVisibility.None:
           {
-            chartGrid.StripLinesVisibility = GridLineVisibility.X;
-            chartGrid.MajorLinesVisibility = GridLineVisibility.X;
+            chartGrid.StripLinesVisibility = GridLineVisibility.Y;
+            chartGrid.MajorLinesVisibility = GridLineVisibility.Y;
             break;
           }
 
