@@ -18,6 +18,7 @@ namespace Suite.Module.DataLogger.Models
         private List<ISensor> mySensors;
         IAppInfrastructure _appInfrastructure;
         private int _lastId;
+        private readonly Dictionary<ISensor, int> _lastIds = new Dictionary<ISensor, int>();
 
         public ExportItemSource(IDataLoggerService service, long daqId, long deviceId, long loggerId, IAppInfrastructure appInfrastructure)
         {
@@ -31,10 +32,10 @@ namespace Suite.Module.DataLogger.Models
         private IEnumerable<ISensor> FindSensors(long deviceId, long daqId)
         {
             // deviceId 0 means every experiment sensor. Otherwise the logger's sensors from that
-            // device are mapped to live sensors, and unmatched ones become null.
+            // device are mapped to live sensors, and unmatched ones are left out.
             if (deviceId != 0)
                 return _service.GetLoggerExportSensors(_loggerId, daqId).Where(s => s.DeviceId == _deviceId).Select(
-                    loggerSensor => _appInfrastructure.DeviceManager.ExperimentSensors.FirstOrDefault(s => s.Id == loggerSensor.Id)).ToList();
+                    loggerSensor => _appInfrastructure.DeviceManager.ExperimentSensors.FirstOrDefault(s => s.Id == loggerSensor.Id)).Where(s => s != null).ToList();
             return _appInfrastructure.DeviceManager.ExperimentSensors;
         }
 
@@ -45,8 +46,8 @@ namespace Suite.Module.DataLogger.Models
         }
 
         /// <summary>
-        /// _lastId is the paging cursor. Each call loads only rows after it and moves it to the
-        /// last id read, which comes from the last sensor processed.
+        /// _lastIds holds a paging cursor per sensor. Each call loads only rows after a sensor's
+        /// cursor and moves it to the last id read for that sensor.
         /// </summary>
         public void FetchPart(IList<DataExportItem> partBuffer)
         {
@@ -54,34 +55,43 @@ namespace Suite.Module.DataLogger.Models
             partBuffer.Clear();
             foreach (var sensor in Sensors)
             {
+                int sensorLastId;
+                _lastIds.TryGetValue(sensor, out sensorLastId);
                 System.IDisposable dispo = null;
-                var reduceResult = _deviceId != 0
-                    ? _service.LoadLoggerDataForDevice(_deviceId, _loggerId, sensor.Id, _lastId, ref dispo)
-                    : _service.LoadAllLoggerData(_loggerId, sensor.Id, System.DateTime.Now, -1, _lastId, ref dispo, true);
-                // An empty result for a sensor ends this part, and later sensors are not read.
-                if (!reduceResult.Any())
-                    break;
-                foreach (var data in reduceResult)
+                try
                 {
-                    holder = (int) data.Id;
-                    var time = UnixTimeConverter.FromDBTime(data.Time);
-                    // A missing calibrated value is exported as 0.
-                    float calibratedValue = 0;
-                    if (data.CalibratedSensorSignal.HasValue)
-                        calibratedValue = (float) data.CalibratedSensorSignal.Value;
-
-                    partBuffer.Add(new DataExportItem
+                    var reduceResult = _deviceId != 0
+                        ? _service.LoadLoggerDataForDevice(_deviceId, _loggerId, sensor.Id, sensorLastId, ref dispo)
+                        : _service.LoadAllLoggerData(_loggerId, sensor.Id, System.DateTime.Now, -1, sensorLastId, ref dispo, true);
+                    // A sensor with an empty result is skipped, and later sensors are still read.
+                    if (!reduceResult.Any())
+                        continue;
+                    foreach (var data in reduceResult)
                     {
-                        Time = time,
-                        UnCalibratedValue = data.SensorSignal,
-                        CalibratedValue = calibratedValue,
-                        MotorPositionZ = data.MotorPositionZ,
-                        CalibrationID = data.CalibrationId
-                    });
+                        holder = (int) data.Id;
+                        _lastIds[sensor] = holder;
+                        var time = UnixTimeConverter.FromDBTime(data.Time);
+                        // A missing calibrated value is exported as 0.
+                        float calibratedValue = 0;
+                        if (data.CalibratedSensorSignal.HasValue)
+                            calibratedValue = (float) data.CalibratedSensorSignal.Value;
+
+                        partBuffer.Add(new DataExportItem
+                        {
+                            Time = time,
+                            UnCalibratedValue = data.SensorSignal,
+                            CalibratedValue = calibratedValue,
+                            MotorPositionZ = data.MotorPositionZ,
+                            CalibrationID = data.CalibrationId
+                        });
+                    }
                 }
-                // Disposed only after all rows have been enumerated, since the reader backs the
-                // result.
-                dispo.Dispose();
+                finally
+                {
+                    // Disposed only after all rows have been enumerated, since the reader backs the
+                    // result.
+                    dispo?.Dispose();
+                }
             }
             _lastId = holder;
         }
