@@ -227,7 +227,7 @@ namespace Suite.Module.DataLogger.Models
 						// Steps back from size until neighbouring readings show the step, placing
 						// the segment just before the transition.
 						int beginningOfMeasure = size;
-						for (int n = 0; n <= size + 1; n++)
+						for (int n = 0; n <= size + 1 && k + n + 1 < RawData.Count; n++)
 						{
 							if (RawData[(k + n + 1)].ValueY2 * tolerance < RawData[(k + n)].ValueY2 && !PositiveDifference)
 							{
@@ -276,7 +276,7 @@ namespace Suite.Module.DataLogger.Models
 						measure.Measure = new XyDataSeries<DateTime, double>();
 
 						int beginningOfMeasure = sizeOfMeasurements;
-						for (int n = 0; n <= sizeOfMeasurements + 1; n++)
+						for (int n = 0; n <= sizeOfMeasurements + 1 && k + n + 1 < RawData.Count; n++)
 						{
 							if (RawData[(k + n + 1)].ValueY2 > RawData[(k + n)].ValueY2 * tolerance && !PositiveDifference)
 							{
