@@ -286,9 +286,9 @@ namespace Suite.Module.DataLogger.Services
                         var lengthRaw = CastDbNullable<long>(readResult.GetValue(0));
                         var lengthCalibrated = CastDbNullable<long>(readResult.GetValue(1));
 
-                        // length is only set when the first row has calibrated data; if it is
-                        // missing, length stays 0 and the end time equals the start time.
-                        if (lengthCalibrated.HasValue)
+                        // length is set when the first row has raw or calibrated data; if both
+                        // are missing, length stays 0 and the end time equals the start time.
+                        if (lengthRaw.HasValue || lengthCalibrated.HasValue)
                         {
                             // The raw length takes priority; the calibrated length is used only
                             // when the raw blob is NULL.
@@ -313,10 +313,10 @@ namespace Suite.Module.DataLogger.Services
                             // for the legacy format. Ways of fixing this include separate queries for the chunk count of the selected logger
                             DateTime startTime = UnixTimeConverter.FromDBTime(dr.GetInt64(timeBaseOrdinal));
                             int sampleRate = dr.GetInt32(sampleRateOrdinal);
-                            // length is in bytes, so multiplying by LONG_DIVISION_CONST (4) and
-                            // dividing by the sample rate gives the seconds. Example: 8000 bytes
-                            // at 100 Hz gives 8000 * 4 / 100 = 320 s after the start.
-                            DateTime endTime = startTime.AddSeconds((double)length * LONG_DIVISION_CONST * (1.0 / sampleRate));
+                            // length is in bytes, so dividing by LONG_DIVISION_CONST (4) and
+                            // by the sample rate gives the seconds. Example: 8000 bytes
+                            // at 100 Hz gives 8000 / 4 / 100 = 20 s after the start.
+                            DateTime endTime = startTime.AddSeconds((double)length / LONG_DIVISION_CONST * (1.0 / sampleRate));
 
                             result = Tuple.Create(startTime, endTime);
                         }
@@ -534,9 +534,9 @@ namespace Suite.Module.DataLogger.Services
 
         public List<SessionMetrics> MeasureSessionSensors(long loggerId)
         {
-            // One SessionMetrics instance is shared across all sensors, so every list entry is the
-            // same object; Length, Rate and times hold the last or total values, not per-sensor
-            // ones.
+            // SessionMetrics is a struct, so each Add stores a copy of metrics as it is then: Length
+            // keeps adding up over the sensors, and the start and end times set at the end reach
+            // no entry.
             SessionMetrics metrics = new SessionMetrics { };
             List<SessionMetrics> sensorMetrics = new List<SessionMetrics>();
             DateTime startTime = DateTime.MaxValue;
@@ -598,8 +598,7 @@ namespace Suite.Module.DataLogger.Services
                                             endTime = blockEndTime;
                                         }
 
-                                        // Rate is overwritten, not summed, so it holds the last
-                                        // sensor's rate.
+                                        // Rate holds this sensor's rate.
                                         metrics.Rate = sensorFrequency;
 
                                         sensorMetrics.Add(metrics);
@@ -653,8 +652,7 @@ namespace Suite.Module.DataLogger.Services
                                 cmdSensorData.Parameters.AddWithValue("@sensorId", sensorId);
                                 long loggerDataLength = (long)cmdSensorData.ExecuteScalar();
                                 metrics.Rate = loggerRate;
-                                // The same shared instance is added again; the Length increase on
-                                // the next line shows through every entry already in the list.
+                                // The copy is added before this sensor's length is counted.
                                 sensorMetrics.Add(metrics);
 
                                 metrics.Length += loggerDataLength;
@@ -692,13 +690,13 @@ namespace Suite.Module.DataLogger.Services
                 connection.Open();
                 using (var cmd = new SQLiteCommand(connection))
                 {
-                    cmd.CommandText = "SELECT SampleRate, TimeBase, DataRaw, DataCalibrated FROM SensorData WHERE LoggerId = @loggerId AND SensorId = @sensorId";
+                    cmd.CommandText = "SELECT SampleRate, TimeBase, DataRaw, DataCalibrated FROM SensorData WHERE LoggerId = @loggerId AND SensorId = @sensorId ORDER BY ROWID ASC";
                     cmd.Parameters.AddWithValue("@sensorId", sensorId);
                     cmd.Parameters.AddWithValue("@loggerId", loggerId);
                     using (var reader = cmd.ExecuteReader())
                     {
-                        // Only the first SensorData row for this logger and sensor is read; with
-                        // no row the result is empty.
+                        // SensorData rows for this logger and sensor are read in order as
+                        // consecutive blocks; with no row the result is empty.
                         if (!reader.Read())
                         {
                             return result;
@@ -756,11 +754,19 @@ namespace Suite.Module.DataLogger.Services
                                 bytesReadCalibrated = reader.GetBytes(calOrdinal, blockByteOffset, readBufferCalibrated, 0, blockBytesRead);
                             }
 
-                            // Both columns returning no bytes ends the loop, so a window longer
-                            // than the stored data yields fewer than windowLength items instead of
-                            // looping forever.
+                            // Both columns returning no bytes moves on to the next block row, and
+                            // the loop ends after the last one, so a window longer than the stored
+                            // data yields fewer than windowLength items instead of looping forever.
                             if (bytesReadRaw == 0 && bytesReadCalibrated == 0) // no more data
                             {
+                                long blockLength = Math.Max(rawAvailable ? reader.GetBytes(rawOrdinal, 0, null, 0, 0) : 0, calibratedAvailable ? reader.GetBytes(calOrdinal, 0, null, 0, 0) : 0);
+                                if (reader.Read())
+                                {
+                                    blockByteOffset -= blockLength;
+                                    rawAvailable = !reader.IsDBNull(rawOrdinal);
+                                    calibratedAvailable = !reader.IsDBNull(calOrdinal);
+                                    continue;
+                                }
                                 // NOTE: Haven't tested this, but it's the only indicator we have that the database file
                                 // is malformed (or we have reached the end). Something that could cause this would be that the buffer
                                 // offset in SQLite would be completely off. Looking at the SQLite source it consults the database file with an offset,
