@@ -463,6 +463,7 @@ namespace Suite.Module.DataLogger.ViewModels
                          // A stored value of zero or less means "not set". That marker then falls
                          // back to the marker just above it, so unset markers collapse onto their
                          // upper neighbour.
+                         _measureEndThreshold = _measureStartThreshold = _zeroEndThreshold = _zeroStartThreshold = _startingThreshold = DateTime.MinValue;
                          this.EndingPosition = setting.EndPosition > 0 ? UnixTimeConverter.FromDBTime(setting.EndPosition) : SteadyClock.Now;
                          this.MeasureEnd = setting.EndMeasure > 0 ? UnixTimeConverter.FromDBTime(setting.EndMeasure) : EndingPosition;
                          this.MeasureStart = setting.StartMeasure > 0 ? UnixTimeConverter.FromDBTime(setting.StartMeasure) : MeasureEnd;
@@ -494,6 +495,7 @@ namespace Suite.Module.DataLogger.ViewModels
 
                          var setting = experimentDb.StoxAnalysisSettings.Where(s => s.Id == id).First();
 
+                         _measureEndThreshold = _measureStartThreshold = _zeroEndThreshold = _zeroStartThreshold = _startingThreshold = DateTime.MinValue;
                          this.EndingPosition = setting.EndPosition > 0 ? UnixTimeConverter.FromDBTime(setting.EndPosition) : SteadyClock.Now;
                          this.MeasureEnd = setting.EndMeasure > 0 ? UnixTimeConverter.FromDBTime(setting.EndMeasure) : EndingPosition;
                          this.MeasureStart = setting.StartMeasure > 0 ? UnixTimeConverter.FromDBTime(setting.StartMeasure) : MeasureEnd;
@@ -1142,6 +1144,7 @@ namespace Suite.Module.DataLogger.ViewModels
           /// </summary>
           public void setMarkers()
           {
+               _measureEndThreshold = _measureStartThreshold = _zeroEndThreshold = _zeroStartThreshold = _startingThreshold = DateTime.MinValue;
                try
                {
                     EndingPosition = _rawData.Last().Category;
