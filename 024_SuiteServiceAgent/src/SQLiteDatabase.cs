@@ -34,12 +34,20 @@ namespace Suite.ServiceAgent
             // The connection is opened per call, so it must be closed before the next call can
             // open it again.
             Connection.Open(); // Open the Database connection
-            DbCommand command = new SQLiteCommand(Connection);
-            command.CommandText = sql;
-            command.ExecuteNonQuery();
-            // Skipped when the statement throws, which leaves the shared connection open for the
-            // next call.
-            Connection.Close(); // Close the connection
+            try
+            {
+                using (DbCommand command = new SQLiteCommand(Connection))
+                {
+                    command.CommandText = sql;
+                    command.ExecuteNonQuery();
+                }
+            }
+            finally
+            {
+                // Runs even when the statement throws, so the shared connection is not left open
+                // for the next call.
+                Connection.Close(); // Close the connection
+            }
         }
     }
 }
