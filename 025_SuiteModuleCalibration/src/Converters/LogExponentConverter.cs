@@ -15,7 +15,7 @@ namespace Suite.Module.Calibration.Converters
             // A double is used directly; anything else goes through its invariant-culture string.
             if (value is double d)
                 dbl = d;
-            else if (value != null && double.TryParse(value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out var parsed))
+            else if (value != null && double.TryParse(System.Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out var parsed))
                 dbl = parsed;
             else
                 return ""; // show blank for non-numeric / null
