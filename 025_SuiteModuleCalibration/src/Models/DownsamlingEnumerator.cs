@@ -86,8 +86,8 @@ namespace Suite.Module.Calibration.Models
 			}
 			else
 			{
-				// Once the end is reached, this returns _isAtEnd, which is true.
-				ok = _isAtEnd;
+				// Once the end is reached, this returns false.
+				ok = false;
 			}
 
 			return ok;
