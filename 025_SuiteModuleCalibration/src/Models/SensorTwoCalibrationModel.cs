@@ -554,8 +554,8 @@ namespace Suite.Module.Calibration.Models
 
         /// <summary>
         /// Runs both recalculations inside a progress dialog on the UI dispatcher. The return value
-        /// comes only from a RecalibrateResult in the dialog result, so it is false unless the
-        /// dialog supplies one.
+        /// comes from the RecalibrateResult that the operation returns, so it is false if the
+        /// operation did not complete.
         /// </summary>
         public override bool RecalibrateExperiment()
         {
@@ -571,8 +571,13 @@ namespace Suite.Module.Calibration.Models
 
                 dialogResult = ProgressDialog.Execute(toplevelWindow, "Recalculating data", (bw) =>
                 {
-                    RecalculateBinaryData();
-                    RecalculateNonBinaryData();
+                    bool binaryOk = RecalculateBinaryData();
+                    bool nonBinaryOk = RecalculateNonBinaryData();
+                    return new RecalibrateResult
+                    {
+                        IsSuccess = binaryOk && nonBinaryOk,
+                        Message = binaryOk ? string.Empty : "Recalculation of binary data failed."
+                    };
                 }, ProgressDialogSettings.WithSubLabel);
             });
 
