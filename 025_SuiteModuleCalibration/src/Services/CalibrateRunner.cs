@@ -29,13 +29,12 @@ namespace Suite.Module.Calibration.Services
                 // Raw SQLite commands need it open.
                 if (conn.State != ConnectionState.Open) conn.Open();
 
+                Exec(conn, null, "PRAGMA journal_mode=WAL;");
+                // With synchronous=OFF, SQLite skips fsync, trading durability on power loss
+                // for write speed.
+                Exec(conn, null, "PRAGMA synchronous=OFF;");
                 using (var tx = conn.BeginTransaction())
                 {
-                    Exec(conn, tx, "PRAGMA journal_mode=WAL;");
-                    // With synchronous=OFF, SQLite skips fsync, trading durability on power loss
-                    // for write speed.
-                    Exec(conn, tx, "PRAGMA synchronous=OFF;");
-
                     // 1) Create target temp table.
                     Exec(conn, tx, "CREATE TEMP TABLE tmp_vals (Id INTEGER PRIMARY KEY, Value REAL);");
 
@@ -94,8 +93,8 @@ WHERE SensorId = @sid;", conn, tx))
 
                     // 4) Cleanup
                     Exec(conn, tx, "DROP TABLE tmp_vals;");
-                    Exec(conn, tx, "PRAGMA synchronous=NORMAL;");
                     tx.Commit();
+                    Exec(conn, null, "PRAGMA synchronous=NORMAL;");
 
                     return updated;
                 }
