@@ -337,6 +337,10 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     foreach (var calibration in _model.Calibrations)
                     {
+                        if (!(calibration is BriteZaCalibration))
+                        {
+                            continue;
+                        }
                         var newItem = new BriteZaCalibrationDataViewModel(calibration as BriteZaCalibration, i);
                         newItem.RequestSelectionOfThisCalibration += OnRequestSelectionOfThisCalibration;
 
@@ -1028,7 +1032,7 @@ namespace Suite.Module.Calibration.ViewModels
                     OptodePressureViewModel sensor = PressureSensors[i];
                     // This walks backwards so removing an item does not shift the indexes still to
                     // visit. The constant entry has no Device, so it is never removed.
-                    if (sensor.Device != null && !temperatureDevices.Contains(sensor.Device as AppDaqDevice))
+                    if (sensor.Device != null && !temperatureDevices.Any(d => d.Device == sensor.Device))
                     {
                         PressureSensors.Remove(sensor);
                     }
@@ -1038,7 +1042,7 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     // Each matching device gets exactly one entry. Existing ones are kept, so a
                     // selection that still refers to them stays valid.
-                    if (!PressureSensors.Any(x => x.Device == device))
+                    if (!PressureSensors.Any(x => x.Device == device.Device))
                     {
                         OptodePressureViewModel newOptodePressureViewModel =
                             new OptodePressureViewModel
@@ -1686,7 +1690,7 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     // Each actual change of temperature mode is logged as an automatic comment
                     // before it is stored.
-                    _appInfrastructure.Messenger.Send<MsgAddComment>(new MsgAddComment(SteadyClock.Now, Sensor.Name + ": Temperature mode changed to: " + value.Name
+                    _appInfrastructure.Messenger.Send<MsgAddComment>(new MsgAddComment(SteadyClock.Now, Sensor.Name + ": Temperature mode changed to: " + value?.Name
                         ,CommentType.Calibration));
                              
                     _optodeSelectedTemperatureMode = value;
