@@ -1486,7 +1486,7 @@ namespace Suite.Module.Calibration.ViewModels
                 for (int i = PressureSensors.Count - 1; i >= 0; i--)
                 {
                     var optodeMode = PressureSensors[i];
-                    if ((optodeMode.Device != null) && (!compatibleOptodes.Contains(optodeMode.Device as AppDaqDevice)))
+                    if ((optodeMode.Device != null) && (!compatibleOptodes.Any(d => d.Device == optodeMode.Device)))
                     {
                         PressureSensors.Remove(optodeMode);
                     }
@@ -1495,9 +1495,7 @@ namespace Suite.Module.Calibration.ViewModels
                 // Create new modes for new optodes
                 foreach (var optodeItem in compatibleOptodes)
                 {
-                    // This compares the mode's Device with the AppDaqDevice wrapper, while the
-                    // modes store the inner Device, so the comparison does not match them.
-                    if (!PressureSensors.Any(x => x.Device == optodeItem))
+                    if (!PressureSensors.Any(x => x.Device == optodeItem.Device))
                     {
                         var mode = new OptodePressureViewModel
                         {
@@ -2181,7 +2179,7 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     // Get warning message when on temperature changes
                     _appInfrastructure.Messenger.Send<MsgAddComment>(new MsgAddComment(SteadyClock.Now,
-                        Sensor.Name + ": Temperature mode changed to: " + value.Name,
+                        Sensor.Name + ": Temperature mode changed to: " + value?.Name,
                         CommentType.Calibration));
                     _optodeSelectedTemperatureMode = value;
                     if (_optodeSelectedTemperatureMode != null)
