@@ -54,7 +54,7 @@ namespace Suite.Module.Calibration.ViewModels
                 return;
             }
 
-            SelectedCalibration = new ExpressionCalibrationDataViewModel(expressionCalibration, (int) _model.SelectedCalibration.Id)
+            SelectedCalibration = new ExpressionCalibrationDataViewModel(expressionCalibration, Calibrations.Count + 1)
             {
                 WarnAboutSelection = false
             };
