@@ -520,7 +520,7 @@ namespace Suite.Module.Calibration.ViewModels
                     for (var i = PressureSensors.Count - 1; i >= 0; i--)
                     {
                         var firestingOptodePressureViewModel = PressureSensors[i];
-                        if (firestingOptodePressureViewModel.Device != null && !calibratedDevices.Contains(firestingOptodePressureViewModel.Device as AppDaqDevice))
+                        if (firestingOptodePressureViewModel.Device != null && !calibratedDevices.Any(d => d.Device == firestingOptodePressureViewModel.Device))
                         {
                             PressureSensors.Remove(firestingOptodePressureViewModel);
                         }
@@ -529,7 +529,7 @@ namespace Suite.Module.Calibration.ViewModels
                     //Add
                     foreach (var appDaqDevice in calibratedDevices)
                     {
-                        if (!PressureSensors.Any(x => x.Device == appDaqDevice))
+                        if (!PressureSensors.Any(x => x.Device == appDaqDevice.Device))
                         {
                             string name = "";
                             if (appDaqDevice.Device.GetType() == typeof(BriteZaMmm))
@@ -1064,9 +1064,8 @@ namespace Suite.Module.Calibration.ViewModels
             {
                 if (_optodeSelectedTemperatureMode != value)
                 {
-                    // This reads value.Name before any null check, so assigning null here throws.
                     _appInfrastructure.Messenger.Send(new MsgAddComment(SteadyClock.Now,
-                                (Sensor.Name + ": Temperature mode changed to: " + value.Name), CommentType.Calibration, -1));
+                                (Sensor.Name + ": Temperature mode changed to: " + value?.Name), CommentType.Calibration, -1));
                     _optodeSelectedTemperatureMode = value;
                     if (_optodeSelectedTemperatureMode != null)
                     {
@@ -1076,7 +1075,7 @@ namespace Suite.Module.Calibration.ViewModels
                     Trace.Assert(_facet != null);
                     // A null Sensor, as in the manual entry, detaches the external temperature
                     // source.
-                    _facet.OtherTemperatureSensor = _optodeSelectedTemperatureMode.Sensor;
+                    _facet.OtherTemperatureSensor = _optodeSelectedTemperatureMode?.Sensor;
 
                     OnPropertyChanged(() => OptodeSelectedTemperatureMode);
 
@@ -1288,6 +1287,7 @@ namespace Suite.Module.Calibration.ViewModels
                         catch (Exception ex)
                         {
                             Log.Error(ex.ToString());
+                            return;
                         }
                         finally
                         {
