@@ -17,6 +17,7 @@ namespace Suite.Foundation
         public static void ZipFolder(string folderToZip, string pathToSaveZip)
         {
             Console.WriteLine(ZipArchiveMode.Read.ToString());
+            var zipExisted = File.Exists(pathToSaveZip);
             try
             {
                 
@@ -35,7 +36,10 @@ namespace Suite.Foundation
             }
             catch (Exception e)
             {
-                File.Delete(pathToSaveZip);
+                if (!zipExisted)
+                {
+                    File.Delete(pathToSaveZip);
+                }
                 Log.Error("Could not zip the folder", e);
             }
         }
