@@ -43,10 +43,9 @@ namespace Suite.Device.MotorPI
         #region Q: Public F
 
         /// <summary>
-        /// Static, so every Communicator instance shares this signal. A reply on one port can
-        /// release a wait on another port.
+        /// Per instance, so a reply on one port only releases a wait on that same port.
         /// </summary>
-        static readonly AutoResetEvent AutoEvent = new AutoResetEvent(false);
+        private readonly AutoResetEvent AutoEvent = new AutoResetEvent(false);
         private readonly SerialPort _serialPort;
         private readonly string _portName;
         private bool _isConnected;
@@ -226,8 +225,8 @@ namespace Suite.Device.MotorPI
         /// </summary>
         public string ExecuteCommand(string command, int timeout = 3000)
         {
-            // Serializes callers on this instance only. The static AutoEvent is not covered by
-            // this lock.
+            // Serializes callers on this instance only. The AutoEvent belongs to this instance
+            // as well.
             lock (this)
             {
                 var response = string.Empty;
@@ -238,13 +237,16 @@ namespace Suite.Device.MotorPI
                         // A command of length 0 or 1, including the empty string, is not written
                         // as text. SendCommand sends the single byte 5 instead.
                         var sendBytes = command.Length <= 1;
+                        AutoEvent.Reset();
                         SendCommand(command, sendBytes);
                         // A timeout of -1 skips the wait and returns the previous Result at once.
                         if (timeout != -1)
                         {
-                            // The return value of WaitOne is ignored, so a timeout and a real
-                            // reply look the same to the caller.
-                            AutoEvent.WaitOne(timeout);
+                            // A timeout returns an empty string instead of an older reply.
+                            if (!AutoEvent.WaitOne(timeout))
+                            {
+                                return response;
+                            }
                         }
                         response = GetResponse();
                     }
@@ -308,10 +310,21 @@ namespace Suite.Device.MotorPI
         {
             try
             {
-                // Reads one line per event up to "\n", which is not included. If more than one
-                // line is buffered, the later lines wait for the next event. A ReadTo timeout
-                // after 500 ms is only logged, and the waiter is not woken.
+                // Reads every buffered line up to "\n", which is not included, and keeps the last
+                // one. A ReadTo timeout after 500 ms on the first line is only logged, and the
+                // waiter is not woken.
                 var s = _serialPort.ReadTo("\n");
+                while (_serialPort.BytesToRead > 0)
+                {
+                    try
+                    {
+                        s = _serialPort.ReadTo("\n");
+                    }
+                    catch (TimeoutException)
+                    {
+                        break;
+                    }
+                }
                 // Written on the serial event thread and read by ExecuteCommand after the wait.
                 // Each new line replaces the previous one.
                 Result = s;
@@ -415,6 +428,8 @@ namespace Suite.Device.MotorPI
 
         private bool _streamingPosition;
 
+        private int _pollingPositions;
+
         private void StreamPositions()
         {
             // A DispatcherTimer ticks on the dispatcher of the thread that created it.
@@ -424,11 +439,26 @@ namespace Suite.Device.MotorPI
             {
                 Interval = TimeSpan.FromMilliseconds(700)
             };
-            // The polling runs on that dispatcher thread. Each enabled axis sends up to three
-            // commands with 1000 ms waits, which is much longer than the 700 ms interval.
+            // The polling runs on a pool thread, and a tick is skipped while the previous poll is
+            // still running. Each enabled axis sends up to three commands with 1000 ms waits,
+            // which is much longer than the 700 ms interval.
             _positionTimer.Tick += ((e, l) =>
             {
-                GetPositions();
+                if (Interlocked.CompareExchange(ref _pollingPositions, 1, 0) != 0)
+                {
+                    return;
+                }
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    try
+                    {
+                        GetPositions();
+                    }
+                    finally
+                    {
+                        Interlocked.Exchange(ref _pollingPositions, 0);
+                    }
+                });
             });
             _positionTimer.Start();
         }
