@@ -321,6 +321,7 @@ namespace Suite.Module.Motors.ViewModels
             {
                 _selectedLedColor = motorModel.MotorLED;
             }
+            OnPropertyChanged(() => SelectedLedColor);
         }
 
         private void _model_MotionStarted(object sender, MotorEventArgs eventArgs)
