@@ -53,7 +53,7 @@ namespace Suite.Module.Comments.Services
                 // A comment with the same type and DescriptionLinkId is replaced rather than
                 // duplicated. With a link of zero or less a new row is always added.
                 var exists =
-                    db.Comments.Where(c => c.CommentType == type && c.DescriptionLinkId == descriptionLinkId)
+                    db.Comments.Where(c => c.ExperimentId == experimentId && c.CommentType == type && c.DescriptionLinkId == descriptionLinkId)
                         .FirstOrDefault();
                 if (exists != null && descriptionLinkId > 0) // Only overwrite if the link is valid (ie not a type marker or custom type.)
                 {
