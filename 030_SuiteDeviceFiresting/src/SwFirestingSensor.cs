@@ -164,7 +164,7 @@ namespace Suite.Device.Firesting
                 _salinity = (int) (firestingCalibration.Salinity/1000.0);
                 _calibration.dphi100_ = firestingCalibration.Dphi100/1000.0;
                 _calibration.dphi0_ = firestingCalibration.Dphi0/1000.0;
-                Compensator.SetCalibration((Calibration) _calibration.Clone());
+                Compensator.SetCalibration(_calibration);
             }
 
             public int Salinity
