@@ -41,8 +41,16 @@ namespace Suite.Device.Multimeter.Wrapper
         }
         private unsafe void DeleteMembers()
         {
-            Module1.delete(_gainArray);
-            Module1.delete(_chanArray);
+            if (_gainArray != null)
+            {
+                Module1.delete(_gainArray);
+                _gainArray = null;
+            }
+            if (_chanArray != null)
+            {
+                Module1.delete(_chanArray);
+                _chanArray = null;
+            }
             GC.KeepAlive(this);
         }
         public int GetNumberOfChannels()
@@ -213,12 +221,13 @@ namespace Suite.Device.Multimeter.Wrapper
         {
             // The channel settings are reached through _impl, so they must be freed before _impl
             // itself is deleted.
-            Module1.delete(_impl->_chanSettings, 8u);
             var m = _impl;
             if ((m != null))
             {
+                Module1.delete(m->_chanSettings, 8u);
                 Module1.DestroyAttributes(m);
                 Module1.delete(m, 52u);
+                _impl = null;
             }
             GC.KeepAlive(this);
         }
