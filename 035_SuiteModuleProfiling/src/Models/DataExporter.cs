@@ -44,11 +44,11 @@ namespace Suite.Module.Profiling.Models
                 return _appInfrastructure.DeviceManager.ExperimentSensors;
             }
 
-            // A profile sensor not found among the experiment sensors becomes a null entry, and
-            // the list keeps that slot.
+            // A profile sensor not found among the experiment sensors is left out of the list.
             return _service.GetProfileSensors(_profileExperimentId).Select(
                 sensor =>
-                    _appInfrastructure.DeviceManager.ExperimentSensors.FirstOrDefault(s => s.Id == sensor.Id)).ToList();
+                    _appInfrastructure.DeviceManager.ExperimentSensors.FirstOrDefault(s => s.Id == sensor.Id))
+                .Where(s => s != null).ToList();
         }
 
         public IEnumerable<ISensor> Sensors { get; }
@@ -82,6 +82,12 @@ namespace Suite.Module.Profiling.Models
                     }
 
                     ISensor sensor = Sensors.FirstOrDefault(s => s.Id == measurement.SensorId);
+                    // Measurements of a sensor left out of Sensors are left out too, so that each
+                    // cycle still has one item per column group.
+                    if (sensor == null)
+                    {
+                        continue;
+                    }
                     
                     partBuffer.Add(new DataExportItem
                     {
@@ -130,8 +136,13 @@ namespace Suite.Module.Profiling.Models
             foreach (ServiceAgent.ProfileExperiment profile in _service.GetProfilesFromAllExperiments())
             {
                 var exporter = new DataExporter();
-                // When CreateSource returns null, Export will throw as soon as it reads Sensors.
-                exporter.Export(profile, CreateSource(profile.Id), sink);
+                // When CreateSource returns null, the profile is skipped.
+                IExportItemSource<DataExportItem> source = CreateSource(profile.Id);
+                if (source == null)
+                {
+                    continue;
+                }
+                exporter.Export(profile, source, sink);
             }
         }
 
