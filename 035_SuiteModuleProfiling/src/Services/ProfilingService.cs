@@ -407,13 +407,14 @@ namespace Suite.Module.Profiling.Services
                     }
                 }
                     // Everything is saved at the end in one call, so one failing row discards the
-                    // whole batch. That is only logged and is not thrown.
+                    // whole batch. That is logged and then thrown to the caller.
                     dbContext.SaveChanges();
                 }
             }
             catch (Exception ex)
             {
                 Log.Warn("Error in saving profile measurment data", ex);
+                throw;
             }
         }
 
