@@ -285,12 +285,12 @@ namespace Suite.Module.Profiling.Views
                 this.UpdateAnnotation(sender, xValue, yValue);
             }
             // Once the button has been released, MouseMove drops capture; until then it takes
-            // capture back on every move.
+            // capture back on every move made with the button pressed.
             if (_releaseMouse)
             {
                 _transparentZeroDepthLine.ReleaseMouseCapture();
             }
-            else
+            else if (e.LeftButton == MouseButtonState.Pressed)
             {
                 _transparentZeroDepthLine.CaptureMouse();
             }
