@@ -34,8 +34,8 @@ namespace TelvaLio.Services
 				using (WebResponse genericResponse = request.GetResponse())
 				{
 					HttpWebResponse webResponse = (HttpWebResponse)genericResponse;
-					// A non-OK status that arrives without an exception leaves response null,
-					// which trips the assert below.
+					// A non-OK status that arrives without an exception comes back as a
+					// status-only response.
 					if (webResponse.StatusCode == HttpStatusCode.OK)
 					{
 						Stream stream = genericResponse.GetResponseStream();
@@ -48,6 +48,10 @@ namespace TelvaLio.Services
 							
 							response = new HttpXmlResponse(webResponse.StatusCode, doc);
 						}
+					}
+					else
+					{
+						response = new HttpXmlResponse(webResponse.StatusCode);
 					}
 				}
 			}
@@ -64,6 +68,7 @@ namespace TelvaLio.Services
 				if (errorResponse != null)
 				{
 					response = new HttpXmlResponse(errorResponse.StatusCode);
+					errorResponse.Close();
 				}
 				else
 				{
