@@ -158,7 +158,7 @@ namespace Suite.Module.Instruments.Models
                         // DeviceChannelNumber.
                         int device_channel = (daqDevice.Device as Suite.Device.Firesting.FirestingDeviceV2).DeviceChannelNumber;
                         
-                            List<Instrument> instrumentsToClose = new List<Instrument>(Instruments.Where(s => s.Device is Suite.Device.Firesting.FirestingDeviceV2 &&
+                            List<Instrument> instrumentsToClose = new List<Instrument>((Instruments ?? new List<Instrument>()).Where(s => s.Device is Suite.Device.Firesting.FirestingDeviceV2 &&
                             ((s.Device as Suite.Device.Firesting.FirestingDeviceV2).DeviceChannelNumber == device_channel) && s.Device.SerialNumber == serialNo));
 
                         // The device is started only when exactly two instruments match. The first
