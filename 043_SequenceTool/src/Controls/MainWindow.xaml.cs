@@ -95,7 +95,8 @@ namespace SequenceTool.Controls
             foreach (DocumentViewModel document in ViewModel.Documents)
             {
                 object view = document.GetData("View");
-                documentPane.Items.Add(view);
+                if (view != null && ViewModel.DocumentContext == document.Context)
+                    documentPane.Items.Add(view);
             }
         }
 
