@@ -162,6 +162,11 @@ namespace SequenceTool.Controls
         /// </summary>
         private void OnDocumentPaneSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            if (ViewModel == null)
+            {
+                return;
+            }
+
             foreach (DocumentViewModel document in ViewModel.Documents)
             {
                 object view = document.GetData(ViewData);
