@@ -1509,9 +1509,13 @@ namespace SequenceTool.Controls
 
         private void OnCanvasPreviewMouseRightButtonUp(object sender, MouseButtonEventArgs e)
         {
-            // Cleared on button-up. The context menu's Opened handler runs before this, while the
-            // statement is still set.
-            this.rightSelectedStatement = null;
+            // Cleared on button-up unless the context menu is open. The menu's handlers still need
+            // the statement while it is shown.
+            ContextMenu statementContextMenu = this.Resources["statementContextMenu"] as ContextMenu;
+            if (!statementContextMenu.IsOpen)
+            {
+                this.rightSelectedStatement = null;
+            }
         }
 
 
@@ -2620,6 +2624,14 @@ namespace SequenceTool.Controls
                 // Every statement is repositioned, since the model does not say which cells
                 // changed.
                 RepositionStatement(statement);
+            }
+
+            RecalculateDimensions();
+
+            // During a drag the release handler recalculates the regions once the drag ends.
+            if (!this.isDragging)
+            {
+                RecalculateConnectionRegions();
             }
 
             //
