@@ -21,6 +21,7 @@ namespace SequenceTool.Statements.Assignment
          symbol = "i";
          Value v = TypeSystem.DefaultValueOf(MivetixNET.ValueType.Number);
          expression = TypeSystem.ValueToString(v);
+         UpdateStatement();
       }
 
       /// <summary>
