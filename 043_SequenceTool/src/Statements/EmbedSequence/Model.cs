@@ -56,9 +56,9 @@ namespace SequenceTool.Statements.EmbedSequence
     public override void LoadState(ISection section)
     {
       string sequenceName = Models.Persistence.Utils.GetSingleDataSection(section, "SequenceName").Value;
-      // The stored name must be a valid identifier, so an empty reference fails to load and throws
-      // DataException.
-      if (!IsValidIdentifier(sequenceName))
+      // The stored name must be empty (no sequence chosen) or a valid identifier; anything else
+      // fails to load and throws DataException.
+      if (sequenceName.Length != 0 && !IsValidIdentifier(sequenceName))
       {
         throw new DataException("Invalid sequence name");
       }
@@ -92,14 +92,12 @@ namespace SequenceTool.Statements.EmbedSequence
     {
       Boolean handled = true;
 
-      // This check stands apart from the chain below, so for this manager the final else also sets
-      // handled to false.
+      // This check heads the chain below, so the final else is reached only for other managers.
       if (managerType == typeof(SequencesChangedEventManager))
       {
         NotifySequenceListInvalidated();
       }
-
-      if (managerType == typeof(SequenceAddedEventManager))
+      else if (managerType == typeof(SequenceAddedEventManager))
       {
         Debug.Assert(sender is IProjectModel);
 
