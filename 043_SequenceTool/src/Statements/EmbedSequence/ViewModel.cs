@@ -34,8 +34,14 @@ namespace SequenceTool.Statements.EmbedSequence
       this.sequenceProperty = sequenceProperty;
       properties.Add(sequenceProperty);
 
-      // The list of choices is filled only when the model reports a change, not at construction.
+      // The list of choices is filled at construction and again whenever the model reports a change.
+      // At construction only a list that holds the chosen sequence is set: a project being loaded
+      // has no sequences yet, and a list without the choice would clear it.
       model.SequenceListInvalidated += OnSequenceListInvalidated;
+      if (model.SequenceName.Length == 0 || model.SequenceNames.Contains(model.SequenceName))
+      {
+        UpdateSequenceList();
+      }
     }
 
     public override IEnumerable<IProperty> Properties
