@@ -94,6 +94,7 @@ namespace Suite.Application
 
             _ishandled = true;
             StartCrashWatchdog();
+            ExperimentHelper.DeleteLockFile(SuiteConnection.CurrentDbPath);
             Log.Fatal("Unhandled exception", e.Exception);
 
             Log.Info("Automatic error report sent on Suite crash (OnDispatcherUnhandledException)");
