@@ -26,7 +26,7 @@ namespace Suite.Device.Firesting
             DeviceEnumerator enumerator = new DeviceEnumerator();
             enumerator.Enumerate(false);
 
-            IEnumerable<ICOMDevice> deviceListOfPorts = null;
+            IEnumerable<ICOMDevice> deviceListOfPorts = new List<ICOMDevice>();
             try
             {
                 deviceListOfPorts = enumerator
