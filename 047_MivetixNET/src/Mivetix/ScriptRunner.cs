@@ -288,9 +288,12 @@ namespace Mivetix
                 if (_cancel.Token.IsCancellationRequested)
                     break;
 
-                // Blocks until Resume signals the handle.
+                // Blocks until Resume or Cancel signals the handle.
                 if (_paused)
                     _pauseHandle.WaitOne(Timeout.Infinite);
+
+                if (_cancel.Token.IsCancellationRequested)
+                    break;
 
                 Change(ScriptState.Running);
                 PostPauseAction p = stmt.Accept(_visitor);
@@ -326,6 +329,7 @@ namespace Mivetix
                 _running = false;
                 _finished = true;
                 _cancel.Cancel();
+                _pauseHandle.Set();
             }
         }
 
