@@ -22,10 +22,10 @@ namespace Suite.Device.Motor
         private System.Windows.Threading.DispatcherTimer _positionTimer;
         private bool _streamingPosition;
         /// <summary>
-        /// This is static, so one signal is shared by every Communicator instance. The receive
-        /// handler sets it when a framed reply completes, and ExecuteCommand waits on it.
+        /// One signal per instance. The receive handler sets it when a framed reply completes, and
+        /// ExecuteCommand waits on it.
         /// </summary>
-        private static readonly System.Threading.AutoResetEvent AutoEvent = new System.Threading.AutoResetEvent(false);
+        private readonly System.Threading.AutoResetEvent AutoEvent = new System.Threading.AutoResetEvent(false);
         /// <summary>
         /// Collects raw chunks until a framed reply is complete. Result holds the last complete
         /// reply.
@@ -138,14 +138,15 @@ namespace Suite.Device.Motor
                 {
                     try
                     {
+                        AutoEvent.Reset();
                         SendCommand(command);
                         // A timeout of -1 sends the command without waiting. Result is never
-                        // cleared here, so with -1 or after a timeout the returned string is the
-                        // last reply that completed, which may belong to another command. Callers
-                        // check the reply's shape and axis for this reason.
-                        if (timeout != -1)
+                        // cleared here, so with -1 the returned string is the last reply that
+                        // completed, which may belong to another command. Callers check the
+                        // reply's shape and axis for this reason. A timeout returns an empty string.
+                        if (timeout != -1 && !AutoEvent.WaitOne(timeout))
                         {
-                            AutoEvent.WaitOne(timeout);
+                            return result;
                         }
                         result = GetResponse();
                     }
