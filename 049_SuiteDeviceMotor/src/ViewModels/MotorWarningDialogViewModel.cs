@@ -9,10 +9,10 @@ namespace Suite.Device.Motor.ViewModels
 {
     public class MotorWarningDialogViewModel : ViewModelBase
     {
-        public ICommand ReadMoreCommand { private get; set; }
-        public ICommand OkCommand { private get; set; }
+        public ICommand ReadMoreCommand { get; set; }
+        public ICommand OkCommand { get; set; }
 
-        public ICommand NewerShowAgainCommand { private get; set; }
+        public ICommand NewerShowAgainCommand { get; set; }
 
 
         public MotorWarningDialogViewModel()
