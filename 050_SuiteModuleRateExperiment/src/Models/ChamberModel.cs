@@ -406,7 +406,10 @@ namespace Suite.Module.RateExperiment.Models
                 }
                 // Current points are added after stored ones for the same sensor, all filtered to
                 // the chart's window.
-                Calculation.Points.AddRange(Measurement.Points.Where(p => p.Category >= Chart.CalculationStart && p.Category <= Chart.CalculationEnd).ToList());
+                if (Measurement.Sensor == Sensor)
+                {
+                    Calculation.Points.AddRange(Measurement.Points.Where(p => p.Category >= Chart.CalculationStart && p.Category <= Chart.CalculationEnd).ToList());
+                }
                 Calculation.DoCalculations(Chamber.VolumeConverted);
 
                 // A line needs at least two points.
