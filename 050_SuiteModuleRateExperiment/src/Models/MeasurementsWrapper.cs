@@ -61,10 +61,10 @@ namespace Suite.Module.RateExperiment.Models
                 this.chamberNumbers.Add(measurement.ChamberNumber);
             }
 
-            // A pair is only skipped when both the chamber and the sensor/chamber key are new. M1
-            // is whatever measurement was added just before, even if it belongs to a different
-            // sensor.
-            if (!this.foundChamber && !this.foundSensorAndChamber)
+            // A pair is only built when an earlier measurement with the same sensor and chamber
+            // exists. M1 is the most recent such measurement.
+            var previous = this.FindPreviousSameSensorAndChamber(measurement);
+            if (previous == null)
             {
                 this._tmpMeasurement = measurement;
                 return;
@@ -73,8 +73,8 @@ namespace Suite.Module.RateExperiment.Models
             {
                 var m = new MeasurementBetweenData();
                 m.Chamber = measurement.Chamber;
-                m.M1 = this._mData[this._mData.Count - 2];
-                m.M2 = this._mData[this._mData.Count - 1];
+                m.M1 = previous;
+                m.M2 = measurement;
                 m.Sensor = measurement.Sensor;
                 m.Update(beforeAfterSamples);
                 this.Measurements.Add(m);
@@ -82,6 +82,19 @@ namespace Suite.Module.RateExperiment.Models
         }
 
         MeasurementData _tmpMeasurement { get; set; }
+
+        private MeasurementData FindPreviousSameSensorAndChamber(MeasurementData measurement)
+        {
+            for (int i = this._mData.Count - 2; i >= 0; i--)
+            {
+                var candidate = this._mData[i];
+                if (candidate.Sensor.Name == measurement.Sensor.Name && candidate.ChamberNumber == measurement.ChamberNumber)
+                {
+                    return candidate;
+                }
+            }
+            return null;
+        }
 
         /// <summary>
         /// Recomputes every pair, which appends to each pair's Points again.
