@@ -167,9 +167,12 @@ namespace Suite.Module.RateExperiment.Models
         {
             _ratesWithin?.Refresh(Chambers, ChamberConfigurations);
             _ratesBetween?.Refresh(Chambers, ChamberConfigurations);
-            // Only _rateVSConcentration is null-checked; _ratesWithin and _ratesBetween are
-            // dereferenced for their Measurements whenever the third chart is set.
-            _rateVSConcentration?.Refresh(Chambers, _ratesWithin.Measurements, _ratesBetween.Measurements);
+            // The third chart reads Measurements from _ratesWithin and _ratesBetween, so it is
+            // refreshed only once both of those charts are set.
+            if (_ratesWithin != null && _ratesBetween != null)
+            {
+                _rateVSConcentration?.Refresh(Chambers, _ratesWithin.Measurements, _ratesBetween.Measurements);
+            }
         }
 
         #endregion
