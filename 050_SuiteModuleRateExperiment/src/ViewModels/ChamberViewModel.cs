@@ -300,7 +300,7 @@ namespace Suite.Module.RateExperiment.ViewModels
         /// </summary>
         private void CalibrationChanged(MsgCalibrationChanged message)
         {
-            if (Model.Measurements.Any())
+            if (Chart != null && Model.Measurements.Any())
             {
                 UpdateRecalibratedChartData();
                 Model.Refresh();
@@ -551,11 +551,12 @@ namespace Suite.Module.RateExperiment.ViewModels
                             (Model.ChamberList.Count > 1 || _appInfrastructure.DeviceManager.ExperimentSensors.Count()>1)
                         )
                         {
-                            // RadWindow.Confirm is expected to block until closed; the Closed
+                            // A nested dispatcher frame waits until the confirm dialog is closed; the Closed
                             // callback sets result only when the dialog returned true, so cancel,
                             // closing the window or a null result all leave it false and abort the
                             // start.
                             bool? result = false;
+                            var confirmFrame = new DispatcherFrame();
 
                             RadWindow.Confirm(new DialogParameters()
                             { 
@@ -574,8 +575,10 @@ namespace Suite.Module.RateExperiment.ViewModels
                                             result = true;
                                         }
                                     }
+                                    confirmFrame.Continue = false;
                                 }
                             });
+                            Dispatcher.PushFrame(confirmFrame);
 
                             if (result == false)
                                 return;
@@ -601,7 +604,8 @@ namespace Suite.Module.RateExperiment.ViewModels
                         Chart.IsSensorVisible = true;
                         // Reassigning the same value re-raises the visibility change so the slope
                         // line is redrawn after the sensor series becomes visible.
-                        Chart.SlopeLine.IsVisible = Chart.SlopeLine.IsVisible;
+                        if (Chart.SlopeLine != null)
+                            Chart.SlopeLine.IsVisible = Chart.SlopeLine.IsVisible;
                         CanExport = false;
 
                         Chart.CalculationStart = Model.CalculateStart;
