@@ -291,6 +291,7 @@ namespace Suite.Device.FirestingV2.Wrapper {
             // A null manager is skipped, so releasing with no manager created is a no-op.
             if (ptr != null) {
                 DeleteManager(ptr, 1u);
+                manager_ = null;
             }
             // KeepAlive holds this object until the native delete returns, so a finalizer cannot
             // run on it midway through the call.
