@@ -40,9 +40,13 @@ namespace Suite.Module.Common.Services
         {
             using (var dbContext = new CommonDBEntities(SuiteConnection.CommonDbConnectionString))
             {
-                // Only the first match is removed; with no match, device is null and Remove is
-                // called with it.
+                // Only the first match is removed; with no match, device is null and nothing is
+                // removed.
                 var device = dbContext.FieldDevices.Where(dev => dev.Ip == ipAddress).FirstOrDefault();
+                if (device == null)
+                {
+                    return;
+                }
                 dbContext.FieldDevices.Remove(device);
                 dbContext.SaveChanges();
             }
