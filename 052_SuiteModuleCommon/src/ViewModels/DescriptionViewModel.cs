@@ -70,7 +70,7 @@ namespace Suite.Module.Common.ViewModels
                 case CommentType.Calibration:
                     // Calibration comments carry one of two prefixes, picked by whether the word
                     // Recalculation appears anywhere in the text.
-                    if (Regex.IsMatch(Description, @"\bRecalculation\b"))
+                    if (Description != null && Regex.IsMatch(Description, @"\bRecalculation\b"))
                     {
                         // Any number of digits may stand before the dot, as in "Recalculation 12.5 - ".
                         searchPattern = "^Recalculation \\d+\\.\\d+ - ";
