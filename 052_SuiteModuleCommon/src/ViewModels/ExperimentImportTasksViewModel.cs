@@ -183,6 +183,10 @@ namespace Suite.Module.Common.ViewModels
                 // The dialog stays open until the timer sees every task complete; HandleCompletion
                 // then closes it.
                 RequestCloseOnCompletion();
+                if (!updateTimer_.IsEnabled)
+                {
+                    HandleCompletion();
+                }
             }
         }
 
