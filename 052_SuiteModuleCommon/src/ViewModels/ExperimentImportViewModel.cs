@@ -479,6 +479,13 @@ using ViewModelBase = Suite.Infrastructure.ViewModels.ViewModelBase;
 
         private void ScanWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                Log.Error("Scanning devices for experiments failed.", e.Error);
+                IsBusy = false;
+                return;
+            }
+
             // Copy data
             List<IDeviceImportExperiment> deviceExperiments = (List<IDeviceImportExperiment>)e.Result;
             // The collection is replaced item by item on the UI thread, keeping the same
