@@ -407,6 +407,7 @@ namespace Suite.Module.Common.ViewModels
 
                 _chartRange.RealMinY = returnElem.RealMinY;
                 _chartRange.RealMaxY = returnElem.RealMaxY;
+                _chartRange.CalculatedTime = last;
 
                 returnElem.MinY = (int)Math.Floor(returnElem.RealMinY - delta);
                 returnElem.MaxY = (int)Math.Ceiling(returnElem.RealMaxY + delta);
