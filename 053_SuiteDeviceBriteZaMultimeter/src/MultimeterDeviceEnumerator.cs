@@ -109,9 +109,9 @@ namespace Suite.Device.BriteZa.Multimeter
                                     {
                                         analogIn1.AnalogInChannelIsAvailableInFirmware = AnalogInChannelAvailableInFirmware.Yes;
                                         // The activation state is read from the first entry of the
-                                        // activate-analog-in reply, so a null reply throws here
-                                        // and the catch below abandons the port.
-                                        analogIn1.AnalogInIsChannelActivatedInFirmware = activateAnalogInPackage.activateanalogin[0] == 1 ? true : false;
+                                        // activate-analog-in reply; a missing reply counts as not
+                                        // activated.
+                                        analogIn1.AnalogInIsChannelActivatedInFirmware = activateAnalogInPackage?.activateanalogin[0] == 1 ? true : false;
                                         analogIn1.DeviceResetRequired = false;
                                         analogIn1.analogInChannel = AnalogInChannel.Analog_In_Channel_1;
                                         
@@ -126,7 +126,7 @@ namespace Suite.Device.BriteZa.Multimeter
                                     if (analogIn1Config != null && analogIn1Config.getcommonsettings[1] == 0)
                                     {
                                         analogIn1.AnalogInChannelIsAvailableInFirmware = AnalogInChannelAvailableInFirmware.No;
-                                        analogIn1.AnalogInIsChannelActivatedInFirmware = activateAnalogInPackage.activateanalogin[0] == 1 ? true : false;
+                                        analogIn1.AnalogInIsChannelActivatedInFirmware = activateAnalogInPackage?.activateanalogin[0] == 1 ? true : false;
                                         analogIn1.DeviceResetRequired = true;
                                         analogIn1.analogInChannel = AnalogInChannel.Analog_In_Channel_1;
                                         
@@ -142,7 +142,7 @@ namespace Suite.Device.BriteZa.Multimeter
                                         // Both analog inputs read the same first entry of the
                                         // activation reply, so channel 9 reports the same
                                         // activation state as channel 8.
-                                        analogIn2.AnalogInIsChannelActivatedInFirmware = activateAnalogInPackage.activateanalogin[0] == 1 ? true : false;
+                                        analogIn2.AnalogInIsChannelActivatedInFirmware = activateAnalogInPackage?.activateanalogin[0] == 1 ? true : false;
                                         analogIn2.DeviceResetRequired = false;
                                         analogIn2.analogInChannel = AnalogInChannel.Analog_In_Channel_2;
                                         if (!channelsArray.Contains(9))
@@ -153,7 +153,7 @@ namespace Suite.Device.BriteZa.Multimeter
                                     if (analogIn2Config != null && analogIn2Config.getcommonsettings[1] == 0)
                                     {
                                         analogIn2.AnalogInChannelIsAvailableInFirmware = AnalogInChannelAvailableInFirmware.No;
-                                        analogIn2.AnalogInIsChannelActivatedInFirmware = activateAnalogInPackage.activateanalogin[0] == 1 ? true : false;
+                                        analogIn2.AnalogInIsChannelActivatedInFirmware = activateAnalogInPackage?.activateanalogin[0] == 1 ? true : false;
                                         analogIn2.DeviceResetRequired = true;
                                         analogIn2.analogInChannel = AnalogInChannel.Analog_In_Channel_2;
                                         var notChannelsArray = channelsArray.Contains(9);
@@ -239,9 +239,8 @@ namespace Suite.Device.BriteZa.Multimeter
                                     IPackage analogOutCalibratedPackage = GetIPackageFast(port, typeof(AnalogOutCalibratedPackage), this.commandBuilder.GetAnalogOutCalibratedCommand(localSensor.ChannelNumber), 500);
                                     IPackage analogOutModesPackage = GetIPackageFast(port, typeof(GetAnalogOutModesPackage), this.commandBuilder.GetAnalogOutModesCommand(localSensor.ChannelNumber), 500);
 
-                                    // Only the calibrated-package result is null-checked; the
-                                    // modes package is cast and indexed without a check, so a
-                                    // missing modes reply throws and abandons the whole port.
+                                    // Each package is null-checked before use; a missing modes
+                                    // reply leaves the calibration mode flags unset.
                                     if (analogOutCalibratedPackage != null)
                                     {
                                         (localSensor as MultimeterSensor).AnalogOutCalibrated = ((AnalogOutCalibratedPackage)analogOutCalibratedPackage).analogoutcal[1] == 0 ? false : true;
@@ -252,8 +251,11 @@ namespace Suite.Device.BriteZa.Multimeter
                                         (localSensor as MultimeterSensor).AnalogOutOffset = ((AnalogOutCalibratedPackage)analogOutCalibratedPackage).analogoutcal[2];
                                         (localSensor as MultimeterSensor).AnalogOutSlope = ((AnalogOutCalibratedPackage)analogOutCalibratedPackage).analogoutcal[3];
 
-                                        (localSensor as MultimeterSensor).AnalogOutPressureCal = ((GetAnalogOutModesPackage)analogOutModesPackage).analogout_usePcal[1] == 1 ? true : false;
-                                        (localSensor as MultimeterSensor).AnalogOutTemperatureCal = ((GetAnalogOutModesPackage)analogOutModesPackage).analogout_useTcal[1] == 1 ? true : false;
+                                        if (analogOutModesPackage != null)
+                                        {
+                                            (localSensor as MultimeterSensor).AnalogOutPressureCal = ((GetAnalogOutModesPackage)analogOutModesPackage).analogout_usePcal[1] == 1 ? true : false;
+                                            (localSensor as MultimeterSensor).AnalogOutTemperatureCal = ((GetAnalogOutModesPackage)analogOutModesPackage).analogout_useTcal[1] == 1 ? true : false;
+                                        }
                                     }
                                     // Channels 1 to 4 are treated as electrochemical sensors:
                                     // serial number, sensor type, channel data and EEPROM are all
@@ -265,7 +267,10 @@ namespace Suite.Device.BriteZa.Multimeter
                                         IPackage channelPackage2 = GetIPackage(port, typeof(ChannelPackage), commandBuilder.GetChannelCommand(localSensor.ChannelNumber));
 
                                         (localSensor as MultimeterSensor).SetSensorType((SensorTypePackage)sensorTypePackage);
-                                        (localSensor as MultimeterSensor).SetChannelType(settingsPackage.getchanneltype[1]);
+                                        if (settingsPackage != null && settingsPackage.getchanneltype != null && settingsPackage.getchanneltype.Length > 1)
+                                        {
+                                            (localSensor as MultimeterSensor).SetChannelType(settingsPackage.getchanneltype[1]);
+                                        }
 
                                         (localSensor as MultimeterSensor).UseTemperatureCompensation = true;
                                         (localSensor as MultimeterSensor).UseTemperatureCompensationSolubility = true;
@@ -284,7 +289,7 @@ namespace Suite.Device.BriteZa.Multimeter
                                             StoxSettings stoxSettings = new StoxSettings();
                                             // When the reply has no timing data the sensor still
                                             // gets a default StoxSettings object instead of null.
-                                            if(stoxPackage.stox != null)
+                                            if(stoxPackage?.stox != null)
                                             {
                                                 stoxSettings.OnTimeSeconds = stoxPackage.stox[1];
                                                 stoxSettings.OffTimeSeconds = stoxPackage.stox[2];
@@ -376,14 +381,16 @@ namespace Suite.Device.BriteZa.Multimeter
             catch (IndexOutOfRangeException ex)
             {
                 Log.Error("Error ocurred while enumerating BriteZa devices." + ex.ToString());
+                device = null;
             }
             catch (Exception ex)
             {
                 Log.Error("Error ocurred while enumerating BriteZa devices." + ex.ToString());
+                device = null;
             }
             finally
             {
-                // The port is closed only when no device was built, because a built device owns
+                // The port is closed only when no device is returned, because a returned device owns
                 // the port from then on.
                 if (device == null)
                 {
