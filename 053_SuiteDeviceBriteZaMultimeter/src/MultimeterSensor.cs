@@ -497,16 +497,16 @@ namespace Suite.Device.BriteZa.Multimeter
         }
 
         /// <summary>
-        /// Each sample gets a timestamp offset from the given time by (990 / count) * (count + i +
-        /// 1) ms; with 10 samples the offsets run from 99*11 to 99*20 ms. An empty array divides by
+        /// Each sample gets a timestamp offset from the given time by (990 / count) * (i + 1 -
+        /// count) ms; with 10 samples the offsets run from -99*9 to 0 ms. An empty array divides by
         /// zero.
         /// </summary>
         public void AddToSamplesBuffer(double[] sensorData, DateTime latestValueTimeStamp){
-            lock(dataBuffer){
+            lock(_monitor){
                 int sampleSize = sensorData.Length;
                 int totalIntervall = 990 / sampleSize;
                 for(int i = 0; i < sampleSize; i++){
-                    int rev = sampleSize + (i + 1);
+                    int rev = (i + 1) - sampleSize;
                     dataBuffer.Add(new SensorData() {
                         ChannelNumber = this.ChannelNumber,
                         Time = latestValueTimeStamp.AddMilliseconds(totalIntervall*rev),
@@ -519,10 +519,10 @@ namespace Suite.Device.BriteZa.Multimeter
 
         /// <summary>
         /// Hands back the buffered samples and starts a new list, so each sample is returned once.
-        /// This method locks this, whereas AddToSamplesBuffer locks the list.
+        /// This method and AddToSamplesBuffer lock the same monitor object.
         /// </summary>
         public SensorData[] GetBuffer(){
-            lock(this)
+            lock(_monitor)
             {
                 SensorData[] valueArray = dataBuffer.ToArray();
                 dataBuffer.Clear();
