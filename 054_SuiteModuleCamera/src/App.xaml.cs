@@ -7,7 +7,7 @@ namespace Suite.Module.Camera
     /// <summary>
     /// Empty application class; startup and resources come from its XAML part.
     /// </summary>
-    public class App : Application
+    public partial class App : Application
     {
     }
 }
