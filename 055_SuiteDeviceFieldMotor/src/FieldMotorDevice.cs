@@ -502,6 +502,13 @@ namespace Suite.Device.FieldMotor
 
         private void ShowError()
         {
+            var dispatcher = Application.Current.Dispatcher;
+            if (!dispatcher.CheckAccess())
+            {
+                dispatcher.BeginInvoke(new Action(ShowError));
+                return;
+            }
+
             var parameters = new DialogParameters
             {
                 Content = "A communication error has occured",
