@@ -138,17 +138,24 @@ namespace Suite.Device.QuavaRix
             if (result != null && result.Length > 0)
             {
                 CommandReader reader = new CommandReader();
-                // The reader's result is used without a null check, so a reply that fails to
-                // decode makes the log lines below throw.
+                // A reply that fails to decode is logged and nothing else is read from it.
                 pck = (DevicePackage)reader.Reader(typeof(DevicePackage), result);
+                if (pck == null)
+                {
+                    Log.Error("There was a communication error. Failed to read/decode device data package.");
+                    return;
+                }
 
                 string str = "(UniMOTCON-1) DeviceIdentification : " + pck.getdevicename;
                 Log.Info(str);
 
-                // Only index 1 of getaxis is logged, so the package has to hold at least two axis
-                // entries.
-                string str1 = "(UniMOTCON-1) List Of Current Axis Identifiers : " + pck.getaxis[1];
-                Log.Info(str1);
+                // Only index 1 of getaxis is logged, and only when the package holds at least two
+                // axis entries.
+                if (pck.getaxis != null && pck.getaxis.Count() > 1)
+                {
+                    string str1 = "(UniMOTCON-1) List Of Current Axis Identifiers : " + pck.getaxis[1];
+                    Log.Info(str1);
+                }
             }
         }
 
