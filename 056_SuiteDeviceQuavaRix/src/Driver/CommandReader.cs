@@ -122,8 +122,8 @@ namespace Suite.Device.QuavaRix.Driver
             lock (this)
             {
                 jsonObject = new JObject();
-                // Parses without a target type and casts the result to IPackage.
-                return (IPackage)JsonConvert.DeserializeObject(json);
+                // Parses into the runtime type of the given package and casts the result to IPackage.
+                return (IPackage)JsonConvert.DeserializeObject(json, type_package.GetType());
             }
         }
         #endregion
