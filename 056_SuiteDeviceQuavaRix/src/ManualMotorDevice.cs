@@ -171,9 +171,9 @@ namespace Suite.Device.QuavaRix
 
         public void MoveAbsoluteWithAngle(int depth, int sensorAngle, bool isAbortMotionEnabled)
         {
-            // Math.Cos works in radians, so sensorAngle is taken as radians here. For example,
+            // Math.Cos works in radians, so sensorAngle is converted from degrees here. For example,
             // depth 1000 at angle 0 gives 1000. The cast truncates the result toward zero.
-            int target = (int)(depth / Math.Cos((double)sensorAngle));
+            int target = (int)(depth / Math.Cos(sensorAngle * Math.PI / 180.0));
             RadWindow.Alert(string.Format("Move motor {0} to {1} µm depth", Axis, target));
             Position = target;
         }
