@@ -32,8 +32,8 @@ namespace Suite.Device.QuavaRix
         }
 
         /// <summary>
-        /// True only for a reply exactly 15 characters long whose ':' sits at index 3, with 'P' at
-        /// index 1 and the axis number as a digit at index 0. An empty reply, the echo glued to the
+        /// True only for a reply exactly 15 characters long whose ':' sits at index 1, with 'P' at
+        /// index 2 and the axis number as a digit at index 0. An empty reply, the echo glued to the
         /// output, or a value of another width all give false.
         /// </summary>
         public static bool IsPositionResponse(string response, MotorAxis axis)
@@ -50,14 +50,14 @@ namespace Suite.Device.QuavaRix
                     {
 
                         int foundIndex = response.IndexOf(":", System.StringComparison.InvariantCultureIgnoreCase);
-                        if (foundIndex == 3)
+                        if (foundIndex == 1)
                         {
 
-                            if (response[foundIndex - 2].ToString().Equals("P"))
+                            if (response[foundIndex + 1].ToString().Equals("P"))
                             {
                                 // Only the single character at index 0 is compared, so an axis
                                 // whose integer value has two digits never matches.
-                                if (response[foundIndex - 3].ToString().Equals(((int)axis).ToString()))
+                                if (response[foundIndex - 1].ToString().Equals(((int)axis).ToString()))
                                 {
                                     return true;
                                 }
@@ -87,9 +87,9 @@ namespace Suite.Device.QuavaRix
         }
 
         /// <summary>
-        /// True only for a reply exactly 6 characters long with ':' at index 3, 'M' at index 1 and
-        /// the axis digit at index 0. The 7-character "1:MS=00" shown above fails the length check,
-        /// and so does the ESTOP reply.
+        /// True only for a reply exactly 7 characters long with ':' at index 1, 'M' at index 2 and
+        /// the axis digit at index 0, such as "1:MS=00" shown above. The ESTOP reply fails the
+        /// length check.
         /// </summary>
         public static bool IsMoveStatusResponse(string response, MotorAxis axis)
         {
@@ -102,16 +102,16 @@ namespace Suite.Device.QuavaRix
                 {
                     //There is a current issue when sending this command where we get both the echo and the output of command combined together.  Examining
                     //the effect on the code where all commands are sent/received.
-                    if (response.Length == 6) //only response from motorstage is expected sinc 1.0.16
+                    if (response.Length == 7) //only response from motorstage is expected sinc 1.0.16
                     {
 
                         int foundIndex = response.IndexOf(":", System.StringComparison.InvariantCultureIgnoreCase);
-                        if (foundIndex == 3)
+                        if (foundIndex == 1)
                         {
 
-                            if (response[foundIndex - 2].ToString().Equals("M"))
+                            if (response[foundIndex + 1].ToString().Equals("M"))
                             {
-                                if (response[foundIndex - 3].ToString().Equals(((int)axis).ToString()))
+                                if (response[foundIndex - 1].ToString().Equals(((int)axis).ToString()))
                                 {
                                     return true;
                                 }
@@ -145,7 +145,7 @@ namespace Suite.Device.QuavaRix
 
         public static string DefineDeceleration(double acceleration)
         {
-            return $"{"DEC"} {id} {acceleration}{StringTerminator}";
+            return FormattableString.Invariant($"{"DEC"} {id} {acceleration}{StringTerminator}");
         }
 
         public static string GetAcceleration()
