@@ -1,6 +1,7 @@
 namespace Suite.Device.QuavaRix
 {
     using System;
+    using System.Globalization;
     using System.Reflection;
     using Suite.Device.Enums;
     using log4net;
@@ -174,9 +175,9 @@ namespace Suite.Device.QuavaRix
         /// <returns></returns>
         public static string DefineVelocity(double velocity)
         {
-            // The doubles are formatted with the current culture, so a culture that uses a comma
-            // decimal separator sends "1,5" instead of "1.5".
-            return String.Format("{0} {1} {2}{3}", "VEL", id, velocity, StringTerminator);     
+            // The doubles are formatted with the invariant culture, so "1.5" is sent whatever the
+            // current culture's decimal separator is.
+            return String.Format(CultureInfo.InvariantCulture, "{0} {1} {2}{3}", "VEL", id, velocity, StringTerminator);     
         }
 
         /// <summary>
@@ -194,7 +195,7 @@ namespace Suite.Device.QuavaRix
         /// <returns></returns>
         public static string DefineAcceleration(double acceleration)
         {
-            return String.Format("{0} {1} {2}{3}", "ACC", id, acceleration, StringTerminator);           
+            return String.Format(CultureInfo.InvariantCulture, "{0} {1} {2}{3}", "ACC", id, acceleration, StringTerminator);           
         }
 
 
@@ -204,7 +205,7 @@ namespace Suite.Device.QuavaRix
         /// <returns></returns>
         public static string DefineDeceleration(double acceleration)
         {
-            return String.Format("{0} {1} {2}{3}", "DEC", id, acceleration, StringTerminator);
+            return String.Format(CultureInfo.InvariantCulture, "{0} {1} {2}{3}", "DEC", id, acceleration, StringTerminator);
         }
 
         /// <summary>
@@ -388,7 +389,7 @@ namespace Suite.Device.QuavaRix
         public static string MoveRelative(double length)
         {
             // A space comes before the terminator here too, unlike MoveAbsolute.
-            return String.Format("MVR {0} {1} {2}", id, length, StringTerminator);
+            return String.Format(CultureInfo.InvariantCulture, "MVR {0} {1} {2}", id, length, StringTerminator);
         }
 
         /// <summary>
@@ -398,7 +399,7 @@ namespace Suite.Device.QuavaRix
         /// <returns></returns>
         public static string MoveAbsolute(double length)
         {
-            return String.Format("{0} {1} {2}{3}", "MOV", id, length, StringTerminator);
+            return String.Format(CultureInfo.InvariantCulture, "{0} {1} {2}{3}", "MOV", id, length, StringTerminator);
         }
 
         /// <summary>
