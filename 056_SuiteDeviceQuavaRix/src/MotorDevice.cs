@@ -281,9 +281,10 @@ namespace Suite.Device.QuavaRix
             {
 
                 Log.Error(ex);
+                return false;
             }
 
-            // Returns true after an exception as well; the failure appears only in the log.
+            // Returns false after an exception; the details appear in the log.
             return true;
 
         }
@@ -479,7 +480,7 @@ namespace Suite.Device.QuavaRix
                     // Exactly 6 characters after '=' are read and multiplied by 1000. For example,
                     // "1:VEL=1.5000" gives 1500. If fewer than 6 characters follow '=', Substring
                     // throws.
-                    value = (int)(double.Parse(response.Substring(equalsIndex + 1, 6)) * 1000);
+                    value = (int)(double.Parse(response.Substring(equalsIndex + 1, 6), CultureInfo.InvariantCulture) * 1000);
                 }
             }
             return value;
@@ -538,7 +539,7 @@ namespace Suite.Device.QuavaRix
                 var valueLength = response.Length - response.IndexOf("=") - 1;
                 var velString = response.Substring(startIndex, valueLength);
 
-                VelocityMaximum = (int)(Convert.ToDouble(velString) * 1000);
+                VelocityMaximum = (int)(Convert.ToDouble(velString, CultureInfo.InvariantCulture) * 1000);
 
                 string devDescription = this.DeviceDescription + " (" + this.PortName + ") " + "Max.velocity: " + VelocityMaximum.ToString();
                 Log.Info(devDescription);
@@ -561,7 +562,7 @@ namespace Suite.Device.QuavaRix
                 var valueLength = response.Length - response.IndexOf("=") - 1;
                 var velString = response.Substring(startIndex, valueLength);
 
-                this.AccelerationMaximum = (int)(Convert.ToDouble(velString) * 1000);
+                this.AccelerationMaximum = (int)(Convert.ToDouble(velString, CultureInfo.InvariantCulture) * 1000);
 
                 string devDescription = this.DeviceDescription + " (" + this.PortName + ") " + "Max.acceleration: " + AccelerationMaximum.ToString();
                 Log.Info(devDescription);
@@ -583,7 +584,7 @@ namespace Suite.Device.QuavaRix
                 var valueLength = response.Length - response.IndexOf("=") - 1;
                 var velString = response.Substring(startIndex, valueLength);
 
-                DecelerationMaximum = (int)(Convert.ToDouble(velString) * 1000);
+                DecelerationMaximum = (int)(Convert.ToDouble(velString, CultureInfo.InvariantCulture) * 1000);
 
 
             }
@@ -602,7 +603,7 @@ namespace Suite.Device.QuavaRix
                 response = response.Trim();
                 if (equalsIndex > 0)
                 {
-                    value = (int)(double.Parse(response.Substring(equalsIndex + 1, 6)) * 1000);
+                    value = (int)(double.Parse(response.Substring(equalsIndex + 1, 6), CultureInfo.InvariantCulture) * 1000);
                 }
             }
             return value;
@@ -945,12 +946,16 @@ namespace Suite.Device.QuavaRix
             get
             {
                 SolidColorBrush colorBrush = null;
+                if (this.motorLed != null)
+                {
+                    return this.motorLed;
+                }
 
 
 
                 // ledRGB is read as [channel, R, G, B] indexed by ColorScheme, and a component
-                // lights only when it is exactly 1. Fewer than 4 entries gives black. The value
-                // passed to the setter is stored but never read back.
+                // lights only when it is exactly 1. Fewer than 4 entries gives black. A value
+                // passed to the setter is returned in place of this.
                 if (ledRGB != null && ledRGB.Length >= 4)
                 {
                     colorBrush = new SolidColorBrush(Color.FromRgb(
