@@ -240,7 +240,7 @@ namespace Suite.Device.QuavaRix
                                 if (!communicator.ChannelAxisMapping.ContainsKey(i))
                                     communicator.ChannelAxisMapping.Add(i, axis);
 
-                                device = new MotorDevice(_port, deviceInfo, 1, i, axis, deviceLedColorChannel.get_RGB, communicator);
+                                device = new MotorDevice(_port, deviceInfo, 1, i, axis, deviceLedColorChannel?.get_RGB, communicator);
                                 if (motorLedColor != null)
                                 {
                                     device.MotorLed = motorLedColor;
@@ -251,8 +251,8 @@ namespace Suite.Device.QuavaRix
 	
                                 // The speed is rounded to two decimals and then scaled by 1000;
                                 // for example 0.1234 becomes 0.12 and then 120.
-                                double vel = Math.Round(settingsPackageChannel.get_speed[1], 2) * 1000;
-                                double accel = Math.Round(settingsPackageChannel.get_acceleration[1], 2) * 1000;
+                                double vel = settingsPackageChannel == null ? 0 : Math.Round(settingsPackageChannel.get_speed[1], 2) * 1000;
+                                double accel = settingsPackageChannel == null ? 0 : Math.Round(settingsPackageChannel.get_acceleration[1], 2) * 1000;
 
        
 
