@@ -17,7 +17,8 @@ namespace Suite.Device.QuavaRix.Plugins.ChannelSetting
                 {
                     System.Diagnostics.Trace.Assert(currentWindowDispatcher != null);
 
-                    currentWindowDispatcher.BeginInvoke(new Action(() => currentWindow.Close()));
+                    var window = currentWindow;
+                    currentWindowDispatcher.BeginInvoke(new Action(() => window.Close()));
                 }
 
                 isReady = false;
