@@ -40,7 +40,8 @@ namespace Suite.Device.MiniDataLogger.Plugins.ChannelSetting
 					// Dare to use Dispatcher.Invoke() here? Problem is, if the dialog is currently running
 					// (due to some other persons UI dispatcher fumbling), we are deadlocked.
 					// Tough call - which one is better? freezing up entirely vs having this stuff still going on?
-					currentWindowDispatcher.BeginInvoke(new Action(() => ((Window)currentWindow).Close()));
+					var window = currentWindow;
+					currentWindowDispatcher.BeginInvoke(new Action(() => ((Window)window).Close()));
 				}
 				// This is set even when no window is open, so every later Activate returns false.
 				isReady = false;
