@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading;
 using Suite.Device.Enums;
@@ -35,6 +36,28 @@ namespace Suite.Device.Multimeter.Tests
                 // within the rounding of 16-bit codes over the 5 V range (half a step, 0.08 mV).
                 Assert.Equal(250.0, sensors[0].GetLastValue(1.0, 0.4), 0.08);
                 Assert.Equal(-80.0, sensors[2].GetLastValue(0.4, 1.0), 0.08);
+            }
+            finally
+            {
+                daq.StopIOBackground();
+            }
+        }
+
+        [Fact]
+        public void AcquisitionStoppedAndStartedAgain_ReadsTheBoardAgain()
+        {
+            var daq = (IDAQDevice)new MultimeterDeviceEnumerator().FindDevices().First();
+            var sensor = daq.Sensors.First();
+            Assert.True(daq.StartIOBackground());
+            daq.StopIOBackground();
+            Thread.Sleep(300);
+            int readings = sensor.GetValues(DateTime.MinValue, DateTime.MaxValue).Count;
+
+            Assert.True(daq.StartIOBackground());
+            try
+            {
+                Thread.Sleep(500);
+                Assert.True(sensor.GetValues(DateTime.MinValue, DateTime.MaxValue).Count > readings);
             }
             finally
             {
