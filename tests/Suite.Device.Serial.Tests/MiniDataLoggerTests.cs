@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -83,6 +84,32 @@ namespace Suite.Device.Serial.Tests
             Assert.Equal(DeviceStateInfo.State.Idle, state.CurrenState);
             Assert.Equal(new SupplyInfo(SupplyType.Battery, BatteryState.OK, 87), state.SupplyInfo);
             Assert.Equal(64, state.StorageInfo.TotalMB);
+        }
+
+        [Fact]
+        public void Readings_OnAHostThatWritesDecimalsWithAComma_KeepTheirValues()
+        {
+            CultureInfo hostCulture = null;
+            // Completion handlers run on the driver's worker thread, which also parses the readings.
+            Device.GetSampleStateInfo((sender, e) =>
+            {
+                hostCulture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            }).Get();
+            try
+            {
+                var seen = Device.Sensors.Select(s => s.LastSignalTime).ToList();
+                Assert.True(SpinWait.SpinUntil(() => Device.Sensors.Select((s, i) => s.LastSignalTime > seen[i]).All(newer => newer), 10000));
+                foreach (var sensor in Device.Sensors)
+                {
+                    var last = sensor.GetValues(DateTime.MinValue, DateTime.MaxValue).Last();
+                    Assert.InRange(last.Value, 100 * (sensor.ChannelNumber + 1) - 10, 100 * (sensor.ChannelNumber + 1) + 10);
+                }
+            }
+            finally
+            {
+                Device.GetSampleStateInfo((sender, e) => Thread.CurrentThread.CurrentCulture = hostCulture).Get();
+            }
         }
 
         [Fact]
@@ -234,6 +261,44 @@ namespace Suite.Device.Serial.Tests
             GC.Collect();
             GC.WaitForPendingFinalizers();
             Directory.Delete(folder, true);
+        }
+    }
+
+    /// <summary>
+    /// Cases that need a logger of their own: a MUX download whose first DAQ fails, and a disconnect.
+    /// </summary>
+    [Collection("Serial")]
+    public class MiniDataLoggerOwnLoggerTests
+    {
+        [Fact]
+        public void MuxDownload_WhoseFirstDaqFails_IsNotReportedAsASuccess()
+        {
+            using (var fixture = new MiniDataLoggerFixture())
+            {
+                // Five chunks with a wrong CRC make the first DAQ give up; the second DAQ downloads whole.
+                fixture.Logger.Ask("corrupt 5");
+                Assert.False(fixture.Device.ReadDeploymentData(2, 2, new MemoryStream(), out _, null).Get());
+            }
+        }
+
+        [Fact]
+        public void Disconnect_FailsATaskStillQueued_AndWakesTheCallerWaitingForIt()
+        {
+            using (var fixture = new MiniDataLoggerFixture())
+            {
+                var device = fixture.Device;
+                var running = new ManualResetEventSlim();
+                // The first task's completion handler holds the worker while the second one waits in the queue.
+                device.GetSampleStateInfo((sender, e) => { running.Set(); Thread.Sleep(1000); });
+                Assert.True(running.Wait(10000));
+                var queued = device.GetSampleStateInfo();
+                var waiter = new Thread(() => queued.Get()) { IsBackground = true };
+                waiter.Start();
+
+                Assert.True(device.Disconnect());
+                Assert.True(waiter.Join(5000));
+                Assert.True(queued.IsCompleted);
+            }
         }
     }
 }
