@@ -54,9 +54,8 @@ namespace Suite.Module.RateExperiment.Models
         {
             if (chamberId != 0)
             {
-                // A rate sensor with no matching experiment sensor gives a null entry.
-                // DataExporter then compares against that null.
-                return _service.GetRateSensors(_chamberId).Select(rateSensor => _appInfrastructure.DeviceManager.ExperimentSensors.FirstOrDefault(s => s.Number == rateSensor.SensorNr)).ToList();
+                // A rate sensor with no matching experiment sensor is left out.
+                return _service.GetRateSensors(_chamberId).Select(rateSensor => _appInfrastructure.DeviceManager.ExperimentSensors.FirstOrDefault(s => s.Number == rateSensor.SensorNr)).Where(s => s != null).ToList();
             }
             return _appInfrastructure.DeviceManager.ExperimentSensors;
         }
@@ -78,7 +77,11 @@ namespace Suite.Module.RateExperiment.Models
             System.IDisposable disposable = null;
             var measurementData = _service.LoadDataForChamber(_chamberId, _lastId, ref disposable);
             // Returns with an empty buffer, which ends the exporter's loop.
-            if (!measurementData.Any()) return;
+            if (!measurementData.Any())
+            {
+                disposable.Dispose();
+                return;
+            }
 
             var rateMeasurements = _service.GetRateMeasurements(_chamberId);
             // ToDictionary throws on duplicate measurement Ids, and the lookup below throws for a
