@@ -4,6 +4,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using DocumentFormat.OpenXml.Packaging;
+using Spreadsheet = DocumentFormat.OpenXml.Spreadsheet;
 using Suite.Device.Enums;
 using Suite.Device.Interfaces;
 using Suite.Device.UL;
@@ -133,6 +135,38 @@ namespace Suite.Module.Analysis.Tests
             finally
             {
                 Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void CalculationNotSavedYetIsExportedWithItsValuesUnderTheirHeadings()
+        {
+            App.DeviceManager.ExperimentDaqDevices = new List<AppDaqDevice>();
+            App.CalibrationsHelper = new Suite.Infrastructure.Helpers.CalibrationsHelper(App.ExperimentSettings, App, new Suite.Infrastructure.Services.InfrastructureService());
+            // A measurement's export before it is saved: the calculation has no creation time yet.
+            var calculation = new ServiceAgent.SlopeCalculation { Slope = -0.05, Intercept = 200 };
+            var file = Path.Combine(Path.GetTempPath(), "Suite.Module.Analysis.Tests." + Guid.NewGuid().ToString("N") + ".xlsx");
+            try
+            {
+                new ExportModel(new SlopeExperimentService(), new SlopeCalculationHelper(calculation), App).ExportOpenXml(file);
+
+                using (var document = SpreadsheetDocument.Open(file, false))
+                {
+                    var workbook = document.WorkbookPart;
+                    var sheet = workbook.Workbook.Sheets.Elements<Spreadsheet.Sheet>().First();
+                    Assert.Equal("Slope calculation", sheet.Name.Value);
+                    var rows = ((WorksheetPart)workbook.GetPartById(sheet.Id)).Worksheet.Descendants<Spreadsheet.Row>().ToList();
+                    var header = rows[0].Elements<Spreadsheet.Cell>().Select(c => c.InnerText).ToList();
+                    var values = rows[1].Elements<Spreadsheet.Cell>().Select(c => c.InnerText).ToList();
+                    Assert.Equal(header.Count, values.Count);
+                    Assert.Equal("", values[0]);
+                    Assert.Equal("-0.05", values[header.IndexOf("Slope(cal./ms)")]);
+                    Assert.Equal("200", values[header.IndexOf("Slope Intercept")]);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
             }
         }
 
