@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Suite.Device.UL;
@@ -13,6 +14,7 @@ using Suite.Module.DataLogger.Services;
 using Suite.Module.Instruments.Services;
 using Suite.Module.Sensors.ViewModels;
 using Suite.ServiceAgent;
+using Suite.ServiceAgent.FmmImportServices;
 using Xunit;
 
 namespace Suite.Module.Data.Tests
@@ -71,6 +73,52 @@ namespace Suite.Module.Data.Tests
                 App.Messenger.Unregister(sensorsPane);
                 App.AppMode = mode;
             }
+        }
+
+        [Fact]
+        public void LoggerIsExportedWithTheReadingsOfItsSensorsStillConnected()
+        {
+            App.CalibrationsHelper = new CalibrationsHelper(App.ExperimentSettings, App, new InfrastructureService());
+            var board = new DummyULDevice();
+            var sensors = board.Sensors.ToList();
+            var devices = new List<AppDaqDevice> { new AppDaqDevice { Device = board, Sensors = sensors } };
+            App.DeviceManager.ExperimentDaqDevices = devices;
+            new InstrumentsService().SaveDevices(App.ExperimentSettings.ExperimentId, devices);
+            // A logger's readings of the board's three channels, as the logger model stores them.
+            var service = new DataLoggerService();
+            var loggerId = service.CreateLogger(1, App.ExperimentSettings.ExperimentId);
+            service.CreateLoggerSensors(loggerId, sensors);
+            var start = new DateTime(2026, 5, 4, 10, 0, 0);
+            service.SaveData(loggerId, sensors.SelectMany(sensor => new[] { 0.5, 1.5 }.Select((value, i) => new ChartObject
+            {
+                Sensor = sensor, Category = start.AddSeconds(i), ValueY = value + sensor.ChannelNumber, ValueY2 = value
+            })).ToList(), 0);
+            // The experiment is opened again without the board's last channel.
+            App.DeviceManager.ExperimentDaqDevices = new List<AppDaqDevice> { new AppDaqDevice { Device = board, Sensors = sensors.Take(2).ToList() } };
+            var folder = Path.Combine(Path.GetDirectoryName(SuiteConnection.CurrentDbPath), "export");
+            Directory.CreateDirectory(folder);
+
+            new ExportModel(loggerId, service, App).ExportCsv(folder);
+
+            var data = File.ReadAllLines(Directory.GetFiles(folder, "Data (*").Single());
+            var header = data[0].Split(';').ToList();
+            Assert.Equal(3, data.Length);
+            Assert.Equal(2, header.Count(h => h.StartsWith("Raw, ")));
+            Assert.Equal("2.5", data[2].Split(';')[header.FindIndex(h => h.StartsWith("Raw, " + sensors[1].Name + " ("))]);
+        }
+
+        [Fact]
+        public void BinaryDataOfALoggerSpansItsFirstBlocksReadings()
+        {
+            var service = new DataLoggerService();
+            var loggerId = service.CreateLogger(1, App.ExperimentSettings.ExperimentId);
+            var start = new DateTime(2026, 5, 4, 10, 0, 0);
+            // 2000 raw readings at 100 Hz, without calibrated ones, as the field multimeter's
+            // import stores a calibrated channel.
+            var raw = Enumerable.Range(0, 2000).SelectMany(i => BitConverter.GetBytes((float)i)).ToArray();
+            CommonCreaterService.CreateSensorData(SuiteConnection.CurrentDbPath, 1, loggerId, 0, start, 100, 1, raw, null);
+
+            Assert.Equal(Tuple.Create(start, start.AddSeconds(20)), service.GetBinaryDataAmount());
         }
     }
 }
