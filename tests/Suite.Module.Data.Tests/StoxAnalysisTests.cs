@@ -62,5 +62,29 @@ namespace Suite.Module.Data.Tests
             Assert.Equal(4.4, result.Result.DeltaMean);
             Assert.Equal(0.575, result.Result.DeltaStdDev);
         }
+
+        [Fact]
+        public void RecordingThatEndsWhileTheReferenceRisesSlowlyGivesItsCompletePair()
+        {
+            var start = new DateTime(2026, 5, 4, 10, 0, 0);
+            // A zero/measure pair and a zero, then the reference rises 4 % a reading until the
+            // recording stops.
+            var reference = new[] { 10, 10, 10, 10, 10, 100, 100, 100, 100, 100, 10, 10, 10, 10, 10, 10.4, 10.816, 11.249 };
+            var data = reference.Select((value, i) => new ChartObject
+            {
+                Id = i,
+                Category = start.AddSeconds(i),
+                ValueY = Stox[i],
+                ValueY2 = value
+            }).ToList();
+            var app = ProgramAssemblies.Resolver.Get<Suite.Infrastructure.Interfaces.IAppInfrastructure>();
+            var result = new StoxResultViewModel(app, new StoxResultModel()) { Data = data };
+
+            result.Calculate(start, start, start.AddSeconds(4), start.AddSeconds(5), start.AddSeconds(9), start.AddSeconds(17));
+
+            var measurement = result.Result.Measurements.Single();
+            Assert.Equal(9.0, (measurement.Stop - start).TotalSeconds);
+            Assert.Equal(5.0, measurement.MeasurementMean, 9);
+        }
     }
 }
