@@ -31,5 +31,26 @@ namespace Suite.Foundation.Tests
                 Directory.Delete(root, true);
             }
         }
+
+        [Fact]
+        public void ZipFolderKeepsAnArchiveThatIsAlreadyAtThePath()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            var folder = Path.Combine(root, "logs");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "a.log"), "first");
+            var zip = Path.Combine(root, "upload.zip");
+            File.WriteAllText(zip, "earlier upload");
+            try
+            {
+                ZipHelper.ZipFolder(folder, zip);
+
+                Assert.Equal("earlier upload", File.ReadAllText(zip));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
     }
 }
