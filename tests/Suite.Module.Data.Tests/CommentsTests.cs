@@ -2,8 +2,10 @@ using System;
 using System.Linq;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Messages;
+using Suite.Infrastructure.Services;
 using Suite.Infrastructure.Tests;
 using Suite.Module.Comments.Models;
+using Suite.Module.Comments.Services;
 using Suite.Module.Comments.ViewModels;
 using Xunit;
 
@@ -31,6 +33,22 @@ namespace Suite.Module.Data.Tests
             var row = new CommentViewModel(paneModel.GetAllComments().Single());
             Assert.Equal("Started logging", row.Text);
             Assert.Equal(time, row.TimeUpdated);
+        }
+
+        [Fact]
+        public void ADescriptionReplacedInOneExperimentLeavesAnotherExperimentsDescriptionOfTheSameLink()
+        {
+            var other = new Suite.Infrastructure.ExperimentSettings { Type = ExperimentType.Logger, ExperimentDescription = "Other" };
+            new InfrastructureService().CreateExperiment(other);
+            var service = new CommentsService();
+            var time = new DateTime(2026, 5, 4, 10, 30, 15);
+
+            service.AddComment(other.ExperimentId, time, "Profile of the other", CommentType.Profiling, 3);
+            service.AddComment(App.ExperimentSettings.ExperimentId, time, "First profile", CommentType.Profiling, 3);
+            service.AddComment(App.ExperimentSettings.ExperimentId, time, "Profile renamed", CommentType.Profiling, 3);
+
+            Assert.Equal("Profile of the other", service.GetAllComments(other.ExperimentId).Single().Text);
+            Assert.Equal("Profile renamed", service.GetAllComments(App.ExperimentSettings.ExperimentId).Single().Text);
         }
     }
 }
