@@ -113,6 +113,41 @@ namespace BELVAVIOProgrammingToolEngine.Tests
         }
 
         [Fact]
+        public void StepsAsTheToolboxMakesThemCheckAndSequenceStepsLoadBackWithTheirChoice()
+        {
+            var model = Ui.FreshModel();
+            var path = TempPath("steps");
+            Ui.Run(() =>
+            {
+                model.NewProject();
+                model.Project.AddSequence("Fill");
+                var main = model.Project.Sequences.Single(s => s.Name == "Main");
+                var assign = new SequenceTool.Statements.Assignment.Factory().CreateStatement(model.Project);
+                var factory = new SequenceTool.Statements.EmbedSequence.Factory();
+                var embeddings = new[] { factory.CreateStatement(model.Project), factory.CreateStatement(model.Project) };
+                main.AddStatement(assign);
+                for (int i = 0; i < embeddings.Length; i++)
+                {
+                    embeddings[i].Cell = new Cell(0, i + 1);
+                    main.AddStatement(embeddings[i]);
+                }
+                var choice = embeddings[1].ViewModel.Properties.OfType<SequenceTool.ViewModels.ListProperty>().Single();
+                Assert.Equal(new[] { "Fill", "Main" }, choice.List.OrderBy(n => n).ToArray());
+                choice.Value = "Fill";
+
+                var deployment = model.Check();
+                Assert.Empty(model.Errors);
+                Assert.StartsWith("1 LET i = 0", deployment.Value.Script);
+
+                model.Save(path);
+                model.CloseProject();
+                model.Load(path);
+                var loaded = model.Project.Sequences.Single(s => s.Name == "Main").AllStatements.Select(s => s.Model).OfType<SequenceTool.Statements.EmbedSequence.Model>();
+                Assert.Equal(new[] { "", "Fill" }, loaded.Select(m => m.SequenceName).OrderBy(n => n).ToArray());
+            });
+        }
+
+        [Fact]
         public void CheckOfTheProjectGivesItsDeploymentAndReportsTheErrorList()
         {
             var model = Ui.FreshModel();
