@@ -7,6 +7,7 @@ using Suite.Device.Interfaces;
 using Suite.Device.UL;
 using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
+using Suite.Infrastructure.Messages;
 using Suite.Infrastructure.Tests;
 using Suite.Module.ExperimentSettings.Models;
 using Suite.Module.ExperimentSettings.Services;
@@ -116,6 +117,17 @@ namespace Suite.Module.Analysis.Tests
             Assert.Equal(new[] { "Oxic", "Chamber 2" }, chamberViewModels.Select(chamber => chamber.ChamberName));
             var loaded = chamberViewModels.Select(chamber => chamber.Measurements).ToList();
 
+            // The first chamber's own fit, as its pane works it out for the sensor selected over the
+            // span of the readings it loads (which its chart, not drawn here, sets): each stored
+            // reading counts once.
+            var firstChamber = chamberViewModels[0].Model;
+            firstChamber.Sensor = loaded[0][0].Sensor;
+            var readings = firstChamber.GetLoadedPoints();
+            firstChamber.Chart.CalculationStart = readings.First().Category;
+            firstChamber.Chart.CalculationEnd = readings.Last().Category;
+            firstChamber.Calculate(true);
+            Assert.Equal(20, firstChamber.Calculation.Points.Count);
+
             var wrapper = new MeasurementsWrapper();
             for (var c = 0; c < 2; c++)
             {
@@ -151,6 +163,40 @@ namespace Suite.Module.Analysis.Tests
             rateVsConcentration.Refresh(chamberViewModels, loaded.SelectMany(measurements => measurements).ToList(), wrapper.Measurements);
             Assert.Equal(new[] { "Oxic", "Oxic", "Chamber 2", "Chamber 2" }, rateVsConcentration.RateWithinVSConcentrationCollection.Select(point => point.ChamberName));
             Assert.Equal(new[] { "Oxic", "Chamber 2" }, rateVsConcentration.RateBetweenVSConcentrationCollection.Select(point => point.ChamberName));
+        }
+
+        [Fact]
+        public void AChamberMeasuredWithTwoSensorsInTurn_PairsEachSensorsOwnMeasurementsForTheRateBetween()
+        {
+            var chamber = new ChamberSettings(1) { Volume = 1000 };
+            var first = new Suite.Device.Sensors.Sensor(0, 0) { Name = "O2 a" };
+            var second = new Suite.Device.Sensors.Sensor(0, 0) { Name = "O2 b" };
+            var wrapper = new MeasurementsWrapper();
+            var measured = new List<MeasurementData>();
+            // The measurements as the chamber stores them: the first sensor, the second, then each again.
+            for (var m = 0; m < 4; m++)
+            {
+                var measurement = new MeasurementData { Chamber = chamber, Sensor = m % 2 == 0 ? first : second, MeasurementNumber = m / 2 + 1, Points = Readings(Begin.AddMinutes(3 * m), 250 - 10 * m, -0.01) };
+                measured.Add(measurement);
+                wrapper.AddMeasurement(measurement, 5);
+            }
+
+            Assert.Equal(new[] { "O2 a M1-M2", "O2 b M1-M2" }, wrapper.Measurements.Select(between => between.Sensor.Name + " " + between.Label));
+            var byHand = ByHand(measured[0].Points.Skip(5).Concat(measured[2].Points.Take(5)).ToList(), chamber.VolumeConverted);
+            Assert.Equal(byHand.Item1, wrapper.Measurements[0].Rate);
+        }
+
+        [Fact]
+        public void ACalibrationChangedAfterTheExperimentIsClosed_LeavesItsChambersBe()
+        {
+            App.AppMode = AppMode.Started;
+            App.ExperimentConfiguration = new RateExperimentConfiguration(App) { Chambers = new RadObservableCollection<ChamberSettings>(new[] { new ChamberSettings(1) }) };
+            var chamber = (ChamberViewModel)ProgramAssemblies.Resolver.Get(typeof(ChamberViewModel));
+            App.CloseModules();
+
+            // As the calibration pane announces a calibration saved after the experiment was closed.
+            App.Messenger.Send(new MsgCalibrationChanged());
+            Assert.Null(chamber.Chart);
         }
     }
 }
