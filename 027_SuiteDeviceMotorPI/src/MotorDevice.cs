@@ -188,8 +188,8 @@ namespace Suite.Device.MotorPI
         }
 
         /// <summary>
-        /// Returns false only for the early skips: a bad serial number, an unchanged axis, or VZ or
-        /// None. After an exception it still returns true. The steps run in this order: write the
+        /// Returns false for the early skips: a bad serial number, an unchanged axis, or VZ or
+        /// None, and after an exception. The steps run in this order: write the
         /// axis, reboot, re-read the configuration, then reset acceleration and velocity to 1000.
         /// </summary>
         public bool SaveAxisToDeviceMemory()
@@ -241,6 +241,7 @@ namespace Suite.Device.MotorPI
             catch(Exception e)
             {
                 Log.Error(e);
+                return false;
             }
             return true;
         }
