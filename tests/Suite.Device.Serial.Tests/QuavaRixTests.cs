@@ -1,9 +1,13 @@
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Threading;
 using Suite.Device.Enums;
 using Suite.Device.Plugins;
 using Suite.Device.QuavaRix;
 using Suite.Device.QuavaRix.Plugins.ChannelSetting;
+using Suite.Module.Motors.Models;
+using Suite.Module.Motors.ViewModels;
 using Xunit;
 using ActivationContext = Suite.Device.Plugins.ActivationContext;
 
@@ -52,6 +56,33 @@ namespace Suite.Device.Serial.Tests
                 finally
                 {
                     devices.ForEach(d => d.Disconnect());
+                }
+            }
+        }
+
+        [Fact]
+        public void ALedColourSetThroughTheChannelPlugInShowsInTheMotorsRowOfThatMotor()
+        {
+            using (var standIn = new SerialStandIn("MotorControllers/unimotcon.py", "X"))
+            {
+                var motor = new MotorDeviceEnumerator().FindDevices().Cast<MotorDevice>().Single(d => d.ConnectionPort == standIn.Port);
+                try
+                {
+                    var row = new MotorViewModel(new MotorModel(motor));
+                    var changed = new List<string>();
+                    row.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+                    var viewModel = new ViewModel(motor, motor.Channel, Dispatcher.CurrentDispatcher, null);
+                    viewModel.IsChecked_Purple = true;
+                    viewModel.SetCommand.Execute(null);
+                    // Read as the row's binding reads it.
+                    var shown = TypeDescriptor.GetProperties(row)["SelectedLedColor"].GetValue(row);
+                    Assert.Equal("#FFFF00FF", TypeDescriptor.GetProperties(shown)["Color"].GetValue(shown).ToString());
+                    Assert.Contains("SelectedLedColor", changed);
+                }
+                finally
+                {
+                    motor.Disconnect();
                 }
             }
         }
