@@ -132,8 +132,8 @@ namespace Suite.Device.Firesting
             }
 
             /// <summary>
-            /// Loads a stored calibration. The stage is filled first, the Compensator then gets a
-            /// clone of it, and the parameters built from the same stage are set last.
+            /// Loads a stored calibration. The stage is filled first, the Compensator then gets it,
+            /// and the parameters built from the same stage are set last.
             /// </summary>
             public void ApplyCalibrationRegisters(TwoPointCalibration firestingCalibration)
             {
@@ -165,7 +165,7 @@ namespace Suite.Device.Firesting
                 int secsSinceEpoch = (int)dtTimeCreated.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
                 this.CalibrationUnixTimestamp = secsSinceEpoch;
 
-                Compensator.SetCalibration((TelvaLio.OptodeSupport.Calibration)calibrationStage1.Clone());
+                Compensator.SetCalibration(calibrationStage1);
 
                 TelvaLio.OptodeSupport.Parameters parameters = new TelvaLio.OptodeSupport.Parameters();
 
