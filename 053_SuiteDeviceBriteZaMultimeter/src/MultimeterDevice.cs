@@ -491,10 +491,13 @@ namespace Suite.Device.BriteZa.Multimeter
                                 = (double)((AnalogOutCalibratedPackage)analogOutCalibratedResult).analogoutcal[2];
                             ((MultimeterSensor)_sensor).AnalogOutSlope
                                 = (double)((AnalogOutCalibratedPackage)analogOutCalibratedResult).analogoutcal[3];
-                            ((MultimeterSensor)_sensor).AnalogOutPressureCal
-                                = (int)((GetAnalogOutModesPackage)analogOutModesResult).analogout_usePcal[1] == 1 ? true : false;
-                            ((MultimeterSensor)_sensor).AnalogOutTemperatureCal
-                                = (int)((GetAnalogOutModesPackage)analogOutModesResult).analogout_useTcal[1] == 1 ? true : false;
+                            if (analogOutModesResult != null)
+                            {
+                                ((MultimeterSensor)_sensor).AnalogOutPressureCal
+                                    = (int)((GetAnalogOutModesPackage)analogOutModesResult).analogout_usePcal[1] == 1 ? true : false;
+                                ((MultimeterSensor)_sensor).AnalogOutTemperatureCal
+                                    = (int)((GetAnalogOutModesPackage)analogOutModesResult).analogout_useTcal[1] == 1 ? true : false;
+                            }
                         }
 
                         // Channels 1 to 4 take the electrochemical path, 5 the optode, 6
@@ -507,7 +510,7 @@ namespace Suite.Device.BriteZa.Multimeter
 
                             ((MultimeterSensor)_sensor).SetSensorType(result2);
 
-                            if (settingsResult.getchanneltype.Length > 1) //[0] is channel number, [1] is channel type
+                            if (settingsResult?.getchanneltype?.Length > 1) //[0] is channel number, [1] is channel type
                             {
                                 ((MultimeterSensor)_sensor).SetChannelType(settingsResult.getchanneltype[1]);
                             }
@@ -520,7 +523,7 @@ namespace Suite.Device.BriteZa.Multimeter
                                 var stoxPackageResult = (StoxPackage)GetIPackage(serialPort, typeof(StoxPackage), commandBuilder.GetStoxCommand(ch));
 
                                 Helpers.Stox.StoxSettings _stoxSettings = new Helpers.Stox.StoxSettings();
-                                if (stoxPackageResult.stox != null)
+                                if (stoxPackageResult?.stox != null)
                                 {
                                     _stoxSettings.OnTimeSeconds = stoxPackageResult.stox[1];
                                     _stoxSettings.OffTimeSeconds = stoxPackageResult.stox[2];
