@@ -16,6 +16,12 @@ namespace Suite.Module.RateExperiment.Models
     {
         public void Export(string chamber, IExportItemSource<DataExportItem> source, IExportWriter sink)
         {
+            // A chamber whose source could not be built is skipped.
+            if (source == null)
+            {
+                return;
+            }
+
             sink.BeginSectionGroup("Data Chamber: " + chamber);
 
             sink.DeclareField("Time (YYYY-MM-DD hh:mm:ss)", ExportedFieldType.DateTime);

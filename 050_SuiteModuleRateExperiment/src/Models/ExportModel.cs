@@ -30,8 +30,7 @@ namespace Suite.Module.RateExperiment.Models
             DataExporter exporter = new DataExporter();
             foreach (var chamber in _chambers)
             {
-                // When CreateSource returns null, the null is passed to Export, which reads
-                // source.Sensors.
+                // When CreateSource returns null, Export skips the chamber.
                 exporter.Export(chamber.Id.ToString(), CreateSource(chamber.Id), sink);
             }
         }
