@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading;
 using FirestingClientLib;
@@ -93,6 +94,45 @@ namespace Suite.Device.Firesting.Tests
             finally
             {
                 device.StopIOBackground();
+                Simulation.AirSaturation = 100;
+            }
+        }
+
+        [Fact]
+        public void ACalibrationMadeAfterAStoredOneWasAppliedGivesTheSamplesOxygen()
+        {
+            var first = (FirestingSensor)((FirestingDevice)new FirestingDeviceEnumerator().FindDevices().Single()).GetSensor(1);
+            var optoF = (FirestingSensorV2)new FirestingDeviceV2Enumerator().FindDevices().Cast<FirestingDeviceV2>()
+                .Single(d => d.Name.StartsWith("Opto-F1")).GetSensor(1);
+            Assert.Equal(40.0, AirSaturationAfterRecalibrating(first, first.SWcalibratedValue), 0.006);
+            Assert.Equal(40.0, AirSaturationAfterRecalibrating(optoF, optoF.SWcalibratedValue), 0.006);
+        }
+
+        /// <summary>
+        /// Applies another optode's stored calibration, calibrates the sensor at 0 % and 100 % air
+        /// saturation and gives its value in a sample at 40 %.
+        /// </summary>
+        private static double AirSaturationAfterRecalibrating(ISensor sensor, Func<double, double, double> calibratedValue)
+        {
+            var facet = (ITwoPointCalibrationFacet)sensor.CreateCalibrationFacet();
+            facet.ApplyCalibrationRegisters(new TwoPointCalibration
+            {
+                Dphi0 = 60000, Dphi100 = 30000, TemperatureLow = 20000, TemperatureHigh = 20000, Pressure = 1013, Humidity = 100,
+                Factor_f = 817, Factor_m = 106, comp_m_T = -301, comp_KSV_T = 953, comp_tau0_T = -70
+            });
+            facet.CalibrationTemperatureLo = facet.CalibrationTemperatureHi = 20000;
+            try
+            {
+                Simulation.AirSaturation = 0;
+                facet.CalibrateLo();
+                Simulation.AirSaturation = 100;
+                facet.CalibrateHi();
+                Simulation.AirSaturation = 40;
+                sensor.Unit = SensorUnit.Airsaturation;
+                return calibratedValue(Simulation.Phase, Simulation.Temperature);
+            }
+            finally
+            {
                 Simulation.AirSaturation = 100;
             }
         }
