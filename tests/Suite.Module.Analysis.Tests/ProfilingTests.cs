@@ -119,6 +119,41 @@ namespace Suite.Module.Analysis.Tests
         }
 
         [Fact]
+        public void ExportOfAProfileWhoseSecondSensorLeftTheExperiment_GivesTheFirstSensorsValuesAtTheirDepths()
+        {
+            var oxygen = new Suite.Device.Sensors.Sensor(0, 0) { Name = "O2", Type = SensorType.O2, Number = 1 };
+            var second = new Suite.Device.Sensors.Sensor(0, 0) { Name = "O2 b", Type = SensorType.O2, Number = 2 };
+            StoreSensors(oxygen, second);
+            var service = new ProfilingService(App);
+            var profileExperimentId = service.SaveProfileExperiment(App.ExperimentSettings.ExperimentId, 1);
+            var profile = service.SaveProfile(profileExperimentId, "Profile 1");
+            var time = DateTime.Now.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            var series = new ObservableCollection<SensorChartSeries>();
+            foreach (var sensor in new[] { oxygen, second })
+            {
+                var chart = new SensorChartSeries { Sensor = sensor, IsEnabled = true };
+                foreach (var depth in new[] { 0, 100 })
+                {
+                    chart.LineData.Add(new ProfileData { MotorDepth = depth, XUnCalibrated = 250 - depth + 1000 * sensor.Number, Cycle = 1, Time = time });
+                }
+                series.Add(chart);
+            }
+            service.SaveProfileMeasurementData(profile.Id, series, 0);
+            App.DeviceManager.ExperimentDaqDevices = new List<AppDaqDevice> { new AppDaqDevice { Device = new DummyULDevice(), Sensors = new List<ISensor> { oxygen } } };
+            var folder = System.IO.Path.GetDirectoryName(SuiteConnection.CurrentDbPath);
+
+            using (var sink = new Suite.Module.Export.Models.CsvExportWriter(folder))
+            {
+                new Suite.Module.Profiling.Models.Exporters.DataExporter().Export(new Suite.ServiceAgent.ProfileExperiment { Name = "Profile experiment 1" },
+                    new ExportItemSource(service, App, profileExperimentId), sink);
+            }
+
+            var rows = System.IO.File.ReadAllLines(System.IO.Path.Combine(folder, "Data (Profile experiment 1).csv")).Skip(1).Select(row => row.Split(';')).ToList();
+            Assert.Equal(new[] { "0", "100" }, rows.Select(row => row[1]));
+            Assert.Equal(new[] { "1250", "1150" }, rows.Select(row => row[6]));
+        }
+
+        [Fact]
         public void ActivityAnalysisOfAProfileWithAKnownZoneRate_GivesThatRateBack()
         {
             var sensor = new Suite.Device.Sensors.Sensor(0, 0) { Name = "O2", Type = SensorType.O2, Number = 1 };
