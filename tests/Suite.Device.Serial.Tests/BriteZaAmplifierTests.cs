@@ -92,6 +92,16 @@ namespace Suite.Device.Serial.Tests
         }
 
         [Fact]
+        public void ThePollsSamplesAreSpreadOverTheSecondBeforeItsTime()
+        {
+            var sensor = new MultimeterSensor(1, 0);
+            var time = new DateTime(2026, 5, 4, 10, 30, 15);
+            sensor.AddToSamplesBuffer(new double[10], time);
+
+            Assert.Equal(Enumerable.Range(0, 10).Select(i => time.AddMilliseconds(99 * (i - 9))), sensor.GetBuffer().Select(s => s.Time));
+        }
+
+        [Fact]
         public void ARepluggedAmplifierIsResumed()
         {
             using (var amplifier = new SerialStandIn("UniAmp/uniamp.py"))
