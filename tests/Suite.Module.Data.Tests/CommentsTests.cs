@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Messages;
 using Suite.Infrastructure.Services;
@@ -7,6 +9,7 @@ using Suite.Infrastructure.Tests;
 using Suite.Module.Comments.Models;
 using Suite.Module.Comments.Services;
 using Suite.Module.Comments.ViewModels;
+using Suite.Module.Export.Models;
 using Xunit;
 
 namespace Suite.Module.Data.Tests
@@ -49,6 +52,22 @@ namespace Suite.Module.Data.Tests
 
             Assert.Equal("Profile of the other", service.GetAllComments(other.ExperimentId).Single().Text);
             Assert.Equal("Profile renamed", service.GetAllComments(App.ExperimentSettings.ExperimentId).Single().Text);
+        }
+
+        [Fact]
+        public void CommentWithASemicolonAndQuotesStaysOneFieldOfTheCsvExport()
+        {
+            var comments = new Suite.Module.Comments.Services.CommentsService();
+            comments.AddComment(App.ExperimentSettings.ExperimentId, new DateTime(2026, 5, 4, 10, 30, 15), "pH 7; \"buffer\" added", CommentType.General, -1);
+            var folder = Path.GetDirectoryName(SuiteConnection.CurrentDbPath);
+
+            // As the export writes the comments of the experiment.
+            using (var writer = new CsvExportWriter(folder))
+            {
+                new CommentDataExporter().Export(new SimpleExportItemSource<Suite.ServiceAgent.Comment>(App, comments.GetAllComments(App.ExperimentSettings.ExperimentId)), writer);
+            }
+
+            Assert.Equal("2026-05-04 10:30:15;General;\"pH 7; \"\"buffer\"\" added\";", File.ReadAllLines(Path.Combine(folder, "Comments.csv"))[1]);
         }
     }
 }
