@@ -10,6 +10,8 @@ using Suite.Device.Plugins;
 using Suite.Infrastructure;
 using Xunit;
 using ActivationContext = Suite.Device.Plugins.ActivationContext;
+using CalibrationFileParser = Suite.Device.FieldMultimeter.Import.CalibrationFileParser;
+using IManualCalibration = Suite.Device.FieldMultimeter.Import.IManualCalibration;
 
 namespace Suite.Device.Field.Tests
 {
@@ -86,6 +88,26 @@ namespace Suite.Device.Field.Tests
             Assert.Equal(new[] { 0.01, 9, 1, 2 }, calibration.Select(v => Math.Round(v, 6)));
 
             Assert.Equal(before, Directory.GetDirectories(downloads));
+        }
+
+        [Fact]
+        public void DaqCalibrationsWithDecimalPoints_AreReadAlikeWhereTheDecimalSeparatorIsAComma()
+        {
+            var file = Path.Combine(Folder, "daqCalibrations.xml");
+            File.WriteAllText(file, "<section serializerVersion=\"1.0.0\" version=\"1.0.0\"><calibrationData><calibration locator=\"dev1@daq\" channelIndex=\"0\">" +
+                "<creationTimestamp>04052026 103015</creationTimestamp><type>Manual</type><data><points><point x=\"9.5\" y=\"0\"/><point x=\"11.25\" y=\"200.5\"/></points></data>" +
+                "</calibration></calibrationData></section>");
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("da-DK");
+            try
+            {
+                var calibration = (IManualCalibration)CalibrationFileParser.Parse(file).GetCalibration("dev1@daq", 0);
+                Assert.Equal(new[] { 9.5, 0, 11.25, 200.5 }, calibration.Points.SelectMany(p => new[] { p.RawValue, p.CalibratedValue }));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
