@@ -95,6 +95,16 @@ namespace Suite.Device.Serial.Tests
         }
 
         [Fact]
+        public void ASessionFileCutOffWhileSaved_DoesNotStopTheDeviceManagerFromBeingMade()
+        {
+            File.WriteAllText(SessionFilePath, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<session>\r\n  <version>0</version>\r\n  <devices>\r\n    <device>\r\n      <id>1</id>\r\n      <port>");
+
+            var manager = (IDeviceManager)ProgramAssemblies.Resolver.Get(_app.DeviceManager.GetType());
+
+            Assert.Equal(0, manager.DevicesFound());
+        }
+
+        [Fact]
         public void MotorScanRunsWhileAProductIsLicensed_AndIsSkippedOtherwise()
         {
             Assert.Empty(Published(_app.DeviceManager, manager => manager.ScanMotors()).Motors);
