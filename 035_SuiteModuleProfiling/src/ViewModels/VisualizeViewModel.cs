@@ -52,8 +52,8 @@ namespace Suite.Module.Profiling.ViewModels
          DepthAdjustedProfiles = new List<string>();
          ZeroDepthAdjustmentAmount = 0;
 
-         // Unsubscribed again in AppInfrastructureCloseExperiment, which also nulls the
-         // collections; any call that enumerates them after that would throw.
+         // Unsubscribed and unregistered again in AppInfrastructureCloseExperiment, which also
+         // nulls the collections.
          AppInfrastructure.CloseExperiment += AppInfrastructureCloseExperiment;
          AppInfrastructure.Messenger.Register<MsgProfilingSectionDeleted>(this, SectionDeleted);
          AppInfrastructure.Messenger.Register<MsgCalibrationChanged>(this, CalibrationChanged);
@@ -273,6 +273,7 @@ namespace Suite.Module.Profiling.ViewModels
       void AppInfrastructureCloseExperiment(object sender, EventArgs e)
       {
          AppInfrastructure.CloseExperiment -= AppInfrastructureCloseExperiment;
+         AppInfrastructure.Messenger.Unregister(this);
          DataSeries = null;
          SensorNames = null;
          Depths = null;
