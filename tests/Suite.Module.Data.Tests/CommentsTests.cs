@@ -1,10 +1,15 @@
 using System;
+using System.IO;
 using System.Linq;
+using Suite.Infrastructure;
 using Suite.Infrastructure.Enums;
 using Suite.Infrastructure.Messages;
+using Suite.Infrastructure.Services;
 using Suite.Infrastructure.Tests;
 using Suite.Module.Comments.Models;
+using Suite.Module.Comments.Services;
 using Suite.Module.Comments.ViewModels;
+using Suite.Module.Export.Models;
 using Xunit;
 
 namespace Suite.Module.Data.Tests
@@ -31,6 +36,38 @@ namespace Suite.Module.Data.Tests
             var row = new CommentViewModel(paneModel.GetAllComments().Single());
             Assert.Equal("Started logging", row.Text);
             Assert.Equal(time, row.TimeUpdated);
+        }
+
+        [Fact]
+        public void ADescriptionReplacedInOneExperimentLeavesAnotherExperimentsDescriptionOfTheSameLink()
+        {
+            var other = new Suite.Infrastructure.ExperimentSettings { Type = ExperimentType.Logger, ExperimentDescription = "Other" };
+            new InfrastructureService().CreateExperiment(other);
+            var service = new CommentsService();
+            var time = new DateTime(2026, 5, 4, 10, 30, 15);
+
+            service.AddComment(other.ExperimentId, time, "Profile of the other", CommentType.Profiling, 3);
+            service.AddComment(App.ExperimentSettings.ExperimentId, time, "First profile", CommentType.Profiling, 3);
+            service.AddComment(App.ExperimentSettings.ExperimentId, time, "Profile renamed", CommentType.Profiling, 3);
+
+            Assert.Equal("Profile of the other", service.GetAllComments(other.ExperimentId).Single().Text);
+            Assert.Equal("Profile renamed", service.GetAllComments(App.ExperimentSettings.ExperimentId).Single().Text);
+        }
+
+        [Fact]
+        public void CommentWithASemicolonAndQuotesStaysOneFieldOfTheCsvExport()
+        {
+            var comments = new Suite.Module.Comments.Services.CommentsService();
+            comments.AddComment(App.ExperimentSettings.ExperimentId, new DateTime(2026, 5, 4, 10, 30, 15), "pH 7; \"buffer\" added", CommentType.General, -1);
+            var folder = Path.GetDirectoryName(SuiteConnection.CurrentDbPath);
+
+            // As the export writes the comments of the experiment.
+            using (var writer = new CsvExportWriter(folder))
+            {
+                new CommentDataExporter().Export(new SimpleExportItemSource<Suite.ServiceAgent.Comment>(App, comments.GetAllComments(App.ExperimentSettings.ExperimentId)), writer);
+            }
+
+            Assert.Equal("2026-05-04 10:30:15;General;\"pH 7; \"\"buffer\"\" added\";", File.ReadAllLines(Path.Combine(folder, "Comments.csv"))[1]);
         }
     }
 }
