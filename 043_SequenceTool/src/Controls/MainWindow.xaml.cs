@@ -267,7 +267,7 @@ namespace SequenceTool.Controls
             // This handler is detached in OnDocumentRemoved, so every view built here must pass
             // through that method.
             documentContent.Closed += OnDocumentClosed;
-            documentContent.Content = (object)scrollViewer;
+            documentContent.Content = scrollViewer;
 
             // Databinding to viewmodel name
             Binding nameBinding = new Binding("Name");
@@ -283,7 +283,7 @@ namespace SequenceTool.Controls
 
             // Only add if we are in context
             if (ViewModel.DocumentContext == document.Context)
-                documentPane.Items.Insert(0, (object)documentContent);
+                documentPane.Items.Insert(0, documentContent);
         }
 
         void OnViewSubmenuOpened(object sender, RoutedEventArgs e)

@@ -209,7 +209,7 @@ namespace SequenceTool.Controls
             {
                 // Additive, non-toggling selection, so every statement ends up selected regardless
                 // of its previous state.
-                SelectStatement((StatementNode) statement, true, false);
+                SelectStatement(statement, true, false);
             }
 
             //
@@ -1380,20 +1380,20 @@ namespace SequenceTool.Controls
                 // 170-wide cells: +100 gives +1, +80 gives 0, -100 gives -1.
                 if (delta.X > 0.0)
                 {
-                    deltaColumn = (int)(delta.X / (double)CellWidth + 0.5);
+                    deltaColumn = (int)(delta.X / CellWidth + 0.5);
                 }
                 else
                 {
-                    deltaColumn = (int)(delta.X / (double)CellWidth - 0.5);
+                    deltaColumn = (int)(delta.X / CellWidth - 0.5);
                 }
 
                 if (delta.Y > 0.0)
                 {
-                    deltaRow = (int)(delta.Y / (double)CellHeight + 0.5);
+                    deltaRow = (int)(delta.Y / CellHeight + 0.5);
                 }
                 else
                 {
-                    deltaRow = (int)(delta.Y / (double)CellHeight - 0.5);
+                    deltaRow = (int)(delta.Y / CellHeight - 0.5);
                 }
 
                 //
@@ -1469,7 +1469,7 @@ namespace SequenceTool.Controls
                     //
                     if (statement.ViewModel.IsSelected)
                     {
-                        SelectStatement((StatementNode)statement, true, false);
+                        SelectStatement(statement, true, false);
                     }
                 }
 
@@ -2394,9 +2394,9 @@ namespace SequenceTool.Controls
             // Only the first InPin in pin order is ever considered.
             foreach (Pin pin in statement.ViewModel.Pins)
             {
-                if ((object)pin is InPin)
+                if (pin is InPin)
                 {
-                    firstInPin = (object) pin as InPin;
+                    firstInPin = pin as InPin;
                     break;
                 }
             }
@@ -2878,7 +2878,7 @@ namespace SequenceTool.Controls
 
             foreach (StatementNode statement in statements)
             {
-                SelectStatement((StatementNode)statement, true, false);
+                SelectStatement(statement, true, false);
             }
         }
 
