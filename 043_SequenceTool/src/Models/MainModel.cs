@@ -1250,9 +1250,9 @@ namespace SequenceTool.Models
             {
                 errors.Add(new SequenceErrorItem(exNotConf.Model, exNotConf.Statement, Strings.ResourceManager.GetString("Model_Project_ErrorStatementNeedsConfiguration")));
             }
-            catch(CircularReferenceException exCircIgnore)
+            catch(CircularReferenceException exCircRef)
             {
-                errors.Add(new SequenceErrorItem(exCircIgnore.Model, exCircIgnore.Statement, Strings.ResourceManager.GetString("Model_Project_ErrorCircularReference")));
+                errors.Add(new SequenceErrorItem(exCircRef.Model, exCircRef.Statement, Strings.ResourceManager.GetString("Model_Project_ErrorCircularReference")));
             }
 
             // The error list is replaced on every check: by the traversal's errors, or else by
