@@ -57,22 +57,22 @@ namespace Suite.Application.Common {
 				// from view.DataContext, so the resolved view must already carry its
 				// SensorsMotorsViewModel.
 				case ModuleType.CommonSensorsMotors: {
-					var view = ( SensorsMotorsView )DependencyResolver.Instance.Get<SensorsMotorsView>( _context );
+					var view = DependencyResolver.Instance.Get<SensorsMotorsView>( _context );
 					var viewModel = ( SensorsMotorsViewModel )view.DataContext;
 
 					viewModel.SensorsContent = DependencyResolver.Instance.Get<SingleSelectView>( _context );
 
 					// Each axis gets its own PositioningView instance. Its axis is set before the
 					// view is handed to the view model.
-					var motorXPositioning = ( PositioningView )DependencyResolver.Instance.Get<PositioningView>( _context );
+					var motorXPositioning = DependencyResolver.Instance.Get<PositioningView>( _context );
 					motorXPositioning.MotorAxis = MotorAxis.X;
 					viewModel.MotorXContent = motorXPositioning;
 
-					var motorYPositioning = ( PositioningView )DependencyResolver.Instance.Get<PositioningView>( _context );
+					var motorYPositioning = DependencyResolver.Instance.Get<PositioningView>( _context );
 					motorYPositioning.MotorAxis = MotorAxis.Y;
 					viewModel.MotorYContent = motorYPositioning;
 
-					var motorZPositioning = ( PositioningView )DependencyResolver.Instance.Get<PositioningView>( _context );
+					var motorZPositioning = DependencyResolver.Instance.Get<PositioningView>( _context );
 					motorZPositioning.MotorAxis = MotorAxis.Z;
 					viewModel.MotorZContent = motorZPositioning;
 
@@ -85,20 +85,20 @@ namespace Suite.Application.Common {
 				}
 
 				case ModuleType.CommonMultiAllSensorsMotors: {
-					var view = ( SensorsMotorsView )DependencyResolver.Instance.Get<SensorsMotorsView>( _context );
+					var view = DependencyResolver.Instance.Get<SensorsMotorsView>( _context );
 					var viewModel = ( SensorsMotorsViewModel )view.DataContext;
 
 					viewModel.SensorsContent = DependencyResolver.Instance.Get<MultiAllSelectView>( _context );
 
-					var motorXPositioning = ( PositioningView )DependencyResolver.Instance.Get<PositioningView>( _context );
+					var motorXPositioning = DependencyResolver.Instance.Get<PositioningView>( _context );
 					motorXPositioning.MotorAxis = MotorAxis.X;
 					viewModel.MotorXContent = motorXPositioning;
 
-					var motorYPositioning = ( PositioningView )DependencyResolver.Instance.Get<PositioningView>( _context );
+					var motorYPositioning = DependencyResolver.Instance.Get<PositioningView>( _context );
 					motorYPositioning.MotorAxis = MotorAxis.Y;
 					viewModel.MotorYContent = motorYPositioning;
 
-					var motorZPositioning = ( PositioningView )DependencyResolver.Instance.Get<PositioningView>( _context );
+					var motorZPositioning = DependencyResolver.Instance.Get<PositioningView>( _context );
 					motorZPositioning.MotorAxis = MotorAxis.Z;
 					viewModel.MotorZContent = motorZPositioning;
 
@@ -109,20 +109,20 @@ namespace Suite.Application.Common {
 				}
 
 				case ModuleType.CommonMultiSensorsMotors: {
-					var view = ( SensorsMotorsView )DependencyResolver.Instance.Get<SensorsMotorsView>( _context );
+					var view = DependencyResolver.Instance.Get<SensorsMotorsView>( _context );
 					var viewModel = ( SensorsMotorsViewModel )view.DataContext;
 
 					viewModel.SensorsContent = DependencyResolver.Instance.Get<MultiSelectView>( _context );
 
-					var motorXPositioning = ( PositioningView )DependencyResolver.Instance.Get<PositioningView>( _context );
+					var motorXPositioning = DependencyResolver.Instance.Get<PositioningView>( _context );
 					motorXPositioning.MotorAxis = MotorAxis.X;
 					viewModel.MotorXContent = motorXPositioning;
 
-					var motorYPositioning = ( PositioningView )DependencyResolver.Instance.Get<PositioningView>( _context );
+					var motorYPositioning = DependencyResolver.Instance.Get<PositioningView>( _context );
 					motorYPositioning.MotorAxis = MotorAxis.Y;
 					viewModel.MotorYContent = motorYPositioning;
 
-					var motorZPositioning = ( PositioningView )DependencyResolver.Instance.Get<PositioningView>( _context );
+					var motorZPositioning = DependencyResolver.Instance.Get<PositioningView>( _context );
 					motorZPositioning.MotorAxis = MotorAxis.Z;
 					viewModel.MotorZContent = motorZPositioning;
 
@@ -136,27 +136,27 @@ namespace Suite.Application.Common {
 					content = DependencyResolver.Instance.Get<RateExperimentSettings>( _context );
 					break;
 				case ModuleType.LiveData:
-					content = ( Suite.Module.LiveData.Views.MainView )DependencyResolver.Instance.Get<Suite.Module.LiveData.Views.MainView>( _context );
+					content = DependencyResolver.Instance.Get<Suite.Module.LiveData.Views.MainView>( _context );
 					break;
 
 				// A standalone positioning view for one axis, separate from the ones embedded in
 				// the sensors-and-motors view.
 				case ModuleType.MotorXPositioning: {
-					var motorFlowRateView = ( PositioningView )DependencyResolver.Instance.Get<PositioningView>( _context );
+					var motorFlowRateView = DependencyResolver.Instance.Get<PositioningView>( _context );
 					motorFlowRateView.MotorAxis = MotorAxis.X;
 					content = motorFlowRateView;
 					break;
 				}
 
 				case ModuleType.MotorYPositioning: {
-					var motorFlowRateView = ( PositioningView )DependencyResolver.Instance.Get<PositioningView>( _context );
+					var motorFlowRateView = DependencyResolver.Instance.Get<PositioningView>( _context );
 					motorFlowRateView.MotorAxis = MotorAxis.Y;
 					content = motorFlowRateView;
 					break;
 				}
 
 				case ModuleType.MotorZPositioning: {
-					var motorFlowRateView = ( PositioningView )DependencyResolver.Instance.Get<PositioningView>( _context );
+					var motorFlowRateView = DependencyResolver.Instance.Get<PositioningView>( _context );
 					motorFlowRateView.MotorAxis = MotorAxis.Z;
 					content = motorFlowRateView;
 					break;
