@@ -818,7 +818,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
             // First throws if no sensor on this device has the requested channel.
             MultimeterSensor s = (MultimeterSensor)(device as MultimeterDevice).Sensors.First(sensor => (sensor as MultimeterSensor).ChannelNumber == channel);
             // get the proper channel if we have a stox
-            int chan = ((Sensors.Sensor)s).ChannelNumber;
+            int chan = s.ChannelNumber;
 
             if (s.Stox.IsActive != stox || s.Stox.OnTimeSeconds != stoxZeroOn || s.Stox.OffTimeSeconds != stoxZeroOff)
             {
@@ -829,15 +829,15 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
                 settings.OffTimeSeconds = stoxZeroOff;
                 s.Stox = settings;
             }
-            if (((Sensors.Sensor)s).Polarisation != polarisation)
+            if (s.Polarisation != polarisation)
             {
                 device = _deviceManager.SetPolarisation(deviceSerial, sensorSerial, channel, polarisation);
-                ((Sensors.Sensor)s).Polarisation = polarisation;
+                s.Polarisation = polarisation;
             }
-            if (((Sensors.Sensor)s).PreAmp != preamp)
+            if (s.PreAmp != preamp)
             {
                 device = _deviceManager.SetPreAmp(deviceSerial, sensorSerial, channel, preamp);
-                ((Sensors.Sensor)s).PreAmp = preamp;
+                s.PreAmp = preamp;
             }
             if (s.AnalogOut != analogOut)
             {
@@ -901,10 +901,10 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
                 s.UseTemperatureCompensationSolubility = tempCompensationSolubility;
             }
 
-            if (((Sensors.Sensor)s).ANumber != aNumber)
+            if (s.ANumber != aNumber)
             {
                 device = _deviceManager.SetANumber(deviceSerial, sensorSerial, channel, aNumber);
-                ((Sensors.Sensor)s).ANumber = aNumber;
+                s.ANumber = aNumber;
             }
             if (s.Offset != offset)
             {
@@ -1200,7 +1200,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
             ISensor sensor = (device as MultimeterDevice).Sensors.First(s => (s as MultimeterSensor).ChannelNumber == channel);
             // get the channel from sensor - it may be different if we have a stox
             int chan = sensor.ChannelNumber;
-            ((Sensors.Sensor)(sensor as MultimeterSensor)).PreAmp = preamp;
+            (sensor as MultimeterSensor).PreAmp = preamp;
 
             updateDevice(device, chan);
         }
@@ -1214,7 +1214,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
             ISensor sensor = (device as MultimeterDevice).Sensors.First(s => (s as MultimeterSensor).ChannelNumber == channel);
             // get the channel from sensor - it may be different if we have a stox
             int chan = sensor.ChannelNumber;
-            ((Sensors.Sensor)(sensor as MultimeterSensor)).ANumber = number;
+            (sensor as MultimeterSensor).ANumber = number;
 
             updateDevice(device, chan);
         }
@@ -1292,7 +1292,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
             ISensor sensor = (device as MultimeterDevice).Sensors.First(s => (s as MultimeterSensor).ChannelNumber == channel);
             // get the channel from sensor - it may be different if we have a stox
             int chan = sensor.ChannelNumber;
-            ((Sensors.Sensor)(sensor as MultimeterSensor)).Polarisation = pol;
+            (sensor as MultimeterSensor).Polarisation = pol;
             updateDevice(device, chan);
         }
 
@@ -1505,7 +1505,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
         }
 
         public bool SetNitrateFieldCalibration(string device, NitrateCalibration calibration, int channel) {
-            ICOMDevice iDevice = _deviceManager.SetFieldCalibration(device, (BriteZaCalibration)calibration, channel);
+            ICOMDevice iDevice = _deviceManager.SetFieldCalibration(device, calibration, channel);
             if (iDevice != null) {
                 int chan = (iDevice as MultimeterDevice).Sensors.First(s => (s as MultimeterSensor).ChannelNumber == channel).ChannelNumber;
                 updateDevice(iDevice, chan);
@@ -1515,7 +1515,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
         }
 
         public bool SetFieldCalibrationOptodeUni(string device, BriteZaTwoPointCalibration calibration, int channel) {
-            ICOMDevice iDevice = _deviceManager.SetFieldCalibrationOptode(device, (ICalibration)calibration, channel);
+            ICOMDevice iDevice = _deviceManager.SetFieldCalibrationOptode(device, calibration, channel);
             if (iDevice != null) {
                 int chan = (iDevice as MultimeterDevice).Sensors.First(s => (s as MultimeterSensor).ChannelNumber == channel).ChannelNumber;
                 updateDevice(iDevice, chan);
@@ -1525,7 +1525,7 @@ namespace Suite.Device.BriteZa.BriteZaDuplexServiceLibrary {
         }
 
         public bool SetFieldCalibrationOptode(string device, TwoPointCalibration calibration, int channel) {
-            ICOMDevice iDevice = _deviceManager.SetFieldCalibrationOptode(device, (ICalibration)calibration, channel);
+            ICOMDevice iDevice = _deviceManager.SetFieldCalibrationOptode(device, calibration, channel);
             if (iDevice != null) {
                 int chan = (iDevice as MultimeterDevice).Sensors.First(s => (s as MultimeterSensor).ChannelNumber == channel).ChannelNumber;
                 updateDevice(iDevice, chan);
