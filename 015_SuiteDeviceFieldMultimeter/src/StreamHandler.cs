@@ -70,7 +70,7 @@ namespace Suite.Device.FieldMultimeter
 						if (_daq.Id == 1 && channelIndex == 0)
 							Console.WriteLine("Rx data: " + sensorData.Value.ToString());
 
-						FieldMultimeterSensor sensor = Sensors[(int)channelIndex] as FieldMultimeterSensor;
+						FieldMultimeterSensor sensor = Sensors[channelIndex] as FieldMultimeterSensor;
 						Trace.Assert(sensor != null);
 						sensor.HandleData(sensorDatas);
 

@@ -243,8 +243,8 @@ namespace Suite.Device.FieldMultimeter.Import.EC.BinaryData
                     {
                         Hacks.CleanupMemory();
 
-                        var dbWriter = this.dbWriterByIdx_[(int)i];
-                        var sensorId = this.sensorIdByIdx_[(int)i];
+                        var dbWriter = this.dbWriterByIdx_[i];
+                        var sensorId = this.sensorIdByIdx_[i];
 
                         var memStream = (MemoryStream)dbWriter.Stream;
                         byte[] rawData = null;

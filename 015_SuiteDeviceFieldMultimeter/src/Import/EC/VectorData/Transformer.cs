@@ -129,9 +129,9 @@ namespace Suite.Device.FieldMultimeter.Import.EC.VectorData
                 var unitString = definition_.Channels[i].SensorUnit.ToString();
                 var sensorName = Utils.GetSensorName(definition_.Locator, id, definition_.Label, definition_.Channels[i].Label);
                 var sensorId = FmmImportServices.CommonCreaterService.CreateSensor(transformData_.ExperimentPath,
-                                                                transformData_.DeviceId, (int)i, id, sensorName, unitString,
+                                                                transformData_.DeviceId, i, id, sensorName, unitString,
                                                                 typeString, "", "", transformData_.CurrentDaqId.ToString(),
-                                                                definition_.Channels[(int)i].RawSensorUnit.ToString(), transformData_.TypeIdProvider(definition_.Locator,definition_.Channels[i].SensorType), CalibrationType.None);
+                                                                definition_.Channels[i].RawSensorUnit.ToString(), transformData_.TypeIdProvider(definition_.Locator,definition_.Channels[i].SensorType), CalibrationType.None);
                 FmmImportServices.CommonCreaterService.CreateDeviceSensor(transformData_.ExperimentPath,
                                                            transformData_.ExperimentId,
                                                            transformData_.DeviceId,
@@ -263,8 +263,8 @@ namespace Suite.Device.FieldMultimeter.Import.EC.VectorData
                 {
                     Hacks.CleanupMemory();
 
-                    var dbWriter = dbWriterByIdx_[(int)i];
-                    var sensorId = sensorIdByIdx_[(int)i];
+                    var dbWriter = dbWriterByIdx_[i];
+                    var sensorId = sensorIdByIdx_[i];
 
                     var rawData = ((MemoryStream)dbWriter.Stream).ToArray();
 
