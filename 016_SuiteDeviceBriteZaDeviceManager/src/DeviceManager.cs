@@ -102,7 +102,7 @@ namespace Suite.Device.BriteZa.DeviceManager
                 if (comDevices.Any(d => ((MultimeterDevice)d).SerialNumber == device))
                 {
                     var dev = comDevices.First(d => ((MultimeterDevice)d).SerialNumber == device);
-                    ((MultimeterDevice)dev).SetEeprom(device, (BriteZaCalibration)calibration, channel);
+                    ((MultimeterDevice)dev).SetEeprom(device, calibration, channel);
                     ((MultimeterDevice)dev).refreshEeprom(dev, channel);
                     return dev;
                 }
