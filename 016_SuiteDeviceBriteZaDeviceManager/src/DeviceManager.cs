@@ -776,8 +776,7 @@ namespace Suite.Device.BriteZa.DeviceManager
                     comDevices = _deviceEnumerator.GetDevices();    
                 }
             }
-            var cds = _deviceEnumerator.GetDaqDevices();
-            comDevices = cds;
+            comDevices = _deviceEnumerator.GetDaqDevices();
 
             return comDevices;
         }
