@@ -192,19 +192,19 @@ namespace Suite.Device.Multimeter
 			Log.Info ("Updating settings for channel: " + channel);
 			try {
 				if (_communicator !=null) {
-					var out1 = this._mDevice.GetChannelSettings(channel );
+					var channelSettings = this._mDevice.GetChannelSettings(channel );
 						var sensor = this.GetSensor(channel) as MultimeterSensor;
 					if (sensor != null) {
 						Enums.SensorType type;
 						// A failed parse leaves type at 0, which is OxygenSensor.
-						Enum.TryParse<Enums.SensorType>(out1.Sensor.ToString(CultureInfo.InvariantCulture), out type);
+						Enum.TryParse<Enums.SensorType>(channelSettings.Sensor.ToString(CultureInfo.InvariantCulture), out type);
 
 						// convert to internal sensor type
 						sensor.Type = SensorTypeConverter.Convert(type);
 						
 						PreAmpType pre;
 						// A failed parse leaves pre at 0, which is AmperometricPreAmp.
-						Enum.TryParse<PreAmpType>(out1.PreAmp.ToString(CultureInfo.InvariantCulture), out pre);
+						Enum.TryParse<PreAmpType>(channelSettings.PreAmp.ToString(CultureInfo.InvariantCulture), out pre);
 						
 						sensor.PreAmp =(decimal) pre;
 
