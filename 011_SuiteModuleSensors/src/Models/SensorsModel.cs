@@ -29,9 +29,9 @@ namespace Suite.Module.Sensors.Models
             Sensors = new List<ISensor>();
            
             if (_appInfrastructure.DeviceManager.ExperimentDaqDevices != null)
-                foreach (var dqD  in _appInfrastructure.DeviceManager.ExperimentDaqDevices)
+                foreach (var daqDevice  in _appInfrastructure.DeviceManager.ExperimentDaqDevices)
                 {
-                    foreach (var sensor in dqD.Sensors)
+                    foreach (var sensor in daqDevice.Sensors)
                     {
                         Sensors.Add(sensor);
                     }
