@@ -298,7 +298,7 @@ namespace Suite.Device.FieldMultimeter.Import
             {
                 motor.Name = csvColumnData.Properties["label"];
                 // Example: a logged value of 1.25 mm is stored as 1250 µm.
-                motor.Position = motorPosition * 1000; // Convert to micro meters.
+                motor.Position = motorPosition * MILLIMETER_TO_MICRO_METER; // Convert to micro meters.
                 // Throws ArgumentException if "axis" is not a MotorAxis member name.
                 motor.Axis = (Suite.Device.Enums.MotorAxis)Enum.Parse(typeof(Suite.Device.Enums.MotorAxis), csvColumnData.Properties["axis"]);
             }
