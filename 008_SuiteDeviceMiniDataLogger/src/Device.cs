@@ -514,13 +514,13 @@ namespace Suite.Device.MiniDataLogger
           var values = commandResult[0].Split(new Char[] { ':' }, StringSplitOptions.RemoveEmptyEntries);
           if (values.Length == 2)
           {
-            string tS = values[0];
+            string pulseTimeString = values[0];
             DateTime pulseTime;
-            if (!TryParseTimestamp(tS, out pulseTime)) return null;
+            if (!TryParseTimestamp(pulseTimeString, out pulseTime)) return null;
 
-            String v2 = values[1];
+            String timeString = values[1];
             DateTime aTime;
-            if (!TryParseTimestamp(v2, out aTime)) return null;
+            if (!TryParseTimestamp(timeString, out aTime)) return null;
 
             result = Tuple.Create(pulseTime, aTime);
           }
