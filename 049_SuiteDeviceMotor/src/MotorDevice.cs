@@ -559,9 +559,9 @@ namespace Suite.Device.Motor
         }
 
         public int AccelerationMaximum { get { return 100000; } }
-        public int AccelerationDefault { get { return 1000; } }
+        public int AccelerationDefault { get { return DEFAULT_ACCELERATION; } }
         public int VelocityMaximum { get { return 100000; } }
-        public int VelocityDefault { get { return 1000; } }
+        public int VelocityDefault { get { return DEFAULT_VELOCITY; } }
 
         public bool HasIdentificationLED()
         {

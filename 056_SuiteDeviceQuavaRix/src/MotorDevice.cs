@@ -907,7 +907,7 @@ namespace Suite.Device.QuavaRix
             get { return this.accelerationMaximum; }
             private set { this.accelerationMaximum = value; }
         }
-        public int AccelerationDefault { get { return 1000; } }
+        public int AccelerationDefault { get { return DEFAULT_ACCELERATION; } }
         public int AccelerationMinimum { get { return 0; } }
 
   
@@ -917,7 +917,7 @@ namespace Suite.Device.QuavaRix
             get { return this.velocityMaximum; }
             private set { this.velocityMaximum = value; }
         }
-        public int VelocityDefault { get { return 1000; } }
+        public int VelocityDefault { get { return DEFAULT_VELOCITY; } }
       
         /// <summary>
         /// If we begin identification, a global guardian is obtained in order not to get multi-reentrency
