@@ -59,26 +59,26 @@ namespace Cyveto.Science
                 sumX += x;
                 sumY += y;
                 sumXSq += (x * x);
-                sumYSq += (double)(y * y);
+                sumYSq += (y * y);
             }
 
             // If all x in the range are equal, ssX is 0 and both slope and yintercept divide by
             // zero.
-            ssX = sumXSq - ((double)sumX * sumX) / n;
+            ssX = sumXSq - (sumX * sumX) / n;
 
-            double sumSquareX_Y = ((double)n * sumCodeviates) - (sumX * sumY);
+            double sumSquareX_Y = (n * sumCodeviates) - (sumX * sumY);
             double sqrt = (n * sumXSq - sumX * sumX) * (n * sumYSq - sumY * sumY);
             double meanCodeviates = sumCodeviates - (sumX * sumY) / n;
             double meanX = sumX / n;
-            double meanY = (double)sumY / n;
+            double meanY = sumY / n;
             // The correlation is squared next, so its sign is lost. A falling line gives the same
             // rsquared as a rising one.
-            double Pearson = sumSquareX_Y / (double)Math.Sqrt(sqrt);
-            rsquared = (double)Pearson * Pearson;
+            double Pearson = sumSquareX_Y / Math.Sqrt(sqrt);
+            rsquared = Pearson * Pearson;
             // For points (0,1), (1,3), (2,5): meanCodeviates = 4 and ssX = 2, so slope = 2 and
             // yintercept = 3 - 2*1 = 1.
-            yintercept = meanY - ((double)meanCodeviates / ssX) * meanX;
-            slope = (double)meanCodeviates / ssX;
+            yintercept = meanY - (meanCodeviates / ssX) * meanX;
+            slope = meanCodeviates / ssX;
 
         }
 
