@@ -190,8 +190,8 @@ namespace Suite.Device.BriteZa.Multimeter
                     // total passes the given timeout. Because ReadTimeout equals timeout, for
                     // example 500 ms, the second timeout in a row makes 1.0 s > 0.5 s and ends the
                     // loop.
-                    timeoutSted = timeoutSted + ((double)port.ReadTimeout / (double)1000);
-                    if (timeoutSted > ((double)timeout / (double)1000))
+                    timeoutSted = timeoutSted + ((double)port.ReadTimeout / 1000);
+                    if (timeoutSted > ((double)timeout / 1000))
                     {
                         break;
                     }
