@@ -441,18 +441,16 @@ namespace Suite.Module.Common.ViewModels
         /// </summary>
         private ChartRange ChartRange(DateTime first, DateTime last, bool forceAllDataRecalculation, IXyDataSeries<DateTime, double> dataSeries)
         {
-            IXyDataSeries<DateTime, double> ds = dataSeries;
-
             ChartRange returnElem;
 
             if (!forceAllDataRecalculation)
             {
                 returnElem = new ChartRange
                 {
-                    MinY = (int)ds.YRange.Min.ToDouble(),
-                    MaxY = (int)ds.YRange.Max.ToDouble(),
-                    RealMinY = ds.YRange.Min.ToDouble(),
-                    RealMaxY = ds.YRange.Max.ToDouble()
+                    MinY = (int)dataSeries.YRange.Min.ToDouble(),
+                    MaxY = (int)dataSeries.YRange.Max.ToDouble(),
+                    RealMinY = dataSeries.YRange.Min.ToDouble(),
+                    RealMaxY = dataSeries.YRange.Max.ToDouble()
                 };
             }
             else
@@ -461,14 +459,14 @@ namespace Suite.Module.Common.ViewModels
                 // comparison is false and Min() below fails.
                 returnElem = new ChartRange { MinY = int.MaxValue, MaxY = int.MinValue };
 
-                if (ds.XValues?.Count <= 0)
+                if (dataSeries.XValues?.Count <= 0)
                     return returnElem;
 
-                DateTime minX = ds.XValues.Min();
-                DateTime maxX = ds.XValues.Max();
+                DateTime minX = dataSeries.XValues.Min();
+                DateTime maxX = dataSeries.XValues.Max();
 
                 var xRange = new DateRange(minX, maxX);
-                var newRange = ds.GetWindowedYRange(xRange);
+                var newRange = dataSeries.GetWindowedYRange(xRange);
 
                 returnElem.RealMaxY = newRange.Max.ToDouble();
                 returnElem.MaxY = (int)returnElem.RealMaxY;
