@@ -559,7 +559,7 @@ namespace Suite.Module.RateExperiment.ViewModels
         {
             if (Data != null)
             {
-                ChartRange calRange, tmpRnge;
+                ChartRange calRange;
                 // Starting values chosen so that any real minimum or maximum replaces them.
                 calRange = new ChartRange() { MinY = int.MaxValue, MaxY = int.MinValue };
 
@@ -574,31 +574,22 @@ namespace Suite.Module.RateExperiment.ViewModels
 
                     if (_firstCal)
                     {
-                        tmpRnge = y.Value;
-                        calRange.MinY = tmpRnge.MinY;
-                        tmpRnge = y.Value;
-                        calRange.MaxY = tmpRnge.MaxY;
+                        calRange.MinY = y.Value.MinY;
+                        calRange.MaxY = y.Value.MaxY;
                         _firstCal = false;
                     }
                     else
                     {
-                        tmpRnge = y.Value;
-                        if (tmpRnge.MinY < calRange.MinY)
+                        if (y.Value.MinY < calRange.MinY)
                         {
-                            tmpRnge = y.Value;
-                            calRange.MinY = tmpRnge.MinY;
-                            tmpRnge = y.Value;
-                            calRange.CalculatedTime = tmpRnge.CalculatedTime;
+                            calRange.MinY = y.Value.MinY;
+                            calRange.CalculatedTime = y.Value.CalculatedTime;
                         }
 
-                        tmpRnge = y.Value;
-
-                        if (tmpRnge.MaxY > calRange.MaxY)
+                        if (y.Value.MaxY > calRange.MaxY)
                         {
-                            tmpRnge = y.Value;
-                            calRange.MaxY = tmpRnge.MaxY;
-                            tmpRnge = y.Value;
-                            calRange.CalculatedTime = tmpRnge.CalculatedTime;
+                            calRange.MaxY = y.Value.MaxY;
+                            calRange.CalculatedTime = y.Value.CalculatedTime;
                         }
                     }
                 }
