@@ -46,7 +46,7 @@ namespace Suite.Module.RateExperiment.ViewModels
 
         /// <summary>
         /// True until RecalculateMinMax has taken its first range straight from the series; passing
-        /// fir = true re-arms it.
+        /// first = true re-arms it.
         /// </summary>
         private bool _firstCal = true;
 
@@ -555,7 +555,7 @@ namespace Suite.Module.RateExperiment.ViewModels
         /// window. When the series is hidden they receive the int.MaxValue and int.MinValue
         /// starting values.
         /// </summary>
-        private void RecalculateMinMax(bool fir = false)
+        private void RecalculateMinMax(bool first = false)
         {
             if (Data != null)
             {
@@ -563,7 +563,7 @@ namespace Suite.Module.RateExperiment.ViewModels
                 // Starting values chosen so that any real minimum or maximum replaces them.
                 calRange = new ChartRange() { MinY = int.MaxValue, MaxY = int.MinValue };
 
-                if (fir)
+                if (first)
                 {
                     _firstCal = true;
                 }
