@@ -279,7 +279,7 @@ namespace Suite.Device.BriteZa.Multimeter
         /// is stored as 500.
         /// </summary>
         private int stoxRefMultiplier = 100;
-        private double stoks=0;
+        private double previousStoxValue=0;
         private object MonitorOptodeStatus = new object();
         private int OptodeStatusSensorValue;
         private bool isActive = false;
@@ -535,9 +535,9 @@ namespace Suite.Device.BriteZa.Multimeter
         public double StoxSensorValueExchange(int stoxZero)
         {
             // Stores the new zero times 100 and returns the previous stored value, which is also
-            // kept in stoks.
+            // kept in previousStoxValue.
             double xchange = Interlocked.Exchange(ref StoxSensorValue, stoxZero * stoxRefMultiplier);
-            stoks = xchange;
+            previousStoxValue = xchange;
             return xchange;
         }
         #region Class Functions
