@@ -488,9 +488,9 @@ namespace Suite.Device.BriteZa.Multimeter
                                 ((MultimeterSensor)_sensor).AnalogOut = true;
                             }
                             ((MultimeterSensor)_sensor).AnalogOutOffset
-                                = (double)((AnalogOutCalibratedPackage)analogOutCalibratedResult).analogoutcal[2];
+                                = ((AnalogOutCalibratedPackage)analogOutCalibratedResult).analogoutcal[2];
                             ((MultimeterSensor)_sensor).AnalogOutSlope
-                                = (double)((AnalogOutCalibratedPackage)analogOutCalibratedResult).analogoutcal[3];
+                                = ((AnalogOutCalibratedPackage)analogOutCalibratedResult).analogoutcal[3];
                             if (analogOutModesResult != null)
                             {
                                 ((MultimeterSensor)_sensor).AnalogOutPressureCal
@@ -1727,7 +1727,7 @@ namespace Suite.Device.BriteZa.Multimeter
                                 sensorData = new SensorData();
                                 sensorData.Time = newTimestamp;
                                 sensorData.ChannelNumber = 7;
-                                double newPressure = (double)retObject.pres;
+                                double newPressure = retObject.pres;
                                 sensorData.Value = newPressure;
 
                                 ((MultimeterSensor)Sensors.First(s => s.ChannelNumber == 7)).SensorValueExchange(sensorData);
