@@ -547,10 +547,10 @@ namespace Suite.Device.BriteZa.Multimeter
                             // EEPROM
                             var eepromResult = GetIPackage(serialPort, typeof(EepromPackage), commandBuilder.GetEepromCommand(ch));
                             ((MultimeterSensor)_sensor).SetEeprom((EepromPackage)eepromResult);
-                            var _res = ((MultimeterSensor)_sensor).Eeprom.ReadEepromField(SensorElectroChemicalEeprom.eeprom_serial_no);
-                            if (_res != null)
+                            var serialNo = ((MultimeterSensor)_sensor).Eeprom.ReadEepromField(SensorElectroChemicalEeprom.eeprom_serial_no);
+                            if (serialNo != null)
                             {
-                                ((MultimeterSensor)_sensor).SerialNumber = _res.ToString();
+                                ((MultimeterSensor)_sensor).SerialNumber = serialNo.ToString();
                             }
                             else
                             {
@@ -561,10 +561,10 @@ namespace Suite.Device.BriteZa.Multimeter
                         {
                             var eepromResult = GetIPackage(serialPort, typeof(EepromPackage), commandBuilder.GetEepromCommand(ch));
                             ((MultimeterSensor)_sensor).SetEepromOptical((EepromPackage)eepromResult);
-                            var _res = ((MultimeterSensor)_sensor).EepromOptical.ReadEepromFieldOptical(SensorOpticalEeprom.reg5_serial_no);
-                            if (_res != null)
+                            var serialNo = ((MultimeterSensor)_sensor).EepromOptical.ReadEepromFieldOptical(SensorOpticalEeprom.reg5_serial_no);
+                            if (serialNo != null)
                             {
-                                ((MultimeterSensor)_sensor).SerialNumber = ((MultimeterSensor)_sensor).ConvertOptodeSerial(_res.ToString());
+                                ((MultimeterSensor)_sensor).SerialNumber = ((MultimeterSensor)_sensor).ConvertOptodeSerial(serialNo.ToString());
                             }
                             else
                             {
