@@ -28,7 +28,7 @@ namespace Suite.ServiceAgent.ExperimentUpdates
 			// digits, as in "FOM 1.2". The matched prefix becomes the grouping key.
 			Regex FomRegex = new Regex("^FOM \\d+.\\d+");
 			// FOM DAQ ids start at 1 because every device gets DAQ id 0 at the end of this step.
-			int ixlalixBriteZaDaqId = 1;
+			int nextFomDaqId = 1;
 			foreach (var sensor in sensorEntities)
 			{
 				var match = FomRegex.Match(sensor.Name);
@@ -41,7 +41,7 @@ namespace Suite.ServiceAgent.ExperimentUpdates
 					// the first such sensor seen.
 					if(!DaqSensorsDictionary.TryGetValue(key, out daqTypeTuple))
 					{
-						int daqId = ixlalixBriteZaDaqId++;
+						int daqId = nextFomDaqId++;
 						daqTypeTuple = new Tuple<long, int>(sensor.DeviceId, daqId);
 						DaqSensorsDictionary.Add(key, daqTypeTuple);
 					}					
