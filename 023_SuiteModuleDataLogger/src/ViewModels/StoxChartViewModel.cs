@@ -399,24 +399,24 @@ namespace Suite.Module.DataLogger.ViewModels
                     {
                          // Computed only over the StartingPosition–EndingPosition window, and only
                          // while the series is visible.
-                         ChartRange? bbb = this.Data.RecalculateMinMax(this.StartingPosition, this.EndingPosition, true);
+                         ChartRange? windowRange = this.Data.RecalculateMinMax(this.StartingPosition, this.EndingPosition, true);
                          if (this._firstCal)
                          {
-                              range.MinY = bbb.Value.MinY;
-                              range.MaxY = bbb.Value.MaxY;
+                              range.MinY = windowRange.Value.MinY;
+                              range.MaxY = windowRange.Value.MaxY;
                               this._firstCal = false;
                          }
                          else
                          {
-                              if (bbb.Value.MinY < range.MinY)
+                              if (windowRange.Value.MinY < range.MinY)
                               {
-                                   range.MinY = bbb.Value.MinY;
-                                   range.CalculatedTime = bbb.Value.CalculatedTime;
+                                   range.MinY = windowRange.Value.MinY;
+                                   range.CalculatedTime = windowRange.Value.CalculatedTime;
                               }
-                              if (bbb.Value.MaxY > range.MaxY)
+                              if (windowRange.Value.MaxY > range.MaxY)
                               {
-                                   range.MaxY = bbb.Value.MaxY;
-                                   range.CalculatedTime = bbb.Value.CalculatedTime;
+                                   range.MaxY = windowRange.Value.MaxY;
+                                   range.CalculatedTime = windowRange.Value.CalculatedTime;
                               }
                          }
                     }
