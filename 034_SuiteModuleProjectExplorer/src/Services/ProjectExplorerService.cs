@@ -48,7 +48,7 @@ namespace Suite.Module.ProjectExplorer.Services
                         Type = ProjectItemType.ProfileItem,
                         LoadType = LoadType.ProfileExperiment,
                         Children = new List<ProjectItem>(),
-                        ExperimentId = (long)ExperimentId,
+                        ExperimentId = ExperimentId,
                     };
 
                     // A profile experiment with no profiles is still added, with an empty child
@@ -65,7 +65,7 @@ namespace Suite.Module.ProjectExplorer.Services
                                 CanOpenContent = false,
                                 IsParent = true,
                                 ContentId = profile.Id,
-                                ParentId = (long)pExperiment.Id,
+                                ParentId = pExperiment.Id,
                                 Type = ProjectItemType.ProfileItem,
                                 LoadType = LoadType.Profile,
                                 Description = getDescription(CommentType.Profile, profile.Id),
@@ -84,7 +84,7 @@ namespace Suite.Module.ProjectExplorer.Services
                                 analysisProjItem.ContentId = analysis.Id;
                                 // The parent id is the profile experiment, not the profile that
                                 // holds this analysis.
-                                analysisProjItem.ParentId = (long)pExperiment.Id;
+                                analysisProjItem.ParentId = pExperiment.Id;
                                 analysisProjItem.Description = getDescription(CommentType.ProfilingAnalysis, analysis.Id);
                                 analysisProjItem.LoadType = LoadType.AnalyseData;
 
@@ -148,7 +148,7 @@ namespace Suite.Module.ProjectExplorer.Services
                     foreach (StoxAnalysisSetting StoxAnalysis in stoxAS)
                     {
                         ProjectItem analysisProjItem = new ProjectItem();
-                        analysisProjItem.ParentId = (long)logs.Id;
+                        analysisProjItem.ParentId = logs.Id;
                         analysisProjItem.SensorId = StoxAnalysis.SensorId;
                         analysisProjItem.ExperimentId = logs.ExperimentId;
                         analysisProjItem.Name = " Stox analysis " + StoxAnalysis.Id.ToString();
@@ -199,7 +199,7 @@ namespace Suite.Module.ProjectExplorer.Services
                             ContentId = image.Id,
                             Description = image.Image_Description,
                             Name = image.Image_Name,
-                            ExperimentId = (long)experimentId,
+                            ExperimentId = experimentId,
                             Type = ProjectItemType.CameraImageItem,
                             LoadType = LoadType.CameraImage,
                         };
@@ -212,7 +212,7 @@ namespace Suite.Module.ProjectExplorer.Services
                         Name = "UniCam Snapshots",
                         IsParent = true,
                         Children = cameraCaptures,
-                        ExperimentId = (long)experimentId,
+                        ExperimentId = experimentId,
                         Type = ProjectItemType.CameraImageFolderItem,
                         LoadType = LoadType.CameraImageFolder,
                     };
