@@ -568,7 +568,7 @@ namespace Suite.Module.DataLogger.ViewModels
                }
                if (this.Chart != null)
                {
-                    IRange visibleRange2 = new DoubleRange((double)bottom, (double)top);
+                    IRange visibleRange2 = new DoubleRange(bottom, top);
                     this.Chart.YAxis.VisibleRange = visibleRange2;
                }
           }
