@@ -292,9 +292,9 @@ namespace Suite.Device.BriteZa.BriteZaDevice
             WSDualHttpBinding duplexBinding = new WSDualHttpBinding(WSDualHttpSecurityMode.None);
             // The buffer pool and message size are raised to int.MaxValue (2147483647) so that
             // large device lists and memory dumps are not rejected by the default size limits.
-            duplexBinding.MaxBufferPoolSize = (long)int.MaxValue;// = 2147483647;
+            duplexBinding.MaxBufferPoolSize = int.MaxValue;// = 2147483647;
             duplexBinding.ReceiveTimeout = new TimeSpan(0, 5, 0);
-            duplexBinding.MaxReceivedMessageSize = (long)int.MaxValue;
+            duplexBinding.MaxReceivedMessageSize = int.MaxValue;
             duplexBinding.SendTimeout = new TimeSpan(0, 5, 0);
 
             EndpointAddress briteZaEndpoint = new EndpointAddress(ServiceEndpointUri);
@@ -990,7 +990,7 @@ namespace Suite.Device.BriteZa.BriteZaDevice
                             (calibration as BriteZaCalibration).TimeCreatedLocal = (calibration as BriteZaCalibration).TimeCreated;
                             (calibration as BriteZaCalibration).PolarisationLocal = (calibration as BriteZaCalibration).Polarisation;
                             (calibration as BriteZaCalibration).GainLocal = (calibration as BriteZaCalibration).Gain;
-                            (calibration as BriteZaCalibration).anumberLocal = (float)(calibration as BriteZaCalibration).ANumber;
+                            (calibration as BriteZaCalibration).anumberLocal = (calibration as BriteZaCalibration).ANumber;
                             (calibration as BriteZaCalibration).calibration_pressureLocal = (calibration as BriteZaCalibration).calibration_pressure;
                             (calibration as BriteZaCalibration).calibration_TempLocal = (calibration as BriteZaCalibration).calibration_Temp;
                             (calibration as BriteZaCalibration).TimeCreatedLocal = (calibration as BriteZaCalibration).TimeCreated;
