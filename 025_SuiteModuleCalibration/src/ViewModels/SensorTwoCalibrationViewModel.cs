@@ -740,7 +740,7 @@ namespace Suite.Module.Calibration.ViewModels
             
             // Every setter and update below dereferences _facet. If the sensor's facet is not an
             // ITwoPointCalibrationFacet, the cast yields null and those calls fail.
-            this._facet = ((object)Sensor.CreateCalibrationFacet()) as ITwoPointCalibrationFacet;
+            this._facet = Sensor.CreateCalibrationFacet() as ITwoPointCalibrationFacet;
 
             // Setting Temperature here already writes the facet and may log a comment, so _facet
             // must be assigned before this line.
