@@ -796,8 +796,8 @@ namespace Suite.Device.MotorPI
                     else // Only if axis is ok
                     {
                         // First define the motor default acceration and velocity than ask form hardware
-                        this.DefineVelocity(1000);
-                        this.DefineAcceleration(1000);
+                        this.DefineVelocity(DEFAULT_VELOCITY);
+                        this.DefineAcceleration(DEFAULT_ACCELERATION);
 
                         // The caches are replaced with the values read back, so later Define calls
                         // compare against what the device holds.
