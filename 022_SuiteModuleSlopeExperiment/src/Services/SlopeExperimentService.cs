@@ -54,8 +54,7 @@ namespace Suite.Module.SlopeExperiment.Services
                 };
                 database.Slopes.Add(slope);
                 database.SaveChanges();
-                long result = slope.Id;
-                return result;
+                return slope.Id;
             }
         }
 
@@ -63,8 +62,7 @@ namespace Suite.Module.SlopeExperiment.Services
         {
             using (ExperimentDB database = new ExperimentDB(SuiteConnection.ConnectionString))
             {
-                Slope result = database.Slopes.Where((Slope sl) => sl.Id == slopeId).SingleOrDefault();
-                return result;
+                return database.Slopes.Where((Slope sl) => sl.Id == slopeId).SingleOrDefault();
             }
         }
 
@@ -268,8 +266,7 @@ namespace Suite.Module.SlopeExperiment.Services
         {
             using (ExperimentDB database = new ExperimentDB(SuiteConnection.ConnectionString))
             {
-                SlopeCalculation result = database.SlopeCalculations.Where((SlopeCalculation sc) => sc.Id == slopeCalculationId).SingleOrDefault();
-                return result;
+                return database.SlopeCalculations.Where((SlopeCalculation sc) => sc.Id == slopeCalculationId).SingleOrDefault();
             }
         }
 
