@@ -208,8 +208,7 @@ namespace TelvaLio.Services.V1_0 {
         }
 
         private OperationStatus OperationStatusFromHttpResponse() {
-            OperationStatus status = OperationStatus.OK;
-            return status;
+            return OperationStatus.OK;
         }
     }
 }
