@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 # Stand-in for a field device (field multimeter with a field optode, field motors, EC logging) and its
-# TelvaLio services, as the TelvaLio.Services clients of 015 and 055 talk to them: HTTP/XML on
+# TelvaLio services, as the TelvaLio.Services clients of Suite.Device.FieldMultimeter and Suite.Device.FieldMotor talk to them: HTTP/XML on
 # <address>:2000 (the clients' fixed port) and the DAQ sample stream on <address>:2001.
 #   python3 fielddevice.py [address]      (default 127.0.0.1; a loopback address)
 # Services: daq, fom, motor, deployments, productInfo, clock, power. The DAQs' channels stream simulated

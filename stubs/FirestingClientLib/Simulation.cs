@@ -1,6 +1,6 @@
 // Stand-in for FirestingClientLib, the native client library of the fibre-optic oxygen meters
-// under the Firesting wrappers (051_SuiteDeviceFirestingV2Wrapper, and the first-generation
-// wrapper in 030_SuiteDeviceFiresting): the sample that every simulated optode sits in, and the
+// under the Firesting wrappers (Suite.Device.FirestingV2.Wrapper, and the first-generation
+// wrapper in Suite.Device.Firesting): the sample that every simulated optode sits in, and the
 // meters on their ports. Each optode's phase angle is the one at which its sensor chemistry gives
 // the sample's oxygen level at the sample's temperature.
 using System;

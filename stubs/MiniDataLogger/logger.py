@@ -1,4 +1,4 @@
-# Stand-in for a MiniDataLogger ("BELVAVIO-Mini") on a pseudo-terminal, for the 008 driver
+# Stand-in for a MiniDataLogger ("BELVAVIO-Mini") on a pseudo-terminal, for the Suite.Device.MiniDataLogger driver
 # (Suite.Device.MiniDataLogger). It speaks the logger's serial protocol: '^' is echoed (abort),
 # a command is one ASCII line, a reply is zero or more lines ended by "#" (done) or "!" (refused).
 # It keeps channels (sensor type, enable, polarisation voltage, STOX), a clock with a pending set

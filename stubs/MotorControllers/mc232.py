@@ -1,4 +1,4 @@
-# Stand-in for the "MC 232" / DIVA MICOS lab motor controller of Suite.Device.Motor (049) on a serial
+# Stand-in for the "MC 232" / DIVA MICOS lab motor controller of Suite.Device.Motor on a serial
 # port: ASCII commands "\x01<board> <cmd>\r", one board per axis (Z=0, X=1, Y=2), replies ending in
 # "\r\n\x03". Positions are in ticks (2 per µm); velocity in ticks per second.
 # Usage: mc232.py [board ...]   (default: 0 1 2). Ask "position <board>" or "moving <board>".

@@ -1,4 +1,4 @@
-# Stand-in for the PI "MOTCON" controller of Suite.Device.MotorPI (027) on a serial port: one axis (id 1)
+# Stand-in for the PI "MOTCON" controller of Suite.Device.MotorPI on a serial port: one axis (id 1)
 # speaking PI GCS text, commands ending in "\n", the single byte 0x05 asking the motion status, one reply
 # line per query. Positions in mm, velocity in mm/s.
 # Usage: pigcs.py [stage]   (default UNI_X_AX_001353, as CST? reports it). Ask "position" or "moving".

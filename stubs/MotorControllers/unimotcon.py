@@ -1,4 +1,4 @@
-# Stand-in for the "UniMOTCON" motor controller of Suite.Device.QuavaRix (056) on a serial port: each request
+# Stand-in for the "UniMOTCON" motor controller of Suite.Device.QuavaRix on a serial port: each request
 # is a JSON object followed by 0x03, each key a query or an action on a channel ([channel, value...]), and the
 # reply is a JSON object with the same keys answered, followed by 0x03 and two more bytes ("\r\n").
 # Positions in mm, speed in mm/s, LED colour as on/off per red, green, blue.

@@ -1,5 +1,5 @@
 // Stand-in for the native data-acquisition board library under the multimeter wrapper
-// (033_SuiteDeviceMultimeterWrapper). It finds two simulated boards, a 6- and a 4-channel
+// (Suite.Device.Multimeter.Wrapper). It finds two simulated boards, a 6- and a 4-channel
 // multimeter, each channel with the sensor and pre-amplifier it reports attached. Each channel's
 // voltage follows its own offset plus a 40 mV sine at 5 Hz. A scan started on a board samples its
 // loaded channel queue continuously into the board's ring buffer, as 16-bit codes of the full

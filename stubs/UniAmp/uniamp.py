@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 # Stand-in for a BriteZa UniAmp amplifier, the device of the suite's serial driver
-# (053_SuiteDeviceBriteZaMultimeter). It speaks the amplifier's protocol on a pseudo-terminal that
+# (Suite.Device.BriteZa.Multimeter). It speaks the amplifier's protocol on a pseudo-terminal that
 # stubs/PtyShim/ptylink.py links as /dev/ttyUSB<n>: a request is a JSON object ended by 0x03, a
 # reply is a JSON object ended by 0x03 and two check bytes; the keys of a request say what is asked,
 # an array with only the channel reads a setting, a longer one writes it. It keeps an fx-6 with

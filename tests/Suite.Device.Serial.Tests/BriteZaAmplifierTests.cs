@@ -11,7 +11,7 @@ using Xunit;
 namespace Suite.Device.Serial.Tests
 {
     /// <summary>
-    /// The service-side amplifier chain, 016 over 053, against the UniAmp stand-in.
+    /// The service-side amplifier chain, Suite.Device.BriteZa.DeviceManager over Suite.Device.BriteZa.Multimeter, against the UniAmp stand-in.
     /// </summary>
     [Collection("Serial")]
     public class BriteZaAmplifierTests

@@ -15,8 +15,8 @@ using Xunit;
 namespace Suite.Device.Serial.Tests
 {
     /// <summary>
-    /// The BriteZa service in-process: 021's service over 016's DeviceManager with the UniAmp
-    /// stand-in, hosted on loopback over NetTcp because Mono has no WSDualHttpBinding, and 032's
+    /// The BriteZa service in-process: Suite.Device.BriteZa's service over Suite.Device.BriteZa.DeviceManager's DeviceManager with the UniAmp
+    /// stand-in, hosted on loopback over NetTcp because Mono has no WSDualHttpBinding, and Suite.Device.BriteZa.BriteZaDevice's
     /// enumerator with its callback and client channels pointed at that host.
     /// </summary>
     public sealed class BriteZaServiceFixture : IDisposable
@@ -162,7 +162,7 @@ namespace Suite.Device.Serial.Tests
         }
 
         [Fact]
-        public void APolarisationSetFrom032ReachesTheAmplifierAndComesBackInTheNextDeviceList()
+        public void APolarisationSetFromTheBriteZaDeviceReachesTheAmplifierAndComesBackInTheNextDeviceList()
         {
             var sensor = Channel(1);
             sensor.Polarisation = -650;
@@ -176,7 +176,7 @@ namespace Suite.Device.Serial.Tests
         }
 
         [Fact]
-        public void CalibrationsSentFrom032LandInTheSensorsEeprom()
+        public void CalibrationsSentFromTheBriteZaDeviceLandInTheSensorsEeprom()
         {
             var device = fixture.Device();
             var calibration = new BriteZaCalibration { Channel = 2, Slope = 2.5, Intercept = -1.25, Polarisation = 80, Gain = 1, ANumber = 0.5f, TimeCreated = DateTime.Now };

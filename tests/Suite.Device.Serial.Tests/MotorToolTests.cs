@@ -15,7 +15,7 @@ using Xunit;
 namespace Suite.Device.Serial.Tests
 {
     /// <summary>
-    /// The MotorTool (019) over its locator's model and view models, on the MC 232 controller stand-in
+    /// The MotorTool over its locator's model and view models, on the MC 232 controller stand-in
     /// with one axis (board 1, X): the motor scan behind the licence, selection, moves, the position
     /// stream and abort.
     /// </summary>
