@@ -17,7 +17,6 @@ namespace Suite.Module.DataLogger.Models
         private readonly long _loggerId;
         private List<ISensor> mySensors;
         IAppInfrastructure _appInfrastructure;
-        private int _lastId;
         private readonly Dictionary<ISensor, int> _lastIds = new Dictionary<ISensor, int>();
 
         public ExportItemSource(IDataLoggerService service, long daqId, long deviceId, long loggerId, IAppInfrastructure appInfrastructure)
@@ -51,7 +50,6 @@ namespace Suite.Module.DataLogger.Models
         /// </summary>
         public void FetchPart(IList<DataExportItem> partBuffer)
         {
-            int holder = _lastId;
             partBuffer.Clear();
             foreach (var sensor in Sensors)
             {
@@ -63,13 +61,9 @@ namespace Suite.Module.DataLogger.Models
                     var reduceResult = _deviceId != 0
                         ? _service.LoadLoggerDataForDevice(_deviceId, _loggerId, sensor.Id, sensorLastId, ref dispo)
                         : _service.LoadAllLoggerData(_loggerId, sensor.Id, System.DateTime.Now, -1, sensorLastId, ref dispo, true);
-                    // A sensor with an empty result is skipped, and later sensors are still read.
-                    if (!reduceResult.Any())
-                        continue;
                     foreach (var data in reduceResult)
                     {
-                        holder = (int) data.Id;
-                        _lastIds[sensor] = holder;
+                        _lastIds[sensor] = (int) data.Id;
                         var time = UnixTimeConverter.FromDBTime(data.Time);
                         // A missing calibrated value is exported as 0.
                         float calibratedValue = 0;
@@ -93,7 +87,6 @@ namespace Suite.Module.DataLogger.Models
                     dispo?.Dispose();
                 }
             }
-            _lastId = holder;
         }
     }
 }

@@ -5,23 +5,18 @@ using Suite.Module.ExperimentSettings.Models;
 namespace Suite.Module.RateExperiment.Models
 {
     /// <summary>
-    /// Pairs consecutive measurements into MeasurementBetweenData as they are added.
+    /// Pairs each added measurement with the latest earlier one of the same sensor and chamber into
+    /// MeasurementBetweenData.
     /// </summary>
     public class MeasurementsWrapper
     {
         public List<MeasurementBetweenData> Measurements { get; set; }
-        List<decimal> chamberNumbers;
-        List<string> sensorsAndChambers;
-        bool foundChamber;
-        bool foundSensorAndChamber;
         readonly List<MeasurementData> _mData;
 
         public MeasurementsWrapper()
         {
             this.Measurements = new List<MeasurementBetweenData>();
             _mData = new List<MeasurementData>();
-            this.sensorsAndChambers = new List<string>();
-            this.chamberNumbers = new List<decimal>();
         }
 
         public void AddMeasurement(MeasurementData measurement, int beforeAfterSamples)
@@ -30,36 +25,6 @@ namespace Suite.Module.RateExperiment.Models
             // However we dont know if we have found 2 with same config so we have to wait to next addMeasurement to see if it was true
 
             this._mData.Add(measurement);
-
-            string sensorAndChamber = null;
-            this.foundSensorAndChamber = false;
-            // sensorAndChamber stays null while the list is empty, so the first call stores null
-            // rather than the key.
-            foreach (var sensorName in this.sensorsAndChambers)
-            {
-               sensorAndChamber = measurement.Sensor.Name + measurement.ChamberNumber.ToString();
-                if (sensorAndChamber == sensorName)
-                {
-                    this.foundSensorAndChamber = true;
-                }
-            }
-            if (!this.foundSensorAndChamber)
-            {
-                this.sensorsAndChambers.Add(sensorAndChamber);
-            }
-
-            this.foundChamber = false;
-            foreach (var chamberNumber in this.chamberNumbers)
-            {
-                if(measurement.ChamberNumber == chamberNumber)
-                {
-                    this.foundChamber = true;
-                }
-            }
-            if (!this.foundChamber)
-            {
-                this.chamberNumbers.Add(measurement.ChamberNumber);
-            }
 
             // A pair is only built when an earlier measurement with the same sensor and chamber
             // exists. M1 is the most recent such measurement.
