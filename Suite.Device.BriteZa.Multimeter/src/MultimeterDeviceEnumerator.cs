@@ -267,7 +267,7 @@ namespace Suite.Device.BriteZa.Multimeter
                                         IPackage channelPackage2 = GetIPackage(port, typeof(ChannelPackage), commandBuilder.GetChannelCommand(localSensor.ChannelNumber));
 
                                         (localSensor as MultimeterSensor).SetSensorType((SensorTypePackage)sensorTypePackage);
-                                        if (settingsPackage != null && settingsPackage.getchanneltype != null && settingsPackage.getchanneltype.Length > 1)
+                                        if (settingsPackage?.getchanneltype?.Length > 1)
                                         {
                                             (localSensor as MultimeterSensor).SetChannelType(settingsPackage.getchanneltype[1]);
                                         }

@@ -284,7 +284,6 @@ namespace Suite.Device.QuavaRix
                 return false;
             }
 
-            // Returns false after an exception; the details appear in the log.
             return true;
 
         }

@@ -243,9 +243,11 @@ namespace Suite.Module.Export.Models
 			_writer.WriteLine("");
 		}
 
+		private static readonly char[] CsvSpecialCharacters = { ';', '"', '\r', '\n' };
+
 		private static string EscapeCsv(string text)
 		{
-			if (text.IndexOfAny(new[] { ';', '"', '\r', '\n' }) < 0)
+			if (text.IndexOfAny(CsvSpecialCharacters) < 0)
 			{
 				return text;
 			}
