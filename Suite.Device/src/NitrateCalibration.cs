@@ -250,6 +250,7 @@ namespace Suite.Device
             for (int i = 0; i < src.Count; i++)
             {
                 var p = src[i];
+                n.Points.Add(p);
 
                 // Hvis p allerede er nitrat-point, brug den; ellers lav pænt under 
                 if (p is NitrateCalibrationPoint np)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Suite.Device;
 using Suite.Device.Enums;
 using Suite.Device.Helpers;
@@ -78,6 +79,24 @@ namespace Suite.Device.Tests
             Assert.Equal((int)NitrateCalibrationType.FieldCalibration, back.Calibration_type);
             Assert.Equal(NitrateCalibrationType.FieldCalibration, back.nitrateCalibrationType);
             Assert.Single(back.NitratePoints);
+        }
+
+        [Fact]
+        public void ABriteZaCalibrationTakenAsNitrateKeepsEachOfItsPointsInBothLists()
+        {
+            var briteZa = new BriteZaCalibration
+            {
+                Points = new List<CalibrationPoint>
+                {
+                    new CalibrationPoint { Concentration = 0.5, Signal = 320 },
+                    new NitrateCalibrationPoint { Concentration = 2, Signal = 290 }
+                }
+            };
+
+            NitrateCalibration nitrate = NitrateCalibration.AsNitrateCalibration(briteZa);
+
+            Assert.Equal(new[] { 0.5, 2 }, nitrate.NitratePoints.Select(p => p.Concentration));
+            Assert.Equal(new[] { 0.5, 2 }, nitrate.Points.Select(p => p.Concentration));
         }
 
         [Fact]
