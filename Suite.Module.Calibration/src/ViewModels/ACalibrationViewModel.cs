@@ -981,7 +981,7 @@ namespace Suite.Module.Calibration.ViewModels
                 {
                     Dispatcher.CurrentDispatcher.Invoke(() =>
                     {
-                        GetLastLocalBriteZaCalibration();
+                        GetLastLocalCalibration();
                     });
                 }
                 else if ((Sensor as SwBriteZaMmmSensor).BriteZaCommonSensorType == BriteZaCommonSettingSensorType.electrochemical)
