@@ -182,7 +182,7 @@ namespace Suite.Device.BriteZa.WindowsService {
             try {
                 this.eventLog1.WriteEntry("Adding binding");
                 var binding = new WebHttpBinding(WebHttpSecurityMode.None) {
-                    CrossDomainScriptAccessEnabled = true,
+                    CrossDomainScriptAccessEnabled = false,
                     CloseTimeout = TimeSpan.Parse("00:10:00"),
                     OpenTimeout = TimeSpan.Parse("00:10:00"),
                     ReceiveTimeout = TimeSpan.Parse("00:10:00"),
