@@ -368,10 +368,6 @@ namespace Suite.Module.Profiling.ViewModels
 							//set that profiling has begun
 							IsProfiling = true;
 						}
-						else
-						{
-							IsProfilingPaused = false;
-						}
 
 					}
 					else
@@ -484,7 +480,7 @@ namespace Suite.Module.Profiling.ViewModels
 		/// <summary>
 		/// Warn User for motors not in position 0
 		/// </summary>
-		/// <returns>_motorStoppedProfiling</returns>
+		/// <returns>true when the motors were warned for, so the start waits for the answer</returns>
 		#region WarnForMotorPositions
 
 		private bool WarnForMotorPositions()
@@ -522,10 +518,9 @@ namespace Suite.Module.Profiling.ViewModels
 					});
 			}
 
-			// RadWindow.Confirm does not block here, so this value is read before
-			// OnStopMotorsProfilingConfirmed can set it; the caller only sees true if the dialog
-			// closed synchronously.
-			return _motorStoppedProfiling;
+			// RadWindow.Confirm does not block here, so a warned start is held back and
+			// OnStopMotorsProfilingConfirmed starts the run or cancels it on the user's answer.
+			return !flag;
 		}
 
 
@@ -534,6 +529,13 @@ namespace Suite.Module.Profiling.ViewModels
 			if (e.DialogResult == true)
 			{
 				_motorStoppedProfiling = true;
+				IsProfilingPaused = false;
+			}
+			else
+			{
+				Model.StartProfiling();
+				CalculateProfilingDuration();
+				IsProfiling = true;
 			}
 		}
 
