@@ -129,6 +129,8 @@ namespace Suite.Module.Profiling.ViewModels
                 Concentration = (float)model.Diffusion;
                 window.Close();
             };
+            // The view is let go as the window closes, so the next window can take it as content.
+            window.Closed += (a, e) => { window.Content = null; };
 
             window.ShowDialog();
         }
