@@ -331,6 +331,10 @@ internal partial class Module1 {
         int end = *(int*)((nint)values + 4);
         while (current != end)
         {
+            Mivetix.Detail.zw converter;
+            boost.detail.variant.aci visitor;
+            InitApplyVisitor(&visitor, DoubleConverterInit(&converter));
+            arguments.Add(ApplyVisitorConst((boost.gx*)current, &visitor));
             current = current + 32;
         }
 
