@@ -129,6 +129,18 @@ namespace Suite.Device.Field.Tests
         }
 
         [Fact]
+        public void DeploymentWithAFileThatFailsToDownload_EndsTheImportAsAFailure()
+        {
+            var device = FindDevice();
+            StandIn.Ask("fail /service/deployments/data 1");
+
+            var task = Import(device, "Profiling", device.Name, "Profile run", NewExperimentFile());
+
+            Assert.Equal(ImportState.Completed, task.StateInfo.State);
+            Assert.Equal(ImportResult.Failure, task.StateInfo.Result);
+        }
+
+        [Fact]
         public void EcDeployment_ImportsItsBinaryAndVectorData_WhichTheExportPluginWritesSideBySide()
         {
             var device = FindDevice();

@@ -185,7 +185,7 @@ namespace Suite.Device.FieldMultimeter.Import {
 
         /// <summary>
         /// Parsing starts only when the download completes with no failed items. A completed
-        /// download with failed items reports neither success nor failure here.
+        /// download with failed items is reported as a failure, as is a cancelled one.
         /// </summary>
         private void DownloadModelStateChanged(IDownloadModel downloadModel,
                                                IDeploymentRecord record, string suiteDatabasePath,
@@ -224,6 +224,9 @@ namespace Suite.Device.FieldMultimeter.Import {
                         };
 
                     backgroundWorker.RunWorkerAsync();
+                } else {
+                    progressReporter.ReportError("Import failed (or has been cancelled)");
+                    progressReporter.Fail();
                 }
             } else if (downloadModel.State == DownloadModelState.Canceled) {
                 progressReporter.ReportError("Import failed (or has been cancelled)");
