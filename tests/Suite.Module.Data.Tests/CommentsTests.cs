@@ -39,6 +39,20 @@ namespace Suite.Module.Data.Tests
         }
 
         [Fact]
+        public void CommentTextEditedInThePaneIsStoredInTheExperiment()
+        {
+            var paneModel = ProgramAssemblies.Resolver.Get<ICommentsModel>();
+            paneModel.AddComment(new DateTime(2026, 5, 4, 10, 30, 15), "Sample taken", CommentType.General, -1);
+
+            // As the pane's grid writes the edited text into its row and then ends the edit.
+            var row = new CommentViewModel(paneModel.GetAllComments().Single());
+            row.Text = "Sample taken at 2 cm";
+            paneModel.Update(row.Model);
+
+            Assert.Equal("Sample taken at 2 cm", new CommentsService().GetAllComments(App.ExperimentSettings.ExperimentId).Single().Text);
+        }
+
+        [Fact]
         public void ADescriptionReplacedInOneExperimentLeavesAnotherExperimentsDescriptionOfTheSameLink()
         {
             var other = new Suite.Infrastructure.ExperimentSettings { Type = ExperimentType.Logger, ExperimentDescription = "Other" };

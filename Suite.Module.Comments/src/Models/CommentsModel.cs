@@ -76,7 +76,7 @@ namespace Suite.Module.Comments.Models
         public void Update(ServiceAgent.Comment comment)
         {
             Log.Info("Updating comment: " + comment.Text);
-            _service.Update();
+            _service.Update(comment);
 
             // Only the broadcast is sent. The local event fires only through this model's own
             // MsgCommentsChanged registration.

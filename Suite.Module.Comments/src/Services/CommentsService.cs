@@ -79,11 +79,11 @@ namespace Suite.Module.Comments.Services
 
         }
 
-        public void Update()
+        public void Update(ServiceAgent.Comment comment)
         {
             using (var db = new ServiceAgent.ExperimentDB(SuiteConnection.ConnectionString))
             {
-
+                db.Entry(comment).State = System.Data.Entity.EntityState.Modified;
                 db.SaveChanges();
             }
         }

@@ -14,6 +14,6 @@ namespace Suite.Module.Comments.Services
         IList<ServiceAgent.Comment> GetComments(long experimentId, CommentType commentType);
         void AddComment(long experimentId, System.DateTime dateTime, string commentText, CommentType commentType,
             long descriptionLinkId);
-        void Update();
+        void Update(ServiceAgent.Comment comment);
     }
 }
