@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Controls;
 using Suite.ServiceAgent;
 using Suite.Infrastructure;
@@ -18,8 +19,8 @@ namespace Suite.Module.Comments.Views
         }
 
         /// <summary>
-        /// After a grid row edit, the edited comment is passed to the view model only when the
-        /// database context reports its entry as Modified.
+        /// After a grid row edit, the edited comment is passed to the view model only when its
+        /// text differs from the one stored in the database.
         /// </summary>
         private void RadGridView_RowEditEnded(object sender, GridViewRowEditEndedEventArgs e)
         {
@@ -27,8 +28,7 @@ namespace Suite.Module.Comments.Views
             var comment = ((CommentViewModel)e.NewData).Model;
             using (var db = new ExperimentDB(SuiteConnection.ConnectionString))
             {
-                var entry = db.Entry(comment);
-                if (entry.State == System.Data.Entity.EntityState.Modified)
+                if (db.Comments.Any(c => c.Id == comment.Id && c.Text != comment.Text))
                 {
                     viewModel.UpdateComment(comment);
                 }
