@@ -237,14 +237,16 @@ namespace Suite.Device.FieldMotor
                 // MotionStarted and the flag reset follow only a successful MoveBy; a
                 // ServiceException skips both.
                 var position = length / 1000.0;
-                _client.MoveBy(_fieldMotor, _speed, position);
+                lock (_pollClient)
+                {
+                    _client.MoveBy(_fieldMotor, _speed, position);
+                    _hasFieldMotorBeenStopped = false;
+                }
 
                 if (MotionStarted != null)
                 {
                     MotionStarted(this, null);
                 }
-
-                _hasFieldMotorBeenStopped = false;
             }
             catch (TelvaLio.Services.ServiceException serviceException)
             {
@@ -264,14 +266,16 @@ namespace Suite.Device.FieldMotor
             {
                 IsAbortMotionEnabled = isAbortMotionEnabled;
                 var position = depth / 1000.0;
-                _client.MoveTo(_fieldMotor, _speed, position);
+                lock (_pollClient)
+                {
+                    _client.MoveTo(_fieldMotor, _speed, position);
+                    _hasFieldMotorBeenStopped = false;
+                }
 
                 if (MotionStarted != null)
                 {
                     MotionStarted(this, null);
                 }
-
-                _hasFieldMotorBeenStopped = false;
             }
             catch (TelvaLio.Services.ServiceException serviceException)
             {
@@ -296,14 +300,16 @@ namespace Suite.Device.FieldMotor
                 // gives a target whose projection at that angle equals depth. Example: depth 5000
                 // at 60 degrees gives 5.0 / 0.5 = 10.0. At 0 degrees this matches MoveAbsolute.
                 // Near 90 degrees the cosine approaches zero and the target grows without bound.
-                _client.MoveTo(_fieldMotor, _speed, position / Math.Cos((sensorAngle * 0.017453292519943295)));
+                lock (_pollClient)
+                {
+                    _client.MoveTo(_fieldMotor, _speed, position / Math.Cos((sensorAngle * 0.017453292519943295)));
+                    _hasFieldMotorBeenStopped = false;
+                }
 
                 if (MotionStarted != null)
                 {
                     MotionStarted(this, null);
                 }
-
-                _hasFieldMotorBeenStopped = false;
             }
             catch (TelvaLio.Services.ServiceException serviceException)
             {

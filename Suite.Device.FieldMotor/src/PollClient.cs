@@ -139,13 +139,18 @@ namespace Suite.Device.FieldMotor
                 {
                     TelvaLio.Services.Motor.MotorStatus status;
                     double position;
-                    GetStatus(out status, out position);
-                    if (status != null)
+                    // A move command takes the same lock, so a status read before it is not
+                    // handled after it.
+                    lock (this)
                     {
-                        // This is raised after every successful poll, not only when the status
-                        // differs. A failed poll gives a null status, which is skipped, and
-                        // polling continues.
-                        StatusChanged(this, new StatusChangedEventArgs(status, position));
+                        GetStatus(out status, out position);
+                        if (status != null)
+                        {
+                            // This is raised after every successful poll, not only when the status
+                            // differs. A failed poll gives a null status, which is skipped, and
+                            // polling continues.
+                            StatusChanged(this, new StatusChangedEventArgs(status, position));
+                        }
                     }
                     Thread.Sleep(POLLFORSTATUS_POLLPERIOD);
                 }
