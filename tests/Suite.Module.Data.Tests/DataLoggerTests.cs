@@ -58,7 +58,9 @@ namespace Suite.Module.Data.Tests
                     IDisposable reader = null;
                     var rows = service.LoadLoggerDataForDevice(sensor.DeviceId, logger.Id, sensor.Id, 0, ref reader).ToList();
                     reader.Dispose();
-                    Assert.InRange(rows.Count, 1, 4);
+                    // The collection timer's first 1 ms interval can tick more than once before the first tick
+                    // sets the 1 s period, so only the readings after the first half second count the period.
+                    Assert.InRange(rows.Count(row => row.Time - rows[0].Time > 500), 1, 3);
                     // The board's sine, cosine and square wave of amplitude 2.
                     Assert.All(rows, row => Assert.InRange(row.SensorSignal.Value, -2.0, 2.0));
                     if (sensor.ChannelNr == 2)
