@@ -43,7 +43,6 @@ namespace Suite.Module.Profiling.ViewModels
 		private bool _hasUserStoppedProfilingExperiment;
 		private bool _showLabels;
 		private string _profilingDuration;
-		private bool _motorStoppedProfiling;
 
 		/// <summary>
 		/// ProfilingViewModel constructor
@@ -485,7 +484,6 @@ namespace Suite.Module.Profiling.ViewModels
 
 		private bool WarnForMotorPositions()
 		{
-			_motorStoppedProfiling = false;
 			bool flag = true;
 			string motorsNames = " ";
 			foreach (MotorModel motor in MotorSettings.ProfileMotors)
@@ -528,7 +526,6 @@ namespace Suite.Module.Profiling.ViewModels
 		{
 			if (e.DialogResult == true)
 			{
-				_motorStoppedProfiling = true;
 				IsProfilingPaused = false;
 			}
 			else
