@@ -20,11 +20,7 @@ namespace Suite.Module.Tests
         public void CapturedSnapshotIsStoredExportedWithItsScaleBarAndDeleted()
         {
             App.AppMode = AppMode.Started;
-            // The AxioCam freezes each frame's bitmap: Mono's WindowsBase leaves Freeze unimplemented, and there
-            // freezing leaves the bitmap as it is.
-            if (Type.GetType("Mono.Runtime") != null)
-                new Harmony(typeof(CameraTests).FullName).Patch(typeof(System.Windows.Freezable).GetMethod("Freeze", Type.EmptyTypes),
-                    prefix: new HarmonyMethod(typeof(CameraTests), nameof(Unfrozen)));
+            LetFreezePass();
             // The camera selector's scan, the uEye camera and the AxioCam, and each camera it opens.
             var detected = ((ICameraScanner)ProgramAssemblies.Resolver.Get(typeof(ICameraScanner))).Scan().Where(found => found.IsAvailable).ToList();
             Assert.Equal(new[] { CameraType.uEyeCamera, CameraType.AxioCam105R2 }, detected.Select(found => found.CameraType).ToArray());
@@ -79,6 +75,40 @@ namespace Suite.Module.Tests
             var stored = images.GetAllImageInfos().ToList();
             Assert.True(images.DeleteImage(stored[0].Id));
             Assert.Equal(new[] { stored[1].Id }, images.GetAllImageInfos().Select(info => info.Id));
+        }
+
+        [Fact]
+        public void AxioCamFramesFollowAnExposureChangedWhileCapturing()
+        {
+            LetFreezePass();
+            var axioCam = ((ICameraScanner)ProgramAssemblies.Resolver.Get(typeof(ICameraScanner))).Scan().Single(found => found.CameraType == CameraType.AxioCam105R2);
+            var camera = UniCamFactory.Create(axioCam);
+            try
+            {
+                camera.StartCapture();
+                for (var i = 0; i < 100 && camera.LatestFrame == null; i++) Thread.Sleep(50);
+                // The middle of the grey ramp at the Default user set's 10 ms, then at a quarter of that.
+                Assert.InRange(camera.LatestFrame.GetPixel(320, 240).G, 120, 135);
+                camera.SetExposure(2.5);
+                for (var i = 0; i < 100 && camera.LatestFrame.GetPixel(320, 240).G > 100; i++) Thread.Sleep(50);
+                Assert.InRange(camera.LatestFrame.GetPixel(320, 240).G, 25, 40);
+                camera.StopCapture();
+            }
+            finally
+            {
+                camera.Exit();
+            }
+        }
+
+        /// <summary>
+        /// The AxioCam freezes each frame's bitmap: Mono's WindowsBase leaves Freeze unimplemented, and there
+        /// freezing leaves the bitmap as it is.
+        /// </summary>
+        private static void LetFreezePass()
+        {
+            if (Type.GetType("Mono.Runtime") != null)
+                new Harmony(typeof(CameraTests).FullName).Patch(typeof(System.Windows.Freezable).GetMethod("Freeze", Type.EmptyTypes),
+                    prefix: new HarmonyMethod(typeof(CameraTests), nameof(Unfrozen)));
         }
 
         private static bool Unfrozen()

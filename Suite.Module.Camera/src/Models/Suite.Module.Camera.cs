@@ -851,8 +851,9 @@ namespace Suite.Module.Camera.Models
             try
             {
                 Bitmap bmp_new = bitmap;
-                // The shared stream is only rewound, never truncated, so each frame's data is
-                // written over the previous one starting at position 0.
+                // The shared stream is emptied before each frame, as decoding leaves its position
+                // at the end, so each frame's data is written from position 0.
+                memory.SetLength(0);
                 bmp_new.Save(memory, System.Drawing.Imaging.ImageFormat.Bmp);
                 memory.Position = 0;
 
