@@ -56,13 +56,12 @@ namespace Suite.Module.Camera.Models
         }
 
         /// <summary>
-        /// This queries the device manager before peak.Library.Initialize is called. Any exception
-        /// from that query goes to the constructor's catch block, which shows the driver alert.
+        /// This queries the device manager after peak.Library.Initialize is called. Any exception
+        /// from that query goes to the caller; in the constructor, to its catch block, which shows
+        /// the driver alert.
         /// </summary>
         private void Initialize()
         {
-            peak.DeviceManager.Instance().Devices();
-
             try
             {
                 this.acquisitionWorker = new AcquisitionWorker();
@@ -79,6 +78,8 @@ namespace Suite.Module.Camera.Models
             {
                 Log.Error(ex);
             }
+
+            peak.DeviceManager.Instance().Devices();
 
             if (this.OpenDevice() == true)
             {
