@@ -422,7 +422,16 @@ namespace PririNix
             TransmitState transmitState = (TransmitState)result.AsyncState;
             Socket socket = transmitState.socket;
 
-            socket.EndSend(result);
+            try
+            {
+                socket.EndSend(result);
+            }
+            catch (SocketException ex)
+            {
+                log.Warn("Unable to send frame", ex);
+
+                Shutdown();
+            }
         }
 
         private void ProcessFrame(ReceiverStateObject stateObject)

@@ -4,6 +4,9 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using log4net;
+using log4net.Appender;
+using log4net.Config;
 using PririNix;
 using Xunit;
 
@@ -247,6 +250,32 @@ namespace PririNix.Tests
                 Assert.True(client.Disconnected.WaitOne(5000));
                 close.Join();
             }
+        }
+
+        [Fact]
+        public void PeerClosingDuringASendFailsTheCallAndIsLogged()
+        {
+            MemoryAppender appender = new MemoryAppender();
+            BasicConfigurator.Configure(appender);
+            try
+            {
+                using (Peer peer = new Peer())
+                {
+                    TestClient client = Connect(peer);
+                    Thread close = new Thread(() => { Thread.Sleep(500); peer.Close(); });
+                    close.Start();
+
+                    Assert.Throws<TransportException>(() => client.Echo(new string('x', 1 << 24)));
+                    close.Join();
+                    Thread.Sleep(500); // the failed send completes
+                    try { client.Disconnect(); } catch (SocketException) { } // a reset socket can't be shut down
+                }
+            }
+            finally
+            {
+                LogManager.ResetConfiguration();
+            }
+            Assert.Contains(appender.GetEvents(), e => e.RenderedMessage == "Unable to send frame");
         }
     }
 }
