@@ -129,8 +129,10 @@ namespace Suite.Device.Field.Tests
         }
 
         [Fact]
-        public void DeploymentWithAFileThatFailsToDownload_EndsTheImportAsAFailure()
+        public void DeploymentWithAFileThatFailsToDownload_EndsTheImportAsAFailure_AndLeavesNoDownload()
         {
+            var downloads = Path.Combine(Path.GetTempPath(), "SensorTraceSuite");
+            var before = Directory.Exists(downloads) ? Directory.GetDirectories(downloads) : new string[0];
             var device = FindDevice();
             StandIn.Ask("fail /service/deployments/data 1");
 
@@ -138,6 +140,7 @@ namespace Suite.Device.Field.Tests
 
             Assert.Equal(ImportState.Completed, task.StateInfo.State);
             Assert.Equal(ImportResult.Failure, task.StateInfo.Result);
+            Assert.Equal(before, Directory.GetDirectories(downloads));
         }
 
         [Fact]

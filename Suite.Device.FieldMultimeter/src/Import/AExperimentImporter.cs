@@ -225,6 +225,7 @@ namespace Suite.Device.FieldMultimeter.Import {
 
                     backgroundWorker.RunWorkerAsync();
                 } else {
+                    RemoveTemporaryImportData();
                     progressReporter.ReportError("Import failed (or has been cancelled)");
                     progressReporter.Fail();
                 }
