@@ -133,9 +133,9 @@ namespace Suite.Device.FieldMotor
             Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
             Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;
 
-            try
+            while (IsActive())
             {
-                while (IsActive())
+                try
                 {
                     TelvaLio.Services.Motor.MotorStatus status;
                     double position;
@@ -152,15 +152,14 @@ namespace Suite.Device.FieldMotor
                             StatusChanged(this, new StatusChangedEventArgs(status, position));
                         }
                     }
-                    Thread.Sleep(POLLFORSTATUS_POLLPERIOD);
                 }
-            }
-            catch (Exception exception)
-            {
-                // An exception from a handler, or an error other than a service error, ends the
-                // loop here. The thread then exits with _isActive still true, and Start will not
-                // create a new one until Stop clears _pollThread.
-                Log.Warn("Failed polling", exception);
+                catch (Exception exception)
+                {
+                    // An exception from a handler, or an error other than a service error, is
+                    // logged and ends only this poll; polling goes on after the period.
+                    Log.Warn("Failed polling", exception);
+                }
+                Thread.Sleep(POLLFORSTATUS_POLLPERIOD);
             }
         }
 
@@ -187,8 +186,8 @@ namespace Suite.Device.FieldMotor
         {
             CurrentStatus = status;
             // Convert.ToInt32 rounds to the nearest integer, so 1.2346 becomes 1235. A value
-            // outside the int range throws OverflowException on the poll thread, which ends
-            // polling.
+            // outside the int range throws OverflowException on the poll thread, which skips
+            // that poll's update.
             CurrentPosition = Convert.ToInt32(position * 1000);
         }
 

@@ -42,6 +42,23 @@ namespace Suite.Device.Field.Tests
         }
 
         [Fact]
+        public void AStatusHandlerThatThrowsOnce_LeavesThePollingRunning()
+        {
+            var client = new TelvaLio.Services.Motor.Client(TelvaLio.Services.TransportFactories.CreateForHttp(Address));
+            client.Connect();
+            var poll = new PollClient(client.List().First(), client);
+            var statuses = 0;
+            poll.StatusChanged += (sender, e) => { if (Interlocked.Increment(ref statuses) == 1) throw new System.InvalidOperationException("handler"); };
+
+            poll.Start();
+            for (var i = 0; i < 30 && statuses < 2; i++)
+                Thread.Sleep(100);
+            poll.Stop();
+
+            Assert.True(statuses >= 2, statuses + " statuses");
+        }
+
+        [Fact]
         public void AHostAnswering400DuringAScan_IsReported_AndTheScanGoesOn()
         {
             StandIn.Ask("fail /service/motor/list 1");
