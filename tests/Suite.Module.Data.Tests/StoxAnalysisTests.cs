@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Suite.Foundation.Converters;
 using Suite.Infrastructure;
 using Suite.Infrastructure.Tests;
 using Suite.Module.DataLogger.Models;
 using Suite.Module.DataLogger.ViewModels;
+using Suite.ServiceAgent;
 using Xunit;
 
 namespace Suite.Module.Data.Tests
@@ -85,6 +87,33 @@ namespace Suite.Module.Data.Tests
             var measurement = result.Result.Measurements.Single();
             Assert.Equal(9.0, (measurement.Stop - start).TotalSeconds);
             Assert.Equal(5.0, measurement.MeasurementMean, 9);
+        }
+
+        private sealed class NewExperiment : ExperimentFile { }
+
+        [Fact]
+        public void SecondStoxSensorOfARecordingWithOneReferenceIsPairedWithIt()
+        {
+            using (new NewExperiment())
+            {
+                var start = new DateTime(2026, 5, 4, 10, 0, 0);
+                List<Suite.ServiceAgent.Sensor> sensors;
+                using (var db = new ExperimentDB(SuiteConnection.ConnectionString))
+                {
+                    sensors = new[] { "STOX", "STOX", "StoxRef" }.Select(type => db.Sensors.Add(new Suite.ServiceAgent.Sensor { Name = type, Type = type })).ToList();
+                    db.SaveChanges();
+                    // Three readings of each sensor: 10 * sensor number + reading number.
+                    foreach (var i in Enumerable.Range(0, 3))
+                        sensors.ForEach(s => db.LoggerDatas.Add(new LoggerData { LoggerId = 1, SensorId = s.Id, Time = UnixTimeConverter.ToDBTime(start.AddSeconds(i)), SensorSignal = 10 * sensors.IndexOf(s) + i }));
+                    db.SaveChanges();
+                }
+                var app = ProgramAssemblies.Resolver.Get<Suite.Infrastructure.Interfaces.IAppInfrastructure>();
+
+                var data = new StoxChartViewModel(app).LoadData((int)sensors[1].Id);
+
+                Assert.Equal(new double?[] { 10, 11, 12 }, data.Select(d => d.ValueY));
+                Assert.Equal(new double?[] { 20, 21, 22 }, data.Select(d => d.ValueY2));
+            }
         }
     }
 }

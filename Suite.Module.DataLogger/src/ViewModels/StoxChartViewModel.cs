@@ -887,10 +887,11 @@ namespace Suite.Module.DataLogger.ViewModels
                          }
 
                          int stoxSensorId = (int)(list[idx].Id);
-                         // The reference sensor is chosen by the same position as the data sensor.
+                         // A single reference sensor serves every data sensor. Otherwise the
+                         // reference sensor is chosen by the same position as the data sensor.
                          // This relies on the two sensor lists being in matching order, and it
                          // needs at least idx+1 reference sensors.
-                         int stoxRefId = (int)(dateLine[idx].Id);
+                         int stoxRefId = (int)(dateLine[dateLine.Count == 1 ? 0 : idx].Id);
 
                          if (list.Count > 0 && dateLine != null)
                          {
