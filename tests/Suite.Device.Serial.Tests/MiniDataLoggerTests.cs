@@ -300,5 +300,28 @@ namespace Suite.Device.Serial.Tests
                 Assert.True(queued.IsCompleted);
             }
         }
+
+        private sealed class ClockDialogs : MiniDataLogger.Plugins.Clock.IDialogService
+        {
+            public int Errors;
+            public void ReportServiceError() => Errors++;
+        }
+
+        [Fact]
+        public void ClockSet_OnALoggerThatIsNoLongerConnected_IsReportedAsAnError()
+        {
+            using (var fixture = new MiniDataLoggerFixture())
+            {
+                var dialogs = new ClockDialogs();
+                var clock = new MiniDataLogger.Plugins.Clock.ViewModel(fixture.Device, Dispatcher.CurrentDispatcher, dialogs);
+                // Polling is stopped first, so that no tick of the dialog's timer reaches the disconnected logger.
+                clock.DisconnectCommand.Execute(null);
+                Assert.True(fixture.Device.Disconnect());
+
+                clock.SetCommand.Execute(null);
+
+                Assert.Equal(1, dialogs.Errors);
+            }
+        }
     }
 }

@@ -276,7 +276,22 @@ namespace Suite.Device.MiniDataLogger.Plugins.Clock
 
 		private void DoSetTime(DateTime value)
 		{
-			device.SetTime(value).Get();
+			bool isSet;
+			try
+			{
+				isSet = device.SetTime(value).Get();
+			}
+			catch (InvalidOperationException)
+			{
+				// Thrown when the device is no longer connected.
+				isSet = false;
+			}
+			// A time the device did not take is reported, and the device is not read again.
+			if (!isSet)
+			{
+				dialogService.ReportServiceError();
+				return;
+			}
 			lock (stateMonitor)
 			{
 				// Resetting updateIdx to 0 makes the following call read the device at once, so
