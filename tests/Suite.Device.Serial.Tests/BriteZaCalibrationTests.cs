@@ -108,5 +108,38 @@ namespace Suite.Device.Serial.Tests
             Assert.Equal(new[] { stored.Slope, stored.Intercept }, new[] { reloaded.SelectedBriteZaCalibration.Slope, reloaded.SelectedBriteZaCalibration.Intercept });
             Assert.Equal(nitrate, reloaded.CalibrationPoints.Select(p => p.Concentration));
         }
+
+        [Fact]
+        public void ANewCalibrationOfPointsAtOneConcentrationIsNeitherSavedNorAdded()
+        {
+            var sensor = Amplifier(SensorType.H2S, BriteZaCommonSettingSensorType.electrochemical)[0];
+            var model = Model<SensorBriteZaCalibrationModel>(sensor);
+            foreach (var signal in new[] { 10, 12 })
+            {
+                Signal(sensor, signal);
+                model.AddPoint(5);
+            }
+
+            var id = model.SaveNewCalibration();
+            model.AddCalibration(id);
+
+            Assert.Equal(0, id);
+            Assert.Null(App.CalibrationsHelper.GetSelectedCalibration(sensor));
+        }
+
+        /// <summary>
+        /// An amplifier with new sensors of the given kinds, stored in the experiment; the first is
+        /// calibrated as a sensor of the given type.
+        /// </summary>
+        private SwBriteZaMmmSensor[] Amplifier(SensorType type, params BriteZaCommonSettingSensorType[] kinds)
+        {
+            var device = new BriteZaMmm { SerialNumber = Guid.NewGuid().ToString("N"), DisplayName = "fx-6" };
+            var sensors = kinds.Select((kind, i) => new SwBriteZaMmmSensor(kind, i + 1) { DeviceSerial = device.SerialNumber, SensorSerial = (4001 + i).ToString(), Name = kind.ToString(), SampleFrequency = 1 }).ToArray();
+            sensors[0].SetCalibrationType(type);
+            sensors[0].setSensorType(type);
+            device.Sensors = sensors.ToList<ISensor>();
+            AddDevice(device, sensors);
+            return sensors;
+        }
     }
 }

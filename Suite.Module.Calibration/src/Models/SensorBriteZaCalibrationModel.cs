@@ -324,6 +324,12 @@ namespace Suite.Module.Calibration.Models
         private void AddCalibrationBriteza(long calibrationId)
         {
             BriteZaCalibration calc = CalculateLatestRate();
+            // As in SaveNewCalibration, a failed fit adds nothing.
+            if (calc == null)
+            {
+                Log.Warn("Failed to add new calibration.");
+                return;
+            }
             // Uses the id returned by SaveNewCalibration and the comment id it stored, so that
             // call must come first.
             calc.Id = calibrationId;
