@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Suite.Application.Service;
@@ -10,7 +12,9 @@ using Suite.Device.Enums;
 using Suite.Device.Interfaces;
 using Suite.Infrastructure;
 using Suite.Module.Calibration.Models;
+using Suite.Module.Calibration.ViewModels;
 using Suite.Module.Instruments.Services;
+using Suite.ServiceAgent;
 using Xunit;
 
 namespace Suite.Device.Serial.Tests
@@ -125,6 +129,55 @@ namespace Suite.Device.Serial.Tests
 
             Assert.Equal(0, id);
             Assert.Null(App.CalibrationsHelper.GetSelectedCalibration(sensor));
+        }
+
+        /// <summary>
+        /// The optode's temperatures that both calibrations take lack a value at the second
+        /// reading and end before the sensor's readings do.
+        /// </summary>
+        [Fact]
+        public void RecalculatingWithAGapInTheOptodeTemperaturesCalibratesEveryReading()
+        {
+            var briteZa = Amplifier(SensorType.H2S, BriteZaCommonSettingSensorType.electrochemical, BriteZaCommonSettingSensorType.temperature);
+            var nitrate = Amplifier(SensorType.NO3, BriteZaCommonSettingSensorType.NO3, BriteZaCommonSettingSensorType.temperature);
+            var briteZaModel = Model<SensorBriteZaCalibrationModel>(briteZa[0]);
+            var nitrateModel = Model<SensorBriteZaNitrateCalibrationModel>(nitrate[0]);
+            briteZaModel.SelectedBriteZaCalibration = new BriteZaCalibration(App.ExperimentSettings.ExperimentId) { Slope = 2, Intercept = 1 };
+            briteZaModel.OptodeSelectedTemperatureMode = new OptodeTemperatureViewModel { Sensor = briteZa[1] };
+            nitrate[0].NewLogCalibrationType = NitrateCalibrationType.LabCalibration;
+            var concentrations = new[] { 0.1, 0.5, 2 };
+            foreach (var concentration in concentrations)
+            {
+                Signal(nitrate[0], 250 - 55 * Math.Log10(concentration / 14006.7));
+                nitrateModel.AddPoint(concentration);
+            }
+            nitrateModel.OptodeSelectedTemperatureMode = new OptodeTemperatureViewModel { Sensor = nitrate[1] };
+
+            Assert.Equal(new double?[] { 1, 2, 3 }, Recalculated(briteZaModel, briteZa, 3, 5, 7));
+            var potentials = concentrations.Select(c => 250 - 55 * Math.Log10(c / 14006.7)).ToArray();
+            Assert.Equal(concentrations, Recalculated(nitrateModel, nitrate, potentials).Select(v => Math.Round(v.Value, 3)));
+        }
+
+        /// <summary>
+        /// Stores the readings of the first sensor and a value of the second at the first reading
+        /// only, then recalculates the first sensor's recorded data as the model's progress window
+        /// does, and gives the calibrated values stored then.
+        /// </summary>
+        private static List<double?> Recalculated(ASensorCalibrationModel model, SwBriteZaMmmSensor[] sensors, params double[] readings)
+        {
+            using (var db = new ExperimentDB(SuiteConnection.ConnectionString))
+            {
+                for (var t = 0; t < readings.Length; t++)
+                    db.LoggerDatas.Add(new LoggerData { SensorId = sensors[0].Id, SensorSignal = readings[t], Time = t });
+                db.LoggerDatas.Add(new LoggerData { SensorId = sensors[1].Id, CalibratedSensorSignal = 20, Time = 0 });
+                db.LoggerDatas.Add(new LoggerData { SensorId = sensors[1].Id, Time = 1 });
+                db.SaveChanges();
+            }
+            model.GetType().GetMethod("RecalculateNonBinaryData", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(model, new object[] { new BackgroundWorker { WorkerReportsProgress = true } });
+            var sensorId = sensors[0].Id;
+            using (var db = new ExperimentDB(SuiteConnection.ConnectionString))
+                return db.LoggerDatas.Where(d => d.SensorId == sensorId).OrderBy(d => d.Id).Select(d => d.CalibratedSensorSignal).ToList();
         }
 
         /// <summary>

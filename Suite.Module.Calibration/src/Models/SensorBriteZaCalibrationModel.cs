@@ -420,8 +420,9 @@ namespace Suite.Module.Calibration.Models
                 {
                     var point = allData.allSeries[i][s];
 
-                    //Get the temperature if the optodes are feeding in the temperature
-                    if (isUsingOptodeForTempeartureComp && OptodeSelectedTemperatureMode.Sensor != null)
+                    //Get the temperature if the optodes are feeding in the temperature; where the
+                    // optode's series has no value at this point, the last temperature is kept.
+                    if (isUsingOptodeForTempeartureComp && OptodeSelectedTemperatureMode.Sensor != null && s < tempData.allSeries[i].Count && tempData.allSeries[i][s].value.HasValue)
                         temperatureToUse = tempData.allSeries[i][s].value.Value;//Selected Optode data points
 
                     // Points without a value are left as they are, so gaps in the recorded series

@@ -1147,10 +1147,9 @@ namespace Suite.Module.Calibration.Models
                 for (int i = 0; i < data.allSeries[s].Count; i++)
                 {
                     TimeStampedDataPoints point = data.allSeries[s][i];
-                    // The temperature sample is read but not used in the calculation. It assumes
-                    // the temperature series has the same layout as the nitrate series, and throws
-                    // otherwise.
-                    if (temperatureUseSensor && OptodeSelectedTemperatureMode.Sensor != null)
+                    // The temperature sample is read but not used in the calculation. It is read
+                    // by the nitrate series' layout, only where the temperature series has a value.
+                    if (temperatureUseSensor && OptodeSelectedTemperatureMode.Sensor != null && i < tempData.allSeries[s].Count && tempData.allSeries[s][i].value.HasValue)
                     {
                         var tempSample = tempData.allSeries[s][i].value.Value;
                     }
