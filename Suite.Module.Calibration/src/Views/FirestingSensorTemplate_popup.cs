@@ -96,20 +96,19 @@ namespace Suite.Module.Calibration.Views {
                 return;
             }
 
-            // Cycle: descending to none, none to ascending, ascending to descending. The labels do
-            // not match the order applied: "Ascending" sorts newest first, "Descending" sorts by
-            // calibration number, and "None" sorts oldest first.
+            // Cycle: descending to none, none to ascending, ascending to descending. "Ascending"
+            // sorts oldest first, "Descending" newest first, and "None" by calibration number.
             if (e.OldSortingState == SortingState.Descending) {
                 e.NewSortingState = SortingState.None;
+                dataSource = dataSource.OrderBy(a => a.CalibrationNumber);
+            } else if (e.OldSortingState == SortingState.None) {
+                e.NewSortingState = SortingState.Ascending;
                 // Time strings must match dd-MM-yyyy HH:mm:ss exactly, e.g. 05-03-2020 14:07:09,
                 // or ParseExact throws during sorting.
                 dataSource = dataSource.OrderBy(a => DateTime.ParseExact(a.Time, "dd-MM-yyyy HH:mm:ss", CultureInfo.InvariantCulture));
-            } else if (e.OldSortingState == SortingState.None) {
-                e.NewSortingState = SortingState.Ascending;
-                dataSource = dataSource.OrderByDescending(a => DateTime.ParseExact(a.Time, "dd-MM-yyyy HH:mm:ss", CultureInfo.InvariantCulture));
             } else {
                 e.NewSortingState = SortingState.Descending;
-                dataSource = dataSource.OrderBy(a => a.CalibrationNumber);
+                dataSource = dataSource.OrderByDescending(a => DateTime.ParseExact(a.Time, "dd-MM-yyyy HH:mm:ss", CultureInfo.InvariantCulture));
             }
 
             // The sorted copy replaces the items source and the grid's own sort is cancelled so it
