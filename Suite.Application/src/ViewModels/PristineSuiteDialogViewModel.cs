@@ -13,9 +13,9 @@ namespace Suite.Application.ViewModels
 {
     public class PristineSuiteDialogViewModel : Suite.Infrastructure.ViewModels.ViewModelBase
     {
-        public ICommand ReadMoreCommand { private get; set; }
-        public ICommand OkCommand { private get; set; }
-        public ICommand NewerShowAgainCommand { private get; set; }
+        public ICommand ReadMoreCommand { get; set; }
+        public ICommand OkCommand { get; set; }
+        public ICommand NewerShowAgainCommand { get; set; }
 
         public event EventHandler CloseWindow;
 
