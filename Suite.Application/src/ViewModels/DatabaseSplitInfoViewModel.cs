@@ -46,12 +46,11 @@ namespace Suite.Application.ViewModels
                     Directory.CreateDirectory(PathToSaveFolder);
                 }
 
-                // Raised only after the folder exists. Exceptions other than
-                // DirectoryNotFoundException, such as invalid path characters, propagate from
-                // here.
+                // Raised only after the folder exists. A path that cannot be made (invalid
+                // characters, access denied) is reported below.
                 OnOk?.Invoke(this, null);
             }
-            catch (DirectoryNotFoundException ex)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException)
             {
                 Telerik.Windows.Controls.RadWindow.Alert("The folder path not valid. Please correct it." + ex);
             }
