@@ -119,6 +119,27 @@ namespace Suite.Module.Analysis.Tests
         }
 
         [Fact]
+        public void ZStepSizeOfZero_IsTakenAndTheSameEstimateComesBackWithTheStep()
+        {
+            App.AppMode = AppMode.New;
+            var profileExperiment = (ProfileExperiment)ProgramAssemblies.Resolver.Get(typeof(ProfileExperiment));
+            App.DeviceManager.MotorsHelper.Motors = new List<IMotorDevice> { new MotorStandIn { Axis = MotorAxis.Z } };
+            App.DeviceManager.AddManualMotor(MotorAxis.X);
+            var profiling = profileExperiment.Profiling;
+            Assert.True(profiling.MotorSettings.MoveZMotor);
+
+            profiling.StepSize = 100;
+            var estimate = profiling.ProfilingDuration;
+
+            // As the user clears the Z step before typing the new one.
+            profiling.StepSize = 0;
+            Assert.Equal(0, profiling.StepSize);
+
+            profiling.StepSize = 100;
+            Assert.Equal(estimate, profiling.ProfilingDuration);
+        }
+
+        [Fact]
         public void ExportOfAProfileWhoseSecondSensorLeftTheExperiment_GivesTheFirstSensorsValuesAtTheirDepths()
         {
             var oxygen = new Suite.Device.Sensors.Sensor(0, 0) { Name = "O2", Type = SensorType.O2, Number = 1 };

@@ -102,7 +102,7 @@ namespace Suite.Module.Profiling.ViewModels
 				foreach (MotorModel motor in Model.ProfileMotors)
 				{
 					if (motor.Axis == Device.Enums.MotorAxis.Z &&
-						MotorSettings.MoveZMotor)
+						MotorSettings.MoveZMotor && StepSize != 0)
 					{
 						int nrOfZMovments;
 						//if profiling is active
