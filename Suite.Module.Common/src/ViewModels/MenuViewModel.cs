@@ -640,7 +640,7 @@ namespace Suite.Module.Common.ViewModels
 
                 proc.Start();
             }
-            catch (FileNotFoundException ex)
+            catch (Win32Exception ex)
             {
                 RadWindow.Alert(new DialogParameters()
                 {
