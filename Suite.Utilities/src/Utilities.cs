@@ -95,10 +95,10 @@ namespace Suite.Utilities
 
             if (File.Exists(SensorPropertiesFilePath))
             {
-                var sensorPropertiesXml = XDocument.Load(SensorPropertiesFilePath);
-
                 try
                 {
+                    var sensorPropertiesXml = XDocument.Load(SensorPropertiesFilePath);
+
                     fileVersion =
                         new Version(int.Parse(sensorPropertiesXml.Descendants("version").First().Value), 0);
                 }

@@ -71,20 +71,44 @@ namespace Suite.Utilities.Tests
         [Fact]
         public void SensorPropertiesThatFailToDownloadAreKept()
         {
+            const string properties = "<sensors><version>1</version></sensors>";
+            // A newer version of the sensor properties at an address where nothing answers.
+            Assert.Equal(properties, SensorPropertiesAfterUpdateCheck(properties, "http://127.0.0.22:8723/sensor.xml", properties));
+        }
+
+        [Fact]
+        public void ACutOffSensorPropertiesFileIsDownloadedAgain()
+        {
+            const string url = "http://127.0.0.22:8722/sensor.xml";
+            Assert.Equal(ServerAnswer(url), SensorPropertiesAfterUpdateCheck("<sensors><vers", url, ServerAnswer(url)));
+        }
+
+        /// <summary>
+        /// What the loopback server answers to every request: the update check's reply, which offers version 99 of
+        /// the sensor properties at the given address.
+        /// </summary>
+        private static string ServerAnswer(string sensorPropertiesUrl)
+        {
+            return "<suite><version>1.0.0</version><url>http://127.0.0.22:8722/suiteinstall.exe</url>" +
+                   "<briteza_firmware_version>3.2.1</briteza_firmware_version><sensor_properties_version>99</sensor_properties_version>" +
+                   "<sensor_properties_file_url>" + sensorPropertiesUrl + "</sensor_properties_file_url></suite>";
+        }
+
+        /// <summary>
+        /// Writes the local sensor properties, runs the update check and gives the local file once it reads as
+        /// expected, or as it is ten seconds after the check.
+        /// </summary>
+        private static string SensorPropertiesAfterUpdateCheck(string properties, string url, string expected)
+        {
             var file = SuiteUpdater.SensorPropertiesFilePath;
             var backup = file + ".testbackup";
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             if (File.Exists(file))
                 File.Move(file, backup);
-            const string properties = "<sensors><version>1</version></sensors>";
             File.WriteAllText(file, properties);
-            // A newer version of the sensor properties at an address where nothing answers.
-            var answer = "<suite><version>1.0.0</version><url>http://127.0.0.22:8722/suiteinstall.exe</url>" +
-                         "<briteza_firmware_version>3.2.1</briteza_firmware_version><sensor_properties_version>99</sensor_properties_version>" +
-                         "<sensor_properties_file_url>http://127.0.0.22:8723/sensor.xml</sensor_properties_file_url></suite>";
             try
             {
-                using (new LoopbackServer(answer))
+                using (new LoopbackServer(ServerAnswer(url)))
                 {
                     var updater = new SuiteUpdater();
                     var done = new ManualResetEvent(false);
@@ -100,9 +124,9 @@ namespace Suite.Utilities.Tests
                         catch (IOException) { return null; }
                     };
                     var waited = System.Diagnostics.Stopwatch.StartNew();
-                    while (content() != properties && waited.Elapsed < TimeSpan.FromSeconds(10))
+                    while (content() != expected && waited.Elapsed < TimeSpan.FromSeconds(10))
                         Thread.Sleep(100);
-                    Assert.Equal(properties, content());
+                    return content();
                 }
             }
             finally
