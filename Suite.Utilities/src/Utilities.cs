@@ -377,9 +377,16 @@ namespace Suite.Utilities
                     // Calling DownloadFileAsync prevents WebException to be thrown.
 
             }
-            catch (WebException e)
+            catch (Exception e)
             {
                 sensorPropertiesWebClient.CancelAsync();
+
+                // A download that cannot start leaves the sensor properties as they were.
+                if (File.Exists(path))
+                {
+                    File.Copy(path, SensorPropertiesFilePath, true);
+                }
+                _log.Warn("Sensors file xml not downloaded, the previous one is kept.", e);
             }
         }
 

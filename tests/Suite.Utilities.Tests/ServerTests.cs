@@ -68,12 +68,14 @@ namespace Suite.Utilities.Tests
             }
         }
 
-        [Fact]
-        public void SensorPropertiesThatFailToDownloadAreKept()
+        [Theory]
+        // A newer version of the sensor properties at an address where nothing answers, and at one that is no URL.
+        [InlineData("http://127.0.0.22:8723/sensor.xml")]
+        [InlineData("sensor.xml")]
+        public void SensorPropertiesThatFailToDownloadAreKept(string url)
         {
             const string properties = "<sensors><version>1</version></sensors>";
-            // A newer version of the sensor properties at an address where nothing answers.
-            Assert.Equal(properties, SensorPropertiesAfterUpdateCheck(properties, "http://127.0.0.22:8723/sensor.xml", properties));
+            Assert.Equal(properties, SensorPropertiesAfterUpdateCheck(properties, url, properties));
         }
 
         [Fact]
