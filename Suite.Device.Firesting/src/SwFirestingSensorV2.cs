@@ -50,7 +50,7 @@ namespace Suite.Device.Firesting
                 eeprom_values.kt = 0.00953;
                 Compensator.SetParameters(eeprom_values);
                 Compensator.SetCalibration(this.calibrationStage1);
-                if (handle.OptodeCalibrationFacet != null)
+                if (handle.OptodeCalibrationFacet != null && handle.OptodeCalibrationFacet._optodeCalibration != null)
                 {
                     Compensator.SetCalibration(handle.OptodeCalibrationFacet._optodeCalibration);
                 }
@@ -67,7 +67,7 @@ namespace Suite.Device.Firesting
 
                 Compensator.SetParameters(parameters);
                 Compensator.SetCalibration(this.calibrationStage1);
-                if (handle.OptodeCalibrationFacet != null)
+                if (handle.OptodeCalibrationFacet != null && handle.OptodeCalibrationFacet._optodeCalibration != null)
                 {
                     Compensator.SetCalibration(handle.OptodeCalibrationFacet._optodeCalibration);
                 }

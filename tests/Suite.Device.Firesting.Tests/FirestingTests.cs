@@ -108,9 +108,19 @@ namespace Suite.Device.Firesting.Tests
             Assert.Equal(40.0, AirSaturationAfterRecalibrating(optoF, optoF.SWcalibratedValue), 0.006);
         }
 
+        [Fact]
+        public void ACalibrationOnAReplacedFacetGivesTheSamplesOxygen()
+        {
+            var sensor = (SwFirestingSensorV2)new FirestingDeviceV2Enumerator().FindDevices().Cast<FirestingDeviceV2>()
+                .Single(d => d.Name.StartsWith("Opto-F1")).GetSensor(1);
+            sensor.UpdateCalibrationFacet();
+            var facet = (ITwoPointCalibrationFacet)sensor.CreateCalibrationFacet();
+            facet.Humidity = 100;
+            Assert.Equal(40.0, AirSaturationAfterCalibrating(sensor, facet, sensor.SWcalibratedValue), 0.006);
+        }
+
         /// <summary>
-        /// Applies another optode's stored calibration, calibrates the sensor at 0 % and 100 % air
-        /// saturation and gives its value in a sample at 40 %.
+        /// Applies another optode's stored calibration, then calibrates the sensor as below.
         /// </summary>
         private static double AirSaturationAfterRecalibrating(ISensor sensor, Func<double, double, double> calibratedValue)
         {
@@ -120,6 +130,14 @@ namespace Suite.Device.Firesting.Tests
                 Dphi0 = 60000, Dphi100 = 30000, TemperatureLow = 20000, TemperatureHigh = 20000, Pressure = 1013, Humidity = 100,
                 Factor_f = 817, Factor_m = 106, comp_m_T = -301, comp_KSV_T = 953, comp_tau0_T = -70
             });
+            return AirSaturationAfterCalibrating(sensor, facet, calibratedValue);
+        }
+
+        /// <summary>
+        /// Calibrates the sensor at 0 % and 100 % air saturation and gives its value in a sample at 40 %.
+        /// </summary>
+        private static double AirSaturationAfterCalibrating(ISensor sensor, ITwoPointCalibrationFacet facet, Func<double, double, double> calibratedValue)
+        {
             facet.CalibrationTemperatureLo = facet.CalibrationTemperatureHi = 20000;
             try
             {
