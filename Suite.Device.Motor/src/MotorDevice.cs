@@ -353,8 +353,8 @@ namespace Suite.Device.Motor
             {
                 var command = SelectBoardAddressCmd + " " + MotorCommand.GetAcceleration();
                 var response = _communicator.ExecuteCommand(command, DEFAULT_INIT_COMMAND_TIMOUT);
-                var start = response.IndexOf('+');
                 response = response.Trim();
+                var start = response.IndexOf('+');
                 if (start > 0)
                 {
                     acceleration = int.Parse(response.Substring(start + 1, 10));

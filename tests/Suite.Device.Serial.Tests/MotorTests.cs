@@ -1,6 +1,8 @@
 using System.Linq;
 using Suite.Device.Enums;
 using Suite.Device.Motor;
+using Suite.Device.Motor.Events;
+using Suite.Device.Motor.Interface;
 using Xunit;
 
 namespace Suite.Device.Serial.Tests
@@ -39,6 +41,31 @@ namespace Suite.Device.Serial.Tests
                     devices.ForEach(d => d.Disconnect());
                 }
             }
+        }
+
+        /// <summary>A controller link that answers every command with one reply.</summary>
+        private sealed class ReplyCommunicator : IMotorCommunicator
+        {
+            public string Reply;
+            public event EventHandlers.PositionEventHandler PositionChanged { add { } remove { } }
+            public event EventHandlers.StatusEventHandler StatusChanged { add { } remove { } }
+            public bool IsPortOpen { get { return true; } }
+            public string PortName { get { return "COM1"; } }
+            public bool IsConnected { get { return true; } }
+            public bool IsBusy { get; set; }
+            public string ExecuteCommand(string command, int timeout = 300000) { return Reply; }
+            public bool Connect() { return true; }
+            public void Disconnect() { }
+            public void StartStreaming(MotorAxis axis) { }
+            public void StopStreaming(MotorAxis axis) { }
+        }
+
+        [Fact]
+        public void AnAccelerationReplyAfterALineBreakIsReadFromItsDigits()
+        {
+            var motor = new MotorDevice(new ReplyCommunicator { Reply = "\r\n1GA:+0000002500" }, MotorAxis.X);
+
+            Assert.Equal(2500, motor.GetAcceleration());
         }
     }
 }
