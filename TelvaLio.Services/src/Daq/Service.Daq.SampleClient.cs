@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Net;
 
 namespace TelvaLio.Services.Daq {
-    public delegate void DataReadyDelegate(DataReadyEventArgs e);
 
     public class DataReadyEventArgs : EventArgs {
 
